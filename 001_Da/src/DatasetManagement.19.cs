@@ -1,0 +1,319 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using System.Timers;
+using FSharp.Collections.ParallelSeq;
+using FSharp.Control.Tasks;
+using static FSharp.Control.Tasks.TaskBuilder;
+using Da.Cs;
+using Da.Shared;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+
+
+namespace Da
+{
+  public static partial class DatasetManagement
+  {
+    public static partial class Persistence
+    {
+      [Serializable]
+      internal sealed class aah : FSharpFunc<Unit, Step<Unit>>
+      {
+        public StoredDataset storedDataset;
+        public OpenProjectModel openProjectModel;
+
+        [DebuggerNonUserCode]
+        internal aah(StoredDataset storedDataset, OpenProjectModel openProjectModel)
+        {
+          this.storedDataset = storedDataset;
+          this.openProjectModel = openProjectModel;
+          
+        }
+
+        public override Step<Unit> Invoke(Unit unitVar)
+        {
+          List<string> RefOpenedFiles = new List<string>();
+          List<(string, Persistence.SerializedSnapshot[])> RefOpenedFolders = new List<(string, Persistence.SerializedSnapshot[])>();
+          List<(string, bool?, Persistence.SerializedSnapshot[])> RefOpenedVsts = new List<(string, bool?, Persistence.SerializedSnapshot[])>();
+          List<string> RefMissingFiles = new List<string>();
+          OpenProjectModel openProjectModel = this.openProjectModel;
+          List<string> RefOpenedFilesRef = RefOpenedFiles;
+          List<(string, Persistence.SerializedSnapshot[])> RefOpenedFoldersRef = RefOpenedFolders;
+          List<(string, bool?, Persistence.SerializedSnapshot[])> RefOpenedVstsRef = RefOpenedVsts;
+          List<string> RefMissingFilesRef = RefMissingFiles;
+
+          return TaskBuilder.combine(TaskBuilder.forLoop<IOpenedDatasetNode>(openProjectModel.bhh, new  Persistence.aad(openProjectModel, RefOpenedFilesRef, RefOpenedFoldersRef, RefOpenedVstsRef, RefMissingFilesRef)),
+new  Persistence.aag(storedDataset, RefOpenedFiles, RefOpenedFolders, RefOpenedVsts, RefMissingFiles));
+        }
+      }
+
+      [Serializable]
+      internal sealed class aai : FSharpFunc<Unit, Step<Unit>>
+      {
+        [DebuggerNonUserCode]
+        internal aai()
+        {
+          
+        }
+
+        public override Step<Unit> Invoke(Unit _arg1)
+        {
+          return Step<Unit>.NewReturn((Unit)null);
+        }
+
+        internal static readonly aai bnq =
+          new aai();
+      }
+
+      [Serializable]
+      internal sealed class aaj : FSharpFunc<Unit, Step<OpenProjectModel>>
+      {
+
+        public OpenProjectModel openProjectModel;
+        public StoredDataset storedDataset;
+
+        [DebuggerNonUserCode]
+        internal aaj(OpenProjectModel openProjectModel, StoredDataset storedDataset)
+        {
+          this.openProjectModel = openProjectModel;
+          this.storedDataset = storedDataset;
+        }
+        
+
+        public override Step<OpenProjectModel> Invoke(Unit _arg2)
+        {
+          StoredDataset[] _members0;
+      
+          {
+            FSharpOption<int> _sw0 = openProjectModel.bht;
+
+            StoredDataset[] _vr2;
+      
+            {
+              if (_sw0 == null)
+                _vr2 = insertAt(0, storedDataset, openProjectModel.bhs);
+              else
+              {
+                FSharpOption<int> _swTempVarAssignAlias0 = _sw0;
+                int i = _swTempVarAssignAlias0.Value;
+                _vr2 = insertAt(0, storedDataset, removeAt(i, openProjectModel.bhs));
+              }
+
+              _members0 = _vr2;
+            }
+          }
+          return Step<OpenProjectModel>.NewReturn(new OpenProjectModel(openProjectModel.bhh,
+            openProjectModel.bhi, openProjectModel.bhj, openProjectModel.bhk, openProjectModel.bhl, openProjectModel.bhm, openProjectModel.bhn,
+            openProjectModel.bho, openProjectModel.bhp, openProjectModel.bhq, openProjectModel.bhr, _members0, FSharpOption<int>.Some(0)));
+        }
+      }
+
+      [Serializable]
+      internal sealed class aak : FSharpFunc<Unit, Step<OpenProjectModel>>
+      {
+
+        public OpenProjectModel openProjectModel;
+        public StoredDataset storedDataset;
+
+        [DebuggerNonUserCode]
+        internal aak(OpenProjectModel openProjectModel, StoredDataset storedDataset)
+        {
+          this.openProjectModel = openProjectModel;
+          this.storedDataset = storedDataset;
+        }
+       
+
+        public override Step<OpenProjectModel> Invoke(Unit unitVar)
+        {
+          Task<Unit> _arg4 = saveStoredDataset(storedDataset);
+          FSharpFunc<Unit, Step<OpenProjectModel>> continuation12 = new aaj(openProjectModel, storedDataset);
+          
+          return BindS.op_GreaterGreaterEquals<Unit, OpenProjectModel>(BindS.Priority1, _arg4).Invoke(continuation12);
+        }
+      }
+
+      [Serializable]
+      internal sealed class aal : FSharpFunc<Unit, Step<OpenProjectModel>>
+      {
+
+        public string persistenceRoot;
+        public OpenProjectModel openProjectModel;
+        
+        [DebuggerNonUserCode]
+        internal aal(string persistenceRoot, OpenProjectModel openProjectModel)
+        {
+          this.persistenceRoot = persistenceRoot;
+          this.openProjectModel = openProjectModel;
+        }
+        
+        public override Step<OpenProjectModel> Invoke(Unit unitVar)
+        {
+          StoredDataset storedDataset;
+          
+          {
+            DateTime now = DateTime.Now;
+            FSharpOption<int> _sw0 = openProjectModel.bht;
+
+            StoredDataset _sw1;
+            
+            {
+              if (_sw0 == null)
+              {
+                Guid id = Guid.NewGuid();
+                _sw1 = new StoredDataset(id, Path.Combine(persistenceRoot, "dataset_" + id), openProjectModel.bhn, now, now);
+              }
+              else
+              {
+                FSharpOption<int> _swTempVarAssignAlias0 = _sw0;
+
+                StoredDataset _sw2;
+                
+                {
+                  int i = _swTempVarAssignAlias0.Value;
+                  StoredDataset _sw3;
+                  
+                  {
+                    StoredDataset _sw4 = openProjectModel.bhs[i];
+
+                    StoredDataset _sw5;
+
+                    {
+                      Guid _srt5m = _sw4.bhc;
+                      string _srt5s = _sw4.bhd;
+                      string _srt5n = _sw4.bhe;
+                      DateTime _srt5o = _sw4.bhf;
+
+                      {
+                        Guid _swTempVarAssignAlias1 = _srt5m;
+                        string _swTempVarAssignAlias2 = _srt5s;
+                        string _swTempVarAssignAlias4 = _srt5n;
+                        DateTime _swTempVarAssignAlias5 = _srt5o;
+                        _sw5 = new StoredDataset(_swTempVarAssignAlias1, _swTempVarAssignAlias2, _swTempVarAssignAlias4,
+                          _swTempVarAssignAlias5, now);
+                      }
+                    }
+                    _sw3 = _sw5;
+                  }
+                  _sw2 = _sw3;
+                }
+                _sw1 = _sw2;
+              }
+
+              storedDataset = _sw1;
+            }
+          }
+
+          Step<Unit> _vr0;
+          
+          {
+            if (openProjectModel.bht == null)
+            {
+              Task<Unit> _arg2 = saveDataset(storedDataset, openProjectModel);
+              FSharpFunc<Unit, Step<Unit>> continuation9 = Persistence.aai.bnq;
+              FSharpFunc<FSharpFunc<Unit, Step<Unit>>, Step<Unit>> _arg3 = BindS.op_GreaterGreaterEquals<Unit, Unit>(BindS.Priority1, _arg2);
+
+              _vr0 = _arg3.Invoke(continuation9);
+            }
+            else
+              _vr0 = FSharp.Control.Tasks.V2.ContextSensitive.task.Zero();
+          }
+
+          FSharpFunc<Unit, Step<OpenProjectModel>> continuation11 = new aak(openProjectModel, storedDataset);
+
+          return TaskBuilder.combine(_vr0, continuation11);
+        }
+      }
+
+      [Serializable]
+      [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+      [SpecialName]
+      [CompilationMapping(SourceConstructFlags.Closure)]
+      internal sealed class aam
+      {
+        public StoredDataset storedDataset;
+        public string archivedPath;
+
+        public aam(StoredDataset storedDataset, string archivedPath)
+        {
+          this.storedDataset = storedDataset;
+          this.archivedPath = archivedPath;
+        }
+
+        internal void Invoke()
+        {
+          Directory.Move(storedDataset.bhd, archivedPath);
+        }
+      }
+
+      [Serializable]
+      internal sealed class aan : FSharpFunc<Unit, Step<OpenProjectModel>>
+      {
+
+        public int idx;
+        public OpenProjectModel openProjectModel;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        public TaskAwaiter awt;
+        
+        [DebuggerNonUserCode]
+        internal aan(int idx, OpenProjectModel openProjectModel, TaskAwaiter awt)
+        {
+          this.idx = idx;
+          this.openProjectModel = openProjectModel;
+          this.awt = awt;
+        }
+       
+        public override Step<OpenProjectModel> Invoke(Unit unitVar0)
+        {
+          int _arg3 = idx;
+          OpenProjectModel _arg4 = openProjectModel;
+          awt.GetResult();
+          return Persistence.bmm(_arg3, _arg4, null);
+        }
+      }
+
+      [Serializable]
+      internal sealed class aao : FSharpFunc<Unit, Step<OpenProjectModel>>
+      {
+
+        public string persistenceRoot;
+        public int idx;
+        public OpenProjectModel openProjectModel;
+
+        [DebuggerNonUserCode]
+        internal aao(string persistenceRoot, int idx, OpenProjectModel openProjectModel)
+        {
+          this.persistenceRoot = persistenceRoot;
+          this.idx = idx;
+          this.openProjectModel = openProjectModel;
+        }
+        
+
+        public override Step<OpenProjectModel> Invoke(Unit unitVar)
+        {
+          StoredDataset x = openProjectModel.bhs[idx];
+          string archivedPath = Path.Combine(persistenceRoot, "archive_" + x.bhc);
+
+          Task _arg0 = Task.Run(new aam(x, archivedPath).Invoke);
+          IComparable _arg1 = BindS.Priority1;
+          TaskAwaiter awt = _arg0.GetAwaiter();
+    
+          if (awt.IsCompleted)
+          {
+            int _arg3 = idx;
+            OpenProjectModel _arg4 = openProjectModel;
+            awt.GetResult();
+            return Persistence.bmm(_arg3, _arg4, null);
+          }
+
+          return Step<OpenProjectModel>.NewAwait(awt, new aan(idx, openProjectModel, awt));
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Linq;
+using static UtilCs.ImmutableSortedDictionaryC;
+
+namespace Da {
+public static partial class TimelineModule {
+  public static IEnumerable<(TimelineNode tlNode, ScheduleRevisionGroupProps)> scheduleRevisionTimelineEventNodes(
+    this PeriodTimelineEventNodes timelineEventNodes
+  ) => timelineEventNodes
+      .ark.SelectMany(_ => _.scheduleRevisionTimelineEventNodes());
+}
+
+public static partial class SimulationEventPartitionModule {
+  public static SimulationEventPartition zero => h.aip.cgl;
+}
+
+}

@@ -1,0 +1,405 @@
+using System;
+using Controls;
+using Elmish;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Commands = Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Da.Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>;
+using UpdateResult = System.Tuple<Da.Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Da.Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>;
+
+namespace Da
+{
+  public static partial class Program
+  {
+    internal sealed partial class GoToReportSectionEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    {
+      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      {
+        var reportData = Report.goToSection(model.reportSettings, dataset.reportData, sectionId * 1);
+        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, reportData,
+          dataset.networkViewState, dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
+        return new UpdateResult(
+          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
+            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
+            model.userSettings, model.errorMessage, model.statusText),
+          Commands.Empty);
+      }
+    }
+
+    internal sealed partial class SetLabelsModeEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    {
+      public Model model;
+      public Da.Shared.LabelsMode mode;
+
+      internal SetLabelsModeEdit(Model model, Da.Shared.LabelsMode mode)
+      {
+        this.model = model;
+        this.mode = mode;
+      }
+    }
+
+    internal sealed class NetworkExpandedEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    {
+      public Model model;
+      public bool isExpanded;
+
+      internal NetworkExpandedEdit(Model model, bool isExpanded)
+      {
+        this.model = model;
+        this.isExpanded = isExpanded;
+      }
+
+      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      {
+        var networkVS = dataset.networkViewState;
+        var networkViewStatePrime =
+          new Annotations.NetworkViewState(isExpanded, networkVS.networkDisplay, networkVS.networkFilter,
+            networkVS.showSettingsSummary, networkVS.longestPathWeightThreshold, networkVS.longestPathWeightSliderMax,
+            networkVS.annotationState, networkVS.vertexListWithRowAndColHandle, networkVS.orientationSelection,
+            networkVS.edgeDisplaySelection, networkVS.showVertexStyleSelection);
+        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
+          networkViewStatePrime, dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
+        return new UpdateResult(
+          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
+            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
+            model.userSettings, model.errorMessage, model.statusText),
+          Commands.Empty);
+      }
+    }
+
+    internal sealed partial class SetColorsModeEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    {
+      public Model model;
+      public Da.Shared.ColorsMode mode;
+
+      internal SetColorsModeEdit(Model model, Da.Shared.ColorsMode mode)
+      {
+        this.model = model;
+        this.mode = mode;
+      }
+    }
+
+    internal sealed class NodeSelectionOffset
+      : FSharpFunc<TimelineNodePtr, SelectionTarget<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>
+    {
+      internal static readonly NodeSelectionOffset Instance = new NodeSelectionOffset();
+
+      internal NodeSelectionOffset()
+      {
+      }
+
+      public override SelectionTarget<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode> Invoke(
+        TimelineNodePtr nodePtr)
+      {
+        return new SelectionTarget<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(
+          FSharpValueOption<int>.NewValueSome(nodePtr.verticalOffset), nodePtr.horizontalBarIndex,
+          SuperListBoxSelectionOffsetMode.ExtremumSelection);
+      }
+    }
+
+    internal sealed partial class SetPartitionSchemeEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    {
+      public Model model;
+      public Da.Shared.TimelinePartitionScheme scheme;
+
+      internal SetPartitionSchemeEdit(Model model, Da.Shared.TimelinePartitionScheme scheme)
+      {
+        this.model = model;
+        this.scheme = scheme;
+      }
+    }
+
+    internal sealed class ShowAnnotationsPanelEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    {
+      public Model model;
+      public bool show;
+
+      internal ShowAnnotationsPanelEdit(Model model, bool show)
+      {
+        this.model = model;
+        this.show = show;
+      }
+
+      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      {
+        var networkVS = dataset.networkViewState;
+        var annotations = networkVS.annotationState;
+        var annotationStatePrime = new Annotations.AnnotationState(show,
+          annotations.activitiesNetworkFilter,
+          annotations.activitiesTimelineFilter,
+          annotations.referencedActivitiesByIdTable,
+          annotations.warnings);
+        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
+          new Annotations.NetworkViewState(networkVS.isExpanded, networkVS.networkDisplay, networkVS.networkFilter,
+            networkVS.showSettingsSummary, networkVS.longestPathWeightThreshold, networkVS.longestPathWeightSliderMax,
+            annotationStatePrime, networkVS.vertexListWithRowAndColHandle, networkVS.orientationSelection,
+            networkVS.edgeDisplaySelection, networkVS.showVertexStyleSelection),
+          dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
+        return new UpdateResult(
+          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
+            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
+            model.userSettings, model.errorMessage, model.statusText),
+          Commands.Empty);
+      }
+    }
+
+    internal sealed class ShowSettingsSummaryEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    {
+      public Model model;
+      public bool show;
+
+      internal ShowSettingsSummaryEdit(Model model, bool show)
+      {
+        this.model = model;
+        this.show = show;
+      }
+
+      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      {
+        var networkVS = dataset.networkViewState;
+        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
+          new Annotations.NetworkViewState(networkVS.isExpanded, networkVS.networkDisplay, networkVS.networkFilter,
+            show, networkVS.longestPathWeightThreshold, networkVS.longestPathWeightSliderMax,
+            networkVS.annotationState, networkVS.vertexListWithRowAndColHandle, networkVS.orientationSelection,
+            networkVS.edgeDisplaySelection, networkVS.showVertexStyleSelection),
+          dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
+        return new UpdateResult(
+          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
+            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
+            model.userSettings, model.errorMessage, model.statusText),
+          Commands.Empty);
+      }
+    }
+
+    internal sealed class LongestPathWeightThresholdEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    {
+      public Model model;
+      public int threshold;
+
+      internal LongestPathWeightThresholdEdit(Model model, int threshold)
+      {
+        this.model = model;
+        this.threshold = threshold;
+      }
+
+      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      {
+        var networkVS = dataset.networkViewState;
+        var thresholdInt = Math.Min(threshold < 0 ? 0 : threshold, networkVS.longestPathWeightSliderMax);
+        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
+          new Annotations.NetworkViewState(networkVS.isExpanded, networkVS.networkDisplay, networkVS.networkFilter,
+            networkVS.showSettingsSummary, thresholdInt, networkVS.longestPathWeightSliderMax,
+            networkVS.annotationState, networkVS.vertexListWithRowAndColHandle, networkVS.orientationSelection,
+            networkVS.edgeDisplaySelection, networkVS.showVertexStyleSelection),
+          dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
+        return new UpdateResult(
+          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
+            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
+            model.userSettings, model.errorMessage, model.statusText),
+          Commands.Empty);
+      }
+    }
+
+    internal sealed partial class SetSectionExpandedEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    {
+      public Model model;
+      public bool isExpanded;
+      public int id;
+
+      internal SetSectionExpandedEdit(Model model, bool isExpanded, int id)
+      {
+        this.model = model;
+        this.isExpanded = isExpanded;
+        this.id = id;
+      }
+    }
+
+    internal sealed class ActivityFindSearchEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    {
+      public Model model;
+      public bool openSearchAutomatically;
+      public bool isActive;
+
+      internal ActivityFindSearchEdit(Model model, bool openSearchAutomatically, bool isActive)
+      {
+        this.model = model;
+        this.openSearchAutomatically = openSearchAutomatically;
+        this.isActive = isActive;
+      }
+
+      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      {
+        var findState = dataset.activityFindState;
+        if (findState.isActive && !isActive)
+        {
+          dataset.networkViewState.vertexListWithRowAndColHandle.SetHighlightedVertex(FSharpValueOption<int>.ValueNone, true);
+          dataset.timelineViewState.gridPanelHandle.SetHighlightedBar(FSharpValueOption<int>.ValueNone, true);
+        }
+        else if (!findState.isActive && isActive && findState.activityToFind.IsSome)
+        {
+          var item = findState.activityToFind.Item;
+          dataset.networkViewState.vertexListWithRowAndColHandle.SetHighlightedVertex(item.vertexId, true);
+          dataset.timelineViewState.gridPanelHandle.SetHighlightedBar(item.timelineBarId, true);
+        }
+
+        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
+          dataset.networkViewState, dataset.timelineViewState, dataset.activityViewState,
+          new Annotations.ActivityFindState(isActive, openSearchAutomatically, findState.activityToFind));
+        return new UpdateResult(
+          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
+            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
+            model.userSettings, model.errorMessage, model.statusText),
+          Commands.Empty);
+      }
+    }
+
+    internal sealed class TimelineSelectionEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    {
+      public Model model;
+      public FSharpValueOption<Da.Shared.ElementHandle> handle;
+
+      internal TimelineSelectionEdit(Model model, FSharpValueOption<Da.Shared.ElementHandle> handle)
+      {
+        this.model = model;
+        this.handle = handle;
+      }
+
+      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      {
+        var selectedNode = dataset.timelineState.selectedNode;
+        if (selectedNode.IsSome && handle.IsSome)
+          return applyTimelineSelection(model, dataset, selectedNode.Item, handle.Item, null);
+
+        if (dataset.activityFindState.isActive)
+        {
+          dataset.networkViewState.vertexListWithRowAndColHandle.SetHighlightedVertex(FSharpValueOption<int>.ValueNone, true);
+          dataset.timelineViewState.gridPanelHandle.SetHighlightedBar(FSharpValueOption<int>.ValueNone, true);
+        }
+
+        var findState = dataset.activityFindState;
+        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
+          dataset.networkViewState, dataset.timelineViewState, dataset.activityViewState,
+          new Annotations.ActivityFindState(findState.isActive, findState.openSearchAutomatically,
+            FSharpValueOption<Annotations.ActivityToFind>.ValueNone));
+        return new UpdateResult(
+          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
+            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
+            model.userSettings, model.errorMessage, model.statusText),
+          Commands.Empty);
+      }
+    }
+
+    internal sealed class ReanalyzeForTarget
+      : FSharpFunc<Unit, FSharpAsync<Types.Cancellable<DelayCalculation.PartitionedDataset>>>
+    {
+      public Types.ApplicationContext appCtx;
+      public Model model;
+      public Annotations.Dataset dataset;
+      public SchedulingEngine.BackwardPassTarget newTarget;
+
+      internal ReanalyzeForTarget(Types.ApplicationContext appCtx, Model model, Annotations.Dataset dataset,
+        SchedulingEngine.BackwardPassTarget newTarget)
+      {
+        this.appCtx = appCtx;
+        this.model = model;
+        this.dataset = dataset;
+        this.newTarget = newTarget;
+      }
+
+      public override FSharpAsync<Types.Cancellable<DelayCalculation.PartitionedDataset>> Invoke(Unit x)
+      {
+        return FSharpAsync.AwaitTask(reanalyzeWithTarget(appCtx, model, dataset, newTarget, x));
+      }
+    }
+
+    internal sealed class ReanalysisResultToMsg : FSharpFunc<Types.Cancellable<DelayCalculation.PartitionedDataset>, Msg>
+    {
+      public Annotations.Dataset dataset;
+
+      internal ReanalysisResultToMsg(Annotations.Dataset dataset)
+      {
+        this.dataset = dataset;
+      }
+
+      public override Msg Invoke(Types.Cancellable<DelayCalculation.PartitionedDataset> partitioned)
+      {
+        if (partitioned.IsCanceled)
+          return Msg.NewCancelDatasetProcessing(RestorationStep.NewRestoreBackwardPassTarget(
+            dataset.simulationSettings.backwardPassTarget, dataset.simulationSettings.targetHandle));
+
+        var complete = (Types.Cancellable<DelayCalculation.PartitionedDataset>.Complete)partitioned;
+        return Msg.NewReanalysisCompletedAfterTargetChanged(complete.Item);
+      }
+    }
+
+    internal sealed class ErrorToMsg : FSharpFunc<Exception, Msg>
+    {
+      internal static readonly ErrorToMsg Instance = new ErrorToMsg();
+
+      internal ErrorToMsg()
+      {
+      }
+
+      public override Msg Invoke(Exception error)
+      {
+        return Msg.NewErrorOccurred(error);
+      }
+    }
+
+    internal sealed class BackwardPassTargetEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    {
+      public Types.ApplicationContext appCtx;
+      public Model model;
+      public Da.Shared.ElementHandle handle;
+
+      internal BackwardPassTargetEdit(Types.ApplicationContext appCtx, Model model, Da.Shared.ElementHandle handle)
+      {
+        this.appCtx = appCtx;
+        this.model = model;
+        this.handle = handle;
+      }
+
+      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      {
+        var activityView = dataset.activityViewState.activityViews.GetActivityView(handle);
+        var target = activityView.id.IsNone
+          ? SchedulingEngine.BackwardPassTarget.ProjectFinish
+          : SchedulingEngine.BackwardPassTarget.NewActivity(activityView.id.Item);
+
+        var settings = dataset.simulationSettings;
+        var updated = new Annotations.Dataset(dataset.projectId,
+          new Annotations.SimulationSettings(target, handle, settings.simulationMode, settings.simulationOptions),
+          dataset.schedule, dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache,
+          dataset.reportData, dataset.networkViewState, dataset.timelineViewState, dataset.activityViewState,
+          dataset.activityFindState);
+
+        var command = Cmd.OfAsync.either<Unit, Types.Cancellable<DelayCalculation.PartitionedDataset>, Msg>(
+          new ReanalyzeForTarget(appCtx, model, dataset, target), null,
+          new ReanalysisResultToMsg(dataset), ErrorToMsg.Instance);
+
+        return new UpdateResult(
+          new Model(model.appState, ProcessingDisplay.CalculationProgress,
+            FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
+            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
+            model.userSettings, model.errorMessage, model.statusText),
+          command);
+      }
+    }
+
+    internal sealed partial class ModelEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    {
+      public Model model;
+
+      internal ModelEdit(Model model)
+      {
+        this.model = model;
+      }
+    }
+  }
+}

@@ -1,0 +1,166 @@
+using Controls;
+using Microsoft.Experimental.Collections;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Da
+{
+    public static partial class Program
+    {
+        public static Func<Annotations.AnnotatedDataset, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> updateLens(Model model)
+        {
+            return f;
+            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.AnnotatedDataset dataset)
+            {
+                FSharpValueOption<TimelineNodePtr> unpacked = dataset.timelineState.hoveredNodePtr;
+                if (unpacked.IsNone)
+                {
+                    return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+                }
+                else
+                {
+                    return hoverTimelineNode(model, dataset, unpacked, null);
+                }
+            }
+        }
+
+        public static Func<Annotations.AnnotatedDataset, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> openNetworkScreenForActivityId(Model model, FSharpValueOption<int> actId)
+        {
+            return f;
+            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.AnnotatedDataset dataset)
+            {
+                if (model.networkAvailable)
+                {
+                    var x = dataset.simulation.scheduleStructure.GetActivityElementHandle(actId);
+                    var msgs = Elmish.Cmd.OfFunc.result(Msg.NewSetActivityToFind(FSharpValueOption<Shared.ElementHandle>.NewValueSome(x)));
+                    var model_ = new Model(model.hasStepTimes, model.loadTimeAtLocalMidnight, model.loadedDataset, model.isLarge, model.lockScreenOpen, Shared.Screen.Network, model.networkAvailable, model.logDir, model.appCtx, model.connection, model.progressViewModel);
+                    return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, msgs);
+                }
+                else
+                {
+                    MessageBoxResult v = MessageBox.Show("The Network screen is currently unavailable for schedules of this size.");
+                    return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+                }
+            }
+
+        }
+
+        public static Func<Annotations.AnnotatedDataset, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> openGanttScreenForActivityId(Model model, FSharpValueOption<int> actId)
+        {
+            return f;
+            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.AnnotatedDataset dataset)
+            {
+                var x = dataset.simulation.scheduleStructure.GetActivityElementHandle(actId);
+                var msgs = Elmish.Cmd.OfFunc.result(Msg.NewSetActivityToFind(FSharpValueOption<Shared.ElementHandle>.NewValueSome(x)));
+                var model_ = new Model(model.hasStepTimes, model.loadTimeAtLocalMidnight, model.loadedDataset, model.isLarge, model.lockScreenOpen, Shared.Screen.Gantt, model.networkAvailable, model.logDir, model.appCtx, model.connection, model.progressViewModel);
+                return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, msgs);
+            }
+
+        }
+
+        public static Func<Annotations.AnnotatedDataset, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> updateRevisionKey(Model model, SyntheticEventKind kind, int keyNum, Shared.RevisionKey key)
+        {
+            return f;
+            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.AnnotatedDataset dataset)
+            {
+                var newRevisionSorts = TimelineModule.updateRevisionKey(kind, keyNum, key, dataset.timelineState.revisionSortKeys);
+                var dataset_ = new Annotations.AnnotatedDataset(dataset.dsaFilePath, dataset.settings, dataset.inputsOutputs, dataset.partitionedDataset, new Annotations.TimelineState(dataset.timelineState.hoveredNodePtr, dataset.timelineState.hoveredActivityEdgeType, dataset.timelineState.selectedNodePtr, newRevisionSorts, dataset.timelineState.showDate), dataset.graphNodesAndBarsPaths, dataset.readonlyDelayCalculationOutputs, dataset.network, dataset.gantt, dataset.simulation, dataset.timeline);
+                TimelineModule.sortRevisionKind(model.isLarge, kind, newRevisionSorts, dataset.partitionedDataset.unfilteredDelayCalculationOutputs);
+                var model_ = new Model(model.hasStepTimes, model.loadTimeAtLocalMidnight, FSharpValueOption<Annotations.AnnotatedDataset>.NewValueSome(dataset_), model.isLarge, model.lockScreenOpen, model.screen, model.networkAvailable, model.logDir, model.appCtx, model.connection, model.progressViewModel);
+                return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+            }
+
+        }
+
+        public static Func<Annotations.AnnotatedDataset, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> updateRevisionKeyDirection(Model model, SyntheticEventKind kind, int keyNum, Shared.RevisionKeyDirection keyDir)
+        {
+            return f;
+            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.AnnotatedDataset dataset)
+            {
+                var newRevisionSortKeys = TimelineModule.updateRevisionKeyDirection(kind, keyNum, keyDir, dataset.timelineState.revisionSortKeys);
+                var dataset_ = new Annotations.AnnotatedDataset(dataset.dsaFilePath, dataset.settings, dataset.inputsOutputs, dataset.partitionedDataset, new Annotations.TimelineState(dataset.timelineState.hoveredNodePtr, dataset.timelineState.hoveredActivityEdgeType, dataset.timelineState.selectedNodePtr, newRevisionSortKeys, dataset.timelineState.showDate), dataset.graphNodesAndBarsPaths, dataset.readonlyDelayCalculationOutputs, dataset.network, dataset.gantt, dataset.simulation, dataset.timeline);
+                TimelineModule.sortRevisionKind(model.isLarge, kind, newRevisionSortKeys, dataset.partitionedDataset.unfilteredDelayCalculationOutputs);
+                var model_ = new Model(model.hasStepTimes, model.loadTimeAtLocalMidnight, FSharpValueOption<Annotations.AnnotatedDataset>.NewValueSome(dataset_), model.isLarge, model.lockScreenOpen, model.screen, model.networkAvailable, model.logDir, model.appCtx, model.connection, model.progressViewModel);
+                return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+            }
+
+        }
+        public static Func<int, Msg> FlushLogsCompleted = value => Msg.FlushLogsCompleted;
+
+        public static FSharpAsync<int> flushLogs(Types.ApplicationContext appCtx, Microsoft.FSharp.Core.Unit param)
+        {
+            return FSharpAsync.AwaitTask(flushLogsAsync(appCtx, param));
+        }
+
+        public static Func<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> shutdownApp(Types.ApplicationContext appCtx)
+        {
+            return x => FSharpAsync.AwaitTask(shutdownAppAsync(appCtx, x));
+        }
+
+        public static Func<Microsoft.FSharp.Core.Unit, Msg> shutdownAppSuccess = x => Msg.ShutDown;
+
+        public static Func<IEnumerable<Types.CalendarView>, IEnumerable<Types.CalendarView>> keepCalendarViews = x => x;
+
+        public static Func<IEnumerable<Types.CalendarView>, int> firstCalendarVersion = versions => SeqModule.Head(versions).calendar.version;
+
+        public static Func<Types.CalendarView, int> calendarVersion = view => view.calendar.version;
+
+        public static Func<Tuple<string, IEnumerable<Types.CalendarView>>, IEnumerable<Types.CalendarView>> sortCalendarVersions = tupledArg => tupledArg.Item2.OrderBy(calendarVersion);
+
+        public static Func<Types.CalendarView, string> calendarName = view => view.calendar.name;
+
+        public static Func<Simulation.DiffSimulation, int> simulationBaselineIndex = s => s.baselineIndex;
+
+        public static Func<int, string, string> activityNameFormatter(UtilFs.Collections.TypedIndexArray<string> actCodes, UtilFs.Collections.TypedIndexArray<int> actNameIdToActId)
+        {
+            return (i, t) => activityDisplayName(actCodes, actNameIdToActId, i, t);
+        }
+
+        public static Func<Simulation.DiffSimulation, int> simulationRevisionIndex = s => s.revisionIndex;
+
+        public static Func<ScheduleStructure.StructureLayout, bool> isSmallStructure = structure =>
+        {
+            Rect bounds = structure.geometry.Bounds;
+            return bounds.Width * bounds.Height <= 150000d;
+        };
+
+        public static Func<TimelineNodePtr, int> nodeActivityId = nodePtr => nodePtr.activityId;
+
+        public static Func<Trees.ActivityGeometry, int> geometryActivityId = geom => geom.activityId;
+
+        public static void focusOnElement(Model model, Annotations.AnnotatedDataset dataset, FSharpValueOption<int> vertexId, FSharpValueOption<int> barId)
+        {
+            if (model.screen.IsNetwork)
+            {
+                if (vertexId.IsSome)
+                {
+                    dataset.network.graph.FocusOnVertex(vertexId.Item);
+                }
+            }
+            else if (model.screen.IsGantt)
+            {
+                if (barId.IsSome)
+                {
+                    dataset.gantt.chart.FocusOnBar(barId.Item);
+                }
+            }
+        }
+
+        public static Action<DelayCalculation.CalculationProgress> progressHandler(Model model)
+        {
+            return progress => model.progressViewModel.UpdateProperties(progress);
+        }
+
+        public static int flushLogsNow(Types.ApplicationContext appCtx)
+        {
+            appCtx.logger.FlushLogs();
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using Controls;
+using Da.Shared;
+using Elmish.WPF;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using System;
+
+namespace Da
+{
+    public static partial class Program
+    {
+        /// <summary>
+        /// Selects the next timeline node, scrolling the timeline list to the bottom when no more than one follows.
+        /// </summary>
+        public static Msg selectNextTimelineNode(Model model, Annotations.ViewAnnotations annotations) {
+            FSharpValueOption<TimelineNode[]> nextNodes = getTwoNextNodes(model.timelineList, annotations);
+            if (nextNodes.IsSome && nextNodes.Item.Length > 0) {
+                if (nextNodes.Item.Length == 1) {
+                    model.timelineList.ScrollToBottom();
+                }
+                return Msg.NewSelectTimelineNode(
+                    FSharpValueOption<TimelineSelection<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>.NewValueSome(
+                        new TimelineSelection<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(
+                            FSharpValueOption<int>.ValueNone,
+                            nextNodes.Item[0].listIndex,
+                            SuperListBoxSelectionOffsetMode.KeepVisible)));
+            }
+            model.timelineList.ScrollToBottom();
+            return Msg.NoOp;
+        }
+
+        public static TimelineModule.RevisionSortKeys revisionSortKeys(Model model, Annotations.ViewAnnotations annotations) {
+            return annotations.timeline.revisionSortKeys;
+        }
+
+        public static FSharpList<Binding<Tuple<Tuple<Model, Annotations.ViewAnnotations>, TimelineModule.RevisionSortKeys>, Msg>> modelRevisionSortKeyBindings() {
+            return revisionSortKeyBindings<Model, Annotations.ViewAnnotations>();
+        }
+
+        public static GeometryCalloutData calloutData(Model model, Annotations.ViewAnnotations annotations) {
+            FSharpValueOption<GeometryCalloutData> callout = annotations.timeline.nodeDetails.CalloutData;
+            if (callout.IsNone) {
+                return GeometryCalloutDataModule.empty;
+            }
+            return callout.Item;
+        }
+
+        public static ITimelineNodeDetails timelineNodeDetails(Model model, Annotations.ViewAnnotations annotations) {
+            return annotations.timeline.nodeDetails;
+        }
+
+        /// <summary>
+        /// Goes to the given activity in the Gantt chart, or marks it as the activity to find, depending on the view mode.
+        /// </summary>
+        public static Msg goToActivity(object param, Model model, Annotations.ViewAnnotations annotations) {
+            if (!(param is FSharpValueOption<int>)) {
+                return Msg.NoOp;
+            }
+            FSharpValueOption<int> actId = (FSharpValueOption<int>)param;
+            if (actId.IsNone) {
+                return Msg.NoOp;
+            }
+            int id = actId.Item;
+            switch (model.viewMode.Tag) {
+                case 2:
+                case 3:
+                    return Msg.NewSetActivityToFind(FSharpValueOption<ElementHandle>.NewValueSome(
+                        annotations.schedule.elements.GetActivityElementHandle(FSharpValueOption<int>.NewValueSome(id))));
+                default:
+                    return Msg.NewGoToGanttActivity(FSharpValueOption<int>.NewValueSome(id));
+            }
+        }
+
+        public static GanttRenderInputs ganttRenderInputs(Model model, Annotations.ViewAnnotations annotations) {
+            return annotations.gantt.renderInputs;
+        }
+
+        /// <summary>
+        /// Goes from a Gantt bar to the matching network activity; the last bar maps to no activity.
+        /// </summary>
+        public static FSharpValueOption<Msg> goToNetworkActivity(object param, Model model, Annotations.ViewAnnotations annotations) {
+            if (param is int row && model.processingDisplay.Equals(ProcessingDisplay.NoProcessing)) {
+                FSharpValueOption<int> actId;
+                if (row == annotations.gantt.renderInputs.BarData.Length - 1) {
+                    actId = FSharpValueOption<int>.ValueNone;
+                } else {
+                    actId = FSharpValueOption<int>.NewValueSome(row);
+                }
+                return FSharpValueOption<Msg>.NewValueSome(Msg.NewGoToNetworkActivity(actId));
+            }
+            return FSharpValueOption<Msg>.ValueNone;
+        }
+
+        public static Msg setCurrentInstant(object param, Model model, Annotations.ViewAnnotations annotations) {
+            if (!(param is SetCurrentInstantParameter)) {
+                return Msg.NoOp;
+            }
+            return setCurrentInstantMsg(param, annotations, null);
+        }
+    }
+}

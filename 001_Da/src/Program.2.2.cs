@@ -1,0 +1,114 @@
+using Da.Shared;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using System;
+
+namespace Da
+{
+    public static partial class Program
+    {
+        public static NetworkRenderInputs networkRenderInputs(Model model, Annotations.ViewAnnotations annotations) {
+            return annotations.network.renderInputs;
+        }
+
+        public static LabelsMode[] networkLabelModes(Model model, Annotations.ViewAnnotations annotations) {
+            return labelModes;
+        }
+
+        public static int selectedLabelsModeIndex(Model model, Annotations.ViewAnnotations annotations) {
+            return ArrayModule.FindIndex(
+                FuncConvert.FromFunc<LabelsMode, bool>(mode => mode.Equals(annotations.network.labelsMode)),
+                labelModes);
+        }
+
+        public static Msg setLabelsMode(int idx, Model model, Annotations.ViewAnnotations annotations) {
+            if (idx == -1) {
+                return Msg.NoOp;
+            }
+            return Msg.NewSetLabelsMode(labelModes[idx]);
+        }
+
+        public static bool isLegendPaneExpanded(Model model, Annotations.ViewAnnotations annotations) {
+            return annotations.network.isLegendPaneExpanded;
+        }
+
+        public static Msg setIsLegendPaneExpanded(bool isExpanded, Model model, Annotations.ViewAnnotations annotations) {
+            return Msg.NewSetIsLegendPaneExpanded(isExpanded);
+        }
+
+        public static bool showsColors(Model model, Annotations.ViewAnnotations annotations) {
+            return !annotations.network.colorsMode.Equals(ColorsMode.NoColors);
+        }
+
+        public static ColorsMode[] networkColorModes(Model model, Annotations.ViewAnnotations annotations) {
+            return colorModes;
+        }
+
+        public static int selectedColorsModeIndex(Model model, Annotations.ViewAnnotations annotations) {
+            return ArrayModule.FindIndex(
+                FuncConvert.FromFunc<ColorsMode, bool>(mode => mode.Equals(annotations.network.colorsMode)),
+                colorModes);
+        }
+
+        public static Msg setColorsMode(int idx, Model model, Annotations.ViewAnnotations annotations) {
+            if (idx == -1) {
+                return Msg.NoOp;
+            }
+            return Msg.NewSetColorsMode(colorModes[idx]);
+        }
+
+        public static Annotations.ViewAnnotations viewAnnotations(Model model, Annotations.ViewAnnotations annotations) {
+            return annotations;
+        }
+
+        /// <summary>
+        /// Handles a click on a network node while nothing is being processed.
+        /// </summary>
+        public static FSharpValueOption<Msg> networkNodeClick(object param, Model model, Annotations.ViewAnnotations annotations) {
+            NodeClickParameters click = param as NodeClickParameters;
+            if (click != null && model.processingDisplay.Equals(ProcessingDisplay.NoProcessing)) {
+                if (click.clickType.Tag == 1) {
+                    return nodeClickMsg(annotations, click, null);
+                }
+                return FSharpValueOption<Msg>.NewValueSome(Msg.NewSelectNetworkNode(click.nodeId));
+            }
+            return FSharpValueOption<Msg>.ValueNone;
+        }
+
+        public static FSharpOption<Msg> goToGanttActivity(object param, Model model, Annotations.ViewAnnotations annotations) {
+            if (param is FSharpValueOption<int> actId && model.processingDisplay.Equals(ProcessingDisplay.NoProcessing)) {
+                return FSharpOption<Msg>.Some(Msg.NewGoToGanttActivity(
+                    ValueOption.Map(FuncConvert.FromFunc<int, int>(id => id), actId)));
+            }
+            return FSharpOption<Msg>.None;
+        }
+
+        public static bool showNearCritical(Model model, Annotations.ViewAnnotations annotations) {
+            return annotations.network.showNearCritical;
+        }
+
+        public static Msg setShowNearCritical(bool show, Model model, Annotations.ViewAnnotations annotations) {
+            return Msg.NewSetShowNearCritical(show);
+        }
+
+        /// <summary>Near-critical threshold in days (stored in minutes).</summary>
+        public static double nearCriticalThresholdDays(Model model, Annotations.ViewAnnotations annotations) {
+            if (annotations.network.showNearCritical) {
+                return annotations.network.nearCriticalThreshold / 1440d;
+            }
+            return 0d;
+        }
+
+        public static Msg setNearCriticalThreshold(double thresh, Model model, Annotations.ViewAnnotations annotations) {
+            return Msg.NewSetNearCriticalThreshold((int)(thresh * 1440d));
+        }
+
+        public static double maxSlackDays(Model model, Annotations.ViewAnnotations annotations) {
+            return Math.Ceiling(annotations.network.maxSlack / 1440d);
+        }
+
+        public static bool showsWbsColors(Model model, Annotations.ViewAnnotations annotations) {
+            return annotations.network.colorsMode.Equals(ColorsMode.WbsColors);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using Da.Shared;
+using Microsoft.FSharp.Core;
+using System;
+using UtilFs.Collections;
+
+namespace Da
+{
+    public static partial class Program
+    {
+        public static Report.ReportData reportData(Model model, Annotations.ViewAnnotations annotations) {
+            return annotations.report;
+        }
+
+        public static ReportSectionType currentReportSectionType(Model model, Annotations.ViewAnnotations annotations) {
+            TypedIndexArray<Report.LoadedReportSection> sections = annotations.report.sections;
+            int current = annotations.report.currentSection;
+            if (sections.rawArrayUnsafe[current] is Report.LoadedReportSection.Period) {
+                return ReportSectionType.Period;
+            }
+            return ReportSectionType.NotPeriod;
+        }
+
+        /// <summary>
+        /// The data of the current report section: its period data, or else the non-period data.
+        /// </summary>
+        public static object currentReportSectionData(Model model, Annotations.ViewAnnotations annotations) {
+            TypedIndexArray<Report.LoadedReportSection> sections = annotations.report.sections;
+            Report.LoadedReportSection section = sections.rawArrayUnsafe[annotations.report.currentSection];
+            if (section is Report.LoadedReportSection.Period period) {
+                TypedIndexArray<Report.PeriodData> periods = annotations.report.periods;
+                return periods.rawArrayUnsafe[period.Item];
+            }
+            return annotations.report.notPeriods;
+        }
+
+        public static FSharpValueOption<Msg> goToReportSection(object param, Model model, Annotations.ViewAnnotations annotations) {
+            if (param is int section && model.processingDisplay.Equals(ProcessingDisplay.NoProcessing)) {
+                return FSharpValueOption<Msg>.NewValueSome(Msg.NewGoToReportSection(section));
+            }
+            return FSharpValueOption<Msg>.ValueNone;
+        }
+    }
+}

@@ -1,0 +1,44 @@
+/*
+ * Turns a request to move the current instant into a timeline message, either a no-op or a
+ * selection of a node at an instant. If restriction is asked for and the selection has tag 1, its
+ * node is kept and the instant is clamped into that node's interval; otherwise the node is looked
+ * up from the requested instant.
+ */
+using System;
+using Microsoft.FSharp.Core;
+using Controls;
+
+namespace Da {
+    public static partial class Program {
+        public static Shared.AnnotationPage emptyAnnotationPage => ProgramStartup.emptyAnnotationPage;
+
+        internal static Msg onSetCurrentInstant(object param, Annotations.Model d, Unit unitVar) {
+            var a = (Shared.SetCurrentInstantParameter)param;
+            var selected = d.Timeline.SelectedNode;
+            TimelineNode node;
+            int instant;
+            if (a.restrictedToCurrentInterval && selected.Tag == 1) {
+                node = selected.Item.Node;
+                // Clamps the instant to the node's interval, so start 10, finish 20 and request 25
+                // give 20, and request 5 gives 10.
+                instant = Math.Min(Math.Max(a.instant, TimelineModule.getStartInstant(node)), TimelineModule.getFinishInstant(node));
+            } else {
+                node = getNodeFromCurrentInstant(d, a.instant);
+                instant = a.instant;
+            }
+            // Yields NoOp when that same node and instant are already selected.
+            return
+              (selected.Tag == 1 &&
+              selected.Item.NodeId == node.Id &&
+              selected.Item.Instant == instant) ?
+              Msg.NoOp :
+              (Msg.NewSelectTimelineNode(FSharpValueOption<Triple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>.
+                NewValueSome(new Triple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(
+                  FSharpValueOption<int>.NewValueSome(instant),
+                  node.Id,
+                  SuperListBoxSelectionOffsetMode.MoveTo))));
+        }
+
+    }
+
+}

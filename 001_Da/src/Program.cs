@@ -1,0 +1,491 @@
+namespace Da
+{
+  using System;
+  using System.Threading;
+  using System.Threading.Tasks;
+  using System.Windows;
+  using Microsoft.FSharp.Core;
+  using Microsoft.FSharp.Collections;
+  using Util = UtilFs.General;
+  using UtilFs.Collections;
+
+  using Primavera;
+   
+  using Types;
+  using DelayCalculation;
+  using Trees;
+  using Annotations;
+  using WbsTrees;
+  using Helpers;
+  using ScheduleStructure;
+
+
+
+  using Da.Shared;
+  using SuperListBoxController = Controls.SuperListBoxController;
+  using Simulation;
+
+
+  public static partial class Program
+  {
+    internal static CancellationSession startSession(CancellationSessionManager @this, Unit unitVar0)
+    {
+      if (@this.cts != null)
+      {
+        throw new InvalidOperationException("a session is still in progress");
+      }
+      @this.cts = new CancellationTokenSource();
+      var onEnd = FSharpFunc<Unit, Unit>.FromConverter((_) => { @this.EndSession(); return null; });
+      return new CancellationSession(@this.cts.Token, onEnd);
+    }
+    
+    internal static void endSession(CancellationSessionManager @this, Unit unitVar0)
+    {
+      if (@this.cts != null) {} else
+      {
+        throw new InvalidOperationException("cannot end a nonexistent session");
+      }
+      @this.cts.Dispose();
+      @this.cts = null;
+    }
+    
+    internal static void cancelSession(CancellationSessionManager @this, Unit unitVar0)
+    {
+      if (@this.cts != null)
+      {
+        @this.cts.Cancel();
+        return;
+      }
+    }
+    
+    internal static bool modelEquals(Model @this, Model that, System.Collections.IEqualityComparer comp, Unit unitVar)
+    {
+      if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<SuperListBoxController>(comp, @this.ats, that.ats))
+      {
+        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<SuperListBoxController>(comp, @this.att, that.att))
+        {
+          var thisScreen = @this.atu;
+          var thatScreen = that.atu;
+          if (thisScreen.Equals((object) thatScreen, comp))
+          {
+            if (@this.atv == that.atv)
+            {
+              var thisOpenProject = @this.atw;
+              var thatOpenProject = that.atw;
+              if (thisOpenProject.Equals((object) thatOpenProject, comp))
+              {
+                if (@this.atx == that.atx)
+                {
+                  if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CancellationSessionManager>(comp, @this.aty, that.aty))
+                  {
+                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CalculationProgressVM>(comp, @this.atz, that.atz))
+                    {
+                      return true;
+                    }
+                    else
+                    {
+                      return false;
+                    }
+                  }
+                  else
+                  {
+                    return false;
+                  }
+                }
+                else
+                {
+                  return false;
+                }
+              }
+              else
+              {
+                return false;
+              }
+            }
+            else
+            {
+              return false;
+            }
+          }
+          else
+          {
+            return false;
+          }
+        }
+        else
+        {
+          return false;
+        }
+      }
+      else
+      {
+        return false;
+      }
+    }
+
+    internal static void assignVertexColors(NetworkRenderInputs rendering, TypedIndexArray<TreeNode> treeNodesLookup, GlobalActivityViews activityViews, FSharpFunc<int, Color> colorSetIdLookup)
+    {
+      rendering.ClearRegisteredColors();
+
+      var ms = rendering.VertexData;
+      for (var j = 0; j < ms.Length; j++)
+      {
+        var m = ms[j];
+        var node = treeNodesLookup[j];
+        var m_mut = m; {
+          var data = node.com;
+          int colorSetId;
+          if (data is NodeType.Activity)
+          {
+            var cof = ((NodeType.Activity)data).item;
+            var color = colorSetIdLookup.Invoke(cof);
+            activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(cof)).Color = color;
+            colorSetId = rendering.RegisterColor(color);
+          }
+          else if (data is NodeType.SimpleChain)
+          {
+            var cofs = ((NodeType.SimpleChain)data).item;
+            for (var index = 0; index < cofs.Length; index++)
+            {
+              var x = cofs[index];
+              activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(x.cof)).Color = colorSetIdLookup.Invoke(x.cof);
+            }
+            var colorFirst = colorSetIdLookup.Invoke(cofs[0].cof);
+            var colorLast = colorSetIdLookup.Invoke(cofs[cofs.Length - 1].cof);
+            if (!colorFirst.Equals(colorLast, LanguagePrimitives.GenericEqualityComparer)) {
+              colorSetId = rendering.RegisterColorSet(colorFirst, colorLast);
+            } else {
+              var match = SeqModule.TryFind(FSharpFunc<Color, bool>.FromConverter((c) => { return c.Equals(colorFirst); }), SeqModule.Map(FSharpFunc<ChainLink, Color>.FromConverter((kw) => { return colorSetIdLookup.Invoke(kw.cof); }), SeqModule.Skip(1, cofs)));
+              if (match == null)
+              {
+                colorSetId = rendering.RegisterColor(colorFirst);
+              } else
+              {
+                var color = match.Value;
+                colorSetId = rendering.RegisterColorSet(colorFirst, color, colorLast);
+              }
+            }
+          }
+          else if (data.IsSourceVertex)
+          {
+            colorSetId = rendering.RegisterColor(Helpers.Colors.gray);
+          }
+          else {
+            colorSetId = rendering.RegisterColor(Helpers.Colors.gray);
+          }
+          m_mut.colorSetId = colorSetId;
+        }
+      }
+    }
+    
+    public static void updateVertexColors<a>(UnifiedSchedule<a> unifiedSchedule, NetworkViewState networkState, ScheduleElementViews views, akk structure, CachedScheduleInputsAndOutputs inputsOutputs)
+    {
+      var dataDate = unifiedSchedule.cwt;
+      var rendering = structure.cnh;
+      var treeNodesLookup = structure.cng.cpe;
+      var activityViews = views.brh;
+      var colorMode = networkState.bqn;
+      if (colorMode.IsWbs) {
+          var calData1 = inputsOutputs.inputs.cxv;
+          var wbsViews1 = views.brl;
+          assignVertexColors(rendering, treeNodesLookup, activityViews, new cx(calData1, wbsViews1));
+      } else if (colorMode.IsCalendars) {
+          var activityParameters2 = inputsOutputs.inputs.cxt;
+          var activityCalendars2 = inputsOutputs.inputs.cxz;
+          var calendarViews2 = views.bri;
+          assignVertexColors(rendering, treeNodesLookup, activityViews, new cy(activityParameters2, activityCalendars2, calendarViews2));
+      } else if (colorMode.IsConstraints) {
+          var constraints2 = inputsOutputs.inputs.cxw;
+          assignVertexColors(rendering, treeNodesLookup, activityViews, new cz(constraints2));
+      } else if (colorMode.IsStartDates) {
+          var colorer3 = views.brn;
+          var calData3 = inputsOutputs.outputs.cvb.cuf;
+          var activityParameters3 = inputsOutputs.inputs.cxt;
+          assignVertexColors(rendering, treeNodesLookup, activityViews, new da(dataDate, colorer3, calData3, activityParameters3));
+      } else if (colorMode.IsFinishDates) {
+          var colorer4 = views.brn;
+          var calData4 = inputsOutputs.outputs.cvb.cug;
+          var activityParameters4 = inputsOutputs.inputs.cxt;
+          assignVertexColors(rendering, treeNodesLookup, activityViews, new db(dataDate, colorer4, calData4, activityParameters4));
+      } else {
+          assignVertexColors(rendering, treeNodesLookup, activityViews, cw.aua);
+      }
+    }
+
+    public static void updateVertexLabels<a>(UnifiedSchedule<a> unifiedSchedule, NetworkViewState networkState, akk structure, CachedScheduleInputsAndOutputs inputsOutputs)
+    {
+      var rendering = structure.cnh;
+      var treeNodesLookup = structure.cng.cpe;
+      var ms = rendering.VertexData;
+      var data0 = networkState.bqo;
+      var activities = unifiedSchedule.cwu.cwo;
+      var calendars = unifiedSchedule.cwu.cwq;
+      var activityCalendars = inputsOutputs.inputs.cxu;
+      var memoCalendarNamesByI = networkState.bqu;
+      var memoFirstAndLast = networkState.bqv;
+      var memoFirstAndLastCalendars = networkState.bqw;
+      for (var i = 0; i < ms.Length; i++)
+      {
+        var m = ms[i];
+        var node = treeNodesLookup[i];
+        var m_mut = m; {
+          var data = node.com;
+          string label;
+          if (data is NodeType.Activity)
+          {
+            var i_ = ((NodeType.Activity)data).item;
+            if (data0.IsActivities) {
+              label = activities[i_];
+            } else if (data0.IsActivitiesAndCalendars) {
+              var calIndex = activityCalendars[i_];
+              var calKey = memoCalendarNamesByI[calIndex];
+              label = calKey;
+            } else {
+              label = "";
+            }
+          } else if (data is NodeType.SimpleChain)
+          {
+            var ins = ((NodeType.SimpleChain)data).item;
+            var i1 = ins[0].cof;
+            var iN = ins[ins.Length - 1].cof;
+            if (data0.IsActivities) {
+              var keyFirstLast = new ValueTuple<int, int>(i1, iN);
+              var match = Util.tryGetv(memoFirstAndLast, keyFirstLast);
+              if (match.IsNone) {
+                var infix = ins.Length == 2 ? " and " : $" ... {ins.Length - 2} ... ";
+                label = activities[i1] + infix + activities[iN];
+                memoFirstAndLast[new ValueTuple<int, int>(i1, iN)] = label;
+              } else {
+                label = match.Item;
+              }
+            } else if (data0.IsActivitiesAndCalendars) {
+              var ical1 = activityCalendars[i1];
+              var icalN = activityCalendars[iN];
+              var keyFirstLastCalendars = new ValueTuple<int, int, int>(ical1, ins.Length, icalN);
+              var match2 = Util.tryGetv(memoFirstAndLastCalendars, keyFirstLastCalendars);
+              if (match2.IsNone) {
+                var infix = ins.Length == 2 ? " and " : $" ... {ins.Length - 2} ... ";
+                label = activities[i1] + ": " + calendars[ical1] + infix + activities[iN] + ": " + calendars[icalN];
+                memoFirstAndLastCalendars[new ValueTuple<int, int, int>(ical1, ins.Length, icalN)] = label;
+              } else {
+                label = match2.Item;
+              }
+            } else {
+              label = "";
+            }
+          } else if (data.IsSourceVertex)
+          {
+            if (data0.IsActivities) {
+              label = "FIN";
+            } else if (data0.IsActivitiesAndCalendars) {
+              label = "FIN: [Project Finish]";
+            } else {
+              label = "";
+            }
+          } else
+          {
+            if (data0.IsActivities) {
+              label = "STA";
+            } else if (data0.IsActivitiesAndCalendars) {
+              label = "STA: [Project Start]";
+            } else {
+              label = "";
+            }
+          }
+          m_mut.label = label;
+        }
+      }
+    }
+    
+    internal static TimelineNode pickProgressNodeAtInstant(Timeline timeline, int instant)
+    {
+      var progressNodes = TimelineModule.getProgressIntervalNodesIntersectingInstant(instant, timeline);
+      if (progressNodes.Length == 3) {
+        return progressNodes[1];
+      } else if (progressNodes.Length == 2) {
+        return TimelineModule.getLength(progressNodes[0]) == 0 ? progressNodes[0] : progressNodes[1];
+      } else {
+        return progressNodes[0];
+      }
+    }
+
+    internal static FSharpValueOption<TimelineNodePtr> findRevisedEventNodePtr(PartitionedDataset nextPartitionedDataset, int periodId, int dataDate, int batchId)
+    {
+      var matchValue = TimelineModule.getScheduleRevisedEventNodeWithSyntheticBatchId(periodId, batchId, nextPartitionedDataset.byc);
+      if (matchValue.IsNone) {
+        var matchValue2 = TimelineModule.getFirstScheduleRevisedEventNodeAtInstant(dataDate, nextPartitionedDataset.byc);
+        if (matchValue2.IsNone) {
+          return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, pickProgressNodeAtInstant(nextPartitionedDataset.byc, dataDate).arc, dataDate));
+        } else {
+          var chosen = matchValue2.Item;
+          return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, chosen.arc, dataDate));
+        }
+      } else {
+        var chosen = matchValue.Item;
+        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, chosen.arc, dataDate));
+      }
+    }
+
+    internal static FSharpValueOption<TimelineNodePtr> findRevisionNodePtr(PartitionedDataset nextPartitionedDataset, int periodId, int dataDate, int batchId, SyntheticEventKind revisionKind)
+    {
+      var matchValue = ValueOption.Map<TimelineNode, TimelineNodePtr>(FSharpFunc<TimelineNode, TimelineNodePtr>.FromConverter((chosen) => { return new TimelineNodePtr(nextPartitionedDataset.byc, chosen.arc, dataDate); }), ValueOption.Bind<TimelineNode, TimelineNode>(FSharpFunc<TimelineNode, FSharpValueOption<TimelineNode>>.FromConverter((revisedNode) => { return TimelineModule.getScheduleRevisionNodeWithRevisionKind(revisionKind, revisedNode); }), TimelineModule.getScheduleRevisedEventNodeWithSyntheticBatchId(periodId, batchId, nextPartitionedDataset.byc)));
+      if (matchValue.IsNone)
+      {
+        return findRevisedEventNodePtr(nextPartitionedDataset, periodId, dataDate, batchId);
+      }
+      else
+      {
+        return matchValue;
+      }
+    }
+    
+    public static FSharpValueOption<TimelineNodePtr> getCorrespondingNodeInNewTimeline(DatasetModel prevDatasetModel, PartitionedDataset nextPartitionedDataset)
+    {
+      var matchValue = prevDatasetModel.bsj.bro;
+      if (matchValue.IsNone)
+      {
+        return FSharpValueOption<TimelineNodePtr>.ValueNone;
+      } else
+      {
+        return findCorrespondingNode(prevDatasetModel, nextPartitionedDataset, matchValue, null);
+      }
+    }
+    
+    internal static FSharpValueOption<TimelineNodePtr> findCorrespondingNode(DatasetModel prevDatasetModel, PartitionedDataset nextPartitionedDataset, FSharpValueOption<TimelineNodePtr> matchValue, Unit unitVar)
+    {
+      var ptr = matchValue.Item;
+      var pn = ptr.Node;
+      var periodId = TimelineModule.getPeriodId(pn);
+      var data = pn.ard;
+      if (data.IsDataDate)
+      {
+        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, nextPartitionedDataset.byc.periodRoots.rawArrayUnsafe[periodId].arc, ptr.aro));
+      }
+      else if (data is TimelineNodeType.TimelineInstant)
+      {
+        var data2 = ((TimelineNodeType.TimelineInstant)data).item;
+        var found = UtilFs.Collections.Array.tryFindv(FSharpFunc<TimelineNode, bool>.FromConverter((st) => { return st.ard.Equals(TimelineNodeType.NewTimelineInstant(data2)); }), nextPartitionedDataset.byc.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].ari);
+        var chosen = found.IsNone ? pickProgressNodeAtInstant(nextPartitionedDataset.byc, ptr.aro) : found.Item;
+        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, chosen.arc, ptr.aro));
+      }
+      else if (data is TimelineNodeType.ProgressInterval)
+      {
+        var data3 = ((TimelineNodeType.ProgressInterval)data).item;
+        var partition = data3.aqh;
+        var found = UtilFs.Collections.Array.tryFindv(FSharpFunc<TimelineNode, bool>.FromConverter((st) => { return st.ard is TimelineNodeType.ProgressInterval other && other.item.aqh.Equals(partition); }), nextPartitionedDataset.byc.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].arj);
+        var chosen = found.IsNone ? pickProgressNodeAtInstant(nextPartitionedDataset.byc, ptr.aro) : found.Item;
+        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, chosen.arc, ptr.aro));
+      }
+      else
+      if (data is TimelineNodeType.ScheduleRevisedEvent)
+      {
+        var data4 = ((TimelineNodeType.ScheduleRevisedEvent)data).item;
+        return findRevisedEventNodePtr(nextPartitionedDataset, periodId, ptr.aro, data4.aql);
+      }
+      else if (data is TimelineNodeType.EngineEvent)
+      {
+        var data5 = ((TimelineNodeType.EngineEvent)data).item;
+        var detail = prevDatasetModel.bsi.bxx.bxv.rawArrayUnsafe[periodId].ckh.rawArrayUnsafe[data5.aqt.ape].ckc;
+        if (!(detail is SimulationEventDetail.ReleaseMilestone milestone))
+        {
+          throw new System.Exception("impossible");
+        }
+        var sid = milestone.item1;
+        var nextEvents = nextPartitionedDataset.bxx.bxv.rawArrayUnsafe[periodId].ckh;
+        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, ArrayModule.Find<TimelineNode>(FSharpFunc<TimelineNode, bool>.FromConverter((nd) => {
+          if (nd.ard is TimelineNodeType.EngineEvent engineEvent)
+          {
+            var nextDetail = nextEvents.rawArrayUnsafe[engineEvent.item.aqt.ape].ckc;
+            if (nextDetail is SimulationEventDetail.ReleaseMilestone nextMilestone)
+            {
+              return nextMilestone.item1.Equals(sid);
+            }
+            throw new System.Exception("impossible");
+          }
+          return false;
+        }), nextPartitionedDataset.byc.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].arl).arc, ptr.aro));
+      }
+      else
+      if (data is TimelineNodeType.ScheduleRevisionGroup)
+      {
+        var data6 = ((TimelineNodeType.ScheduleRevisionGroup)data).item;
+        return findRevisionNodePtr(nextPartitionedDataset, periodId, ptr.aro, TimelineModule.tryGetBatchId(pn).Value, data6.aqx);
+      }
+      else
+      {
+        var data7 = ((TimelineNodeType.ScheduleRevision)data).item;
+        var found = ValueOption.Map<TimelineNode, TimelineNodePtr>(FSharpFunc<TimelineNode, TimelineNodePtr>.FromConverter((chosen) => { return new TimelineNodePtr(nextPartitionedDataset.byc, chosen.arc, ptr.aro); }), TimelineModule.getScheduleRevisionNodeWithKindAndTarget(data7.ara, nextPartitionedDataset.byc.periodRoots.rawArrayUnsafe[periodId]));
+        var batchId = TimelineModule.tryGetBatchId(pn).Value;
+        var revisionKind = AnnotatedSyntheticEventModule.getKind(data7.ara);
+        if (found.IsNone)
+        {
+          return findRevisionNodePtr(nextPartitionedDataset, periodId, ptr.aro, batchId, revisionKind);
+        }
+        return found;
+      }
+    }
+    
+    public static TimelineNode getNodeFromCurrentInstant(DatasetModel datasetModel, int instant)
+    {
+      FSharpValueOption<TimelineNode> match1;
+      {
+        var matchValue = datasetModel.bsj.bro;
+        if (matchValue.IsSome)
+        {
+          var ptr = matchValue.Item;
+          if (TimelineModule.containsInstantExclusive(instant, ptr.Node))
+          {
+            match1 = FSharpValueOption<TimelineNode>.NewValueSome(ptr.Node);
+          } else
+          {
+            match1 = FSharpValueOption<TimelineNode>.ValueNone;
+          }
+        } else
+        {
+          match1 = FSharpValueOption<TimelineNode>.ValueNone;
+        }
+      }
+      var match = match1;
+      var pt = datasetModel.bsi.byc;
+      var pt2 = pt;
+      TimelineNode nd;
+      if (match.IsNone)
+      {
+        if (instant == datasetModel.bsi.byb.bwz.rawArrayUnsafe[0].cwz)
+        {
+          nd = pt.timelineEventNodesByPeriod.rawArrayUnsafe[0].arh.rawArrayUnsafe[0];
+        } else {
+          var match2 = TimelineModule.getLastScheduleRevisedEventNodeAtInstant(instant, pt);
+          if (match2.IsNone) {
+            nd = pickProgressNodeAtInstant(pt, instant);
+          } else {
+            nd = match2.Item;
+          }
+        }
+      } else
+      {
+        nd = match.Item;
+      }
+      return TimelineModule.bubbleUpCollapsed(pt2, nd);
+    }
+
+    public static AnnotationPage emptyPage => global::h.o.Program.bdu;
+    
+    public static Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>> ifDatasetExists<a>(FSharpFunc<DatasetModel, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>>> f, Model model)
+    {
+      var matchValue = model.atr;
+      if (matchValue.IsNone)
+      {
+        return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>>(model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>.Empty);
+      } else
+      {
+        return f.Invoke(matchValue.Item);
+      }
+    }
+
+    internal static Task<Cancellable<PartitionedDataset>> startPartitioningTask(ApplicationContext appCtx, Model model, LoadedDataset loadedDataset, ScheduleInputsOutputsCache inputsOutputsCache, System.Progress<CalculationProgress> progress, Unit unitVar0)
+    {
+      return Task.Run<Cancellable<PartitionedDataset>>(new Func<Cancellable<PartitionedDataset>>(new fm(appCtx, model, loadedDataset, inputsOutputsCache, progress).Invoke));
+    }
+  }
+}

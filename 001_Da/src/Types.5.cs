@@ -1,0 +1,317 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+
+using UtilFs;
+using UtilFs.Collections;
+
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Collections;
+
+using Primavera;
+using Da;
+
+namespace Da
+{
+    #region Types
+
+    public static partial class Types
+    {
+        #region ScheduleSnapshot
+        /// <summary>Represents a snapshot of a schedule.</summary>
+        public sealed partial class ScheduleSnapshot : IEquatable<ScheduleSnapshot>, IStructuralEquatable
+        {
+            public ScheduleSnapshot(int projectId, ProjectInfo xerProject, int dataDate, FSharpValueOption<int> xerProjectFinish,
+                TypedIndexArray<bool> wbsNodeExists, TypedIndexArray<int> wbsNodeName,
+                TypedIndexArray<UnifiedCalendarVersion> calendarVersion,
+                TypedIndexArray<bool> activityExists, TypedIndexArray<int> activityCalendarId, TypedIndexArray<ActivityType> activityType,
+                TypedIndexArray<ActivityConstraint> activityConstraint, TypedIndexArray<int> activityCalculationConstraint,
+                TypedIndexArray<int> activityRemainingDuration, TypedIndexArray<int> activityActualStart,
+                TypedIndexArray<int> activityActualFinish, TypedIndexArray<int> activityWbsNode, TypedIndexArray<int> activityName,
+                Dictionary<int, (int, int)> activitySuspendResume, int[] alapActivities,
+                TypedIndexArray<bool> relationshipExists, TypedIndexArray<int> relationshipLag)
+            {
+                cwx = projectId;
+                cwz = dataDate;
+                cwy = xerProject;
+                cxa = xerProjectFinish;
+
+                cxb = wbsNodeExists;
+                cxc = wbsNodeName;
+                cxd = calendarVersion;
+
+                cxe = activityExists;
+                cxf = activityCalendarId;
+                cxg = activityType;
+                cxh = activityConstraint;
+                cxi = activityCalculationConstraint;
+                cxj = activityRemainingDuration;
+                cxk = activityActualStart;
+                cxl = activityActualFinish;
+                cxm = activityWbsNode;
+                cxn = activityName;
+                cxo = activitySuspendResume;
+                cxp = alapActivities;
+
+                cxq = relationshipExists;
+                cxr = relationshipLag;
+            }
+
+            public override string ToString() =>
+                ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<ScheduleSnapshot, string>, Unit, string, string, ScheduleSnapshot>("%+A")).Invoke(this);
+
+            #region Equality
+            public int GetHashCode(System.Collections.IEqualityComparer comp)
+            {
+                if (this == null) return 0;
+                return Types.csy(comp, this, null);
+            }
+            public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+
+            public Boolean Equals(System.Object obj, System.Collections.IEqualityComparer comp)
+            {
+                if (this == null) return obj == null;
+                else if (obj is ScheduleSnapshot other)
+                {
+                    return this.projectId == other.projectId
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, this.xerProject, other.xerProject)
+                        && this.dataDate == other.dataDate
+                        && this.xerProjectFinish.Equals(other.xerProjectFinish, comp)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, this.wbsNodeExists, other.wbsNodeExists)
+                        && Types.csz(this, other, comp, null);
+                }
+                else return false;
+            }
+            public Boolean Equals(ScheduleSnapshot obj)
+            {
+                if (this == null) return obj == null;
+                else if (obj != null)
+                {
+                    return this.projectId == obj.projectId
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(this.xerProject, obj.xerProject)
+                        && Types.ctb(this, obj, null);
+                }
+                else return false;
+            }
+            public override sealed Boolean Equals(System.Object obj)
+            {
+                return this.Equals(obj as ScheduleSnapshot);
+            }
+            #endregion
+        }
+        #endregion
+
+
+        #region ForwardPassMode
+        /// <summary>Represents a forward pass calculation scheme.</summary>
+        [Serializable]
+        [DebuggerDisplay("{__DebugDisplay(),nq}")]
+        [RequireQualifiedAccess]
+        public sealed class ForwardPassMode : IEquatable<ForwardPassMode>, System.Collections.IStructuralEquatable, IComparable<ForwardPassMode>, IComparable, System.Collections.IStructuralComparable
+        {
+            internal readonly int _tag;
+
+            internal ForwardPassMode(int tag)
+            {
+                this._tag = tag;
+            }
+
+            internal static readonly Da.Types.ForwardPassMode _unique_P6 = new Da.Types.ForwardPassMode(0);
+
+            [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
+            public static Da.Types.ForwardPassMode P6 => _unique_P6;
+
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsP6 => Tag == 0;
+            internal static readonly Da.Types.ForwardPassMode _unique_SDA = new Da.Types.ForwardPassMode(1);
+
+            [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
+            public static Da.Types.ForwardPassMode SDA => _unique_SDA;
+
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsSDA => Tag == 1;
+
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            [DebuggerNonUserCode]
+            public int Tag => _tag;
+
+            [SpecialName]
+            [DebuggerNonUserCode]
+            internal object __DebugDisplay()
+            {
+                return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<Da.Types.ForwardPassMode, string>, Unit, string, string>("%+0.8A")).Invoke(this);
+            }
+
+            public override string ToString() =>
+                ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<ForwardPassMode, string>, Unit, string, string, ForwardPassMode>("%+A")).Invoke(this);
+
+            #region Equality
+            public int CompareTo(ForwardPassMode obj)
+            {
+                if (this == null)
+                {
+                    return (obj == null) ? 0 : -1;
+                }
+                else if (obj == null)
+                {
+                    return 1;
+                }
+                int thisTag = _tag;
+                int otherTag = obj._tag;
+                return (thisTag == otherTag) ? 0 : ((thisTag <= otherTag) ? (-1) : 1);
+            }
+
+            public int CompareTo(object obj)
+            {
+                return CompareTo((ForwardPassMode)obj);
+            }
+
+            public int CompareTo(object obj, IComparer comp)
+            {
+                ForwardPassMode other = (ForwardPassMode)obj;
+                if (this == null)
+                {
+                    return (obj == null) ? 0 : (-1);
+                }
+                else if (obj == null)
+                {
+                    return 1;
+                }
+
+                int thisTag = _tag;
+                int otherTag = other._tag;
+                return (thisTag == otherTag) ? 0 : ((thisTag < otherTag) ? -1 : 1);
+            }
+            public int GetHashCode(IEqualityComparer comp)
+            {
+                if (this == null) return 0;
+                int tag = _tag;
+                return tag * -1640531527 + ((tag << 6) + (tag >> 2));
+            }
+            public override sealed int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+            public bool Equals(Object obj, IEqualityComparer comp)
+            {
+                if (this == null) return obj == null;
+                if (obj is ForwardPassMode unionCase)
+                {
+                    return _tag == unionCase._tag;
+                }
+                else { return false; }
+            }
+            public Boolean Equals(ForwardPassMode obj)
+            {
+                if (this == null) return obj == null;
+                if (obj != null)
+                {
+                    return _tag == obj._tag;
+                }
+                else { return false; }
+            }
+            public override sealed Boolean Equals(Object obj)
+            {
+                return Equals(obj as ForwardPassMode);
+            }
+            #endregion
+
+        }
+        #endregion
+
+        #region ScheduleInputs
+        /// <summary>Represents auxiliary data needed for schedule calculations.
+        /// Built from <see cref="ScheduleSnapshot"/>.
+        /// </summary>
+        /// <typeparam name="TProcessedCalendar">The type to represent a processed calendar.</typeparam>
+        [Serializable]
+        public sealed partial class ScheduleInputs<TProcessedCalendar> : IEquatable<ScheduleInputs<TProcessedCalendar>>, System.Collections.IStructuralEquatable
+        {
+
+            public int dataDate { get; set; }
+
+            public TypedIndexArray<ActivityParameters> activities { get; }
+            public TypedIndexArray<int> activityNames { get; }
+            public TypedIndexArray<int> activityWbsNodes { get; }
+            public TypedIndexArray<ActivityConstraint> activityConstraints { get; }
+            public Dictionary<int, (int suspend, int resume)> activitySuspendResumeDates { get; }
+            public TypedIndexArray<TProcessedCalendar> calendars { get; }
+            public TypedIndexArray<UnifiedCalendarVersion> calendarVersions { get; }
+            public TypedIndexArray<RelationshipParameters> predecessorRelationships { get; }
+            public RelationshipParameters[] successorRelationships { get; }
+            public TypedIndexArray<int> lags { get; }
+            public TypedIndexArray<int> remLags { get; }
+            public TypedIndexArray<int> wbsNodeNames { get; }
+            public int structure { get; set; }
+            public int[] topoSortedActivityIds { get; set; }
+            public List<int> topoSortedAlapActivityIds { get; }
+
+            public int activeActivityOffset { get; set; }
+
+            public ForwardPassMode currentForwardPassMode { get; set; }
+
+            public ScheduleInputs(int dataDate, TypedIndexArray<ActivityParameters> activities,
+                TypedIndexArray<int> activityNames, TypedIndexArray<int> activityWbsNodes,
+                TypedIndexArray<ActivityConstraint> activityConstraints, Dictionary<int, (int, int)> activitySuspendResumeDates,
+                TypedIndexArray<TProcessedCalendar> calendars, TypedIndexArray<UnifiedCalendarVersion> calendarVersions,
+                TypedIndexArray<RelationshipParameters> predecessorRelationships, RelationshipParameters[] successorRelationships,
+                TypedIndexArray<int> lags, TypedIndexArray<int> remLags, TypedIndexArray<int> wbsNodeNames,
+                int structure, int[] topoSortedActivityIds, List<int> topoSortedAlapActivityIds,
+                int activeActivityOffset, ForwardPassMode currentForwardPassMode)
+            {
+                this.dataDate = dataDate;
+                this.activities = activities;
+                this.activityNames = activityNames;
+                this.activityWbsNodes = activityWbsNodes;
+                this.activityConstraints = activityConstraints;
+                this.activitySuspendResumeDates = activitySuspendResumeDates;
+                this.calendars = calendars;
+                this.calendarVersions = calendarVersions;
+                this.predecessorRelationships = predecessorRelationships;
+                this.successorRelationships = successorRelationships;
+                this.lags = lags;
+                this.remLags = remLags;
+                this.wbsNodeNames = wbsNodeNames;
+                this.structure = structure;
+                this.topoSortedActivityIds = topoSortedActivityIds;
+                this.topoSortedAlapActivityIds = topoSortedAlapActivityIds;
+                this.activeActivityOffset = activeActivityOffset;
+                this.currentForwardPassMode = currentForwardPassMode;
+            }
+
+            public override string ToString() =>
+                ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<ScheduleInputs<TProcessedCalendar>, string>, Unit, string, string, ScheduleInputs<TProcessedCalendar>>("%+A")).Invoke(this);
+
+            #region Equality
+            public int GetHashCode(IEqualityComparer comp)
+            {
+                if (this == null)
+                {
+                    return 0;
+                }
+                int hash = 0;
+                hash = -1640531527 + (currentForwardPassMode.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (activeActivityOffset + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, topoSortedAlapActivityIds) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, topoSortedActivityIds) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (structure + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, wbsNodeNames) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, remLags) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, lags) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, successorRelationships) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, predecessorRelationships) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, calendarVersions) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, calendars) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, activitySuspendResumeDates) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, activityConstraints) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, activityWbsNodes) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, activityNames) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, activities) + ((hash << 6) + (hash >> 2)));
+                return -1640531527 + (dataDate + ((hash << 6) + (hash >> 2)));
+            }
+            public override sealed int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+            #endregion
+        }
+        #endregion
+    }
+    #endregion
+}

@@ -1,0 +1,345 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Zenbera.Shared;
+using UtilFs.Collections;
+
+namespace Zenbera 
+{
+  public static partial class Simulation {
+    internal static CriticalSetStatus compareCriticalSets<TK, TV>(Dictionary<TK, TV> criticalSetA, Dictionary<TK, TV> criticalSetB) where TK : notnull {
+        if (criticalSetA.Count != criticalSetB.Count) {
+            return CriticalSetStatus.Different;
+        }
+        bool hasMiss = false;
+        bool isDiff = false;
+        foreach (KeyValuePair<TK, TV> pair in criticalSetA) {
+            if (criticalSetB.TryGetValue(pair.Key, out TV valueB)) {
+                if (!isDiff) {
+                    isDiff = !Microsoft.FSharp.Core.LanguagePrimitives.GenericEquality(pair.Value, valueB);
+                }
+            } else {
+                hasMiss = true;
+            }
+        }
+        if (hasMiss) {
+            return CriticalSetStatus.Different;
+        } else if (isDiff) {
+            return CriticalSetStatus.SameSetDifferentFloat;
+        } else {
+            return CriticalSetStatus.Same;
+        }
+    }
+
+    internal static CriticalSetStatus compareCriticalSetsFromEngineOutput(HashSet<int> setIdsA, int[] actStartTotalFloatA, 
+    HashSet<int> setIdsB, int[] actStartTotalFloatB) {
+        if (setIdsA.Count != setIdsB.Count) {
+            return CriticalSetStatus.Different;
+        }
+        bool hasMiss = false;
+        bool isDiff = false;
+        foreach (var actId in setIdsA) {
+            if (!hasMiss) {
+                hasMiss = !setIdsB.Contains(actId);
+            }
+            if (!isDiff) {
+                isDiff = actStartTotalFloatA[actId] != actStartTotalFloatB[actId];
+            }
+        }
+        if (hasMiss) {
+            return CriticalSetStatus.Different;
+        } else if (isDiff) {
+            return CriticalSetStatus.SameSetDifferentFloat;
+        } else {
+            return CriticalSetStatus.Same;
+        }
+    }
+
+    internal static void applyConstraintChanged(TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, 
+    SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
+        ConstraintChangedEvent item = ((SyntheticEvent.ConstraintChanged)@event).item;
+        ref Types.ActivityParameters other = ref schedule.cxt.rawArrayUnsafe[item.amv];
+        bool was_cm = (other.ctl & 7) == 5;
+        bool new_cm = item.amy.Equals((object)Primavera.ActivityConstraint.AsLateAsPossible, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
+        {
+            other.activityConstraint = item.amz;
+        }
+        {
+            schedule.cxw.rawArrayUnsafe[item.amv] = item.amy;
+        }
+        if (was_cm && !new_cm) {
+            schedule.cyh.Remove(item.amv);
+            return;
+        }
+        if (was_cm && new_cm) { return; }
+        if (!new_cm) {
+            return;
+        }
+        int structureId = schedule.cyf;
+        TypedIndexArray<int> toposorted_rank = structures.rawArrayUnsafe[structureId].cnj;
+        int activityId = item.amv;
+        int rank = toposorted_rank.rawArrayUnsafe[activityId];
+        int num = schedule.cyh.FindIndex((int y) => (toposorted_rank.rawArrayUnsafe[y] > rank));
+        if (num == -1) {
+            schedule.cyh.Add(item.amv);
+            return;
+        }
+        schedule.cyh.Insert(num, item.amv);
+    }
+
+    internal static void applyLagChanged(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
+        LagChangedEvent item = ((SyntheticEvent.LagChanged)@event).item;
+        bool hasLag = item.aod != 0;
+        ref Types.RelationshipParameters other = ref schedule.cya.rawArrayUnsafe[item.anz];
+        other.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? other.ctp | 1 << 29 : other.ctp & ~(1 << 29));
+        ref Types.RelationshipParameters unifiedRel = ref schedule.cyb[unifiedSchedule.cwu.cwl.rawArrayUnsafe[item.anz]];
+        unifiedRel.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? unifiedRel.ctp | 1 << 29 : unifiedRel.ctp & ~(1 << 29));
+        schedule.cyc.rawArrayUnsafe[item.anz] = item.aod;
+        schedule.cyd.rawArrayUnsafe[item.anz] = SchedulingEngine.computeRemainingLag(schedule, schedule.cxt.rawArrayUnsafe[item.aob], other);
+    }
+
+    internal static void applySyntheticEvent(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, SyntheticEvent @event) {
+        switch (@event.Tag) {
+            default: {
+                StructureChangedEvent item = ((SyntheticEvent.StructureChanged)@event).item;
+                Types.UnifiedSchedule<Calendars.ProcessedCalendar> buf = unifiedSchedule;
+                Types.ScheduleInputs<Calendars.ProcessedCalendar> cal = schedule;
+                int snapshotId = item.amd;
+                applyStructureChangeBatch(buf, cal, snapshots.rawArrayUnsafe[snapshotId], item.ame);
+                return;
+            }
+
+            case 1: {
+                StructureInvertedEvent item2 = ((SyntheticEvent.StructureInverted)@event).item;
+                int snapshotId = item2.amf;
+                Types.ScheduleSnapshot snapshot = snapshots.rawArrayUnsafe[snapshotId];
+                ScheduleStructure.StructureChangeBatch[] amg = item2.amg;
+                int i = 0;
+                while (i < amg.Length) {
+                    Simulation.applyStructureChangeBatch(unifiedSchedule, schedule, snapshot, amg[i]);
+                    i++;
+                }
+                int structureId = item2.ami;
+                ScheduleStructure.akk finStruct = structures.rawArrayUnsafe[structureId];
+                schedule.structure = item2.ami;
+                schedule.topoSortedActivityIds = finStruct.cni;
+                ResizeArray.sortBy<int, int>(Microsoft.FSharp.Core.FSharpFunc<int, int>.FromConverter((int self) => finStruct.cnj.rawArrayUnsafe[self]), schedule.cyh);
+                return;
+            }
+
+            case 2: {
+                CalendarEditedEvent item3 = ((SyntheticEvent.CalendarEdited)@event).item;
+                schedule.cxy.rawArrayUnsafe[item3.amj] = unifiedSchedule.cwv.cvq.rawArrayUnsafe[item3.amn];
+                schedule.cxz.rawArrayUnsafe[item3.amj] = unifiedSchedule.cwv.cvp.rawArrayUnsafe[item3.amm];
+                return;
+            }
+
+            case 3: {
+                ActivityCalendarReassignedEvent item4 = ((SyntheticEvent.CalendarReassigned)@event).item;
+                schedule.cxt.rawArrayUnsafe[item4.amo].calendarId = item4.amq;
+                return;
+            }
+
+            case 4: {
+                ActivityTypeChangedEvent item5 = ((SyntheticEvent.ActivityTypeChanged)@event).item;
+                ref Types.ActivityParameters actParams = ref schedule.cxt.rawArrayUnsafe[item5.ams];
+                ref Types.ActivityParameters other = ref actParams;
+                other.predsOffset_activityType = (actParams.ctj & -8) + (int)item5.amu;
+                actParams.remainingDuration = ((actParams.cto < int.MaxValue) ? 0 : snapshots.rawArrayUnsafe[item5.amr].cxj.rawArrayUnsafe[actParams.ctg]);
+                return;
+            }
+
+            case 5: {
+                Simulation.applyConstraintChanged(structures, schedule, @event, null);
+                return;
+            }
+
+            case 6: {
+                ActualStartImproperlyChangedEvent item6 = ((SyntheticEvent.ActualStartImproperlyChanged)@event).item;
+                ref Types.ActivityParameters actParams2 = ref schedule.cxt.rawArrayUnsafe[item6.anb];
+                Microsoft.FSharp.Core.FSharpValueOption<int> ane = item6.ane;
+                if (ane.IsNone) {
+                    actParams2.actualStart = int.MaxValue;
+                    if (actParams2.cto < int.MaxValue) {
+                        actParams2.actualFinish = int.MaxValue;
+                        actParams2.remainingDuration = snapshots.rawArrayUnsafe[item6.ana].cxj.rawArrayUnsafe[actParams2.ctg];
+                    }
+                    return;
+                }
+                var newStart = ane.Item;
+                actParams2.actualStart = newStart;
+                if (actParams2.cto < newStart || (actParams2.ctj & 7) == 1 || (actParams2.ctj & 7) == 2) {
+                    actParams2.actualFinish = newStart;
+                    actParams2.remainingDuration = 0;
+                }
+                return;
+            }
+
+            case 7: {
+                ActualFinishImproperlyChangedEvent item7 = ((SyntheticEvent.ActualFinishImproperlyChanged)@event).item;
+                ref Types.ActivityParameters actParams3 = ref schedule.cxt.rawArrayUnsafe[item7.ang];
+                Microsoft.FSharp.Core.FSharpValueOption<int> ani = item7.ani;
+                if (ani.IsNone) {
+                    actParams3.actualFinish = int.MaxValue;
+                    actParams3.remainingDuration = snapshots.rawArrayUnsafe[item7.anf].cxj.rawArrayUnsafe[actParams3.ctg];
+                    return;
+                }
+                var newFinish = ani.Item;
+                actParams3.actualFinish = newFinish;
+                actParams3.remainingDuration = 0;
+                if (actParams3.ctn > newFinish || (actParams3.ctj & 7) == 1 || (actParams3.ctj & 7) == 2) {
+                    actParams3.actualStart = newFinish;
+                }
+                return;
+            }
+
+            case 8: {
+                ForecastDurationChangedEvent item8 = ((SyntheticEvent.ForecastDurationChanged)@event).item;
+                ref Types.ActivityParameters actParams4 = ref schedule.cxt.rawArrayUnsafe[item8.anj];
+                actParams4.remainingDuration = ((actParams4.cto < int.MaxValue) ? 0 : item8.ann);
+                return;
+            }
+
+            case 9: {
+                SuspendResumeChangedEvent item9 = ((SyntheticEvent.SuspendResumeChanged)@event).item;
+                if (item9.anr.IsNone && item9.ans.IsNone) {
+                    schedule.cxx.Remove(item9.ano);
+                    ref Types.ActivityParameters actParams5 = ref schedule.cxt.rawArrayUnsafe[item9.ano];
+                    ref Types.ActivityParameters other2 = ref actParams5;
+                    other2.exists_hasSuspension = (byte)(actParams5.cth & 191u);
+                } else {
+                    schedule.cxx[item9.ano] = ValueTuple.Create<int, int>(Microsoft.FSharp.Core.ValueOption.GetValue<int>(item9.anr), (item9.ans.IsNone ? int.MinValue : (item9.ans.Item * 1)));
+                    ref Types.ActivityParameters actParams6 = ref schedule.cxt.rawArrayUnsafe[item9.ano];
+                    ref Types.ActivityParameters other3 = ref actParams6;
+                    other3.exists_hasSuspension = (byte)(actParams6.cth | 64u);
+                }
+                return;
+            }
+
+            case 0xa: {
+                ActivityWbsNodeChangedEvent item10 = ((SyntheticEvent.ActivityWbsNodeChanged)@event).item;
+                schedule.cxv.rawArrayUnsafe[item10.ant] = item10.anv;
+                return;
+            }
+
+            case 0xb: {
+                ActivityNameChangedEvent item11 = ((SyntheticEvent.ActivityNameChanged)@event).item;
+                schedule.cxu.rawArrayUnsafe[item11.anw] = item11.any;
+                return;
+            }
+
+            case 0xc: {
+                Simulation.applyLagChanged(unifiedSchedule, schedule, @event, null);
+                return;
+            }
+
+            case 0xd: {
+                WbsNodeNameChangedEvent item12 = ((SyntheticEvent.WbsNodeNameChanged)@event).item;
+                schedule.cye.rawArrayUnsafe[item12.aoe] = item12.aog;
+                return;
+            }
+        }
+    }
+
+    internal static AnnotatedSyntheticEvent annotateConstraintChanged(TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, System.Random rand, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
+        ConstraintChangedEvent item = ((SyntheticEvent.ConstraintChanged)@event).item;
+        ref Types.ActivityParameters other = ref schedule.cxt.rawArrayUnsafe[item.amv];
+        bool were_cm = (other.ctl & 7) == 5;
+        bool new_cm = item.amy.Equals((object)Primavera.ActivityConstraint.AsLateAsPossible, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
+        {
+            other.activityConstraint = item.amz;
+        }
+        {
+            schedule.cxw.rawArrayUnsafe[item.amv] = item.amy;
+        }
+        if (were_cm && !new_cm) {
+            schedule.cyh.Remove(item.amv);
+        } else if (!were_cm && new_cm) { int structureId = schedule.cyf;
+            TypedIndexArray<int> toposorted_rank = structures.rawArrayUnsafe[structureId].cnj;
+            int activityId = item.amv;
+            int rank = toposorted_rank.rawArrayUnsafe[activityId];
+            int num = schedule.cyh.FindIndex((int y) => (toposorted_rank.rawArrayUnsafe[y] > rank));
+            if (num == -1) {
+                schedule.cyh.Add(item.amv);
+            } else {
+                schedule.cyh.Insert(num, item.amv);
+            }
+        }
+        int secondDraw = rand.Next(5);
+        return AnnotatedSyntheticEvent.NewAnnotatedConstraintChanged(new ajw<int,int,ConstraintChangedEvent>(rand.Next(5), secondDraw, item));
+    }
+
+    internal static AnnotatedSyntheticEvent annotateActualStartChanged(TypedIndexArray<Types.ScheduleSnapshot> snapshots, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, System.Random rand, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
+        ActualStartImproperlyChangedEvent item = ((SyntheticEvent.ActualStartImproperlyChanged)@event).item;
+        ref Types.ActivityParameters other = ref schedule.cxt.rawArrayUnsafe[item.anb];
+        Microsoft.FSharp.Core.FSharpValueOption<int> ane = item.ane;
+        if (ane.IsNone) {
+            other.actualStart = int.MaxValue;
+            if (other.cto < int.MaxValue) {
+                other.actualFinish = int.MaxValue;
+                int num = snapshots.rawArrayUnsafe[item.ana].cxj.rawArrayUnsafe[other.ctg];
+                other.remainingDuration = num;
+            }
+        } else {
+            var newStart = ane.Item;
+            other.actualStart = newStart;
+            if (other.cto < newStart || (other.ctj & 7) == 1 || (other.ctj & 7) == 2) {
+                other.actualFinish = newStart;
+                other.remainingDuration = 0;
+            }
+        }
+        int secondDraw = rand.Next(5);
+        return AnnotatedSyntheticEvent.NewAnnotatedActualStartImproperlyChanged(new ajw<int,int,ActualStartImproperlyChangedEvent>(rand.Next(5), secondDraw, item));
+    }
+
+    internal static AnnotatedSyntheticEvent annotateActualFinishChanged(TypedIndexArray<Types.ScheduleSnapshot> snapshots, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, System.Random rand, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
+        ActualFinishImproperlyChangedEvent item = ((SyntheticEvent.ActualFinishImproperlyChanged)@event).item;
+        ref Types.ActivityParameters other = ref schedule.cxt.rawArrayUnsafe[item.ang];
+        Microsoft.FSharp.Core.FSharpValueOption<int> ani = item.ani;
+        if (ani.IsNone) {
+            other.actualFinish = int.MaxValue;
+            int num = snapshots.rawArrayUnsafe[item.anf].cxj.rawArrayUnsafe[other.ctg];
+            other.remainingDuration = num;
+        } else {
+            var newFinish = ani.Item;
+            other.actualFinish = newFinish;
+            other.remainingDuration = 0;
+            if (other.ctn > newFinish || (other.ctj & 7) == 1 || (other.ctj & 7) == 2) {
+                other.actualStart = newFinish;
+            }
+        }
+        int secondDraw = rand.Next(5);
+        return AnnotatedSyntheticEvent.NewAnnotatedActualFinishImproperlyChanged(new ajw<int,int,ActualFinishImproperlyChangedEvent>(rand.Next(5), secondDraw, item));
+    }
+
+    internal static AnnotatedSyntheticEvent annotateSuspendResumeChanged(Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, System.Random rand, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
+        SuspendResumeChangedEvent item = ((SyntheticEvent.SuspendResumeChanged)@event).item;
+        if (item.anr.IsNone && item.ans.IsNone) {
+            schedule.cxx.Remove(item.ano);
+            ref Types.ActivityParameters actParams = ref schedule.cxt.rawArrayUnsafe[item.ano];
+            ref Types.ActivityParameters other = ref actParams;
+            other.exists_hasSuspension = (byte)(actParams.cth & 191u);
+        } else {
+            schedule.cxx[item.ano] = ValueTuple.Create<int, int>(Microsoft.FSharp.Core.ValueOption.GetValue<int>(item.anr), (item.ans.IsNone ? int.MinValue : (item.ans.Item * 1)));
+            ref Types.ActivityParameters actParams2 = ref schedule.cxt.rawArrayUnsafe[item.ano];
+            ref Types.ActivityParameters other2 = ref actParams2;
+            other2.exists_hasSuspension = (byte)(actParams2.cth | 64u);
+        }
+        int secondDraw = rand.Next(5);
+        return AnnotatedSyntheticEvent.NewAnnotatedSuspendResumeChanged(new ajw<int,int,SuspendResumeChangedEvent>(rand.Next(5), secondDraw, item));
+    }
+
+    internal static AnnotatedSyntheticEvent annotateLagChanged(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, System.Random rand, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
+        LagChangedEvent item = ((SyntheticEvent.LagChanged)@event).item;
+        bool hasLag = item.aod != 0;
+        ref Types.RelationshipParameters other = ref schedule.cya.rawArrayUnsafe[item.anz];
+        other.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? other.ctp | 1 << 29 : other.ctp & ~(1 << 29));
+        ref Types.RelationshipParameters unifiedRel = ref schedule.cyb[unifiedSchedule.cwu.cwl.rawArrayUnsafe[item.anz]];
+        unifiedRel.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? unifiedRel.ctp | 1 << 29 : unifiedRel.ctp & ~(1 << 29));
+        schedule.cyc.rawArrayUnsafe[item.anz] = item.aod;
+        schedule.cyd.rawArrayUnsafe[item.anz] = SchedulingEngine.computeRemainingLag(schedule, schedule.cxt.rawArrayUnsafe[item.aob], other);
+        int secondDraw = rand.Next(5);
+        return AnnotatedSyntheticEvent.NewAnnotatedLagChanged(new ajw<int,int,LagChangedEvent>(rand.Next(5), secondDraw, item));
+    }
+  }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace KeyLibrary {
+
+	public class LicenseFileReadResult {
+
+		public bool WasReadSuccessful { get; }
+		public string FileContents { get; }
+
+		public LicenseFileReadResult() {
+			WasReadSuccessful = false;
+		}
+
+		public LicenseFileReadResult(string fileContents) {
+			if (fileContents == null) {
+				throw new ArgumentNullException("fileContents");
+			}
+
+			this.WasReadSuccessful = true;
+			this.FileContents = fileContents;
+		}
+
+	}
+
+}

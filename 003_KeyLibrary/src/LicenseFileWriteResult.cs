@@ -1,0 +1,12 @@
+namespace KeyLibrary {
+	public class LicenseFileWriteResult {
+
+		public bool WasWriteSuccessful { get; }
+
+		public LicenseFileWriteResult(bool wasSuccessful) {
+			WasWriteSuccessful = wasSuccessful;
+		}
+
+	}
+
+}
