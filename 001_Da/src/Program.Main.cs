@@ -6,7 +6,7 @@ namespace Da
     public static partial class Program
     {
         [STAThread]
-        public static int main(string[] argv)
+        public static int Main(string[] argv)
         {
             Application application = new Application();
             return application.Run(new Window());
