@@ -64,7 +64,7 @@ namespace Framework {
 			this.supportUrl = supportUrl;
 			
 			var dependencies = new LicensingVMDependencies(keyFilePath);
-			this.licensingVM = new LicensingVM(productInfo, dependencies, Log.Logger, onLicensingWorkflowCompleted);
+			this.licensingVM = new LicensingVM(productInfo, dependencies, new StaticLogger(), onLicensingWorkflowCompleted);
 			licensingVM.Init();
 			
 			this.OkCommand = Command(_ => ok());
@@ -176,6 +176,11 @@ namespace Framework {
 			}
 		}
 
+		// writes to the static logger as it is at the time, since AppManager sets it only after this view model is made
+		class StaticLogger : ILogger {
+			public void Write(Serilog.Events.LogEvent logEvent) => Log.Write(logEvent);
+		}
+
 		class LicensingVMDependencies : ILicensingDependencies {
 			private readonly string licenseFilePath;
 			private readonly HttpClient httpClient;
@@ -217,11 +222,11 @@ namespace Framework {
 						return new ActivationKeysResult(errorCode, null, null, null, new Exception("activationKeys returned malformed json body"));
 					}
 					catch (Exception ex) {
-						return new ActivationKeysResult(500, msg: null, actKey: null, actId: null, ex);
+						return new ActivationKeysResult(500, apiErrorMessage: null, activatedLicenseKey: null, activationId: null, ex);
 					}
 				}
 				catch (Exception ex) {
-					return new ActivationKeysResult(500, msg: null, actKey: null, actId: null, exception: ex);
+					return new ActivationKeysResult(500, apiErrorMessage: null, activatedLicenseKey: null, activationId: null, requestError: ex);
 				}
 				finally {
 					payload?.Dispose();
@@ -247,7 +252,7 @@ namespace Framework {
 					}
 				}
 				catch (Exception ex) {
-					return new WasKeyRenewedResult(500, null, null, null, null, null, null, exception: ex);
+					return new WasKeyRenewedResult(500, null, null, null, null, null, null, requestError: ex);
 				}
 				finally {
 					payload?.Dispose();

@@ -62,6 +62,7 @@ namespace KeyLibrary {
 			if (!long.TryParse(new string(expiry_string.Reverse().ToArray()), NumberStyles.AllowHexSpecifier, null, out expiration_int)) {
 				throw new BadCodeException("activation expiration is not a (reversed) hexadecimal number", BadCodeException.Reasons.BadExpiration);
 			}
+			if (expiration_int > (DateTime.MaxValue - new DateTime(1970, 1, 1)).TotalSeconds) throw new BadCodeException("activation expiration is out of range", BadCodeException.Reasons.BadExpiration);
 			DateTime expiration = new DateTime(1970, 1, 1).AddSeconds(expiration_int);
 
 			RawCode = rawCode;

@@ -4,7 +4,7 @@ using System.Windows.Input;
 
 namespace KeyLibrary {
 
-	class DelegateCommand : ICommand {
+	public class DelegateCommand : ICommand {
 
 		private readonly Action<object> executeDelegate;
 		private readonly Predicate<object> canExecuteDelegate;

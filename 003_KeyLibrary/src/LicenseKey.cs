@@ -76,6 +76,7 @@ namespace KeyLibrary {
 			}
 			DateTime? expiration = null;
 			if (expiration_int > 0) {
+				if (expiration_int > (DateTime.MaxValue - new DateTime(1970, 1, 1)).TotalSeconds) throw new BadKeyException("expiration is out of range", BadKeyException.Reasons.BadExpiration);
 				expiration = new DateTime(1970, 1, 1).AddSeconds(expiration_int);
 			}
 

@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace Framework.Views {
+	public partial class LicenseWindow : Window {
+		public LicenseWindow() {
+			InitializeComponent();
+		}
+	}
+}
