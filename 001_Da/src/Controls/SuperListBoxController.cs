@@ -23,6 +23,9 @@ namespace Controls
 
         public event Action<SuperListBoxInteractionSource> SelectionChanged;
 
+        /// <summary>Raised after SetItems, so a view shows the new rows.</summary>
+        public event Action ItemsChanged;
+
         public IReadOnlyList<SuperListBoxItem> Items => items;
 
         /// <summary>Replaces the rows; a selection whose row is gone is cleared.</summary>
@@ -36,6 +39,7 @@ namespace Controls
             templateIds = items.Select(item => item.templateId).ToArray();
             if (SelectedId.HasValue && !indexById.ContainsKey(SelectedId.Value))
                 Select(null, SuperListBoxSelectionOffsetMode.None);
+            ItemsChanged?.Invoke();
         }
 
         public void Select(int? id, SuperListBoxSelectionOffsetMode offsetMode,
