@@ -10,23 +10,23 @@ namespace Da
 {
   public static partial class Program
   {
-    internal sealed partial class GoToReportSectionEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    internal sealed partial class GoToReportSectionEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
-      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
-        var reportData = Report.goToSection(model.reportSettings, dataset.reportData, sectionId * 1);
-        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+        var reportData = Report.goToSection(model.reportTableOfContentsListBox, dataset.reportData, sectionId * 1);
+        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
           dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, reportData,
           dataset.networkViewState, dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
         return new UpdateResult(
-          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
-            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
-            model.userSettings, model.errorMessage, model.statusText),
+          new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
+            model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
+            model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM),
           Commands.Empty);
       }
     }
 
-    internal sealed partial class SetLabelsModeEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    internal sealed partial class SetLabelsModeEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
       public Model model;
       public Da.Shared.LabelsMode mode;
@@ -38,7 +38,7 @@ namespace Da
       }
     }
 
-    internal sealed class NetworkExpandedEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    internal sealed class NetworkExpandedEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
       public Model model;
       public bool isExpanded;
@@ -49,7 +49,7 @@ namespace Da
         this.isExpanded = isExpanded;
       }
 
-      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
         var networkVS = dataset.networkViewState;
         var networkViewStatePrime =
@@ -57,18 +57,18 @@ namespace Da
             networkVS.showSettingsSummary, networkVS.longestPathWeightThreshold, networkVS.longestPathWeightSliderMax,
             networkVS.annotationState, networkVS.vertexListWithRowAndColHandle, networkVS.orientationSelection,
             networkVS.edgeDisplaySelection, networkVS.showVertexStyleSelection);
-        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
           dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
           networkViewStatePrime, dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
         return new UpdateResult(
-          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
-            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
-            model.userSettings, model.errorMessage, model.statusText),
+          new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
+            model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
+            model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM),
           Commands.Empty);
       }
     }
 
-    internal sealed partial class SetColorsModeEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    internal sealed partial class SetColorsModeEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
       public Model model;
       public Da.Shared.ColorsMode mode;
@@ -98,7 +98,7 @@ namespace Da
       }
     }
 
-    internal sealed partial class SetPartitionSchemeEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    internal sealed partial class SetPartitionSchemeEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
       public Model model;
       public Da.Shared.TimelinePartitionScheme scheme;
@@ -110,7 +110,7 @@ namespace Da
       }
     }
 
-    internal sealed class ShowAnnotationsPanelEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    internal sealed class ShowAnnotationsPanelEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
       public Model model;
       public bool show;
@@ -121,7 +121,7 @@ namespace Da
         this.show = show;
       }
 
-      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
         var networkVS = dataset.networkViewState;
         var annotations = networkVS.annotationState;
@@ -130,7 +130,7 @@ namespace Da
           annotations.activitiesTimelineFilter,
           annotations.referencedActivitiesByIdTable,
           annotations.warnings);
-        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
           dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
           new Annotations.NetworkViewState(networkVS.isExpanded, networkVS.networkDisplay, networkVS.networkFilter,
             networkVS.showSettingsSummary, networkVS.longestPathWeightThreshold, networkVS.longestPathWeightSliderMax,
@@ -138,14 +138,14 @@ namespace Da
             networkVS.edgeDisplaySelection, networkVS.showVertexStyleSelection),
           dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
         return new UpdateResult(
-          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
-            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
-            model.userSettings, model.errorMessage, model.statusText),
+          new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
+            model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
+            model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM),
           Commands.Empty);
       }
     }
 
-    internal sealed class ShowSettingsSummaryEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    internal sealed class ShowSettingsSummaryEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
       public Model model;
       public bool show;
@@ -156,10 +156,10 @@ namespace Da
         this.show = show;
       }
 
-      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
         var networkVS = dataset.networkViewState;
-        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
           dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
           new Annotations.NetworkViewState(networkVS.isExpanded, networkVS.networkDisplay, networkVS.networkFilter,
             show, networkVS.longestPathWeightThreshold, networkVS.longestPathWeightSliderMax,
@@ -167,14 +167,14 @@ namespace Da
             networkVS.edgeDisplaySelection, networkVS.showVertexStyleSelection),
           dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
         return new UpdateResult(
-          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
-            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
-            model.userSettings, model.errorMessage, model.statusText),
+          new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
+            model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
+            model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM),
           Commands.Empty);
       }
     }
 
-    internal sealed class LongestPathWeightThresholdEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    internal sealed class LongestPathWeightThresholdEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
       public Model model;
       public int threshold;
@@ -185,11 +185,11 @@ namespace Da
         this.threshold = threshold;
       }
 
-      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
         var networkVS = dataset.networkViewState;
         var thresholdInt = Math.Min(threshold < 0 ? 0 : threshold, networkVS.longestPathWeightSliderMax);
-        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
           dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
           new Annotations.NetworkViewState(networkVS.isExpanded, networkVS.networkDisplay, networkVS.networkFilter,
             networkVS.showSettingsSummary, thresholdInt, networkVS.longestPathWeightSliderMax,
@@ -197,14 +197,14 @@ namespace Da
             networkVS.edgeDisplaySelection, networkVS.showVertexStyleSelection),
           dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
         return new UpdateResult(
-          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
-            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
-            model.userSettings, model.errorMessage, model.statusText),
+          new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
+            model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
+            model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM),
           Commands.Empty);
       }
     }
 
-    internal sealed partial class SetSectionExpandedEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    internal sealed partial class SetSectionExpandedEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
       public Model model;
       public bool isExpanded;
@@ -218,7 +218,7 @@ namespace Da
       }
     }
 
-    internal sealed class ActivityFindSearchEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    internal sealed class ActivityFindSearchEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
       public Model model;
       public bool openSearchAutomatically;
@@ -231,7 +231,7 @@ namespace Da
         this.isActive = isActive;
       }
 
-      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
         var findState = dataset.activityFindState;
         if (findState.isActive && !isActive)
@@ -246,19 +246,19 @@ namespace Da
           dataset.timelineViewState.gridPanelHandle.SetHighlightedBar(item.timelineBarId, true);
         }
 
-        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
           dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
           dataset.networkViewState, dataset.timelineViewState, dataset.activityViewState,
           new Annotations.ActivityFindState(isActive, openSearchAutomatically, findState.activityToFind));
         return new UpdateResult(
-          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
-            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
-            model.userSettings, model.errorMessage, model.statusText),
+          new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
+            model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
+            model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM),
           Commands.Empty);
       }
     }
 
-    internal sealed class TimelineSelectionEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    internal sealed class TimelineSelectionEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
       public Model model;
       public FSharpValueOption<Da.Shared.ElementHandle> handle;
@@ -269,7 +269,7 @@ namespace Da
         this.handle = handle;
       }
 
-      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
         var selectedNode = dataset.timelineState.selectedNode;
         if (selectedNode.IsSome && handle.IsSome)
@@ -282,15 +282,15 @@ namespace Da
         }
 
         var findState = dataset.activityFindState;
-        var updated = new Annotations.Dataset(dataset.projectId, dataset.simulationSettings, dataset.schedule,
+        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
           dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
           dataset.networkViewState, dataset.timelineViewState, dataset.activityViewState,
           new Annotations.ActivityFindState(findState.isActive, findState.openSearchAutomatically,
             FSharpValueOption<Annotations.ActivityToFind>.ValueNone));
         return new UpdateResult(
-          new Model(model.appState, model.processingDisplay, FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
-            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
-            model.userSettings, model.errorMessage, model.statusText),
+          new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
+            model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
+            model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM),
           Commands.Empty);
       }
     }
@@ -300,10 +300,10 @@ namespace Da
     {
       public Types.ApplicationContext appCtx;
       public Model model;
-      public Annotations.Dataset dataset;
+      public Annotations.SimulationModel dataset;
       public SchedulingEngine.BackwardPassTarget newTarget;
 
-      internal ReanalyzeForTarget(Types.ApplicationContext appCtx, Model model, Annotations.Dataset dataset,
+      internal ReanalyzeForTarget(Types.ApplicationContext appCtx, Model model, Annotations.SimulationModel dataset,
         SchedulingEngine.BackwardPassTarget newTarget)
       {
         this.appCtx = appCtx;
@@ -320,9 +320,9 @@ namespace Da
 
     internal sealed class ReanalysisResultToMsg : FSharpFunc<Types.Cancellable<DelayCalculation.PartitionedDataset>, Msg>
     {
-      public Annotations.Dataset dataset;
+      public Annotations.SimulationModel dataset;
 
-      internal ReanalysisResultToMsg(Annotations.Dataset dataset)
+      internal ReanalysisResultToMsg(Annotations.SimulationModel dataset)
       {
         this.dataset = dataset;
       }
@@ -352,7 +352,7 @@ namespace Da
       }
     }
 
-    internal sealed class BackwardPassTargetEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    internal sealed class BackwardPassTargetEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
       public Types.ApplicationContext appCtx;
       public Model model;
@@ -365,7 +365,7 @@ namespace Da
         this.handle = handle;
       }
 
-      public override UpdateResult Invoke(Annotations.Dataset dataset)
+      public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
         var activityView = dataset.activityViewState.activityViews.GetActivityView(handle);
         var target = activityView.id.IsNone
@@ -373,7 +373,7 @@ namespace Da
           : SchedulingEngine.BackwardPassTarget.NewActivity(activityView.id.Item);
 
         var settings = dataset.simulationSettings;
-        var updated = new Annotations.Dataset(dataset.projectId,
+        var updated = new Annotations.SimulationModel(dataset.projectId,
           new Annotations.SimulationSettings(target, handle, settings.simulationMode, settings.simulationOptions),
           dataset.schedule, dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache,
           dataset.reportData, dataset.networkViewState, dataset.timelineViewState, dataset.activityViewState,
@@ -384,15 +384,15 @@ namespace Da
           new ReanalysisResultToMsg(dataset), ErrorToMsg.Instance);
 
         return new UpdateResult(
-          new Model(model.appState, ProcessingDisplay.CalculationProgress,
-            FSharpValueOption<Annotations.Dataset>.NewValueSome(updated),
-            model.projectFiles, model.reportSettings, model.windowLayout, model.dialog, model.recentProjects,
-            model.userSettings, model.errorMessage, model.statusText),
+          new Model(model.title, ProcessingDisplay.CalculationProgress,
+            FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
+            model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
+            model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM),
           command);
       }
     }
 
-    internal sealed partial class ModelEdit : FSharpFunc<Annotations.Dataset, UpdateResult>
+    internal sealed partial class ModelEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
       public Model model;
 

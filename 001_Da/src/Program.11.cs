@@ -13,10 +13,10 @@ namespace Da
 {
     public static partial class Program
     {
-        public static Func<Annotations.AnnotatedDataset, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> updateLens(Model model)
+        public static Func<Annotations.SimulationModel, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> updateLens(Model model)
         {
             return f;
-            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.AnnotatedDataset dataset)
+            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.SimulationModel dataset)
             {
                 FSharpValueOption<TimelineNodePtr> unpacked = dataset.timelineState.hoveredNodePtr;
                 if (unpacked.IsNone)
@@ -30,16 +30,16 @@ namespace Da
             }
         }
 
-        public static Func<Annotations.AnnotatedDataset, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> openNetworkScreenForActivityId(Model model, FSharpValueOption<int> actId)
+        public static Func<Annotations.SimulationModel, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> openNetworkScreenForActivityId(Model model, FSharpValueOption<int> actId)
         {
             return f;
-            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.AnnotatedDataset dataset)
+            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.SimulationModel dataset)
             {
-                if (model.networkAvailable)
+                if (model.isNetworkScreenEnabled)
                 {
                     var x = dataset.simulation.scheduleStructure.GetActivityElementHandle(actId);
                     var msgs = Elmish.Cmd.OfFunc.result(Msg.NewSetActivityToFind(FSharpValueOption<Shared.ElementHandle>.NewValueSome(x)));
-                    var model_ = new Model(model.hasStepTimes, model.loadTimeAtLocalMidnight, model.loadedDataset, model.isLarge, model.lockScreenOpen, Shared.Screen.Network, model.networkAvailable, model.logDir, model.appCtx, model.connection, model.progressViewModel);
+                    var model_ = new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, Shared.Screen.Network, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                     return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, msgs);
                 }
                 else
@@ -51,42 +51,42 @@ namespace Da
 
         }
 
-        public static Func<Annotations.AnnotatedDataset, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> openGanttScreenForActivityId(Model model, FSharpValueOption<int> actId)
+        public static Func<Annotations.SimulationModel, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> openGanttScreenForActivityId(Model model, FSharpValueOption<int> actId)
         {
             return f;
-            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.AnnotatedDataset dataset)
+            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.SimulationModel dataset)
             {
                 var x = dataset.simulation.scheduleStructure.GetActivityElementHandle(actId);
                 var msgs = Elmish.Cmd.OfFunc.result(Msg.NewSetActivityToFind(FSharpValueOption<Shared.ElementHandle>.NewValueSome(x)));
-                var model_ = new Model(model.hasStepTimes, model.loadTimeAtLocalMidnight, model.loadedDataset, model.isLarge, model.lockScreenOpen, Shared.Screen.Gantt, model.networkAvailable, model.logDir, model.appCtx, model.connection, model.progressViewModel);
+                var model_ = new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, Shared.Screen.Gantt, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                 return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, msgs);
             }
 
         }
 
-        public static Func<Annotations.AnnotatedDataset, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> updateRevisionKey(Model model, SyntheticEventKind kind, int keyNum, Shared.RevisionKey key)
+        public static Func<Annotations.SimulationModel, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> updateRevisionKey(Model model, SyntheticEventKind kind, int keyNum, Shared.RevisionKey key)
         {
             return f;
-            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.AnnotatedDataset dataset)
+            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.SimulationModel dataset)
             {
                 var newRevisionSorts = TimelineModule.updateRevisionKey(kind, keyNum, key, dataset.timelineState.revisionSortKeys);
-                var dataset_ = new Annotations.AnnotatedDataset(dataset.dsaFilePath, dataset.settings, dataset.inputsOutputs, dataset.partitionedDataset, new Annotations.TimelineState(dataset.timelineState.hoveredNodePtr, dataset.timelineState.hoveredActivityEdgeType, dataset.timelineState.selectedNodePtr, newRevisionSorts, dataset.timelineState.showDate), dataset.graphNodesAndBarsPaths, dataset.readonlyDelayCalculationOutputs, dataset.network, dataset.gantt, dataset.simulation, dataset.timeline);
-                TimelineModule.sortRevisionKind(model.isLarge, kind, newRevisionSorts, dataset.partitionedDataset.unfilteredDelayCalculationOutputs);
-                var model_ = new Model(model.hasStepTimes, model.loadTimeAtLocalMidnight, FSharpValueOption<Annotations.AnnotatedDataset>.NewValueSome(dataset_), model.isLarge, model.lockScreenOpen, model.screen, model.networkAvailable, model.logDir, model.appCtx, model.connection, model.progressViewModel);
+                var dataset_ = new Annotations.SimulationModel(dataset.dsaFilePath, dataset.settings, dataset.inputsOutputs, dataset.partitionedDataset, new Annotations.TimelineState(dataset.timelineState.hoveredNodePtr, dataset.timelineState.hoveredActivityEdgeType, dataset.timelineState.selectedNodePtr, newRevisionSorts, dataset.timelineState.showDate), dataset.graphNodesAndBarsPaths, dataset.readonlyDelayCalculationOutputs, dataset.network, dataset.gantt, dataset.simulation, dataset.timeline);
+                TimelineModule.sortRevisionKind(model.timelineListBox, kind, newRevisionSorts, dataset.partitionedDataset.unfilteredDelayCalculationOutputs);
+                var model_ = new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset_), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                 return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
             }
 
         }
 
-        public static Func<Annotations.AnnotatedDataset, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> updateRevisionKeyDirection(Model model, SyntheticEventKind kind, int keyNum, Shared.RevisionKeyDirection keyDir)
+        public static Func<Annotations.SimulationModel, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>> updateRevisionKeyDirection(Model model, SyntheticEventKind kind, int keyNum, Shared.RevisionKeyDirection keyDir)
         {
             return f;
-            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.AnnotatedDataset dataset)
+            Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.SimulationModel dataset)
             {
                 var newRevisionSortKeys = TimelineModule.updateRevisionKeyDirection(kind, keyNum, keyDir, dataset.timelineState.revisionSortKeys);
-                var dataset_ = new Annotations.AnnotatedDataset(dataset.dsaFilePath, dataset.settings, dataset.inputsOutputs, dataset.partitionedDataset, new Annotations.TimelineState(dataset.timelineState.hoveredNodePtr, dataset.timelineState.hoveredActivityEdgeType, dataset.timelineState.selectedNodePtr, newRevisionSortKeys, dataset.timelineState.showDate), dataset.graphNodesAndBarsPaths, dataset.readonlyDelayCalculationOutputs, dataset.network, dataset.gantt, dataset.simulation, dataset.timeline);
-                TimelineModule.sortRevisionKind(model.isLarge, kind, newRevisionSortKeys, dataset.partitionedDataset.unfilteredDelayCalculationOutputs);
-                var model_ = new Model(model.hasStepTimes, model.loadTimeAtLocalMidnight, FSharpValueOption<Annotations.AnnotatedDataset>.NewValueSome(dataset_), model.isLarge, model.lockScreenOpen, model.screen, model.networkAvailable, model.logDir, model.appCtx, model.connection, model.progressViewModel);
+                var dataset_ = new Annotations.SimulationModel(dataset.dsaFilePath, dataset.settings, dataset.inputsOutputs, dataset.partitionedDataset, new Annotations.TimelineState(dataset.timelineState.hoveredNodePtr, dataset.timelineState.hoveredActivityEdgeType, dataset.timelineState.selectedNodePtr, newRevisionSortKeys, dataset.timelineState.showDate), dataset.graphNodesAndBarsPaths, dataset.readonlyDelayCalculationOutputs, dataset.network, dataset.gantt, dataset.simulation, dataset.timeline);
+                TimelineModule.sortRevisionKind(model.timelineListBox, kind, newRevisionSortKeys, dataset.partitionedDataset.unfilteredDelayCalculationOutputs);
+                var model_ = new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset_), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                 return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
             }
 
@@ -134,7 +134,7 @@ namespace Da
 
         public static Func<Trees.ActivityGeometry, int> geometryActivityId = geom => geom.activityId;
 
-        public static void focusOnElement(Model model, Annotations.AnnotatedDataset dataset, FSharpValueOption<int> vertexId, FSharpValueOption<int> barId)
+        public static void focusOnElement(Model model, Annotations.SimulationModel dataset, FSharpValueOption<int> vertexId, FSharpValueOption<int> barId)
         {
             if (model.screen.IsNetwork)
             {
@@ -154,7 +154,7 @@ namespace Da
 
         public static Action<DelayCalculation.CalculationProgress> progressHandler(Model model)
         {
-            return progress => model.progressViewModel.UpdateProperties(progress);
+            return progress => model.calculationProgressVM.Update(progress);
         }
 
         public static int flushLogsNow(Types.ApplicationContext appCtx)

@@ -68,8 +68,8 @@ namespace Da
         /// </summary>
         [Serializable]
         internal sealed class SelectNode : FSharpFunc<int, TimelineNode> {
-            public readonly Annotations.DatasetModel datasetModel;
-            internal SelectNode(Annotations.DatasetModel datasetModel) { this.datasetModel = datasetModel; }
+            public readonly Annotations.SimulationModel datasetModel;
+            internal SelectNode(Annotations.SimulationModel datasetModel) { this.datasetModel = datasetModel; }
             public override TimelineNode Invoke(int id) => datasetModel.Data.Network.nodesLookup.rawArrayUnsafe[id];
         }
 
@@ -80,8 +80,8 @@ namespace Da
         [Serializable]
         internal sealed class ParallelFromSecondaryWorkset : FSharpFunc<TimelineNodePtr, TimelineNode[]> {
             public readonly Controls.SuperListBoxController listBox;
-            public readonly Annotations.DatasetModel datasetModel;
-            internal ParallelFromSecondaryWorkset(Controls.SuperListBoxController listBox, Annotations.DatasetModel datasetModel) { this.listBox = listBox; this.datasetModel = datasetModel; }
+            public readonly Annotations.SimulationModel datasetModel;
+            internal ParallelFromSecondaryWorkset(Controls.SuperListBoxController listBox, Annotations.SimulationModel datasetModel) { this.listBox = listBox; this.datasetModel = datasetModel; }
             /// <summary>
             /// At most two ids are taken: if three items lie above the arc, only the two the list
             /// box returns first are mapped; if none lie above, the result is an empty array.
@@ -99,8 +99,8 @@ namespace Da
         /// </summary>
         [Serializable]
         internal sealed class SelectNextNode : FSharpFunc<int, TimelineNode> {
-            public readonly Annotations.DatasetModel datasetModel;
-            internal SelectNextNode(Annotations.DatasetModel datasetModel) { this.datasetModel = datasetModel; }
+            public readonly Annotations.SimulationModel datasetModel;
+            internal SelectNextNode(Annotations.SimulationModel datasetModel) { this.datasetModel = datasetModel; }
             public override TimelineNode Invoke(int id) => datasetModel.Data.Network.nodesLookup.rawArrayUnsafe[id];
         }
 
@@ -111,8 +111,8 @@ namespace Da
         [Serializable]
         internal sealed class ParallelToSecondaryWorkset : FSharpFunc<TimelineNodePtr, TimelineNode[]> {
             public readonly Controls.SuperListBoxController listBox;
-            public readonly Annotations.DatasetModel datasetModel;
-            internal ParallelToSecondaryWorkset(Controls.SuperListBoxController listBox, Annotations.DatasetModel datasetModel) { this.listBox = listBox; this.datasetModel = datasetModel; }
+            public readonly Annotations.SimulationModel datasetModel;
+            internal ParallelToSecondaryWorkset(Controls.SuperListBoxController listBox, Annotations.SimulationModel datasetModel) { this.listBox = listBox; this.datasetModel = datasetModel; }
             /// <summary>
             /// Base tree mode and the All selectable mode are passed so that items are not skipped
             /// for being unselectable. At most two ids are kept, and an empty walk yields an empty

@@ -88,22 +88,22 @@ namespace Da
         /// <summary>
         /// The timeline range starts at the baseline data date.
         /// </summary>
-        static DateTime TimeRangeFromDate(Tuple<Model, Annotations.AnnotatedState> _) => _.Item2.projectDataDate.baselineDataDate;
+        static DateTime TimeRangeFromDate(Tuple<Model, Annotations.SimulationModel> _) => _.Item2.projectDataDate.baselineDataDate;
         /// <summary>
         /// The range ends at the target data date.
         /// </summary>
-        static DateTime TimeRangeToDate(Tuple<Model, Annotations.AnnotatedState> _) => _.Item2.projectDataDate.targetDataDate;
+        static DateTime TimeRangeToDate(Tuple<Model, Annotations.SimulationModel> _) => _.Item2.projectDataDate.targetDataDate;
         /// <summary>
         /// The slider step is the reciprocal of `maxPushPullSize`. A size of zero is treated as 1
         /// so there is no division by zero. For example, size 4 gives 0.25 and size 0 gives 1.0.
         /// </summary>
-        static double Step(Tuple<Model, Annotations.AnnotatedState> _) => 1.0 / (_.Item2.curTimeline.partitionConfig.maxPushPullSize == 0 ? 1.0 : _.Item2.curTimeline.partitionConfig.maxPushPullSize);
-        static TimelinePartitionScheme[] PartitionUnitLabels(Tuple<Model, Annotations.AnnotatedState> _) => partitionSchemes;
+        static double Step(Tuple<Model, Annotations.SimulationModel> _) => 1.0 / (_.Item2.curTimeline.partitionConfig.maxPushPullSize == 0 ? 1.0 : _.Item2.curTimeline.partitionConfig.maxPushPullSize);
+        static TimelinePartitionScheme[] PartitionUnitLabels(Tuple<Model, Annotations.SimulationModel> _) => partitionSchemes;
         /// <summary>
         /// Gives -1 when the current scheme is not found in `partitionSchemes`.
         /// </summary>
-        static int PartitionUnitLabelIdx(Tuple<Model, Annotations.AnnotatedState> _) => Array.FindIndex(partitionSchemes, mode => mode.Equals(_.Item2.curTimeline.partitionConfig.partitionScheme));
-        static Msg ChangePartitionUnit(int idx, Tuple<Model, Annotations.AnnotatedState> _)
+        static int PartitionUnitLabelIdx(Tuple<Model, Annotations.SimulationModel> _) => Array.FindIndex(partitionSchemes, mode => mode.Equals(_.Item2.curTimeline.partitionConfig.partitionScheme));
+        static Msg ChangePartitionUnit(int idx, Tuple<Model, Annotations.SimulationModel> _)
         {
             // -1 means no selection, for example after a failed `FindIndex`. It returns `NoOp`
             // rather than indexing the array with -1.
@@ -114,15 +114,15 @@ namespace Da
         /// Uses the previous nodes from `getTwoPrevNodes` to build a selection message. Scrolling
         /// is done directly on the list reference, as a side effect outside the message loop.
         /// </summary>
-        static Msg AlignTimelineList(Tuple<Model, Annotations.AnnotatedState> _)
+        static Msg AlignTimelineList(Tuple<Model, Annotations.SimulationModel> _)
         {
-            var prevNodes = getTwoPrevNodes(_.Item1.timelineListRef, _.Item2);
+            var prevNodes = getTwoPrevNodes(_.Item1.timelineListBox, _.Item2);
             if (prevNodes.IsSome && prevNodes.Value.Length > 0)
             {
                 // With only one previous node, the list is first scrolled to the top before the
                 // selection is requested.
                 if (prevNodes.Value.Length == 1)
-                    _.Item1.timelineListRef.ScrollToTop();
+                    _.Item1.timelineListBox.ScrollToTop();
 
                 // Requests selection of the first previous node's row. The first request field is
                 // `ValueNone` and the offset mode is `MoveDown`.
@@ -130,7 +130,7 @@ namespace Da
             }
             // Reached when `getTwoPrevNodes` gives no value or an empty array. The list is
             // scrolled to the top and the model stays unchanged.
-            _.Item1.timelineListRef.ScrollToTop();
+            _.Item1.timelineListBox.ScrollToTop();
             return Msg.NoOp;
         }
 

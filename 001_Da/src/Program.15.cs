@@ -12,11 +12,11 @@ namespace Da
         /// <summary>
         /// Selects the next timeline node, scrolling the timeline list to the bottom when no more than one follows.
         /// </summary>
-        public static Msg selectNextTimelineNode(Model model, Annotations.ViewAnnotations annotations) {
-            FSharpValueOption<TimelineNode[]> nextNodes = getTwoNextNodes(model.timelineList, annotations);
+        public static Msg selectNextTimelineNode(Model model, Annotations.SimulationModel annotations) {
+            FSharpValueOption<TimelineNode[]> nextNodes = getTwoNextNodes(model.timelineListBox, annotations);
             if (nextNodes.IsSome && nextNodes.Item.Length > 0) {
                 if (nextNodes.Item.Length == 1) {
-                    model.timelineList.ScrollToBottom();
+                    model.timelineListBox.ScrollToBottom();
                 }
                 return Msg.NewSelectTimelineNode(
                     FSharpValueOption<TimelineSelection<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>.NewValueSome(
@@ -25,19 +25,19 @@ namespace Da
                             nextNodes.Item[0].listIndex,
                             SuperListBoxSelectionOffsetMode.KeepVisible)));
             }
-            model.timelineList.ScrollToBottom();
+            model.timelineListBox.ScrollToBottom();
             return Msg.NoOp;
         }
 
-        public static TimelineModule.RevisionSortKeys revisionSortKeys(Model model, Annotations.ViewAnnotations annotations) {
+        public static TimelineModule.RevisionSortKeys revisionSortKeys(Model model, Annotations.SimulationModel annotations) {
             return annotations.timeline.revisionSortKeys;
         }
 
-        public static FSharpList<Binding<Tuple<Tuple<Model, Annotations.ViewAnnotations>, TimelineModule.RevisionSortKeys>, Msg>> modelRevisionSortKeyBindings() {
-            return revisionSortKeyBindings<Model, Annotations.ViewAnnotations>();
+        public static FSharpList<Binding<Tuple<Tuple<Model, Annotations.SimulationModel>, TimelineModule.RevisionSortKeys>, Msg>> modelRevisionSortKeyBindings() {
+            return revisionSortKeyBindings<Model, Annotations.SimulationModel>();
         }
 
-        public static GeometryCalloutData calloutData(Model model, Annotations.ViewAnnotations annotations) {
+        public static GeometryCalloutData calloutData(Model model, Annotations.SimulationModel annotations) {
             FSharpValueOption<GeometryCalloutData> callout = annotations.timeline.nodeDetails.CalloutData;
             if (callout.IsNone) {
                 return GeometryCalloutDataModule.empty;
@@ -45,14 +45,14 @@ namespace Da
             return callout.Item;
         }
 
-        public static ITimelineNodeDetails timelineNodeDetails(Model model, Annotations.ViewAnnotations annotations) {
+        public static ITimelineNodeDetails timelineNodeDetails(Model model, Annotations.SimulationModel annotations) {
             return annotations.timeline.nodeDetails;
         }
 
         /// <summary>
         /// Goes to the given activity in the Gantt chart, or marks it as the activity to find, depending on the view mode.
         /// </summary>
-        public static Msg goToActivity(object param, Model model, Annotations.ViewAnnotations annotations) {
+        public static Msg goToActivity(object param, Model model, Annotations.SimulationModel annotations) {
             if (!(param is FSharpValueOption<int>)) {
                 return Msg.NoOp;
             }
@@ -61,7 +61,7 @@ namespace Da
                 return Msg.NoOp;
             }
             int id = actId.Item;
-            switch (model.viewMode.Tag) {
+            switch (model.screen.Tag) {
                 case 2:
                 case 3:
                     return Msg.NewSetActivityToFind(FSharpValueOption<ElementHandle>.NewValueSome(
@@ -71,14 +71,14 @@ namespace Da
             }
         }
 
-        public static GanttRenderInputs ganttRenderInputs(Model model, Annotations.ViewAnnotations annotations) {
+        public static GanttRenderInputs ganttRenderInputs(Model model, Annotations.SimulationModel annotations) {
             return annotations.gantt.renderInputs;
         }
 
         /// <summary>
         /// Goes from a Gantt bar to the matching network activity; the last bar maps to no activity.
         /// </summary>
-        public static FSharpValueOption<Msg> goToNetworkActivity(object param, Model model, Annotations.ViewAnnotations annotations) {
+        public static FSharpValueOption<Msg> goToNetworkActivity(object param, Model model, Annotations.SimulationModel annotations) {
             if (param is int row && model.processingDisplay.Equals(ProcessingDisplay.NoProcessing)) {
                 FSharpValueOption<int> actId;
                 if (row == annotations.gantt.renderInputs.BarData.Length - 1) {
@@ -91,7 +91,7 @@ namespace Da
             return FSharpValueOption<Msg>.ValueNone;
         }
 
-        public static Msg setCurrentInstant(object param, Model model, Annotations.ViewAnnotations annotations) {
+        public static Msg setCurrentInstant(object param, Model model, Annotations.SimulationModel annotations) {
             if (!(param is SetCurrentInstantParameter)) {
                 return Msg.NoOp;
             }

@@ -16,12 +16,12 @@ namespace Da
 {
     public static partial class Program
     {
-        internal static bool IsCalendarColors(Model model, Annotations.ProjectModel project)
+        internal static bool IsCalendarColors(Model model, Annotations.SimulationModel project)
         {
             return project.DisplayOptions.ColorsMode.Equals(ColorsMode.CalendarColors);
         }
 
-        internal static bool IsConstraintColors(Model model, Annotations.ProjectModel project)
+        internal static bool IsConstraintColors(Model model, Annotations.SimulationModel project)
         {
             return project.DisplayOptions.ColorsMode.Equals(ColorsMode.ConstraintColors);
         }
@@ -30,7 +30,7 @@ namespace Da
         /// Start-date and finish-date colouring both count as date colours, so either mode returns
         /// true and every other mode returns false.
         /// </summary>
-        internal static bool IsDateColors(Model model, Annotations.ProjectModel project)
+        internal static bool IsDateColors(Model model, Annotations.SimulationModel project)
         {
             if (project.DisplayOptions.ColorsMode.Equals(ColorsMode.StartDateColors))
             {
@@ -40,7 +40,7 @@ namespace Da
             return project.DisplayOptions.ColorsMode.Equals(ColorsMode.FinishDateColors);
         }
 
-        internal static bool ShowDelayAnnotations(Model model, Annotations.ProjectModel project)
+        internal static bool ShowDelayAnnotations(Model model, Annotations.SimulationModel project)
         {
             return project.DisplayOptions.AnnotationState.ShowDelayAnnotations;
         }
@@ -49,9 +49,9 @@ namespace Da
         /// The show flag becomes a message only on the Network screen; on any other screen the
         /// request is dropped as Msg.NoOp and the current setting stays as it is.
         /// </summary>
-        internal static Msg SetShowDelayAnnotations(bool show, Model model, Annotations.ProjectModel project)
+        internal static Msg SetShowDelayAnnotations(bool show, Model model, Annotations.SimulationModel project)
         {
-            if (model.Screen.Equals(Screen.Network))
+            if (model.screen.Equals(Screen.Network))
             {
                 return Msg.NewSetShowDelayAnnotations(show);
             }
@@ -63,9 +63,9 @@ namespace Da
         /// Sends the negation of the stored flag, so a shown state yields a message carrying false;
         /// the same Network-screen guard applies.
         /// </summary>
-        internal static Msg ToggleShowDelayAnnotations(Model model, Annotations.ProjectModel project)
+        internal static Msg ToggleShowDelayAnnotations(Model model, Annotations.SimulationModel project)
         {
-            if (model.Screen.Equals(Screen.Network))
+            if (model.screen.Equals(Screen.Network))
             {
                 return Msg.NewSetShowDelayAnnotations(!project.DisplayOptions.AnnotationState.ShowDelayAnnotations);
             }
@@ -76,7 +76,7 @@ namespace Da
         /// <summary>
         /// Always wraps the pages in ValueSome, so this getter never hands the binding a none.
         /// </summary>
-        internal static FSharpValueOption<AnnotationPage[]> GetAnnotationPages(Model model, Annotations.ProjectModel project)
+        internal static FSharpValueOption<AnnotationPage[]> GetAnnotationPages(Model model, Annotations.SimulationModel project)
         {
             return FSharpValueOption<AnnotationPage[]>.NewValueSome(project.DisplayOptions.AnnotationState.Pages);
         }
@@ -84,7 +84,7 @@ namespace Da
         /// <summary>
         /// A none coming back from the view is ignored rather than clearing the stored pages.
         /// </summary>
-        internal static Msg SetAnnotationPages(FSharpValueOption<AnnotationPage[]> pages, Model model, Annotations.ProjectModel project)
+        internal static Msg SetAnnotationPages(FSharpValueOption<AnnotationPage[]> pages, Model model, Annotations.SimulationModel project)
         {
             if (pages.IsNone)
             {
@@ -94,7 +94,7 @@ namespace Da
             return Msg.NewSetAnnotationPages(pages.Value);
         }
 
-        internal static int AnnotationPageIndex(Model model, Annotations.ProjectModel project)
+        internal static int AnnotationPageIndex(Model model, Annotations.SimulationModel project)
         {
             return project.DisplayOptions.AnnotationState.PageIndex;
         }
@@ -102,7 +102,7 @@ namespace Da
         /// <summary>
         /// One-based page number for display: a PageIndex of 0 shows as page 1.
         /// </summary>
-        internal static int AnnotationPageNumber(Model model, Annotations.ProjectModel project)
+        internal static int AnnotationPageNumber(Model model, Annotations.SimulationModel project)
         {
             return project.DisplayOptions.AnnotationState.PageIndex + 1;
         }
@@ -111,7 +111,7 @@ namespace Da
         /// Guards against an index outside the array. For example, PageIndex 3 with three pages, or
         /// any index when the array is empty, returns emptyAnnotationPage instead of throwing.
         /// </summary>
-        internal static AnnotationPage CurrentAnnotationPage(Model model, Annotations.ProjectModel project)
+        internal static AnnotationPage CurrentAnnotationPage(Model model, Annotations.SimulationModel project)
         {
             Annotations.AnnotationState state = project.DisplayOptions.AnnotationState;
             if (0 <= state.PageIndex && state.PageIndex < state.Pages.Length)
@@ -125,32 +125,32 @@ namespace Da
         /// <summary>
         /// Emits only the paging message with no index or bounds check here.
         /// </summary>
-        internal static Msg PrevAnnotationPage(Model model, Annotations.ProjectModel project)
+        internal static Msg PrevAnnotationPage(Model model, Annotations.SimulationModel project)
         {
             return Msg.PrevAnnotationPage;
         }
 
-        internal static Msg NextAnnotationPage(Model model, Annotations.ProjectModel project)
+        internal static Msg NextAnnotationPage(Model model, Annotations.SimulationModel project)
         {
             return Msg.NextAnnotationPage;
         }
 
-        internal static ElementHandle TargetActivityView(Model model, Annotations.ProjectModel project)
+        internal static ElementHandle TargetActivityView(Model model, Annotations.SimulationModel project)
         {
             return project.NetworkState.TargetActivity;
         }
 
-        internal static Msg SetTargetActivityView(ElementHandle handle, Model model, Annotations.ProjectModel project)
+        internal static Msg SetTargetActivityView(ElementHandle handle, Model model, Annotations.SimulationModel project)
         {
             return Msg.NewSetTargetActivityView(handle);
         }
 
-        internal static bool IsEditingNearCritical(Model model, Annotations.ProjectModel project)
+        internal static bool IsEditingNearCritical(Model model, Annotations.SimulationModel project)
         {
             return project.NetworkState.IsEditingNearCritical;
         }
 
-        internal static double NearCritical(Model model, Annotations.ProjectModel project)
+        internal static double NearCritical(Model model, Annotations.SimulationModel project)
         {
             return project.NetworkState.NearCritical;
         }
@@ -158,27 +158,27 @@ namespace Da
         /// <summary>
         /// Forwards the entered value unchanged, with no range check at this point.
         /// </summary>
-        internal static Msg EditNearCritical(double num, Model model, Annotations.ProjectModel project)
+        internal static Msg EditNearCritical(double num, Model model, Annotations.SimulationModel project)
         {
             return Msg.NewEditNearCritical(num);
         }
 
-        internal static Msg StartNearCriticalEdit(Model model, Annotations.ProjectModel project)
+        internal static Msg StartNearCriticalEdit(Model model, Annotations.SimulationModel project)
         {
             return Msg.StartNearCriticalEdit;
         }
 
-        internal static Msg CancelNearCriticalEdit(Model model, Annotations.ProjectModel project)
+        internal static Msg CancelNearCriticalEdit(Model model, Annotations.SimulationModel project)
         {
             return Msg.CancelNearCriticalEdit;
         }
 
-        internal static Msg SubmitNearCriticalEdit(Model model, Annotations.ProjectModel project)
+        internal static Msg SubmitNearCriticalEdit(Model model, Annotations.SimulationModel project)
         {
             return Msg.SubmitNearCriticalEdit;
         }
 
-        internal static Msg ClearNearCritical(Model model, Annotations.ProjectModel project)
+        internal static Msg ClearNearCritical(Model model, Annotations.SimulationModel project)
         {
             return Msg.ClearNearCritical;
         }
@@ -187,7 +187,7 @@ namespace Da
         /// Wraps the single WBS root in a one-element array, so the tree always shows exactly one
         /// top-level node.
         /// </summary>
-        internal static WbsTrees.WbsNodeView[] WbsRoots(Model model, Annotations.ProjectModel project)
+        internal static WbsTrees.WbsNodeView[] WbsRoots(Model model, Annotations.SimulationModel project)
         {
             return new WbsTrees.WbsNodeView[] { project.Views.WbsRoot };
         }
@@ -201,17 +201,17 @@ namespace Da
         /// Types the node bindings with the (model, project) pair as their parent. Each node
         /// binding therefore receives that pair alongside its own WbsNodeView.
         /// </summary>
-        internal static FSharpList<Binding<Tuple<Tuple<Model, Annotations.ProjectModel>, WbsTrees.WbsNodeView>, Msg>> WbsNodeBindings()
+        internal static FSharpList<Binding<Tuple<Tuple<Model, Annotations.SimulationModel>, WbsTrees.WbsNodeView>, Msg>> WbsNodeBindings()
         {
-            return wbsNodeBindings<Tuple<Model, Annotations.ProjectModel>>();
+            return wbsNodeBindings<Tuple<Model, Annotations.SimulationModel>>();
         }
 
-        internal static Annotations.ActivityConstraintView[] ActivityConstraints(Model model, Annotations.ProjectModel project)
+        internal static Annotations.ActivityConstraintView[] ActivityConstraints(Model model, Annotations.SimulationModel project)
         {
             return project.Views.Constraints;
         }
 
-        internal static Types.CalendarView[] Calendars(Model model, Annotations.ProjectModel project)
+        internal static Types.CalendarView[] Calendars(Model model, Annotations.SimulationModel project)
         {
             return project.Views.Calendars;
         }
@@ -219,22 +219,22 @@ namespace Da
         /// <summary>
         /// Only the year level of the time ranges is exposed through this getter.
         /// </summary>
-        internal static Annotations.TimeRangeView[] YearViews(Model model, Annotations.ProjectModel project)
+        internal static Annotations.TimeRangeView[] YearViews(Model model, Annotations.SimulationModel project)
         {
             return project.Views.TimeRanges.yearViews;
         }
 
-        internal static Annotations.GlobalActivityViews GlobalActivities(Model model, Annotations.ProjectModel project)
+        internal static Annotations.GlobalActivityViews GlobalActivities(Model model, Annotations.SimulationModel project)
         {
             return project.Views.GlobalActivities;
         }
 
-        internal static bool IsFindEnabled(Model model, Annotations.ProjectModel project)
+        internal static bool IsFindEnabled(Model model, Annotations.SimulationModel project)
         {
             return project.Find.IsFindEnabled;
         }
 
-        internal static bool IsFindActive(Model model, Annotations.ProjectModel project)
+        internal static bool IsFindActive(Model model, Annotations.SimulationModel project)
         {
             return project.Find.IsFindActive;
         }
@@ -243,7 +243,7 @@ namespace Da
         /// Passes false as the second argument for view-driven changes, whereas ToggleFind passes
         /// true.
         /// </summary>
-        internal static Msg SetIsFindActive(bool isActive, Model model, Annotations.ProjectModel project)
+        internal static Msg SetIsFindActive(bool isActive, Model model, Annotations.SimulationModel project)
         {
             return Msg.NewSetIsFindActive(isActive, false);
         }
@@ -253,9 +253,9 @@ namespace Da
         /// NoProcessing. Otherwise the active flag is flipped, so an inactive search becomes
         /// active.
         /// </summary>
-        internal static Msg ToggleFind(Model model, Annotations.ProjectModel project)
+        internal static Msg ToggleFind(Model model, Annotations.SimulationModel project)
         {
-            if (model.Processing.Equals(ProcessingDisplay.NoProcessing))
+            if (model.processingDisplay.Equals(ProcessingDisplay.NoProcessing))
             {
                 return Msg.NewSetIsFindActive(!project.Find.IsFindActive, true);
             }
@@ -272,21 +272,21 @@ namespace Da
         /// Maps the activity to find onto its handle; when no activity is set, the result stays
         /// none.
         /// </summary>
-        internal static FSharpValueOption<ElementHandle> FindActivityHandle(Model model, Annotations.ProjectModel project)
+        internal static FSharpValueOption<ElementHandle> FindActivityHandle(Model model, Annotations.SimulationModel project)
         {
             return Microsoft.FSharp.Core.ValueOption.Map(
                 FSharpFunc<Annotations.ActivityToFind, ElementHandle>.FromConverter(ActivityHandle),
                 project.Find.ActivityToFind);
         }
 
-        internal static Msg SetActivityToFind(FSharpValueOption<ElementHandle> handle, Model model, Annotations.ProjectModel project)
+        internal static Msg SetActivityToFind(FSharpValueOption<ElementHandle> handle, Model model, Annotations.SimulationModel project)
         {
             return Msg.NewSetActivityToFind(handle);
         }
 
-        internal static Screen AnnotationsScreen(Model model, Annotations.ProjectModel project)
+        internal static Screen AnnotationsScreen(Model model, Annotations.SimulationModel project)
         {
-            return model.Screen;
+            return model.screen;
         }
 
         internal static string StatusText(Model model)
@@ -296,7 +296,7 @@ namespace Da
 
         internal static Screen SelectedScreen(Model model)
         {
-            return model.Screen;
+            return model.screen;
         }
 
         internal static Msg SelectScreen(Screen screen, Model model)
@@ -309,13 +309,13 @@ namespace Da
             return model.IsBusy;
         }
 
-        internal static string ProjectName(Annotations.ProjectModel project)
+        internal static string ProjectName(Annotations.SimulationModel project)
         {
             return project.ProjectName;
         }
 
         /// <summary>
-        /// Falls back to the literal "[open]" when model.Project is none; otherwise the title is
+        /// Falls back to the literal "[open]" when model.dataset is none; otherwise the title is
         /// the project's name.
         /// </summary>
         internal static string WindowTitle(Model model)
@@ -323,8 +323,8 @@ namespace Da
             return UtilFs.ValueOption.getOrElse<string>(
                 "[open]",
                 Microsoft.FSharp.Core.ValueOption.Map(
-                    FSharpFunc<Annotations.ProjectModel, string>.FromConverter(ProjectName),
-                    model.Project));
+                    FSharpFunc<Annotations.SimulationModel, string>.FromConverter(ProjectName),
+                    model.dataset));
         }
 
         /// <summary>
@@ -337,11 +337,11 @@ namespace Da
         }
 
         /// <summary>
-        /// The open-project dialog therefore exists only while model.OpenProject holds a value.
+        /// The open-project dialog therefore exists only while model.openProjectModel holds a value.
         /// </summary>
         internal static WindowState<DatasetManagement.OpenProjectModel> OpenProjectWindow(Model model)
         {
-            return OpenProjectWindowState(model.OpenProject);
+            return OpenProjectWindowState(model.openProjectModel);
         }
     }
 }

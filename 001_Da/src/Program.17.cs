@@ -72,9 +72,9 @@ namespace Da
 
             public override bool Invoke(Model m)
             {
-                if (m.atq.Equals(ProcessingDisplay.NoProcessing, LanguagePrimitives.GenericEqualityComparer))
+                if (m.processingDisplay.Equals(ProcessingDisplay.NoProcessing, LanguagePrimitives.GenericEqualityComparer))
                 {
-                    return m.atw.Tag == 0;
+                    return m.openProjectModel.Tag == 0;
                 }
                 return false;
             }
@@ -92,7 +92,7 @@ namespace Da
 
             public override SuperListBoxController Invoke(Model m)
             {
-                return m.ats;
+                return m.timelineListBox;
             }
 
             internal static readonly GetFirstListController Instance = new GetFirstListController();
@@ -108,7 +108,7 @@ namespace Da
 
             public override SuperListBoxController Invoke(Model m)
             {
-                return m.att;
+                return m.reportTableOfContentsListBox;
             }
 
             internal static readonly GetSecondListController Instance = new GetSecondListController();
@@ -124,37 +124,37 @@ namespace Da
 
             public override bool Invoke(Model m)
             {
-                return m.atr.Tag == 1;
+                return m.dataset.Tag == 1;
             }
 
             internal static readonly HasAnnotations Instance = new HasAnnotations();
         }
 
         [Serializable]
-        internal sealed class GetAnnotations : FSharpFunc<Model, FSharpValueOption<Annotations.abd>>
+        internal sealed class GetAnnotations : FSharpFunc<Model, FSharpValueOption<Annotations.SimulationModel>>
         {
             [DebuggerNonUserCode]
             internal GetAnnotations()
             {
             }
 
-            public override FSharpValueOption<Annotations.abd> Invoke(Model m)
+            public override FSharpValueOption<Annotations.SimulationModel> Invoke(Model m)
             {
-                return m.atr;
+                return m.dataset;
             }
 
             internal static readonly GetAnnotations Instance = new GetAnnotations();
         }
 
         [Serializable]
-        internal sealed class DatasetBindingsFactory : FSharpFunc<Unit, FSharpList<Binding<Tuple<Model, Annotations.abd>, Msg>>>
+        internal sealed class DatasetBindingsFactory : FSharpFunc<Unit, FSharpList<Binding<Tuple<Model, Annotations.SimulationModel>, Msg>>>
         {
             [DebuggerNonUserCode]
             internal DatasetBindingsFactory()
             {
             }
 
-            public override FSharpList<Binding<Tuple<Model, Annotations.abd>, Msg>> Invoke(Unit a)
+            public override FSharpList<Binding<Tuple<Model, Annotations.SimulationModel>, Msg>> Invoke(Unit a)
             {
                 return datasetBindings();
             }
@@ -172,7 +172,7 @@ namespace Da
 
             public override bool Invoke(Model m)
             {
-                return !m.atq.Equals(ProcessingDisplay.NoProcessing, LanguagePrimitives.GenericEqualityComparer);
+                return !m.processingDisplay.Equals(ProcessingDisplay.NoProcessing, LanguagePrimitives.GenericEqualityComparer);
             }
 
             internal static readonly IsProcessing Instance = new IsProcessing();
@@ -188,7 +188,7 @@ namespace Da
 
             public override FSharpValueOption<string> Invoke(Model m)
             {
-                ProcessingDisplay display = m.atq;
+                ProcessingDisplay display = m.processingDisplay;
                 if ((object)display is ProcessingDisplay.SimpleMessage)
                 {
                     ProcessingDisplay.SimpleMessage simpleMessage = (ProcessingDisplay.SimpleMessage)(object)display;
@@ -210,9 +210,9 @@ namespace Da
 
             public override FSharpValueOption<CalculationProgressVM> Invoke(Model m)
             {
-                if ((object)m.atq is ProcessingDisplay._CalculationProgress)
+                if ((object)m.processingDisplay is ProcessingDisplay._CalculationProgress)
                 {
-                    return FSharpValueOption<CalculationProgressVM>.NewValueSome(m.atz);
+                    return FSharpValueOption<CalculationProgressVM>.NewValueSome(m.calculationProgressVM);
                 }
                 return FSharpValueOption<CalculationProgressVM>.ValueNone;
             }
@@ -230,7 +230,7 @@ namespace Da
 
             public override Msg Invoke(Model m)
             {
-                m.aty.TryCancelCurrentSession();
+                m.cancellationSessionManager.TryCancelCurrentSession();
                 return Msg.NoOp;
             }
 
@@ -247,9 +247,9 @@ namespace Da
 
             public override bool Invoke(Model m)
             {
-                if (m.atq.Equals(ProcessingDisplay.NoProcessing, LanguagePrimitives.GenericEqualityComparer))
+                if (m.processingDisplay.Equals(ProcessingDisplay.NoProcessing, LanguagePrimitives.GenericEqualityComparer))
                 {
-                    return m.atw.Tag == 0;
+                    return m.openProjectModel.Tag == 0;
                 }
                 return false;
             }
@@ -299,7 +299,7 @@ namespace Da
 
             public override Msg Invoke(Model m)
             {
-                if (m.atx)
+                if (m.isShuttingDown)
                 {
                     return Msg.NoOp;
                 }

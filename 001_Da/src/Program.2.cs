@@ -40,7 +40,7 @@ namespace Da
         
         public static Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>> update(Types.ApplicationContext appCtx, Msg msg, Model model)
         {
-            if (model.shutDownAfterTelemetry)
+            if (model.isShuttingDown)
             {
                 if (!msg.Equals(Msg.ShutDown)) return Tuple.Create(model, FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
             }
@@ -62,10 +62,10 @@ namespace Da
                 case Msg _ when msg.IsLoadDialog:
                     if (appCtx.services.CheckLicense(appCtx.mainWindow, false, true))
                     {
-                        FSharpValueOption<DatasetManagement.OpenProjectModel> currentDataset = model.datasetManagement;
+                        FSharpValueOption<DatasetManagement.OpenProjectModel> currentDataset = model.openProjectModel;
                         if (currentDataset.IsNone)
                         {
-                            var load = new Model(model.current, model.processing, model.viewMode, model.selectedScreen, model.labelsMode, model.colorsMode, model.partition, FSharpValueOption<DatasetManagement.OpenProjectModel>.NewValueSome(DatasetManagement.emptyOpenProjectModel), model.shutDownAfterTelemetry, model.till, model.taskProgress);
+                            var load = new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, FSharpValueOption<DatasetManagement.OpenProjectModel>.NewValueSome(DatasetManagement.emptyOpenProjectModel), model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                             return Tuple.Create(load, Cmd.OfFunc.result(Msg.NewDatasetManagement(DatasetManagement.Msg.LoadDialog)));
                         }
                         else
@@ -81,11 +81,11 @@ namespace Da
                 case Msg.DatasetManagement management: 
                     DatasetManagement.Msg datasetMsg = management.item;
 
-                    if (model.datasetManagement.IsNone) 
+                    if (model.openProjectModel.IsNone) 
                     {
                         return Tuple.Create(model, FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
                     }
-                    DatasetManagement.OpenProjectModel current = model.datasetManagement.Value;
+                    DatasetManagement.OpenProjectModel current = model.openProjectModel.Value;
                     // DatasetManagement.update request data set loading via this command
                     if (datasetMsg is DatasetManagement.Msg.External)
                     {
@@ -107,16 +107,16 @@ namespace Da
                                 var progress = new Progress<CalculationProgress>(p => { model.Progress.Next(p); });
                                 var loadDataset = Cmd.OfAsync.either(FuncConvert.FromFunc((Unit u) => Program.constructDataset(appCtx, model, ld, newCache, progress)), null, FuncConvert.FromFunc((Types.Cancellable<PartitionedDataset> calculated) => Msg.NewLoadDataset(ld, datasetName, newCache)), FuncConvert.FromFunc((Exception ex) => Msg.NewErrorOccurred(ex)));
                                 var updateTitle = String.Format("Belrovel Delay Analyzer {0}  ♢  {1}", "0.12.0", datasetName);
-                                return Tuple.Create(new Model(updateTitle, ProcessingDisplay.CalculationProgress, model.viewMode, model.selectedScreen, model.labelsMode, model.colorsMode, model.partition, FSharpValueOption<DatasetManagement.OpenProjectModel>.ValueNone, model.shutDownAfterTelemetry, model.till, model.taskProgress), loadDataset);
+                                return Tuple.Create(new Model(updateTitle, ProcessingDisplay.CalculationProgress, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, FSharpValueOption<DatasetManagement.OpenProjectModel>.ValueNone, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), loadDataset);
 
                             case DatasetManagement.ExternalMsg.ErrorOccurred errorOccurred:
                                 var errorMsg = errorOccurred.item;
                                 var errorOccurredMsg = Cmd.OfFunc.result(Msg.NewErrorOccurred(errorMsg));
 
-                                return Tuple.Create(new Model(model.current, model.processing, model.viewMode, model.selectedScreen, model.labelsMode, model.colorsMode, model.partition, FSharpValueOption<DatasetManagement.OpenProjectModel>.ValueNone, model.shutDownAfterTelemetry, model.till, model.taskProgress), errorOccurredMsg);
+                                return Tuple.Create(new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, FSharpValueOption<DatasetManagement.OpenProjectModel>.ValueNone, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), errorOccurredMsg);
 
                             default:
-                                return Tuple.Create(new Model(model.current, model.processing, model.viewMode, model.selectedScreen, model.labelsMode, model.colorsMode, model.partition, FSharpValueOption<DatasetManagement.OpenProjectModel>.ValueNone, model.shutDownAfterTelemetry, model.till, model.taskProgress), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
+                                return Tuple.Create(new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, FSharpValueOption<DatasetManagement.OpenProjectModel>.ValueNone, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
 
                         }
                     }
@@ -127,7 +127,7 @@ namespace Da
                         var updateDataset = updateTuple2.Item1;
                         var updateCmd = updateTuple2.Item2;
 
-                        var newModel = new Model(model.current, model.processing, model.viewMode, model.selectedScreen, model.labelsMode, model.colorsMode, model.partition, FSharpValueOption<DatasetManagement.OpenProjectModel>.NewValueSome(updateDataset), model.shutDownAfterTelemetry, model.till, model.taskProgress);
+                        var newModel = new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, FSharpValueOption<DatasetManagement.OpenProjectModel>.NewValueSome(updateDataset), model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                         var newCmd = Elmish.Cmd.map<DatasetManagement.Msg, Msg>(FuncConvert.FromFunc((DatasetManagement.Msg x) => Msg.NewDatasetManagement(x)), updateCmd);
 
                         return Tuple.Create(newModel, newCmd);
@@ -142,11 +142,11 @@ namespace Da
                     switch (prev)
                     {
                         case RestorationStep _ when prev.IsStart:
-                            var resetCancelled = new Model(model.current, ProcessingDisplay.NoProcessing, model.viewMode, model.selectedScreen, model.labelsMode, model.colorsMode, model.partition, model.datasetManagement, model.shutDownAfterTelemetry, model.till, model.taskProgress);
+                            var resetCancelled = new Model(model.title, ProcessingDisplay.NoProcessing, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                             return Tuple.Create(resetCancelled, FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
                         case RestorationStep.RestorePrevTitle restorePrevTitle:
                             var prevTitle = restorePrevTitle.item;
-                            var prevTitlel = new Model(prevTitle, ProcessingDisplay.NoProcessing, model.viewMode, model.selectedScreen, model.labelsMode, model.colorsMode, model.partition, model.datasetManagement, model.shutDownAfterTelemetry, model.till, model.taskProgress);
+                            var prevTitlel = new Model(prevTitle, ProcessingDisplay.NoProcessing, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                             return Tuple.Create(prevTitlel, FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
                         case RestorationStep _ when prev.IsRestoreProcessingState:
                             return restoreProcessingState(model);
@@ -157,7 +157,7 @@ namespace Da
                 case Msg.SelectTimelineNode sel:
                     var queries = sel.item;
 
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var selectNode = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewSelectTimelineNode(queries)));
 
@@ -167,13 +167,13 @@ namespace Da
                 case Msg.SelectScreen selectScreen:
                     var screen = selectScreen.item;
 
-                    var screenModel = new Model(model.current, model.processing, model.viewMode, model.selectedScreen, model.labelsMode, screen, model.partition, model.datasetManagement, model.shutDownAfterTelemetry, model.till, model.taskProgress);
+                    var screenModel = new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
 
                     return Tuple.Create(screenModel, FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
 
                 case Msg.GoToReportSection report:
                     var section = report._sectionId;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         // If for some reason the report view model is empty trigger
                         // the full report view model update and wait for it before
@@ -209,31 +209,31 @@ namespace Da
 
                 case Msg.SetLabelsMode labelsMode:
                     var setLabelsMode = labelsMode.item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var setDatasetLabelsMode = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewSetLabelsMode(setLabelsMode)));
 
-                        var newModel = new Model(model.current, model.processing, model.viewMode, model.selectedScreen, setLabelsMode, model.colorsMode, model.partition, model.datasetManagement, model.shutDownAfterTelemetry, model.till, model.taskProgress);
+                        var newModel = new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, setLabelsMode, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                         return Tuple.Create(newModel, setDatasetLabelsMode);
                     }), model);
 
                 case Msg.SetIsLegendPaneExpanded e:
                     var setIsExpanded = e.item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var setDatasetGanttIsExpanded = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewSetIsLegendPaneExpanded(setIsExpanded)));
 
-                        var newModel = new Model(model.current, model.processing, model.viewMode, model.selectedScreen, model.labelsMode, model.colorsMode, model.partition, model.datasetManagement, model.shutDownAfterTelemetry, model.till, model.taskProgress);
+                        var newModel = new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                         return Tuple.Create(newModel, setDatasetGanttIsExpanded);
                     }), model);
 
                 case Msg.SetColorsMode:
                     var selectedColorMode = ((Msg.SetColorsMode)msg).item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var setColorsMode = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewSetColorsMode(selectedColorMode)));
 
-                        var newModel = new Model(model.current, model.processing, model.viewMode, model.selectedScreen, model.labelsMode, selectedColorMode, model.partition, model.datasetManagement, model.shutDownAfterTelemetry, model.till, model.taskProgress);
+                        var newModel = new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, selectedColorMode, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
 
                         return Tuple.Create(newModel, setColorsMode);
 
@@ -241,17 +241,17 @@ namespace Da
 
                 case Msg.SetPartitionScheme par:
                     TimelinePartitionScheme partitionScheme = par.item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel _dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel _dataset) =>
                     {
                         var setPartition = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewSetPartitionScheme(partitionScheme)));
-                        var setModel = new Model(model.current, model.processing, model.viewMode, model.selectedScreen, model.labelsMode, model.colorsMode, partitionScheme, model.datasetManagement, model.shutDownAfterTelemetry, model.till, model.taskProgress);
+                        var setModel = new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, partitionScheme, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
 
                         return Tuple.Create(setModel, setPartition);
                     }), model);
 
                 case Msg.SetShowDelayAnnotations showLegend:
                     bool showLegendRes = showLegend.item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var setShowLegend = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewSetShowLegend(showLegendRes)));
 
@@ -260,7 +260,7 @@ namespace Da
 
                 case Msg.SetShowNearCritical showNearCritical:
                     bool showNearCriticalRes = showNearCritical.item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var setShowNearCritical = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewSetShowNearCritical(showNearCriticalRes)));
 
@@ -270,7 +270,7 @@ namespace Da
 
                 case Msg.SetNearCriticalThreshold setNearCriticalThreshold:
                     var setNearCriticalThresholdRes = setNearCriticalThreshold.item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var setNearCriticalTotalThreshold = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewSetNearCriticalThreshold(setNearCriticalThresholdRes)));
                         return Tuple.Create(model, setNearCriticalTotalThreshold);
@@ -279,7 +279,7 @@ namespace Da
                 case Msg.SetNodeExpansion exp:
                     var id = exp.item1;
                     var expand = exp.item2;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var expandReportNode = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewSetNodeExpansion(id, expand)));
 
@@ -288,7 +288,7 @@ namespace Da
                 case Msg.SetIsFindActive find:
                     bool openSearchAutomatically = find._openSearchAutomatically;
                     bool isActive = find._isActive;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var findMsg = Minor.NewFind(Minor.Find.NewIsFindActive(isActive));
                         var cmd = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewDataset(findMsg)));
@@ -298,7 +298,7 @@ namespace Da
 
                 case Msg.SetActivityToFind setActivityToFind:
                     var itemId = setActivityToFind.item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var searchForActivity = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewDataset(DevMsg.NewGotoFinds(itemId))));
 
@@ -307,7 +307,7 @@ namespace Da
 
                 case Msg.SetTargetActivityView setTargetActivityView:
                     ElementHandle targetActivity = setTargetActivityView.item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var wrapper = DataSetSingleMsg.NewTargetActivityView(dataset.schedule[targetActivity.index].ObjectId);
                         var targetActivityView = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewDataset(DevMsg.NewTargetActivityView(wrapper))));
@@ -317,28 +317,28 @@ namespace Da
 
                 case Msg.EditNearCritical editNearCritical:
                     var editNCText = editNearCritical.item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var thresholdMsg = Cmd.OfFunc.result(Msg.NewSetNearCriticalThreshold((int)Math.Round(editNCText)));
                         return Tuple.Create(model, thresholdMsg);
                     }), model);
 
                 case Msg _ when msg.IsCalculateNearCriticalThreshold:
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var calculateThreshold = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.CalculateNearCriticalThreshold));
                         return Tuple.Create(model, calculateThreshold);
                     }), model);
 
                 case Msg _ when msg.IsIncrementNearCriticalPercentage:
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var increment = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.IncrementNearCriticalPercentage));
                         return Tuple.Create(model, increment);
                     }), model);
 
                 case Msg _ when msg.IsDecrementNearCriticalPercentage:
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var decrement = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.DecrementNearCriticalPercentage));
                         return Tuple.Create(model, decrement);
@@ -347,7 +347,7 @@ namespace Da
 
                 case Msg.ReanalysisCompletedAfterTargetChanged reanalysisCompleteAfterTarget:
                     var reAnalysisComplete = reanalysisCompleteAfterTarget.item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var complete = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewReanalysisCompleteAfterTargetChange(reAnalysisComplete)));
                         return Tuple.Create(model, complete);
@@ -356,7 +356,7 @@ namespace Da
 
                 case Msg.ReanalysisCompletedAfterNearCriticalEdit reanalysisCompleteAfterNCEdit:
                     var reAnalysisCompleteLevel = reanalysisCompleteAfterNCEdit.item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var complete = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewReanalysisCompleteAfterLevelChange(reAnalysisCompleteLevel)));
                         return Tuple.Create(model, complete);
@@ -365,7 +365,7 @@ namespace Da
 
                 case Msg.SelectNetworkNode selectNetworkNode:
                     var networkNode = selectNetworkNode.item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var highlight = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewSelectNetworkNode(networkNode)));
                         return Tuple.Create(model, highlight);
@@ -374,7 +374,7 @@ namespace Da
 
                 case Msg.SetAnnotationPages setAnnotationPages:
                     var pages = setAnnotationPages.item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var setPages = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewSetAnnotationPages(pages)));
                         return Tuple.Create(model, setPages);
@@ -382,7 +382,7 @@ namespace Da
                     }), model);
 
                 case Msg _ when msg.IsGoToActivityRouting:
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         FSharpOption<ObjectHandle> objectToFocus = ObjectRouting.findObject(dataset.target, dataset.schedule, dataset.dataDate.Value, dataset.lookAhead.Value);
 
@@ -401,7 +401,7 @@ namespace Da
                     }), model);
 
                 case Msg _ when msg.IsViewToRouting:
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var lookupGanttActivity = ViewToRoute(dataset.target);
                         var changeScreen = Cmd.OfFunc.result(Msg.NewSelectScreen(Screen.Routing));
@@ -411,7 +411,7 @@ namespace Da
 
                 case Msg.GoToNetworkActivity:
                     var goToNetworkActivityIndex = ((Msg.GoToNetworkActivity)msg).item;
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var selectNetworkView = ViewToNetwork(dataset.target);
                         var loadNetworkView = Cmd.OfFunc.result(Msg.GoToRoute);
@@ -429,7 +429,7 @@ namespace Da
                 case Msg.GoToGanttActivity ganttActivity:
                     var goToGanttActivityIndex = ganttActivity.item;
 
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var selectGanttLabel = ViewToGantt(dataset.target);
 
@@ -448,7 +448,7 @@ namespace Da
                     var keyNumber = changeRevisionSortKey._keyNumber;
                     RevisionKey revisionKey = changeRevisionSortKey.item3;
 
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var updateRevKey = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewDataset(DevMsg.NewUpdateRevKey(syntheticEventKind, keyNumber, revisionKey))));
 
@@ -461,7 +461,7 @@ namespace Da
                     RevisionKeyDirection revisionKeyDir = changeDirection.item3;
 
 
-                    return Program.ifDatasetExists(FuncConvert.FromFunc((DatasetModel dataset) =>
+                    return Program.ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
                     {
                         var update = Cmd.OfFunc.result(Msg.NewDataset(DatasetMsg.NewDataset(DevMsg.NewUpdateKeyDirection(syntheticEventKindDir, keyNumberDir, revisionKeyDir))));
 
@@ -469,18 +469,18 @@ namespace Da
                     }), model);
 
                 case Msg _ when msg.IsSendLogs:
-                    var sendMessage = new Model(model.current, ProcessingDisplay.NewSimpleMessage("Sending Logs"), model.viewMode, model.selectedScreen, model.labelsMode, model.colorsMode, model.partition, model.datasetManagement, model.shutDownAfterTelemetry, model.till, model.taskProgress);
+                    var sendMessage = new Model(model.title, ProcessingDisplay.NewSimpleMessage("Sending Logs"), model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                     var send = Cmd.OfAsync.perform(FuncConvert.FromFunc((Unit x) => appCtx.sendLogs()), null, FuncConvert.FromFunc((int x) => Msg.ThankYouLogsSent));
 
                     return Tuple.Create(sendMessage, send);
 
                 case Msg _ when msg.IsThankYouLogsSent:
-                    var resetAfterSend = new Model(model.current, ProcessingDisplay.NoProcessing, model.viewMode, model.selectedScreen, model.labelsMode, model.colorsMode, model.partition, model.datasetManagement, model.shutDownAfterTelemetry, model.till, model.taskProgress);
+                    var resetAfterSend = new Model(model.title, ProcessingDisplay.NoProcessing, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
 
                     return Tuple.Create(resetAfterSend, FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
 
                 case Msg _ when msg.IsSave:
-                    var savingMessage = new Model(model.current, ProcessingDisplay.NewSimpleMessage("Saving"), model.viewMode, model.selectedScreen, model.labelsMode, model.colorsMode, model.partition, model.datasetManagement, true, model.till, model.taskProgress);
+                    var savingMessage = new Model(model.title, ProcessingDisplay.NewSimpleMessage("Saving"), model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, true, model.cancellationSessionManager, model.calculationProgressVM);
 
                     var save = Cmd.OfAsync.perform(FuncConvert.FromFunc((Unit x) => appCtx.save()), null, FuncConvert.FromFunc((Unit x) => Msg.ShutDown));
 
@@ -499,7 +499,7 @@ namespace Da
             }
         }
 
-        public static FSharpValueOption<TimelineNode[]> getTwoPrevNodes(SuperListBoxController listBox, DatasetModel datasetModel)
+        public static FSharpValueOption<TimelineNode[]> getTwoPrevNodes(SuperListBoxController listBox, Annotations.SimulationModel datasetModel)
         {
             return ValueOption.Map(FuncConvert.FromFunc((TimelineNodePtr node) => twoPrevNodesOf(listBox, datasetModel, node)), datasetModel.timeline.selectedNode);
         }

@@ -7,11 +7,11 @@ namespace Da
 {
     public static partial class Program
     {
-        public static Report.ReportData reportData(Model model, Annotations.ViewAnnotations annotations) {
+        public static Report.ReportData reportData(Model model, Annotations.SimulationModel annotations) {
             return annotations.report;
         }
 
-        public static ReportSectionType currentReportSectionType(Model model, Annotations.ViewAnnotations annotations) {
+        public static ReportSectionType currentReportSectionType(Model model, Annotations.SimulationModel annotations) {
             TypedIndexArray<Report.LoadedReportSection> sections = annotations.report.sections;
             int current = annotations.report.currentSection;
             if (sections.rawArrayUnsafe[current] is Report.LoadedReportSection.Period) {
@@ -23,7 +23,7 @@ namespace Da
         /// <summary>
         /// The data of the current report section: its period data, or else the non-period data.
         /// </summary>
-        public static object currentReportSectionData(Model model, Annotations.ViewAnnotations annotations) {
+        public static object currentReportSectionData(Model model, Annotations.SimulationModel annotations) {
             TypedIndexArray<Report.LoadedReportSection> sections = annotations.report.sections;
             Report.LoadedReportSection section = sections.rawArrayUnsafe[annotations.report.currentSection];
             if (section is Report.LoadedReportSection.Period period) {
@@ -33,7 +33,7 @@ namespace Da
             return annotations.report.notPeriods;
         }
 
-        public static FSharpValueOption<Msg> goToReportSection(object param, Model model, Annotations.ViewAnnotations annotations) {
+        public static FSharpValueOption<Msg> goToReportSection(object param, Model model, Annotations.SimulationModel annotations) {
             if (param is int section && model.processingDisplay.Equals(ProcessingDisplay.NoProcessing)) {
                 return FSharpValueOption<Msg>.NewValueSome(Msg.NewGoToReportSection(section));
             }

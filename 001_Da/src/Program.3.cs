@@ -12,7 +12,7 @@ namespace Da {
     public static partial class Program {
         public static Shared.AnnotationPage emptyAnnotationPage => ProgramStartup.emptyAnnotationPage;
 
-        internal static Msg onSetCurrentInstant(object param, Annotations.Model d, Unit unitVar) {
+        internal static Msg onSetCurrentInstant(object param, Annotations.SimulationModel d, Unit unitVar) {
             var a = (Shared.SetCurrentInstantParameter)param;
             var selected = d.Timeline.SelectedNode;
             TimelineNode node;

@@ -351,7 +351,7 @@ namespace Da {
             }
 
             internal void Invoke(DelayCalculation.CalculationProgress progress) {
-                model.ProgressModel.UpdateProperties(progress);
+                model.calculationProgressVM.Update(progress);
             }
         }
 
@@ -392,7 +392,7 @@ namespace Da {
 
             public override Msg Invoke(Types.Cancellable<DelayCalculation.PartitionedDataset> partitioned) {
                 if (partitioned.IsCanceled) {
-                    return Msg.NewCancelDatasetProcessing(RestorationStep.NewRestorePrevTitle(model.Title));
+                    return Msg.NewCancelDatasetProcessing(RestorationStep.NewRestorePrevTitle(model.title));
                 }
                 var complete = (Types.Cancellable<DelayCalculation.PartitionedDataset>.Complete)partitioned;
                 return Msg.NewDatasetInitialized(loadedDataset.Id, datasetName, inputsOutputsCache, complete.Item);
@@ -451,7 +451,7 @@ namespace Da {
         }
 
         [Serializable]
-        internal sealed class SelectTimelineNodeInDataset : FSharpFunc<Annotations.DatasetState, Tuple<Model, Cmd>> {
+        internal sealed class SelectTimelineNodeInDataset : FSharpFunc<Annotations.SimulationModel, Tuple<Model, Cmd>> {
             public Model model;
             public TimelineSelection props;
 
@@ -460,12 +460,12 @@ namespace Da {
                 this.props = props;
             }
 
-            public override Tuple<Model, Cmd> Invoke(Annotations.DatasetState dataset) {
-                Annotations.DatasetState updated;
+            public override Tuple<Model, Cmd> Invoke(Annotations.SimulationModel dataset) {
+                Annotations.SimulationModel updated;
                 if (props.IsNone) {
-                    model.TimelineController.Select(null, Controls.SuperListBoxSelectionOffsetMode.None);
+                    model.timelineListBox.Select(null, Controls.SuperListBoxSelectionOffsetMode.None);
                     Annotations.NetworkViewState network = dataset.NetworkViewState;
-                    updated = new Annotations.DatasetState(
+                    updated = new Annotations.SimulationModel(
                         dataset.Name,
                         dataset.SimulationSettings,
                         dataset.Schedule,
@@ -492,13 +492,13 @@ namespace Da {
                     updated = ApplyTimelineSelection(model, props, dataset, null);
                 }
                 return new Tuple<Model, Cmd>(
-                    new Model(model.Title, model.DatasetManagement, FSharpValueOption<Annotations.DatasetState>.NewValueSome(updated), model.TimelineController, model.NetworkView, model.AnnotationsView, model.ReportView, model.SettingsView, model.IsBusy, model.ErrorMessage, model.ProgressModel),
+                    new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM),
                     Cmd.Empty);
             }
         }
 
         [Serializable]
-        internal sealed partial class SelectSectionInDataset : FSharpFunc<Annotations.DatasetState, Tuple<Model, Cmd>> {
+        internal sealed partial class SelectSectionInDataset : FSharpFunc<Annotations.SimulationModel, Tuple<Model, Cmd>> {
             public Model model;
             public int sectionId;
 

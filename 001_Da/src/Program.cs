@@ -60,25 +60,25 @@ namespace Da
     
     internal static bool modelEquals(Model @this, Model that, System.Collections.IEqualityComparer comp, Unit unitVar)
     {
-      if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<SuperListBoxController>(comp, @this.ats, that.ats))
+      if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<SuperListBoxController>(comp, @this.ats, that.timelineListBox))
       {
-        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<SuperListBoxController>(comp, @this.att, that.att))
+        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<SuperListBoxController>(comp, @this.att, that.reportTableOfContentsListBox))
         {
           var thisScreen = @this.atu;
-          var thatScreen = that.atu;
+          var thatScreen = that.screen;
           if (thisScreen.Equals((object) thatScreen, comp))
           {
-            if (@this.atv == that.atv)
+            if (@this.atv == that.isNetworkScreenEnabled)
             {
               var thisOpenProject = @this.atw;
-              var thatOpenProject = that.atw;
+              var thatOpenProject = that.openProjectModel;
               if (thisOpenProject.Equals((object) thatOpenProject, comp))
               {
-                if (@this.atx == that.atx)
+                if (@this.atx == that.isShuttingDown)
                 {
-                  if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CancellationSessionManager>(comp, @this.aty, that.aty))
+                  if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CancellationSessionManager>(comp, @this.aty, that.cancellationSessionManager))
                   {
-                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CalculationProgressVM>(comp, @this.atz, that.atz))
+                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CalculationProgressVM>(comp, @this.atz, that.calculationProgressVM))
                     {
                       return true;
                     }
@@ -339,7 +339,7 @@ namespace Da
       }
     }
     
-    public static FSharpValueOption<TimelineNodePtr> getCorrespondingNodeInNewTimeline(DatasetModel prevDatasetModel, PartitionedDataset nextPartitionedDataset)
+    public static FSharpValueOption<TimelineNodePtr> getCorrespondingNodeInNewTimeline(Annotations.SimulationModel prevDatasetModel, PartitionedDataset nextPartitionedDataset)
     {
       var matchValue = prevDatasetModel.bsj.bro;
       if (matchValue.IsNone)
@@ -351,7 +351,7 @@ namespace Da
       }
     }
     
-    internal static FSharpValueOption<TimelineNodePtr> findCorrespondingNode(DatasetModel prevDatasetModel, PartitionedDataset nextPartitionedDataset, FSharpValueOption<TimelineNodePtr> matchValue, Unit unitVar)
+    internal static FSharpValueOption<TimelineNodePtr> findCorrespondingNode(Annotations.SimulationModel prevDatasetModel, PartitionedDataset nextPartitionedDataset, FSharpValueOption<TimelineNodePtr> matchValue, Unit unitVar)
     {
       var ptr = matchValue.Item;
       var pn = ptr.Node;
@@ -425,7 +425,7 @@ namespace Da
       }
     }
     
-    public static TimelineNode getNodeFromCurrentInstant(DatasetModel datasetModel, int instant)
+    public static TimelineNode getNodeFromCurrentInstant(Annotations.SimulationModel datasetModel, int instant)
     {
       FSharpValueOption<TimelineNode> match1;
       {
@@ -471,9 +471,9 @@ namespace Da
 
     public static AnnotationPage emptyPage => global::h.o.Program.bdu;
     
-    public static Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>> ifDatasetExists<a>(FSharpFunc<DatasetModel, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>>> f, Model model)
+    public static Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>> ifDatasetExists<a>(FSharpFunc<Annotations.SimulationModel, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>>> f, Model model)
     {
-      var matchValue = model.atr;
+      var matchValue = model.dataset;
       if (matchValue.IsNone)
       {
         return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>>(model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>.Empty);

@@ -132,7 +132,7 @@ namespace Da
     ///type Model =
     ///  { title: string
     ///    processingDisplay: ProcessingDisplay
-    ///    dataset: Annotations.Dataset voption
+    ///    dataset: Annotations.SimulationModel voption
     ///    timelineListBox: SuperListBoxController
     ///    reportTableOfContentsListBox: SuperListBoxController
     ///    screen: Screen
@@ -157,7 +157,7 @@ namespace Da
       /// either state.
       /// </summary>
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      internal FSharpValueOption<Annotations.Dataset> _dataset;
+      internal FSharpValueOption<Annotations.SimulationModel> _dataset;
 
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       internal SuperListBoxController _timelineListBox;
@@ -204,7 +204,7 @@ namespace Da
       }
 
       [CompilationMapping(SourceConstructFlags.Field, 2)]
-      public FSharpValueOption<Annotations.Dataset> dataset
+      public FSharpValueOption<Annotations.SimulationModel> dataset
       {
         get { return this._dataset; }
       }
@@ -261,7 +261,7 @@ namespace Da
       /// Stores every argument as given, with no checks. processingDisplay must not be null,
       /// because Equals and GetHashCode call methods on it directly and would throw.
       /// </summary>
-      public Model(string title, ProcessingDisplay processingDisplay, FSharpValueOption<Annotations.Dataset> dataset,
+      public Model(string title, ProcessingDisplay processingDisplay, FSharpValueOption<Annotations.SimulationModel> dataset,
         SuperListBoxController timelineListBox, SuperListBoxController reportTableOfContentsListBox, Screen screen,
         bool isNetworkScreenEnabled, FSharpValueOption<DatasetManagement.OpenProjectModel> openProjectModel, bool isShuttingDown,
         CancellationSessionManager cancellationSessionManager, CalculationProgressVM calculationProgressVM)

@@ -13,37 +13,37 @@ namespace Da
       Program.RestorationStep.RestoreBackwardPassTarget fsharpAlternative = (Program.RestorationStep.RestoreBackwardPassTarget) restorationStep;
       SchedulingEngine.BackwardPassTarget item1 = fsharpAlternative.item1;
       Da.Shared.ElementHandle item2 = fsharpAlternative.item2;
-      Microsoft.FSharp.Core.FSharpValueOption<Annotations.abd> atr = model.atr;
+      Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel> atr = model.dataset;
       if (atr.Tag == (sbyte) 0)
-        return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, Program.ProcessingDisplay.NoProcessing, model.atr, model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
-      Annotations.abd dataset = atr.Item;
+        return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, Program.ProcessingDisplay.NoProcessing, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+      Annotations.SimulationModel dataset = atr.Item;
       Annotations.SimulationSettings bsg = dataset.bsg;
       Annotations.SimulationSettings simulationSettings = new Annotations.SimulationSettings(item1, item2, bsg.bsd, bsg.bse);
-      Annotations.abd dataset1 = new Annotations.abd(dataset.bsf, simulationSettings, dataset.bsh, dataset.bsi, dataset.bsj, dataset.bsk, dataset.bsl, dataset.bsm, dataset.bsn, dataset.bso, dataset.bsp);
-      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, Program.ProcessingDisplay.NoProcessing, Microsoft.FSharp.Core.FSharpValueOption<Annotations.abd>.NewValueSome(dataset1), model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+      Annotations.SimulationModel dataset1 = new Annotations.SimulationModel(dataset.bsf, simulationSettings, dataset.bsh, dataset.bsi, dataset.bsj, dataset.bsk, dataset.bsl, dataset.bsm, dataset.bsn, dataset.bso, dataset.bsp);
+      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, Program.ProcessingDisplay.NoProcessing, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset1), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
     internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> asr(
       Program.Model model,
       Microsoft.FSharp.Core.Unit unitVar)
     {
-      Microsoft.FSharp.Core.FSharpValueOption<Annotations.abd> atr = model.atr;
+      Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel> atr = model.dataset;
       if (atr.Tag == (sbyte) 0)
-        return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, Program.ProcessingDisplay.NoProcessing, model.atr, model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
-      Annotations.abd item = atr.Item;
+        return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, Program.ProcessingDisplay.NoProcessing, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+      Annotations.SimulationModel item = atr.Item;
       int ckt = item.bsi.bxx.bxu.ckt;
       double num = (double) ckt / 1440.0;
       string bsf = item.bsf;
       Annotations.SimulationSettings bsg = item.bsg;
       Annotations.SimulationSettings simulationSettings = new Annotations.SimulationSettings(bsg.bsb, bsg.bsc, bsg.bsd, num);
-      Annotations.abd dataset = new Annotations.abd(bsf, simulationSettings, item.bsh, item.bsi, item.bsj, item.bsk, item.bsl, item.bsm, item.bsn, item.bso, item.bsp);
-      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, Program.ProcessingDisplay.NoProcessing, Microsoft.FSharp.Core.FSharpValueOption<Annotations.abd>.NewValueSome(dataset), model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+      Annotations.SimulationModel dataset = new Annotations.SimulationModel(bsf, simulationSettings, item.bsh, item.bsi, item.bsj, item.bsk, item.bsl, item.bsm, item.bsn, item.bso, item.bsp);
+      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, Program.ProcessingDisplay.NoProcessing, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
     internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>> asu(
       Types.ApplicationContext appCtx,
       Program.Model model,
-      Annotations.abd dataset,
+      Annotations.SimulationModel dataset,
       SchedulingEngine.BackwardPassTarget newTarget,
       Microsoft.FSharp.Core.Unit unitVar0)
     {
@@ -54,7 +54,7 @@ namespace Da
     internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>> asv(
       Types.ApplicationContext appCtx,
       Program.Model model,
-      Annotations.abd dataset,
+      Annotations.SimulationModel dataset,
       int nearCriticalMaxMinutes,
       Microsoft.FSharp.Core.Unit unitVar0)
     {
@@ -64,7 +64,7 @@ namespace Da
 
     internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> asx(
       Program.Model model,
-      Annotations.abd dataset,
+      Annotations.SimulationModel dataset,
       Microsoft.FSharp.Core.FSharpValueOption<TimelineNodePtr> matchValue,
       Microsoft.FSharp.Core.Unit unitVar)
     {
@@ -83,13 +83,13 @@ namespace Da
           annotationState.bql.Remove(item.arn);
       }
       Annotations.NetworkViewState bsm = dataset.bsm;
-      Annotations.abd dataset1 = new Annotations.abd(dataset.bsf, dataset.bsg, dataset.bsh, dataset.bsi, dataset.bsj, dataset.bsk, dataset.bsl, new Annotations.NetworkViewState(bsm.bqm, bsm.bqn, bsm.bqo, bsm.bqp, bsm.bqq, bsm.bqr, annotationState, bsm.bqt, bsm.bqu, bsm.bqv, bsm.bqw), dataset.bsn, dataset.bso, dataset.bsp);
-      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, model.atq, Microsoft.FSharp.Core.FSharpValueOption<Annotations.abd>.NewValueSome(dataset1), model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+      Annotations.SimulationModel dataset1 = new Annotations.SimulationModel(dataset.bsf, dataset.bsg, dataset.bsh, dataset.bsi, dataset.bsj, dataset.bsk, dataset.bsl, new Annotations.NetworkViewState(bsm.bqm, bsm.bqn, bsm.bqo, bsm.bqp, bsm.bqq, bsm.bqr, annotationState, bsm.bqt, bsm.bqu, bsm.bqv, bsm.bqw), dataset.bsn, dataset.bso, dataset.bsp);
+      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, model.processingDisplay, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset1), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
     internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> asy(
       Program.Model model,
-      Annotations.abd dataset,
+      Annotations.SimulationModel dataset,
       Microsoft.FSharp.Core.FSharpValueOption<TimelineNodePtr> matchValue,
       Microsoft.FSharp.Core.Unit unitVar)
     {
@@ -108,8 +108,8 @@ namespace Da
           annotationState.bql.Remove(item.arn);
       }
       Annotations.NetworkViewState bsm = dataset.bsm;
-      Annotations.abd dataset1 = new Annotations.abd(dataset.bsf, dataset.bsg, dataset.bsh, dataset.bsi, dataset.bsj, dataset.bsk, dataset.bsl, new Annotations.NetworkViewState(bsm.bqm, bsm.bqn, bsm.bqo, bsm.bqp, bsm.bqq, bsm.bqr, annotationState, bsm.bqt, bsm.bqu, bsm.bqv, bsm.bqw), dataset.bsn, dataset.bso, dataset.bsp);
-      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, model.atq, Microsoft.FSharp.Core.FSharpValueOption<Annotations.abd>.NewValueSome(dataset1), model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+      Annotations.SimulationModel dataset1 = new Annotations.SimulationModel(dataset.bsf, dataset.bsg, dataset.bsh, dataset.bsi, dataset.bsj, dataset.bsk, dataset.bsl, new Annotations.NetworkViewState(bsm.bqm, bsm.bqn, bsm.bqo, bsm.bqp, bsm.bqq, bsm.bqr, annotationState, bsm.bqt, bsm.bqu, bsm.bqv, bsm.bqw), dataset.bsn, dataset.bso, dataset.bsp);
+      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, model.processingDisplay, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset1), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
     internal static Task<int> asz(Types.ApplicationContext appCtx, Microsoft.FSharp.Core.Unit unitVar0)
