@@ -155,7 +155,7 @@ namespace Da
             if (!colorFirst.Equals(colorLast, LanguagePrimitives.GenericEqualityComparer)) {
               colorSetId = rendering.RegisterColorSet(colorFirst, colorLast);
             } else {
-              var match = SeqModule.TryFind(FSharpFunc<Color, bool>.FromConverter((c) => { return c.Equals(colorFirst); }), SeqModule.Map(FSharpFunc<ChainLink, Color>.FromConverter((kw) => { return colorSetIdLookup.Invoke(kw.cof); }), SeqModule.Skip(1, cofs)));
+              var match = SeqModule.TryFind(FSharpFunc<Color, bool>.FromConverter((c) => { return !c.Equals(colorFirst); }), SeqModule.Map(FSharpFunc<ChainLink, Color>.FromConverter((kw) => { return colorSetIdLookup.Invoke(kw.cof); }), SeqModule.Skip(1, cofs)));
               if (match == null)
               {
                 colorSetId = rendering.RegisterColor(colorFirst);
