@@ -10,14 +10,14 @@ namespace Da
 {
   public static partial class Program
   {
-    internal sealed partial class GoToReportSectionEdit : FSharpFunc<Annotations.SimulationModel, UpdateResult>
+    internal sealed partial class SelectSectionInDataset : FSharpFunc<Annotations.SimulationModel, UpdateResult>
     {
       public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
-        var reportData = Report.goToSection(model.reportTableOfContentsListBox, dataset.reportData, sectionId * 1);
-        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
-          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, reportData,
-          dataset.networkViewState, dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
+        var reportData = Report.goToSection(model.reportTableOfContentsListBox, dataset.reportView, sectionId);
+        var updated = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule,
+          dataset.partitioned, dataset.timelineState, dataset.scheduleCache, reportData,
+          dataset.networkView, dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
         return new UpdateResult(
           new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
             model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
@@ -51,15 +51,15 @@ namespace Da
 
       public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
-        var networkVS = dataset.networkViewState;
+        var networkVS = dataset.networkView;
         var networkViewStatePrime =
-          new Annotations.NetworkViewState(isExpanded, networkVS.networkDisplay, networkVS.networkFilter,
-            networkVS.showSettingsSummary, networkVS.longestPathWeightThreshold, networkVS.longestPathWeightSliderMax,
-            networkVS.annotationState, networkVS.vertexListWithRowAndColHandle, networkVS.orientationSelection,
-            networkVS.edgeDisplaySelection, networkVS.showVertexStyleSelection);
-        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
-          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
-          networkViewStatePrime, dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
+          new Annotations.NetworkViewState(isExpanded, networkVS.colorsMode, networkVS.labelsMode,
+            networkVS.showNearCritical, networkVS.nearCriticalThreshold, networkVS.nearCriticalThresholdMax,
+            networkVS.annotations, networkVS.renderInputs, networkVS.singleActCodeAndNameLabels,
+            networkVS.chainCodeOnlyLabelCache, networkVS.chainCodeAndNameLabelCache);
+        var updated = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule,
+          dataset.partitioned, dataset.timelineState, dataset.scheduleCache, dataset.reportView,
+          networkViewStatePrime, dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
         return new UpdateResult(
           new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
             model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
@@ -123,20 +123,20 @@ namespace Da
 
       public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
-        var networkVS = dataset.networkViewState;
-        var annotations = networkVS.annotationState;
+        var networkVS = dataset.networkView;
+        var annotations = networkVS.annotations;
         var annotationStatePrime = new Annotations.AnnotationState(show,
-          annotations.activitiesNetworkFilter,
-          annotations.activitiesTimelineFilter,
-          annotations.referencedActivitiesByIdTable,
-          annotations.warnings);
-        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
-          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
-          new Annotations.NetworkViewState(networkVS.isExpanded, networkVS.networkDisplay, networkVS.networkFilter,
-            networkVS.showSettingsSummary, networkVS.longestPathWeightThreshold, networkVS.longestPathWeightSliderMax,
-            annotationStatePrime, networkVS.vertexListWithRowAndColHandle, networkVS.orientationSelection,
-            networkVS.edgeDisplaySelection, networkVS.showVertexStyleSelection),
-          dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
+          annotations.setId,
+          annotations.pages,
+          annotations.selectedPageIdx,
+          annotations.cachedSelectedPageByTimelineNode);
+        var updated = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule,
+          dataset.partitioned, dataset.timelineState, dataset.scheduleCache, dataset.reportView,
+          new Annotations.NetworkViewState(networkVS.isLegendPaneExpanded, networkVS.colorsMode, networkVS.labelsMode,
+            networkVS.showNearCritical, networkVS.nearCriticalThreshold, networkVS.nearCriticalThresholdMax,
+            annotationStatePrime, networkVS.renderInputs, networkVS.singleActCodeAndNameLabels,
+            networkVS.chainCodeOnlyLabelCache, networkVS.chainCodeAndNameLabelCache),
+          dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
         return new UpdateResult(
           new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
             model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
@@ -158,14 +158,14 @@ namespace Da
 
       public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
-        var networkVS = dataset.networkViewState;
-        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
-          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
-          new Annotations.NetworkViewState(networkVS.isExpanded, networkVS.networkDisplay, networkVS.networkFilter,
-            show, networkVS.longestPathWeightThreshold, networkVS.longestPathWeightSliderMax,
-            networkVS.annotationState, networkVS.vertexListWithRowAndColHandle, networkVS.orientationSelection,
-            networkVS.edgeDisplaySelection, networkVS.showVertexStyleSelection),
-          dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
+        var networkVS = dataset.networkView;
+        var updated = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule,
+          dataset.partitioned, dataset.timelineState, dataset.scheduleCache, dataset.reportView,
+          new Annotations.NetworkViewState(networkVS.isLegendPaneExpanded, networkVS.colorsMode, networkVS.labelsMode,
+            show, networkVS.nearCriticalThreshold, networkVS.nearCriticalThresholdMax,
+            networkVS.annotations, networkVS.renderInputs, networkVS.singleActCodeAndNameLabels,
+            networkVS.chainCodeOnlyLabelCache, networkVS.chainCodeAndNameLabelCache),
+          dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
         return new UpdateResult(
           new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
             model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
@@ -187,15 +187,15 @@ namespace Da
 
       public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
-        var networkVS = dataset.networkViewState;
-        var thresholdInt = Math.Min(threshold < 0 ? 0 : threshold, networkVS.longestPathWeightSliderMax);
-        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
-          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
-          new Annotations.NetworkViewState(networkVS.isExpanded, networkVS.networkDisplay, networkVS.networkFilter,
-            networkVS.showSettingsSummary, thresholdInt, networkVS.longestPathWeightSliderMax,
-            networkVS.annotationState, networkVS.vertexListWithRowAndColHandle, networkVS.orientationSelection,
-            networkVS.edgeDisplaySelection, networkVS.showVertexStyleSelection),
-          dataset.timelineViewState, dataset.activityViewState, dataset.activityFindState);
+        var networkVS = dataset.networkView;
+        var thresholdInt = Math.Min(threshold < 0 ? 0 : threshold, networkVS.nearCriticalThresholdMax);
+        var updated = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule,
+          dataset.partitioned, dataset.timelineState, dataset.scheduleCache, dataset.reportView,
+          new Annotations.NetworkViewState(networkVS.isLegendPaneExpanded, networkVS.colorsMode, networkVS.labelsMode,
+            networkVS.showNearCritical, thresholdInt, networkVS.nearCriticalThresholdMax,
+            networkVS.annotations, networkVS.renderInputs, networkVS.singleActCodeAndNameLabels,
+            networkVS.chainCodeOnlyLabelCache, networkVS.chainCodeAndNameLabelCache),
+          dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
         return new UpdateResult(
           new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
             model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
@@ -233,23 +233,23 @@ namespace Da
 
       public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
-        var findState = dataset.activityFindState;
+        var findState = dataset.activityFind;
         if (findState.isActive && !isActive)
         {
-          dataset.networkViewState.vertexListWithRowAndColHandle.SetHighlightedVertex(FSharpValueOption<int>.ValueNone, true);
-          dataset.timelineViewState.gridPanelHandle.SetHighlightedBar(FSharpValueOption<int>.ValueNone, true);
+          dataset.networkView.renderInputs.SetHighlightedVertex(FSharpValueOption<int>.ValueNone, true);
+          dataset.ganttView.renderInputs.SetHighlightedBar(FSharpValueOption<int>.ValueNone, true);
         }
-        else if (!findState.isActive && isActive && findState.activityToFind.IsSome)
+        else if (!findState.isActive && isActive && findState.activity.IsSome)
         {
-          var item = findState.activityToFind.Item;
-          dataset.networkViewState.vertexListWithRowAndColHandle.SetHighlightedVertex(item.vertexId, true);
-          dataset.timelineViewState.gridPanelHandle.SetHighlightedBar(item.timelineBarId, true);
+          var item = findState.activity.Item;
+          dataset.networkView.renderInputs.SetHighlightedVertex(item.vertexId, true);
+          dataset.ganttView.renderInputs.SetHighlightedBar(item.barId, true);
         }
 
-        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
-          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
-          dataset.networkViewState, dataset.timelineViewState, dataset.activityViewState,
-          new Annotations.ActivityFindState(isActive, openSearchAutomatically, findState.activityToFind));
+        var updated = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule,
+          dataset.partitioned, dataset.timelineState, dataset.scheduleCache, dataset.reportView,
+          dataset.networkView, dataset.ganttView, dataset.scheduleElementViews,
+          new Annotations.ActivityFindState(isActive, openSearchAutomatically, findState.activity));
         return new UpdateResult(
           new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
             model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel,
@@ -275,17 +275,17 @@ namespace Da
         if (selectedNode.IsSome && handle.IsSome)
           return applyTimelineSelection(model, dataset, selectedNode.Item, handle.Item, null);
 
-        if (dataset.activityFindState.isActive)
+        if (dataset.activityFind.isActive)
         {
-          dataset.networkViewState.vertexListWithRowAndColHandle.SetHighlightedVertex(FSharpValueOption<int>.ValueNone, true);
-          dataset.timelineViewState.gridPanelHandle.SetHighlightedBar(FSharpValueOption<int>.ValueNone, true);
+          dataset.networkView.renderInputs.SetHighlightedVertex(FSharpValueOption<int>.ValueNone, true);
+          dataset.ganttView.renderInputs.SetHighlightedBar(FSharpValueOption<int>.ValueNone, true);
         }
 
-        var findState = dataset.activityFindState;
-        var updated = new Annotations.SimulationModel(dataset.projectId, dataset.simulationSettings, dataset.schedule,
-          dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache, dataset.reportData,
-          dataset.networkViewState, dataset.timelineViewState, dataset.activityViewState,
-          new Annotations.ActivityFindState(findState.isActive, findState.openSearchAutomatically,
+        var findState = dataset.activityFind;
+        var updated = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule,
+          dataset.partitioned, dataset.timelineState, dataset.scheduleCache, dataset.reportView,
+          dataset.networkView, dataset.ganttView, dataset.scheduleElementViews,
+          new Annotations.ActivityFindState(findState.isActive, findState.openFindSearchAutomatically,
             FSharpValueOption<Annotations.ActivityToFind>.ValueNone));
         return new UpdateResult(
           new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(updated),
@@ -314,7 +314,7 @@ namespace Da
 
       public override FSharpAsync<Types.Cancellable<DelayCalculation.PartitionedDataset>> Invoke(Unit x)
       {
-        return FSharpAsync.AwaitTask(reanalyzeWithTarget(appCtx, model, dataset, newTarget, x));
+        return FSharpAsync.AwaitTask(asu(appCtx, model, dataset, newTarget, x));
       }
     }
 
@@ -331,24 +331,10 @@ namespace Da
       {
         if (partitioned.IsCanceled)
           return Msg.NewCancelDatasetProcessing(RestorationStep.NewRestoreBackwardPassTarget(
-            dataset.simulationSettings.backwardPassTarget, dataset.simulationSettings.targetHandle));
+            dataset.simulationSettings.target, dataset.simulationSettings.targetHandle));
 
         var complete = (Types.Cancellable<DelayCalculation.PartitionedDataset>.Complete)partitioned;
         return Msg.NewReanalysisCompletedAfterTargetChanged(complete.Item);
-      }
-    }
-
-    internal sealed class ErrorToMsg : FSharpFunc<Exception, Msg>
-    {
-      internal static readonly ErrorToMsg Instance = new ErrorToMsg();
-
-      internal ErrorToMsg()
-      {
-      }
-
-      public override Msg Invoke(Exception error)
-      {
-        return Msg.NewErrorOccurred(error);
       }
     }
 
@@ -367,17 +353,17 @@ namespace Da
 
       public override UpdateResult Invoke(Annotations.SimulationModel dataset)
       {
-        var activityView = dataset.activityViewState.activityViews.GetActivityView(handle);
+        var activityView = dataset.scheduleElementViews.activityViews.GetActivityView(handle);
         var target = activityView.id.IsNone
           ? SchedulingEngine.BackwardPassTarget.ProjectFinish
           : SchedulingEngine.BackwardPassTarget.NewActivity(activityView.id.Item);
 
         var settings = dataset.simulationSettings;
-        var updated = new Annotations.SimulationModel(dataset.projectId,
-          new Annotations.SimulationSettings(target, handle, settings.simulationMode, settings.simulationOptions),
-          dataset.schedule, dataset.partitionedDataset, dataset.timelineState, dataset.scheduleCache,
-          dataset.reportData, dataset.networkViewState, dataset.timelineViewState, dataset.activityViewState,
-          dataset.activityFindState);
+        var updated = new Annotations.SimulationModel(dataset.name,
+          new Annotations.SimulationSettings(target, handle, settings.isEditingNearCritical, settings.nearCriticalMaxDays),
+          dataset.unifiedSchedule, dataset.partitioned, dataset.timelineState, dataset.scheduleCache,
+          dataset.reportView, dataset.networkView, dataset.ganttView, dataset.scheduleElementViews,
+          dataset.activityFind);
 
         var command = Cmd.OfAsync.either<Unit, Types.Cancellable<DelayCalculation.PartitionedDataset>, Msg>(
           new ReanalyzeForTarget(appCtx, model, dataset, target), null,

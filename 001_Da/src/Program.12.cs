@@ -50,7 +50,7 @@ namespace Da
             public override TaskBuilder.Step<Unit> Invoke(Unit unitVar) {
                 // The fast path below avoids scheduling a continuation when the close has already
                 // finished by the time the awaiter is taken.
-                TaskAwaiter awaiter = appCtx.Session.Close(5000).GetAwaiter();
+                TaskAwaiter awaiter = appCtx.appManager.Close(5000).GetAwaiter();
                 if (awaiter.IsCompleted) {
                     awaiter.GetResult();
                     return TaskBuilder.Step<Unit>.NewReturn(null);
@@ -157,7 +157,6 @@ namespace Da
             /// Builds the message from the node's Id and the value the view supplied.
             /// </summary>
             public override Msg Invoke(bool isExpanded, Tuple<T, WbsTrees.WbsNodeView> tupledArg) {
-                Debugger.Break();
                 return Msg.NewSetNodeExpansion(tupledArg.Item2.Id, isExpanded);
             }
         }

@@ -95,7 +95,7 @@ namespace Da
             if (!(param is SetCurrentInstantParameter)) {
                 return Msg.NoOp;
             }
-            return setCurrentInstantMsg(param, annotations, null);
+            return onSetCurrentInstant(param, annotations, null);
         }
     }
 }

@@ -291,7 +291,7 @@ namespace Da
 
         internal static string StatusText(Model model)
         {
-            return model.Status;
+            return model.title;
         }
 
         internal static Screen SelectedScreen(Model model)
@@ -306,12 +306,12 @@ namespace Da
 
         internal static bool IsBusy(Model model)
         {
-            return model.IsBusy;
+            return !model.processingDisplay.Equals(ProcessingDisplay.NoProcessing);
         }
 
         internal static string ProjectName(Annotations.SimulationModel project)
         {
-            return project.ProjectName;
+            return project.name;
         }
 
         /// <summary>

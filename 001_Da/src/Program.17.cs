@@ -325,7 +325,7 @@ namespace Da
                 {
                     return null;
                 }
-                Framework.Log.Error<string>(item2, "elmish loop error: {msg}", item);
+                Serilog.Log.Error<string>(item2, "elmish loop error: {msg}", item);
                 return null;
             }
 
@@ -375,7 +375,7 @@ namespace Da
 
             public override FSharpList<Binding<Model, Msg>> Invoke(Unit a)
             {
-                return bindings<Unit>(a);
+                return bindings();
             }
 
             internal static readonly BindingsFactory Instance = new BindingsFactory();

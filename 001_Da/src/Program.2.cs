@@ -268,7 +268,12 @@ namespace Da
 
         public static FSharpValueOption<TimelineNode[]> getTwoPrevNodes(SuperListBoxController listBox, Annotations.SimulationModel datasetModel)
         {
-            return ValueOption.Map(FuncConvert.FromFunc((TimelineNodePtr node) => twoPrevNodesOf(listBox, datasetModel, node)), datasetModel.timeline.selectedNode);
+            return ValueOption.Map(new ParallelFromSecondaryWorkset(listBox, datasetModel), datasetModel.timelineState.selectedNode);
+        }
+
+        public static FSharpValueOption<TimelineNode[]> getTwoNextNodes(SuperListBoxController listBox, Annotations.SimulationModel datasetModel)
+        {
+            return ValueOption.Map(new ParallelToSecondaryWorkset(listBox, datasetModel), datasetModel.timelineState.selectedNode);
         }
     }
 }

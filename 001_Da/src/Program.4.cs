@@ -1,12 +1,11 @@
 /*
  * Builds the list of named Elmish.WPF bindings for a dataset view, whose model is a tuple pairing
- * the program Model with a vertex hover lookup. Local helpers wrap the F# Binding functions so
- * that C# lambdas can be passed in: each helper converts the lambdas with FuncConvert, gets back a
- * function from name to binding, and applies the name. Getters read from Item1 (the Model), except
- * the hover lookup, which is Item2. Setters and commands do not change anything themselves; they
- * only return a Msg, so every change reaches the model through Elmish message dispatch. The
- * annotation bindings index AnnotationPages with SelectedAnnotationPageNumberOffset, so that
- * offset has to be a valid index whenever the view reads them.
+ * the program Model with the dataset (Annotations.SimulationModel, which is also the vertex hover
+ * lookup). Local helpers wrap the F# Binding functions so that C# lambdas can be passed in: each
+ * helper converts the lambdas with FuncConvert, gets back a function from name to binding, and
+ * applies the name. Getters and setters are the functions of Program.2.2, 3.2, 14, 15 and 16 over
+ * (Model, dataset). Setters and commands do not change anything themselves; they only return a
+ * Msg, so every change reaches the model through Elmish message dispatch.
  */
 using System;
 using System.Linq;
@@ -17,7 +16,7 @@ using Da.Shared;
 
 namespace Da
 {
-    using DatasetModel = System.Tuple<Program.Model, Annotations.VertexHoverDataLookup>;
+    using DatasetModel = System.Tuple<Program.Model, Annotations.SimulationModel>;
 
     public static partial class Program
     {
@@ -92,121 +91,98 @@ namespace Da
             return ListModule.OfArray(new[]
             {
                 // NOTE: the type of LINE CHARTS
-                oneWay("RenderedInstant",                       m_d => m_d.Item1.RenderedInstant),
+                oneWay("RenderedInstant",                       m_d => m_d.Item2.timelineState.instant),
 
-                oneWay("RenderedTargetFinish",                  m_d => m_d.Item1.RenderedTargetFinish),
+                oneWay("RenderedTargetFinish",                  m_d => m_d.Item2.timelineState.targetFinish),
 
-                oneWay("PushPullSummaryScalar",                 m_d => m_d.Item1.PushPullSummaryScalar),
+                oneWay("TimeRangeFromDate",                     m_d => TimeRangeFromDate(m_d)),
+                oneWay("TimeRangeToDate",                       m_d => TimeRangeToDate(m_d)),
 
-                oneWay("TimelinePartitionSchemes",              m_d => m_d.Item1.TimelinePartitionSchemes),
-                twoWay("SelectedTimelinePartitionSchemeIndex",  m_d => m_d.Item1.SelectedTimelinePartitionSchemeIndex, (n, m_d) => Msg.NewSetSelectedTimelinePartitionSchemeIndex(n)),
-                cmd("StepBackCommand",                          m_d => Msg.StepBackCommand),
-                cmd("StepForwardCommand",                       m_d => Msg.StepForwardCommand),
-                subModel("RevisionSortKeys",                    m_d => m_d.Item1.RevisionSortKeys, () => revisionSortKeyBindings()),
+                oneWay("TimelinePartitionSchemes",              m_d => PartitionUnitLabels(m_d)),
+                twoWay("SelectedTimelinePartitionSchemeIndex",  m_d => PartitionUnitLabelIdx(m_d), (n, m_d) => ChangePartitionUnit(n, m_d)),
+                cmd("StepBackCommand",                          m_d => AlignTimelineList(m_d)),
+                cmd("StepForwardCommand",                       m_d => selectNextTimelineNode(m_d.Item1, m_d.Item2)),
+                subModel("RevisionSortKeys",                    m_d => revisionSortKeys(m_d.Item1, m_d.Item2), () => modelRevisionSortKeyBindings()),
 
                 // NOTE: the type of LINE GRAPHS
-                oneWay("GeometryCalloutData",                   m_d => m_d.Item1.GeometryCalloutData),
+                oneWay("GeometryCalloutData",                   m_d => calloutData(m_d.Item1, m_d.Item2)),
 
                 // NOTE: the type of GANTT CHARTS
-                oneWay("SelectedTimelineNodeDetails",           m_d => m_d.Item1.SelectedTimelineNodeDetails),
-                cmdParam("ActivateActivityCommand",             (p, m_d) => Msg.NewActivateActivityCommand(p.ToString())),
+                oneWay("SelectedTimelineNodeDetails",           m_d => timelineNodeDetails(m_d.Item1, m_d.Item2)),
+                cmdParam("ActivateActivityCommand",             (p, m_d) => goToActivity(p, m_d.Item1, m_d.Item2)),
 
                 // NOTE: the type of REPORTS
-                oneWay("ReportData",                            m_d => m_d.Item1.ReportData),
-                oneWay("LoadedSectionType",                     m_d => m_d.Item1.LoadedSectionType),
-                oneWay("LoadedSectionData",                     m_d => m_d.Item1.LoadedSectionData),
-                cmdParamIf("NavigateToSectionCommand",          (p, m_d) => FSharpValueOption<Msg>.NewValueSome(Msg.NewNavigateToSection((ReportSectionType)p))),
+                oneWay("ReportData",                            m_d => reportData(m_d.Item1, m_d.Item2)),
+                oneWay("LoadedSectionType",                     m_d => currentReportSectionType(m_d.Item1, m_d.Item2)),
+                oneWay("LoadedSectionData",                     m_d => currentReportSectionData(m_d.Item1, m_d.Item2)),
+                cmdParamIf("NavigateToSectionCommand",          (p, m_d) => goToReportSection(p, m_d.Item1, m_d.Item2)),
 
                 // NOTE: the type of GANTT RENDERS
-                oneWay("GanttRenderInputs",                     m_d => m_d.Item1.GanttRenderInputs),
-                cmdParamIf("FindNodeCommand",                   (p, m_d) => FSharpValueOption<Msg>.NewValueSome(Msg.NewFindNodeCommand((string)p))),
-                cmdParam("SetCurrentInstantCommand",            (p, m_d) => Msg.NewSetCurrentInstantCommand((DateTime)p)),
+                oneWay("GanttRenderInputs",                     m_d => ganttRenderInputs(m_d.Item1, m_d.Item2)),
+                cmdParamIf("FindNodeCommand",                   (p, m_d) => goToNetworkActivity(p, m_d.Item1, m_d.Item2)),
+                cmdParam("SetCurrentInstantCommand",            (p, m_d) => setCurrentInstant(p, m_d.Item1, m_d.Item2)),
 
                 // NOTE: the type of NETWORK RENDERS
-                oneWay("NetworkRenderInputs",                   m_d => m_d.Item1.NetworkRenderInputs),
-                oneWay("LabelModes",                            m_d => m_d.Item1.LabelModes),
-                twoWay("SelectedLabelModeIndex",                m_d => m_d.Item1.SelectedLabelModeIndex, (n, m_d) => Msg.NewSetLabelModeIndexCommand(n)),
-                twoWay("IsLegendPaneExpanded",                  m_d => m_d.Item1.IsLegendPaneExpanded, (b, m_d) => Msg.NewSetLegendPaneExpanded(b)),
-                oneWay("IsColorModeSet",                        m_d => m_d.Item1.IsColorModeSet),
-                oneWay("ColorModes",                            m_d => m_d.Item1.ColorModes),
-                twoWay("SelectedColorModeIndex",                m_d => m_d.Item1.SelectedColorModeIndex, (n, m_d) => Msg.NewSetColorModeIndexCommand(n)),
-                oneWay("VertexHoverDataLookup",                 m_d => m_d.Item2),
-                cmdParamIf("SelectNodeCommand",                 (p, m_d) =>
-                                                                {
-                                                                    // The parameter can arrive in two forms. A string is
-                                                                    // treated as a node label and looked up among
-                                                                    // nodeSummaries of the current NetworkRenderInputs.
-                                                                    // FirstOrDefault takes the first match, so if two
-                                                                    // nodes share the label "A1", the earlier one is
-                                                                    // selected. A NodeSummary is used as given. Any
-                                                                    // other type, including null, gives null.
-                                                                    var node = p is string label
-                                                                        ? nodeSummaries(m_d.Item1.NetworkRenderInputs).FirstOrDefault(n => n.Label == label)
-                                                                        : p as NodeSummary;
-                                                                    // A null node means the label matched nothing or the
-                                                                    // parameter had another type. In that case ValueNone
-                                                                    // leaves the command unable to execute and no
-                                                                    // SelectNodeCommand is sent.
-                                                                    return node != null
-                                                                        ? FSharpValueOption<Msg>.NewValueSome(Msg.NewSelectNodeCommand(node))
-                                                                        : FSharpValueOption<Msg>.ValueNone;
-                                                                }),
-                cmdParamIfOption("ActivityNameClickedCommand",  (p, m_d) =>
-                                                                    p is NodeSummary node
-                                                                        ? FSharpOption<Msg>.Some(Msg.NewSelectNodeCommand(node))
-                                                                        : FSharpOption<Msg>.None),
-                twoWay("ShowNearCritical",                      m_d => m_d.Item1.ShowNearCritical, (b, m_d) => Msg.NewToggleShowNearCriticalCommand(b)),
-                twoWay("NearCriticalThreshold",                 m_d => m_d.Item1.NearCriticalThreshold, (n, m_d) => Msg.NewSetNearCriticalThreshold(n)),
-                oneWay("NearCriticalThresholdMaxValue",         m_d => m_d.Item1.NearCriticalThresholdMaxValue),
-                oneWay("IsWbsTreeVisible",                      m_d => isWbsTreeViewEnabled(m_d.Item1.NetworkRenderInputs.SupplementaryData.Value)),
-                oneWay("AreCalendarViewsVisible",               m_d => isCalendarViewsViewEnabled(m_d.Item1.NetworkRenderInputs.SupplementaryData.Value)),
-                oneWay("AreConstraintViewsVisible",             m_d => isConstraintViewsViewEnabled(m_d.Item1.NetworkRenderInputs.SupplementaryData.Value)),
-                oneWay("AreTimeRangeViewsVisible",              m_d => isTimeRangeViewsViewEnabled(m_d.Item1.NetworkRenderInputs.SupplementaryData.Value)),
-                twoWay("ShowDelayAnnotations",                  m_d => m_d.Item1.ShowDelayAnnotations, (b, m_d) => Msg.NewSetShowDelayAnnotations(b)),
-                cmd("ToggleShowDelayAnnotationsCommand",        m_d => Msg.ToggleShowDelayAnnotations),
+                oneWay("NetworkRenderInputs",                   m_d => networkRenderInputs(m_d.Item1, m_d.Item2)),
+                oneWay("LabelModes",                            m_d => networkLabelModes(m_d.Item1, m_d.Item2)),
+                twoWay("SelectedLabelModeIndex",                m_d => selectedLabelsModeIndex(m_d.Item1, m_d.Item2), (n, m_d) => setLabelsMode(n, m_d.Item1, m_d.Item2)),
+                twoWay("IsLegendPaneExpanded",                  m_d => isLegendPaneExpanded(m_d.Item1, m_d.Item2), (b, m_d) => setIsLegendPaneExpanded(b, m_d.Item1, m_d.Item2)),
+                oneWay("IsColorModeSet",                        m_d => showsColors(m_d.Item1, m_d.Item2)),
+                oneWay("ColorModes",                            m_d => networkColorModes(m_d.Item1, m_d.Item2)),
+                twoWay("SelectedColorModeIndex",                m_d => selectedColorsModeIndex(m_d.Item1, m_d.Item2), (n, m_d) => setColorsMode(n, m_d.Item1, m_d.Item2)),
+                oneWay("VertexHoverDataLookup",                 m_d => viewAnnotations(m_d.Item1, m_d.Item2)),
+                cmdParamIf("SelectNodeCommand",                 (p, m_d) => networkNodeClick(p, m_d.Item1, m_d.Item2)),
+                cmdParamIfOption("ActivityNameClickedCommand",  (p, m_d) => goToGanttActivity(p, m_d.Item1, m_d.Item2)),
+                twoWay("ShowNearCritical",                      m_d => showNearCritical(m_d.Item1, m_d.Item2), (b, m_d) => setShowNearCritical(b, m_d.Item1, m_d.Item2)),
+                twoWay("NearCriticalThreshold",                 m_d => nearCriticalThresholdDays(m_d.Item1, m_d.Item2), (n, m_d) => setNearCriticalThreshold(n, m_d.Item1, m_d.Item2)),
+                oneWay("NearCriticalThresholdMaxValue",         m_d => maxSlackDays(m_d.Item1, m_d.Item2)),
+                oneWay("IsWbsTreeVisible",                      m_d => showsWbsColors(m_d.Item1, m_d.Item2)),
+                oneWay("AreCalendarViewsVisible",               m_d => IsCalendarColors(m_d.Item1, m_d.Item2)),
+                oneWay("AreConstraintViewsVisible",             m_d => IsConstraintColors(m_d.Item1, m_d.Item2)),
+                oneWay("AreTimeRangeViewsVisible",              m_d => IsDateColors(m_d.Item1, m_d.Item2)),
+                twoWay("ShowDelayAnnotations",                  m_d => ShowDelayAnnotations(m_d.Item1, m_d.Item2), (b, m_d) => SetShowDelayAnnotations(b, m_d.Item1, m_d.Item2)),
+                cmd("ToggleShowDelayAnnotationsCommand",        m_d => ToggleShowDelayAnnotations(m_d.Item1, m_d.Item2)),
 
                 // NOTE: the type of NETWORK RENDER ANNOTATIONS
-                twoWayOpt("AnnotationPages",                    m_d => hasSubstantiveSupplementaryData(m_d.Item1.NetworkRenderInputs)
-                                                                        ? FSharpValueOption<AnnotationPage[]>.NewValueSome(m_d.Item1.AnnotationPages)
-                                                                        : FSharpValueOption<AnnotationPage[]>.ValueNone,
-                                                                (p, m_d) => Msg.NewSetAnnotationPages(p.Value)),
-                oneWay("SelectedAnnotationPageNumber",          m_d => m_d.Item1.SelectedAnnotationPageNumber),
-                oneWay("SelectedAnnotationPageNumberOffset",    m_d => m_d.Item1.SelectedAnnotationPageNumberOffset),
-                oneWay("SelectedAnnotationPage",                m_d => m_d.Item1.SelectedAnnotationPage),
-                cmd("PrevAnnotationPageCommand",                m_d => Msg.PrevAnnotationPageCommand),
-                cmd("NextAnnotationPageCommand",                m_d => Msg.NextAnnotationPageCommand),
-                twoWay("SelectedActivityViewHandle",            m_d => m_d.Item1.SelectedActivityViewHandle, (h, m_d) => Msg.NewSelectActivityViewCommand(h)),
-                oneWay("IsEditingNearCritical",                 m_d => m_d.Item1.IsEditingNearCritical),
-                twoWay("NearCriticalDays",                      m_d => m_d.Item1.NearCriticalDays, (n, m_d) => Msg.NewSetNearCriticalDays(n)),
-                cmd("StartNearCriticalEditCommand",             m_d => Msg.StartNearCriticalEditCommand),
-                cmd("CancelNearCriticalEditCommand",            m_d => Msg.CancelNearCriticalEditCommand),
-                cmd("SubmitNearCriticalEditCommand",            m_d => Msg.SubmitNearCriticalEditCommand),
-                cmd("ClearNearCriticalCommand",                 m_d => Msg.ClearNearCriticalCommand),
+                twoWayOpt("AnnotationPages",                    m_d => GetAnnotationPages(m_d.Item1, m_d.Item2), (p, m_d) => SetAnnotationPages(p, m_d.Item1, m_d.Item2)),
+                oneWay("SelectedAnnotationPageNumber",          m_d => AnnotationPageNumber(m_d.Item1, m_d.Item2)),
+                oneWay("SelectedAnnotationPageNumberOffset",    m_d => AnnotationPageIndex(m_d.Item1, m_d.Item2)),
+                oneWay("SelectedAnnotationPage",                m_d => CurrentAnnotationPage(m_d.Item1, m_d.Item2)),
+                cmd("PrevAnnotationPageCommand",                m_d => PrevAnnotationPage(m_d.Item1, m_d.Item2)),
+                cmd("NextAnnotationPageCommand",                m_d => NextAnnotationPage(m_d.Item1, m_d.Item2)),
+                twoWay("SelectedActivityViewHandle",            m_d => TargetActivityView(m_d.Item1, m_d.Item2), (h, m_d) => SetTargetActivityView(h, m_d.Item1, m_d.Item2)),
+                oneWay("IsEditingNearCritical",                 m_d => IsEditingNearCritical(m_d.Item1, m_d.Item2)),
+                twoWay("NearCriticalDays",                      m_d => NearCritical(m_d.Item1, m_d.Item2), (n, m_d) => EditNearCritical(n, m_d.Item1, m_d.Item2)),
+                cmd("StartNearCriticalEditCommand",             m_d => StartNearCriticalEdit(m_d.Item1, m_d.Item2)),
+                cmd("CancelNearCriticalEditCommand",            m_d => CancelNearCriticalEdit(m_d.Item1, m_d.Item2)),
+                cmd("SubmitNearCriticalEditCommand",            m_d => SubmitNearCriticalEdit(m_d.Item1, m_d.Item2)),
+                cmd("ClearNearCriticalCommand",                 m_d => ClearNearCritical(m_d.Item1, m_d.Item2)),
 
                 // NOTE: the type of WBS TREE ANNOTATIONS
-                subModelSeq("WbsRootNodes",                     m_d => m_d.Item1.AnnotationPages[m_d.Item1.SelectedAnnotationPageNumberOffset].WbsRootNodes, n => n.Uid, () => wbsNodeViewBindings()),
+                subModelSeq("WbsRootNodes",                     m_d => WbsRoots(m_d.Item1, m_d.Item2), n => WbsNodeId(n), () => WbsNodeBindings()),
 
                 // NOTE: the type of ACTIVITY CONSTRAINT ANNOTATIONS
-                oneWay("ConstraintViews",                       m_d => m_d.Item1.AnnotationPages[m_d.Item1.SelectedAnnotationPageNumberOffset].ActivityConstraints),
+                oneWay("ConstraintViews",                       m_d => ActivityConstraints(m_d.Item1, m_d.Item2)),
 
                 // NOTE: the type of CALENDAR ANNOTATIONS
-                oneWay("CalendarViews",                         m_d => m_d.Item1.AnnotationPages[m_d.Item1.SelectedAnnotationPageNumberOffset].Calendars),
+                oneWay("CalendarViews",                         m_d => Calendars(m_d.Item1, m_d.Item2)),
 
                 // NOTE: the type of TIME RANGE ANNOTATIONS
-                oneWay("TimeRangeViews",                        m_d => m_d.Item1.AnnotationPages[m_d.Item1.SelectedAnnotationPageNumberOffset].Directives),
+                oneWay("TimeRangeViews",                        m_d => YearViews(m_d.Item1, m_d.Item2)),
 
                 // NOTE: the type of ACTIVITY ANNOTATIONS
-                oneWay("ActivityViews",                         m_d => m_d.Item1.ActivityViews),
+                oneWay("ActivityViews",                         m_d => GlobalActivities(m_d.Item1, m_d.Item2)),
 
                 // NOTE: the type of FIND DIALOG
-                oneWay("OpenSearchWhenGainingVisibility",       m_d => m_d.Item1.OpenSearchWhenGainingVisibility),
-                twoWay("IsFindActive",                          m_d => m_d.Item1.IsSearch, (b, m_d) => Msg.NewSetIsSearch(b)),
-                cmd("ToggleIsFindActiveCommand",                m_d => Msg.ToggleIsSearch),
+                oneWay("OpenSearchWhenGainingVisibility",       m_d => m_d.Item2.activityFind.openFindSearchAutomatically),
+                oneWay("IsFindEnabled",                         m_d => IsFindEnabled(m_d.Item1, m_d.Item2)),
+                twoWay("IsFindActive",                          m_d => IsFindActive(m_d.Item1, m_d.Item2), (b, m_d) => SetIsFindActive(b, m_d.Item1, m_d.Item2)),
+                cmd("ToggleIsFindActiveCommand",                m_d => ToggleFind(m_d.Item1, m_d.Item2)),
 
                 // NOTE: the type of NODE VIEW PINNING
-                twoWayOpt("ActivityViewToFindHandle",           m_d => m_d.Item1.ActivityViewToFindHandle, (h, m_d) => Msg.NewSetActivityViewToFindHandle(h)),
+                twoWayOpt("ActivityViewToFindHandle",           m_d => FindActivityHandle(m_d.Item1, m_d.Item2), (h, m_d) => SetActivityToFind(h, m_d.Item1, m_d.Item2)),
 
-                oneWay("Screen",                                m_d => m_d.Item1.Screen),
+                oneWay("Screen",                                m_d => AnnotationsScreen(m_d.Item1, m_d.Item2)),
             });
         }
     }

@@ -338,7 +338,7 @@ namespace Da {
             }
 
             internal void Invoke() {
-                appCtx.MainWindow.Focus();
+                appCtx.mainWindow.Focus();
             }
         }
 
@@ -372,7 +372,7 @@ namespace Da {
             }
 
             public override FSharpAsync<Types.Cancellable<DelayCalculation.PartitionedDataset>> Invoke(Unit x) {
-                return FSharpAsync.AwaitTask(PartitionDatasetAsync(appCtx, model, loadedDataset, inputsOutputsCache, progress, x));
+                return FSharpAsync.AwaitTask(startPartitioningTask(appCtx, model, loadedDataset, inputsOutputsCache, progress, x));
             }
         }
 
@@ -395,7 +395,7 @@ namespace Da {
                     return Msg.NewCancelDatasetProcessing(RestorationStep.NewRestorePrevTitle(model.title));
                 }
                 var complete = (Types.Cancellable<DelayCalculation.PartitionedDataset>.Complete)partitioned;
-                return Msg.NewDatasetInitialized(loadedDataset.Id, datasetName, inputsOutputsCache, complete.Item);
+                return Msg.NewDatasetInitialized(loadedDataset.time, datasetName, inputsOutputsCache, complete.Item);
             }
         }
 

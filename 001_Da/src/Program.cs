@@ -35,7 +35,7 @@ namespace Da
         throw new InvalidOperationException("a session is still in progress");
       }
       @this.cts = new CancellationTokenSource();
-      var onEnd = FSharpFunc<Unit, Unit>.FromConverter((_) => { @this.EndSession(); return null; });
+      var onEnd = new SessionDisposeClosure(@this);
       return new CancellationSession(@this.cts.Token, onEnd);
     }
     
@@ -188,27 +188,27 @@ namespace Da
       if (colorMode.IsWbs) {
           var calData1 = inputsOutputs.inputs.cxv;
           var wbsViews1 = views.brl;
-          assignVertexColors(rendering, treeNodesLookup, activityViews, new cx(calData1, wbsViews1));
+          assignVertexColors(rendering, treeNodesLookup, activityViews, new WbsColorLookup(calData1, wbsViews1));
       } else if (colorMode.IsCalendars) {
           var activityParameters2 = inputsOutputs.inputs.cxt;
           var activityCalendars2 = inputsOutputs.inputs.cxz;
           var calendarViews2 = views.bri;
-          assignVertexColors(rendering, treeNodesLookup, activityViews, new cy(activityParameters2, activityCalendars2, calendarViews2));
+          assignVertexColors(rendering, treeNodesLookup, activityViews, new CalendarColorLookup(activityParameters2, activityCalendars2, calendarViews2));
       } else if (colorMode.IsConstraints) {
           var constraints2 = inputsOutputs.inputs.cxw;
-          assignVertexColors(rendering, treeNodesLookup, activityViews, new cz(constraints2));
+          assignVertexColors(rendering, treeNodesLookup, activityViews, new ConstraintColorLookup(constraints2));
       } else if (colorMode.IsStartDates) {
           var colorer3 = views.brn;
           var calData3 = inputsOutputs.outputs.cvb.cuf;
           var activityParameters3 = inputsOutputs.inputs.cxt;
-          assignVertexColors(rendering, treeNodesLookup, activityViews, new da(dataDate, colorer3, calData3, activityParameters3));
+          assignVertexColors(rendering, treeNodesLookup, activityViews, new StartTimeColorLookup(dataDate, colorer3, calData3, activityParameters3));
       } else if (colorMode.IsFinishDates) {
           var colorer4 = views.brn;
           var calData4 = inputsOutputs.outputs.cvb.cug;
           var activityParameters4 = inputsOutputs.inputs.cxt;
-          assignVertexColors(rendering, treeNodesLookup, activityViews, new db(dataDate, colorer4, calData4, activityParameters4));
+          assignVertexColors(rendering, treeNodesLookup, activityViews, new FinishTimeColorLookup(dataDate, colorer4, calData4, activityParameters4));
       } else {
-          assignVertexColors(rendering, treeNodesLookup, activityViews, cw.aua);
+          assignVertexColors(rendering, treeNodesLookup, activityViews, GrayColorLookup.Instance);
       }
     }
 

@@ -47,7 +47,7 @@ namespace Da
       SchedulingEngine.BackwardPassTarget newTarget,
       Microsoft.FSharp.Core.Unit unitVar0)
     {
-      Progress<DelayCalculation.CalculationProgress> progress = new Progress<DelayCalculation.CalculationProgress>(new Action<DelayCalculation.CalculationProgress>(new Program.fz(model).Invoke));
+      Progress<DelayCalculation.CalculationProgress> progress = new Progress<DelayCalculation.CalculationProgress>(new Action<DelayCalculation.CalculationProgress>(new Program.ReportProgress(model).Invoke));
       return Task.Run<Types.Cancellable<DelayCalculation.PartitionedDataset>>(new Func<Types.Cancellable<DelayCalculation.PartitionedDataset>>(new Program.ga(appCtx, model, dataset, newTarget, progress).Invoke));
     }
 
@@ -58,7 +58,7 @@ namespace Da
       int nearCriticalMaxMinutes,
       Microsoft.FSharp.Core.Unit unitVar0)
     {
-      Progress<DelayCalculation.CalculationProgress> progress = new Progress<DelayCalculation.CalculationProgress>(new Action<DelayCalculation.CalculationProgress>(new Program.gb(model).Invoke));
+      Progress<DelayCalculation.CalculationProgress> progress = new Progress<DelayCalculation.CalculationProgress>(new Action<DelayCalculation.CalculationProgress>(new Program.ReportProgress(model).Invoke));
       return Task.Run<Types.Cancellable<DelayCalculation.PartitionedDataset>>(new Func<Types.Cancellable<DelayCalculation.PartitionedDataset>>(new Program.gc(appCtx, model, dataset, nearCriticalMaxMinutes, progress).Invoke));
     }
 
@@ -114,12 +114,12 @@ namespace Da
 
     internal static Task<int> asz(Types.ApplicationContext appCtx, Microsoft.FSharp.Core.Unit unitVar0)
     {
-      return Task.Run<int>(new Func<int>(new Program.gd(appCtx).Invoke));
+      return Task.Run<int>(new Func<int>(() => flushLogsNow(appCtx)));
     }
 
     internal static Task<Microsoft.FSharp.Core.Unit> ata(Types.ApplicationContext appCtx, Microsoft.FSharp.Core.Unit unitVar0)
     {
-      return FSharp.Control.Tasks.TaskBuilder.run<Microsoft.FSharp.Core.Unit>((Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, FSharp.Control.Tasks.TaskBuilder.Step<Microsoft.FSharp.Core.Unit>>) new Program.gf(appCtx));
+      return FSharp.Control.Tasks.TaskBuilder.run<Microsoft.FSharp.Core.Unit>((Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, FSharp.Control.Tasks.TaskBuilder.Step<Microsoft.FSharp.Core.Unit>>) new Program.BinderWithCancellationTask(appCtx));
     }
 
     internal static string atb(
