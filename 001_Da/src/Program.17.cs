@@ -497,34 +497,34 @@ namespace Da.Startup
                 Shared.RevisionKey.NumRemovedRelationships,
             };
 
-            networkRevisedKeys = Da.Program.networkRevisedKeys;
-            if (Da.Program.cyo == null)
+            networkRevisedKeys = networkDiscontinuitiesKeys;
+            if (networkRevisedKeys == null)
             {
                 throw new ArgumentNullException("array");
             }
-            discontinuityKeyLabelsBuffer = new string[Da.Program.cyo.Length];
-            for (int i = 0; i < Da.Program.cyp.Length; i++)
+            discontinuityKeyLabelsBuffer = new string[networkRevisedKeys.Length];
+            for (int i = 0; i < discontinuityKeyLabelsBuffer.Length; i++)
             {
-                Da.Program.cyp[i] = Shared.Helpers.getRevisionKeyLabel(Da.Program.cyo[i]);
+                discontinuityKeyLabelsBuffer[i] = Shared.Helpers.getRevisionKeyLabel(networkRevisedKeys[i]);
             }
-            discontinuityKeyLabels = Da.Program.cyp;
+            discontinuityKeyLabels = discontinuityKeyLabelsBuffer;
 
             calendarRevisedKeys = new Shared.RevisionKey[]
             {
                 Shared.RevisionKey.NumActivitiesOnCalendarAfter,
             };
 
-            calendarDefinitionRevisedKeys = Da.Program.calendarDefinitionRevisedKeys;
-            if (Da.Program.cyq == null)
+            calendarDefinitionRevisedKeys = calendarRevisedKeys;
+            if (calendarDefinitionRevisedKeys == null)
             {
                 throw new ArgumentNullException("array");
             }
-            calendarDefinitionLabelsBuffer = new string[Da.Program.cyq.Length];
-            for (int i = 0; i < Da.Program.cyr.Length; i++)
+            calendarDefinitionLabelsBuffer = new string[calendarDefinitionRevisedKeys.Length];
+            for (int i = 0; i < calendarDefinitionLabelsBuffer.Length; i++)
             {
-                Da.Program.cyr[i] = Shared.Helpers.getRevisionKeyLabel(Da.Program.cyq[i]);
+                calendarDefinitionLabelsBuffer[i] = Shared.Helpers.getRevisionKeyLabel(calendarDefinitionRevisedKeys[i]);
             }
-            calendarDefinitionLabels = Da.Program.cyr;
+            calendarDefinitionLabels = calendarDefinitionLabelsBuffer;
 
             durationKeys = new Shared.RevisionKey[]
             {
@@ -534,17 +534,17 @@ namespace Da.Startup
                 Shared.RevisionKey.DeltaAbsValue,
             };
 
-            forecastDurationChangedKeys = Da.Program.forecastDurationChangedKeys;
-            if (Da.Program.cys == null)
+            forecastDurationChangedKeys = durationKeys;
+            if (forecastDurationChangedKeys == null)
             {
                 throw new ArgumentNullException("array");
             }
-            forecastDurationChangesLabelsBuffer = new string[Da.Program.cys.Length];
-            for (int i = 0; i < Da.Program.cyt.Length; i++)
+            forecastDurationChangesLabelsBuffer = new string[forecastDurationChangedKeys.Length];
+            for (int i = 0; i < forecastDurationChangesLabelsBuffer.Length; i++)
             {
-                Da.Program.cyt[i] = Shared.Helpers.getRevisionKeyLabel(Da.Program.cys[i]);
+                forecastDurationChangesLabelsBuffer[i] = Shared.Helpers.getRevisionKeyLabel(forecastDurationChangedKeys[i]);
             }
-            forecastDurationChangesLabels = Da.Program.cyt;
+            forecastDurationChangesLabels = forecastDurationChangesLabelsBuffer;
 
             activityBeforeAfterFloatKeys = new Shared.RevisionKey[]
             {
@@ -552,17 +552,17 @@ namespace Da.Startup
                 Shared.RevisionKey.FloatAfter,
             };
 
-            activityBeforeAfterFloatKeysCopy = Da.Program.activityBeforeAfterFloatKeys;
-            if (Da.Program.cyu == null)
+            activityBeforeAfterFloatKeysCopy = activityBeforeAfterFloatKeys;
+            if (activityBeforeAfterFloatKeysCopy == null)
             {
                 throw new ArgumentNullException("array");
             }
-            activityBeforeAfterFloatLabelsBuffer = new string[Da.Program.cyu.Length];
-            for (int i = 0; i < Da.Program.cyv.Length; i++)
+            activityBeforeAfterFloatLabelsBuffer = new string[activityBeforeAfterFloatKeysCopy.Length];
+            for (int i = 0; i < activityBeforeAfterFloatLabelsBuffer.Length; i++)
             {
-                Da.Program.cyv[i] = Shared.Helpers.getRevisionKeyLabel(Da.Program.cyu[i]);
+                activityBeforeAfterFloatLabelsBuffer[i] = Shared.Helpers.getRevisionKeyLabel(activityBeforeAfterFloatKeysCopy[i]);
             }
-            activityBeforeAfterFloatLabels = Da.Program.cyv;
+            activityBeforeAfterFloatLabels = activityBeforeAfterFloatLabelsBuffer;
 
             lagChangeKeys = new Shared.RevisionKey[]
             {
@@ -572,17 +572,17 @@ namespace Da.Startup
                 Shared.RevisionKey.DeltaAbsValue,
             };
 
-            lagChangedKeys = Da.Program.lagChangedKeys;
-            if (Da.Program.cyw == null)
+            lagChangedKeys = lagChangeKeys;
+            if (lagChangedKeys == null)
             {
                 throw new ArgumentNullException("array");
             }
-            lagChangesLabelsBuffer = new string[Da.Program.cyw.Length];
-            for (int i = 0; i < Da.Program.cyx.Length; i++)
+            lagChangesLabelsBuffer = new string[lagChangedKeys.Length];
+            for (int i = 0; i < lagChangesLabelsBuffer.Length; i++)
             {
-                Da.Program.cyx[i] = Shared.Helpers.getRevisionKeyLabel(Da.Program.cyw[i]);
+                lagChangesLabelsBuffer[i] = Shared.Helpers.getRevisionKeyLabel(lagChangedKeys[i]);
             }
-            lagChangesLabels = Da.Program.cyx;
+            lagChangesLabels = lagChangesLabelsBuffer;
 
             emptyAnnotationPageAgain = new Shared.AnnotationPage(new int[0]);
         }

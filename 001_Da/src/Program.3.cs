@@ -10,7 +10,7 @@ using Controls;
 
 namespace Da {
     public static partial class Program {
-        public static Shared.AnnotationPage emptyAnnotationPage => ProgramStartup.emptyAnnotationPage;
+        public static Shared.AnnotationPage emptyAnnotationPage => Da.Startup.Program.emptyAnnotationPage;
 
         internal static Msg onSetCurrentInstant(object param, Annotations.SimulationModel d, Unit unitVar) {
             var a = (Shared.SetCurrentInstantParameter)param;

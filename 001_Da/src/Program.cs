@@ -372,7 +372,7 @@ namespace Da
       {
         var data3 = ((TimelineNodeType.ProgressInterval)data).item;
         var partition = data3.aqh;
-        var found = UtilFs.Collections.Array.tryFindv(FSharpFunc<TimelineNode, bool>.FromConverter((st) => { return st.ard is TimelineNodeType.ProgressInterval other && other.item.aqh.Equals(partition); }), nextPartitionedDataset.byc.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].arj);
+        var found = UtilFs.Collections.Array.tryFindv(new MatchesPartition(partition), nextPartitionedDataset.byc.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].arj);
         var chosen = found.IsNone ? pickProgressNodeAtInstant(nextPartitionedDataset.byc, ptr.aro) : found.Item;
         return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, chosen.arc, ptr.aro));
       }
@@ -469,7 +469,7 @@ namespace Da
       return TimelineModule.bubbleUpCollapsed(pt2, nd);
     }
 
-    public static AnnotationPage emptyPage => global::h.o.Program.bdu;
+    public static AnnotationPage emptyPage => Da.Startup.Program.emptyAnnotationPage;
     
     public static Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>> ifDatasetExists<a>(FSharpFunc<Annotations.SimulationModel, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>>> f, Model model)
     {
