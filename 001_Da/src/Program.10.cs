@@ -81,7 +81,7 @@ namespace Da
     }
 
     internal sealed class NodeSelectionOffset
-      : FSharpFunc<TimelineNodePtr, SelectionTarget<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>
+      : FSharpFunc<TimelineNodePtr, ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>
     {
       internal static readonly NodeSelectionOffset Instance = new NodeSelectionOffset();
 
@@ -89,11 +89,11 @@ namespace Da
       {
       }
 
-      public override SelectionTarget<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode> Invoke(
+      public override ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode> Invoke(
         TimelineNodePtr nodePtr)
       {
-        return new SelectionTarget<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(
-          FSharpValueOption<int>.NewValueSome(nodePtr.verticalOffset), nodePtr.horizontalBarIndex,
+        return new ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(
+          FSharpValueOption<int>.NewValueSome(nodePtr.instant), nodePtr.nodeId,
           SuperListBoxSelectionOffsetMode.ExtremumSelection);
       }
     }

@@ -19,10 +19,10 @@ namespace Da
                     model.timelineListBox.ScrollToBottom();
                 }
                 return Msg.NewSelectTimelineNode(
-                    FSharpValueOption<TimelineSelection<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>.NewValueSome(
-                        new TimelineSelection<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(
+                    FSharpValueOption<ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>.NewValueSome(
+                        new ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(
                             FSharpValueOption<int>.ValueNone,
-                            nextNodes.Item[0].listIndex,
+                            nextNodes.Item[0].id,
                             SuperListBoxSelectionOffsetMode.KeepVisible)));
             }
             model.timelineListBox.ScrollToBottom();
@@ -30,7 +30,7 @@ namespace Da
         }
 
         public static TimelineModule.RevisionSortKeys revisionSortKeys(Model model, Annotations.SimulationModel annotations) {
-            return annotations.timeline.revisionSortKeys;
+            return annotations.timelineState.revisionSortKeys;
         }
 
         public static FSharpList<Binding<Tuple<Tuple<Model, Annotations.SimulationModel>, TimelineModule.RevisionSortKeys>, Msg>> modelRevisionSortKeyBindings() {
@@ -38,7 +38,7 @@ namespace Da
         }
 
         public static GeometryCalloutData calloutData(Model model, Annotations.SimulationModel annotations) {
-            FSharpValueOption<GeometryCalloutData> callout = annotations.timeline.nodeDetails.CalloutData;
+            FSharpValueOption<GeometryCalloutData> callout = annotations.timelineState.details.CalloutData;
             if (callout.IsNone) {
                 return GeometryCalloutDataModule.empty;
             }
@@ -46,7 +46,7 @@ namespace Da
         }
 
         public static ITimelineNodeDetails timelineNodeDetails(Model model, Annotations.SimulationModel annotations) {
-            return annotations.timeline.nodeDetails;
+            return annotations.timelineState.details;
         }
 
         /// <summary>
@@ -65,14 +65,14 @@ namespace Da
                 case 2:
                 case 3:
                     return Msg.NewSetActivityToFind(FSharpValueOption<ElementHandle>.NewValueSome(
-                        annotations.schedule.elements.GetActivityElementHandle(FSharpValueOption<int>.NewValueSome(id))));
+                        annotations.scheduleElementViews.activityViews.GetActivityElementHandle(FSharpValueOption<int>.NewValueSome(id))));
                 default:
                     return Msg.NewGoToGanttActivity(FSharpValueOption<int>.NewValueSome(id));
             }
         }
 
         public static GanttRenderInputs ganttRenderInputs(Model model, Annotations.SimulationModel annotations) {
-            return annotations.gantt.renderInputs;
+            return annotations.ganttView.renderInputs;
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Da
         public static FSharpValueOption<Msg> goToNetworkActivity(object param, Model model, Annotations.SimulationModel annotations) {
             if (param is int row && model.processingDisplay.Equals(ProcessingDisplay.NoProcessing)) {
                 FSharpValueOption<int> actId;
-                if (row == annotations.gantt.renderInputs.BarData.Length - 1) {
+                if (row == annotations.ganttView.renderInputs.BarData.Length - 1) {
                     actId = FSharpValueOption<int>.ValueNone;
                 } else {
                     actId = FSharpValueOption<int>.NewValueSome(row);

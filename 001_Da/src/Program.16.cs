@@ -18,12 +18,12 @@ namespace Da
     {
         internal static bool IsCalendarColors(Model model, Annotations.SimulationModel project)
         {
-            return project.DisplayOptions.ColorsMode.Equals(ColorsMode.CalendarColors);
+            return project.networkView.colorsMode.Equals(ColorsMode.CalendarColors);
         }
 
         internal static bool IsConstraintColors(Model model, Annotations.SimulationModel project)
         {
-            return project.DisplayOptions.ColorsMode.Equals(ColorsMode.ConstraintColors);
+            return project.networkView.colorsMode.Equals(ColorsMode.ConstraintColors);
         }
 
         /// <summary>
@@ -32,17 +32,17 @@ namespace Da
         /// </summary>
         internal static bool IsDateColors(Model model, Annotations.SimulationModel project)
         {
-            if (project.DisplayOptions.ColorsMode.Equals(ColorsMode.StartDateColors))
+            if (project.networkView.colorsMode.Equals(ColorsMode.StartDateColors))
             {
                 return true;
             }
 
-            return project.DisplayOptions.ColorsMode.Equals(ColorsMode.FinishDateColors);
+            return project.networkView.colorsMode.Equals(ColorsMode.FinishDateColors);
         }
 
         internal static bool ShowDelayAnnotations(Model model, Annotations.SimulationModel project)
         {
-            return project.DisplayOptions.AnnotationState.ShowDelayAnnotations;
+            return project.networkView.annotations.show;
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace Da
         {
             if (model.screen.Equals(Screen.Network))
             {
-                return Msg.NewSetShowDelayAnnotations(!project.DisplayOptions.AnnotationState.ShowDelayAnnotations);
+                return Msg.NewSetShowDelayAnnotations(!project.networkView.annotations.show);
             }
 
             return Msg.NoOp;
@@ -78,7 +78,7 @@ namespace Da
         /// </summary>
         internal static FSharpValueOption<AnnotationPage[]> GetAnnotationPages(Model model, Annotations.SimulationModel project)
         {
-            return FSharpValueOption<AnnotationPage[]>.NewValueSome(project.DisplayOptions.AnnotationState.Pages);
+            return FSharpValueOption<AnnotationPage[]>.NewValueSome(project.networkView.annotations.pages);
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Da
 
         internal static int AnnotationPageIndex(Model model, Annotations.SimulationModel project)
         {
-            return project.DisplayOptions.AnnotationState.PageIndex;
+            return project.networkView.annotations.selectedPageIdx;
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace Da
         /// </summary>
         internal static int AnnotationPageNumber(Model model, Annotations.SimulationModel project)
         {
-            return project.DisplayOptions.AnnotationState.PageIndex + 1;
+            return project.networkView.annotations.selectedPageIdx + 1;
         }
 
         /// <summary>
@@ -113,10 +113,10 @@ namespace Da
         /// </summary>
         internal static AnnotationPage CurrentAnnotationPage(Model model, Annotations.SimulationModel project)
         {
-            Annotations.AnnotationState state = project.DisplayOptions.AnnotationState;
-            if (0 <= state.PageIndex && state.PageIndex < state.Pages.Length)
+            Annotations.AnnotationState state = project.networkView.annotations;
+            if (0 <= state.selectedPageIdx && state.selectedPageIdx < state.pages.Length)
             {
-                return state.Pages[state.PageIndex];
+                return state.pages[state.selectedPageIdx];
             }
 
             return emptyAnnotationPage;
@@ -137,7 +137,7 @@ namespace Da
 
         internal static ElementHandle TargetActivityView(Model model, Annotations.SimulationModel project)
         {
-            return project.NetworkState.TargetActivity;
+            return project.simulationSettings.targetHandle;
         }
 
         internal static Msg SetTargetActivityView(ElementHandle handle, Model model, Annotations.SimulationModel project)
@@ -147,12 +147,12 @@ namespace Da
 
         internal static bool IsEditingNearCritical(Model model, Annotations.SimulationModel project)
         {
-            return project.NetworkState.IsEditingNearCritical;
+            return project.simulationSettings.isEditingNearCritical;
         }
 
         internal static double NearCritical(Model model, Annotations.SimulationModel project)
         {
-            return project.NetworkState.NearCritical;
+            return project.simulationSettings.nearCriticalMaxDays;
         }
 
         /// <summary>
@@ -189,7 +189,7 @@ namespace Da
         /// </summary>
         internal static WbsTrees.WbsNodeView[] WbsRoots(Model model, Annotations.SimulationModel project)
         {
-            return new WbsTrees.WbsNodeView[] { project.Views.WbsRoot };
+            return new WbsTrees.WbsNodeView[] { project.scheduleElementViews.rootWbsNodeView };
         }
 
         internal static int WbsNodeId(WbsTrees.WbsNodeView node)
@@ -208,12 +208,12 @@ namespace Da
 
         internal static Annotations.ActivityConstraintView[] ActivityConstraints(Model model, Annotations.SimulationModel project)
         {
-            return project.Views.Constraints;
+            return project.scheduleElementViews.constraintViews;
         }
 
         internal static Types.CalendarView[] Calendars(Model model, Annotations.SimulationModel project)
         {
-            return project.Views.Calendars;
+            return project.scheduleElementViews.sortedCalendarViews;
         }
 
         /// <summary>
@@ -221,22 +221,22 @@ namespace Da
         /// </summary>
         internal static Annotations.TimeRangeView[] YearViews(Model model, Annotations.SimulationModel project)
         {
-            return project.Views.TimeRanges.yearViews;
+            return project.scheduleElementViews.activityViews.yearViews;
         }
 
         internal static Annotations.GlobalActivityViews GlobalActivities(Model model, Annotations.SimulationModel project)
         {
-            return project.Views.GlobalActivities;
+            return project.scheduleElementViews.activityViews;
         }
 
         internal static bool IsFindEnabled(Model model, Annotations.SimulationModel project)
         {
-            return project.Find.IsFindEnabled;
+            return model.screen.IsNetwork || model.screen.IsGantt;
         }
 
         internal static bool IsFindActive(Model model, Annotations.SimulationModel project)
         {
-            return project.Find.IsFindActive;
+            return project.activityFind.isActive;
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace Da
         {
             if (model.processingDisplay.Equals(ProcessingDisplay.NoProcessing))
             {
-                return Msg.NewSetIsFindActive(!project.Find.IsFindActive, true);
+                return Msg.NewSetIsFindActive(!project.activityFind.isActive, true);
             }
 
             return Msg.NoOp;
@@ -265,7 +265,7 @@ namespace Da
 
         internal static ElementHandle ActivityHandle(Annotations.ActivityToFind activity)
         {
-            return activity.Handle;
+            return activity.handle;
         }
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace Da
         {
             return Microsoft.FSharp.Core.ValueOption.Map(
                 FSharpFunc<Annotations.ActivityToFind, ElementHandle>.FromConverter(ActivityHandle),
-                project.Find.ActivityToFind);
+                project.activityFind.activity);
         }
 
         internal static Msg SetActivityToFind(FSharpValueOption<ElementHandle> handle, Model model, Annotations.SimulationModel project)

@@ -8,7 +8,7 @@ namespace Da
     public static partial class Program
     {
         public static NetworkRenderInputs networkRenderInputs(Model model, Annotations.SimulationModel annotations) {
-            return annotations.network.renderInputs;
+            return annotations.networkView.renderInputs;
         }
 
         public static LabelsMode[] networkLabelModes(Model model, Annotations.SimulationModel annotations) {
@@ -17,7 +17,7 @@ namespace Da
 
         public static int selectedLabelsModeIndex(Model model, Annotations.SimulationModel annotations) {
             return ArrayModule.FindIndex(
-                FuncConvert.FromFunc<LabelsMode, bool>(mode => mode.Equals(annotations.network.labelsMode)),
+                FuncConvert.FromFunc<LabelsMode, bool>(mode => mode.Equals(annotations.networkView.labelsMode)),
                 labelModes);
         }
 
@@ -29,7 +29,7 @@ namespace Da
         }
 
         public static bool isLegendPaneExpanded(Model model, Annotations.SimulationModel annotations) {
-            return annotations.network.isLegendPaneExpanded;
+            return annotations.networkView.isLegendPaneExpanded;
         }
 
         public static Msg setIsLegendPaneExpanded(bool isExpanded, Model model, Annotations.SimulationModel annotations) {
@@ -37,7 +37,7 @@ namespace Da
         }
 
         public static bool showsColors(Model model, Annotations.SimulationModel annotations) {
-            return !annotations.network.colorsMode.Equals(ColorsMode.NoColors);
+            return !annotations.networkView.colorsMode.Equals(ColorsMode.NoColors);
         }
 
         public static ColorsMode[] networkColorModes(Model model, Annotations.SimulationModel annotations) {
@@ -46,7 +46,7 @@ namespace Da
 
         public static int selectedColorsModeIndex(Model model, Annotations.SimulationModel annotations) {
             return ArrayModule.FindIndex(
-                FuncConvert.FromFunc<ColorsMode, bool>(mode => mode.Equals(annotations.network.colorsMode)),
+                FuncConvert.FromFunc<ColorsMode, bool>(mode => mode.Equals(annotations.networkView.colorsMode)),
                 colorModes);
         }
 
@@ -84,7 +84,7 @@ namespace Da
         }
 
         public static bool showNearCritical(Model model, Annotations.SimulationModel annotations) {
-            return annotations.network.showNearCritical;
+            return annotations.networkView.showNearCritical;
         }
 
         public static Msg setShowNearCritical(bool show, Model model, Annotations.SimulationModel annotations) {
@@ -93,8 +93,8 @@ namespace Da
 
         /// <summary>Near-critical threshold in days (stored in minutes).</summary>
         public static double nearCriticalThresholdDays(Model model, Annotations.SimulationModel annotations) {
-            if (annotations.network.showNearCritical) {
-                return annotations.network.nearCriticalThreshold / 1440d;
+            if (annotations.networkView.showNearCritical) {
+                return annotations.networkView.nearCriticalThreshold / 1440d;
             }
             return 0d;
         }
@@ -104,11 +104,11 @@ namespace Da
         }
 
         public static double maxSlackDays(Model model, Annotations.SimulationModel annotations) {
-            return Math.Ceiling(annotations.network.maxSlack / 1440d);
+            return Math.Ceiling(annotations.networkView.nearCriticalThresholdMax / 1440d);
         }
 
         public static bool showsWbsColors(Model model, Annotations.SimulationModel annotations) {
-            return annotations.network.colorsMode.Equals(ColorsMode.WbsColors);
+            return annotations.networkView.colorsMode.Equals(ColorsMode.WbsColors);
         }
     }
 }

@@ -8,12 +8,12 @@ namespace Da
     public static partial class Program
     {
         public static Report.ReportData reportData(Model model, Annotations.SimulationModel annotations) {
-            return annotations.report;
+            return annotations.reportView;
         }
 
         public static ReportSectionType currentReportSectionType(Model model, Annotations.SimulationModel annotations) {
-            TypedIndexArray<Report.LoadedReportSection> sections = annotations.report.sections;
-            int current = annotations.report.currentSection;
+            TypedIndexArray<Report.LoadedReportSection> sections = annotations.reportView.sections;
+            int current = annotations.reportViewView.loadedSection;
             if (sections.rawArrayUnsafe[current] is Report.LoadedReportSection.Period) {
                 return ReportSectionType.Period;
             }
@@ -24,13 +24,13 @@ namespace Da
         /// The data of the current report section: its period data, or else the non-period data.
         /// </summary>
         public static object currentReportSectionData(Model model, Annotations.SimulationModel annotations) {
-            TypedIndexArray<Report.LoadedReportSection> sections = annotations.report.sections;
-            Report.LoadedReportSection section = sections.rawArrayUnsafe[annotations.report.currentSection];
+            TypedIndexArray<Report.LoadedReportSection> sections = annotations.reportView.sections;
+            Report.LoadedReportSection section = sections.rawArrayUnsafe[annotations.reportViewView.loadedSection];
             if (section is Report.LoadedReportSection.Period period) {
-                TypedIndexArray<Report.PeriodData> periods = annotations.report.periods;
+                TypedIndexArray<Report.PeriodData> periods = annotations.reportView.periods;
                 return periods.rawArrayUnsafe[period.Item];
             }
-            return annotations.report.notPeriods;
+            return annotations.reportViewView.overview;
         }
 
         public static FSharpValueOption<Msg> goToReportSection(object param, Model model, Annotations.SimulationModel annotations) {

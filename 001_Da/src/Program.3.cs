@@ -14,7 +14,7 @@ namespace Da {
 
         internal static Msg onSetCurrentInstant(object param, Annotations.SimulationModel d, Unit unitVar) {
             var a = (Shared.SetCurrentInstantParameter)param;
-            var selected = d.Timeline.SelectedNode;
+            var selected = d.timelineState.selectedNode;
             TimelineNode node;
             int instant;
             if (a.restrictedToCurrentInterval && selected.Tag == 1) {
@@ -29,13 +29,13 @@ namespace Da {
             // Yields NoOp when that same node and instant are already selected.
             return
               (selected.Tag == 1 &&
-              selected.Item.NodeId == node.Id &&
-              selected.Item.Instant == instant) ?
+              selected.Item.nodeId == node.id &&
+              selected.Item.instant == instant) ?
               Msg.NoOp :
-              (Msg.NewSelectTimelineNode(FSharpValueOption<Triple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>.
-                NewValueSome(new Triple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(
+              (Msg.NewSelectTimelineNode(FSharpValueOption<ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>.
+                NewValueSome(new ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(
                   FSharpValueOption<int>.NewValueSome(instant),
-                  node.Id,
+                  node.id,
                   SuperListBoxSelectionOffsetMode.MoveTo))));
         }
 

@@ -77,11 +77,7 @@ namespace Da
             FSharpValueOption<TimelineNodePtr> corresponding = getCorrespondingNodeInNewTimeline(dataset, partitioned);
             SimulationModel updated = Annotations.updateSimulationModel(dataset, partitioned, model.timelineListBox, model.reportTableOfContentsListBox);
             Model newModel = withDataset(model, ProcessingDisplay.NoProcessing, updated);
-            if (corresponding.IsNone)
-                return noCmd(newModel);
-            return Tuple.Create(newModel, Cmd.OfFunc.result(Msg.NewSelectTimelineNode(
-                FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)>.NewValueSome(
-                    (FSharpValueOption<int>.NewValueSome(corresponding.Item.instant), corresponding.Item.nodeId, SuperListBoxSelectionOffsetMode.ExtremumSelection)))));
+            return Tuple.Create(newModel, Cmd.OfFunc.result(Msg.NewSelectTimelineNode(ValueOption.Map(NodeSelectionOffset.Instance, corresponding))));
         }
 
         [Serializable]
