@@ -18,31 +18,31 @@ using static TimelineModule;
 
 public static partial class Program
 {
-    internal sealed partial class kf<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
+    internal sealed partial class ForecastDuration2KeyIndex<TFirst, TSecond> : FSharpFunc<Tuple<Tuple<TFirst, TSecond>, RevisionSortKeys>, int>
     {
         /// <summary>
         /// Returns the position of the first entry in Program.forecastDurationChangedKeys that a ke
         /// built from k accepts. Array.findIndex raises KeyNotFoundException when no entry is
         /// accepted, rather than returning -1.
         /// </summary>
-        public override int Invoke(Tuple<Tuple<a, b>, RevisionSortKeys> tupledArg)
+        public override int Invoke(Tuple<Tuple<TFirst, TSecond>, RevisionSortKeys> tupledArg)
         {
             // The outer pair's first item is bound and then discarded, so the result depends only
             // on the RevisionSortKeys.
-            Tuple<a, b> _ = tupledArg.Item1;
+            Tuple<TFirst, TSecond> _ = tupledArg.Item1;
             RevisionSortKeys k = tupledArg.Item2;
-            return ArrayModule.FindIndex(new ke(k), Program.forecastDurationChangedKeys);
+            return ArrayModule.FindIndex(new ForecastDuration2KeyMatches(k), Program.forecastDurationChangedKeys);
         }
         /// <summary>
         /// One shared instance per closed generic type is enough, because the class has no fields
         /// and each call works only from its argument.
         /// </summary>
-        internal static readonly kf<a, b> Instance = new kf<a, b>();
+        internal static readonly ForecastDuration2KeyIndex<TFirst, TSecond> Instance = new ForecastDuration2KeyIndex<TFirst, TSecond>();
     }
 
     /// <summary>
     /// Turns a position back into a key for ForecastDurationChangedKind slot 2, indexing the same
-    /// array kf searches. For example, if kf returned 1, this builds a message carrying
+    /// array ForecastDuration2KeyIndex searches. For example, if it returned 1, this builds a message carrying
     /// forecastDurationChangedKeys[1].
     /// </summary>
     internal sealed class kg<a, b> : OptimizedClosures.FSharpFunc<int, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
@@ -67,7 +67,7 @@ public static partial class Program
         {
             Tuple<a, b> _ = tupledArg.Item1;
             RevisionSortKeys t = tupledArg.Item2;
-            RevisionKeyDirection tmp = t.activityBeforeChange.Item2;
+            RevisionKeyDirection tmp = t.RemainingDurationRevised2.Item2;
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
             // F#'s generic equality comparer compares the two union values structurally rather
             // than by reference.
@@ -100,7 +100,7 @@ public static partial class Program
         /// Accepts a key when it structurally equals the first item of correspondingActivityChange;
         /// the second item, the direction, plays no part in the match.
         /// </summary>
-        public override bool Invoke(RevisionKey key) => key.Equals(r.correspondingActivityChange.Item1, LanguagePrimitives.GenericEqualityComparer);
+        public override bool Invoke(RevisionKey key) => key.Equals(r.RemainingDurationRevised3.Item1, LanguagePrimitives.GenericEqualityComparer);
     }
 
     internal sealed class kk<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
@@ -142,7 +142,7 @@ public static partial class Program
         {
             Tuple<a, b> _ = tupledArg.Item1;
             RevisionSortKeys t = tupledArg.Item2;
-            RevisionKeyDirection tmp = t.correspondingActivityChange.Item2;
+            RevisionKeyDirection tmp = t.RemainingDurationRevised3.Item2;
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
             return tmp.Equals(tmp2, LanguagePrimitives.GenericEqualityComparer);
         }
@@ -178,7 +178,7 @@ public static partial class Program
         /// <summary>
         /// Matches against the key half of activityFloatChange, using structural equality.
         /// </summary>
-        public override bool Invoke(RevisionKey key) => key.Equals(r.activityFloatChange.Item1, LanguagePrimitives.GenericEqualityComparer);
+        public override bool Invoke(RevisionKey key) => key.Equals(r.SuspedResumeRevised1.Item1, LanguagePrimitives.GenericEqualityComparer);
     }
 
     internal sealed class kq<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
@@ -217,7 +217,7 @@ public static partial class Program
             RevisionSortKeys t = tupledArg.Item2;
             // Only the direction half of activityFloatChange is consulted here; Ascending gives
             // true.
-            RevisionKeyDirection tmp = t.activityFloatChange.Item2;
+            RevisionKeyDirection tmp = t.SuspedResumeRevised1.Item2;
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
             return tmp.Equals(tmp2, LanguagePrimitives.GenericEqualityComparer);
         }
@@ -242,7 +242,7 @@ public static partial class Program
         /// <summary>
         /// Compares candidate keys with the key half of activityTaskAssignTimeChange.
         /// </summary>
-        public override bool Invoke(RevisionKey key) => key.Equals(r.activityTaskAssignTimeChange.Item1, LanguagePrimitives.GenericEqualityComparer);
+        public override bool Invoke(RevisionKey key) => key.Equals(r.SuspedResumeRevised2.Item1, LanguagePrimitives.GenericEqualityComparer);
     }
 
     internal sealed class kv<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
@@ -279,7 +279,7 @@ public static partial class Program
             RevisionSortKeys t = tupledArg.Item2;
             // Reads activityTaskAssignTimeChange's direction; any value other than Ascending reads
             // as false.
-            RevisionKeyDirection tmp = t.activityTaskAssignTimeChange.Item2;
+            RevisionKeyDirection tmp = t.SuspedResumeRevised2.Item2;
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
             return tmp.Equals(tmp2, LanguagePrimitives.GenericEqualityComparer);
         }
@@ -313,7 +313,7 @@ public static partial class Program
         /// <summary>
         /// Matches candidate keys against the key half of activityWbsNodeChange.
         /// </summary>
-        public override bool Invoke(RevisionKey key) => key.Equals(r.activityWbsNodeChange.Item1, LanguagePrimitives.GenericEqualityComparer);
+        public override bool Invoke(RevisionKey key) => key.Equals(r.WbsAssignmentRevised1.Item1, LanguagePrimitives.GenericEqualityComparer);
     }
 
     internal sealed class lb<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
@@ -349,7 +349,7 @@ public static partial class Program
             Tuple<a, b> _ = tupledArg.Item1;
             RevisionSortKeys t = tupledArg.Item2;
             // Reads activityWbsNodeChange's direction and compares it with Ascending.
-            RevisionKeyDirection tmp = t.activityWbsNodeChange.Item2;
+            RevisionKeyDirection tmp = t.WbsAssignmentRevised1.Item2;
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
             return tmp.Equals(tmp2, LanguagePrimitives.GenericEqualityComparer);
         }
@@ -373,7 +373,7 @@ public static partial class Program
         /// <summary>
         /// Matches candidate keys against the key half of activityDefaultPriorityTypeChange.
         /// </summary>
-        public override bool Invoke(RevisionKey key) => key.Equals(r.activityDefaultPriorityTypeChange.Item1, LanguagePrimitives.GenericEqualityComparer);
+        public override bool Invoke(RevisionKey key) => key.Equals(r.WbsAssignmentRevised2.Item1, LanguagePrimitives.GenericEqualityComparer);
     }
 
     internal sealed class lg<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
@@ -410,7 +410,7 @@ public static partial class Program
             RevisionSortKeys t = tupledArg.Item2;
             // Reads the direction half of activityDefaultPriorityTypeChange; only Ascending gives
             // true.
-            RevisionKeyDirection tmp = t.activityDefaultPriorityTypeChange.Item2;
+            RevisionKeyDirection tmp = t.WbsAssignmentRevised2.Item2;
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
             return tmp.Equals(tmp2, LanguagePrimitives.GenericEqualityComparer);
         }
@@ -447,7 +447,7 @@ public static partial class Program
         /// Compares candidate keys with the key half of activityDurationPercentCompleteChange,
         /// ignoring its direction.
         /// </summary>
-        public override bool Invoke(RevisionKey key) => key.Equals(r.activityDurationPercentCompleteChange.Item1, LanguagePrimitives.GenericEqualityComparer);
+        public override bool Invoke(RevisionKey key) => key.Equals(r.ActivityRenamed1.Item1, LanguagePrimitives.GenericEqualityComparer);
     }
 
     internal sealed partial class lm<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>

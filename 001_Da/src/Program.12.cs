@@ -272,7 +272,7 @@ namespace Da
             /// Uses F# structural equality, so keys that are equal in value match even if they are
             /// different instances.
             /// </summary>
-            public override bool Invoke(Da.Shared.RevisionKey key) => key.Equals(sortKeys.NetworkKey1.Item1, LanguagePrimitives.GenericEqualityComparer);
+            public override bool Invoke(Da.Shared.RevisionKey key) => key.Equals(sortKeys.NetworkRevised1.Item1, LanguagePrimitives.GenericEqualityComparer);
         }
 
         [Serializable]
@@ -307,7 +307,7 @@ namespace Da
             /// as false.
             /// </summary>
             public override bool Invoke(Tuple<Tuple<T1, T2>, TimelineModule.RevisionSortKeys> tupledArg) =>
-                tupledArg.Item2.NetworkKey1.Item2.Equals(Da.Shared.RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
+                tupledArg.Item2.NetworkRevised1.Item2.Equals(Da.Shared.RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
         }
 
         [Serializable]
@@ -329,7 +329,7 @@ namespace Da
             /// <summary>
             /// Same structural match as IsFirstNetworkKey, against the key part of NetworkKey2.
             /// </summary>
-            public override bool Invoke(Da.Shared.RevisionKey key) => key.Equals(sortKeys.NetworkKey2.Item1, LanguagePrimitives.GenericEqualityComparer);
+            public override bool Invoke(Da.Shared.RevisionKey key) => key.Equals(sortKeys.NetworkRevised2.Item1, LanguagePrimitives.GenericEqualityComparer);
         }
 
         [Serializable]
@@ -361,7 +361,7 @@ namespace Da
             /// Reads the direction stored with NetworkKey2.
             /// </summary>
             public override bool Invoke(Tuple<Tuple<T1, T2>, TimelineModule.RevisionSortKeys> tupledArg) =>
-                tupledArg.Item2.NetworkKey2.Item2.Equals(Da.Shared.RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
+                tupledArg.Item2.NetworkRevised2.Item2.Equals(Da.Shared.RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
         }
 
         [Serializable]
@@ -383,7 +383,7 @@ namespace Da
             /// <summary>
             /// Matches against the key part of NetworkKey3.
             /// </summary>
-            public override bool Invoke(Da.Shared.RevisionKey key) => key.Equals(sortKeys.NetworkKey3.Item1, LanguagePrimitives.GenericEqualityComparer);
+            public override bool Invoke(Da.Shared.RevisionKey key) => key.Equals(sortKeys.NetworkRevised3.Item1, LanguagePrimitives.GenericEqualityComparer);
         }
 
         [Serializable]
@@ -415,7 +415,7 @@ namespace Da
             /// Reads the direction stored with NetworkKey3.
             /// </summary>
             public override bool Invoke(Tuple<Tuple<T1, T2>, TimelineModule.RevisionSortKeys> tupledArg) =>
-                tupledArg.Item2.NetworkKey3.Item2.Equals(Da.Shared.RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
+                tupledArg.Item2.NetworkRevised3.Item2.Equals(Da.Shared.RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
         }
 
         [Serializable]
@@ -450,7 +450,7 @@ namespace Da
             /// <summary>
             /// Compares only the key part of CalendarDefinitionKey1, using F# structural equality.
             /// </summary>
-            public override bool Invoke(Da.Shared.RevisionKey key) => key.Equals(sortKeys.CalendarDefinitionKey1.Item1, LanguagePrimitives.GenericEqualityComparer);
+            public override bool Invoke(Da.Shared.RevisionKey key) => key.Equals(sortKeys.CalendarDefinitionRevised1.Item1, LanguagePrimitives.GenericEqualityComparer);
         }
     }
 }

@@ -82,7 +82,7 @@ namespace Da
             {
                 // Item2 of the ConstraintChanged2 pair holds the direction, while Item1 holds the
                 // key that ConstraintChanged2KeyIndex looks up.
-                RevisionKeyDirection direction = tupledArg.Item2.ConstraintChanged2.Item2;
+                RevisionKeyDirection direction = tupledArg.Item2.ConstraintRevised2.Item2;
                 // Uses F# structural equality against Ascending, so the result is true only for
                 // Ascending and false for Descending or any other direction value.
                 return direction.Equals(RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
@@ -159,7 +159,7 @@ namespace Da
                 // True when key equals, by F# structural equality, the key half of the slot-1
                 // actual-start setting. FindIndex stops at the first match, so a key listed twice
                 // in the array always resolves to its earlier position.
-                return key.Equals(sortKeys.ActualStartImproperlyChanged1.Item1, LanguagePrimitives.GenericEqualityComparer);
+                return key.Equals(sortKeys.ActualStartRevised1.Item1, LanguagePrimitives.GenericEqualityComparer);
             }
         }
 
@@ -220,7 +220,7 @@ namespace Da
 
             public override bool Invoke(Tuple<Tuple<TFirst, TSecond>, TimelineModule.RevisionSortKeys> tupledArg)
             {
-                RevisionKeyDirection direction = tupledArg.Item2.ActualStartImproperlyChanged1.Item2;
+                RevisionKeyDirection direction = tupledArg.Item2.ActualStartRevised1.Item2;
                 return direction.Equals(RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
             }
 
@@ -266,7 +266,7 @@ namespace Da
 
             public override bool Invoke(RevisionKey key)
             {
-                return key.Equals(sortKeys.ActualStartImproperlyChanged2.Item1, LanguagePrimitives.GenericEqualityComparer);
+                return key.Equals(sortKeys.ActualStartRevised2.Item1, LanguagePrimitives.GenericEqualityComparer);
             }
         }
 
@@ -318,7 +318,7 @@ namespace Da
             {
                 // Reads Item2, the direction, of ActualStartImproperlyChanged2. Item1 is the key
                 // used by ActualStart2KeyIndex.
-                RevisionKeyDirection direction = tupledArg.Item2.ActualStartImproperlyChanged2.Item2;
+                RevisionKeyDirection direction = tupledArg.Item2.ActualStartRevised2.Item2;
                 return direction.Equals(RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
             }
 
@@ -376,7 +376,7 @@ namespace Da
             {
                 // Equality test against the key half of ActualFinishImproperlyChanged1, taken from
                 // the sortKeys captured for the current search.
-                return key.Equals(sortKeys.ActualFinishImproperlyChanged1.Item1, LanguagePrimitives.GenericEqualityComparer);
+                return key.Equals(sortKeys.ActualFinishRevised1.Item1, LanguagePrimitives.GenericEqualityComparer);
             }
         }
 
@@ -425,7 +425,7 @@ namespace Da
 
             public override bool Invoke(Tuple<Tuple<TFirst, TSecond>, TimelineModule.RevisionSortKeys> tupledArg)
             {
-                RevisionKeyDirection direction = tupledArg.Item2.ActualFinishImproperlyChanged1.Item2;
+                RevisionKeyDirection direction = tupledArg.Item2.ActualFinishRevised1.Item2;
                 // True only for Ascending; every other RevisionKeyDirection value reads as
                 // unchecked.
                 return direction.Equals(RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
@@ -466,7 +466,7 @@ namespace Da
             {
                 // Compares against ActualFinishImproperlyChanged2. A fresh instance per search
                 // keeps the captured sortKeys tied to that one call.
-                return key.Equals(sortKeys.ActualFinishImproperlyChanged2.Item1, LanguagePrimitives.GenericEqualityComparer);
+                return key.Equals(sortKeys.ActualFinishRevised2.Item1, LanguagePrimitives.GenericEqualityComparer);
             }
         }
 
@@ -515,7 +515,7 @@ namespace Da
 
             public override bool Invoke(Tuple<Tuple<TFirst, TSecond>, TimelineModule.RevisionSortKeys> tupledArg)
             {
-                RevisionKeyDirection direction = tupledArg.Item2.ActualFinishImproperlyChanged2.Item2;
+                RevisionKeyDirection direction = tupledArg.Item2.ActualFinishRevised2.Item2;
                 // Reads the direction stored with the slot-2 actual-finish key and tests it
                 // against Ascending using structural equality.
                 return direction.Equals(RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
@@ -578,7 +578,7 @@ namespace Da
             {
                 // Matches against the key half of ForecastDurationChanged1 by F# structural
                 // equality.
-                return key.Equals(sortKeys.ForecastDurationChanged1.Item1, LanguagePrimitives.GenericEqualityComparer);
+                return key.Equals(sortKeys.RemainingDurationRevised1.Item1, LanguagePrimitives.GenericEqualityComparer);
             }
         }
 
@@ -627,7 +627,7 @@ namespace Da
 
             public override bool Invoke(Tuple<Tuple<TFirst, TSecond>, TimelineModule.RevisionSortKeys> tupledArg)
             {
-                RevisionKeyDirection direction = tupledArg.Item2.ForecastDurationChanged1.Item2;
+                RevisionKeyDirection direction = tupledArg.Item2.RemainingDurationRevised1.Item2;
                 // Reads the direction half of ForecastDurationChanged1; the result is true only
                 // for Ascending.
                 return direction.Equals(RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
@@ -668,7 +668,7 @@ namespace Da
             {
                 // Compares against the key half of ForecastDurationChanged2, the second
                 // forecast-duration slot.
-                return key.Equals(sortKeys.ForecastDurationChanged2.Item1, LanguagePrimitives.GenericEqualityComparer);
+                return key.Equals(sortKeys.RemainingDurationRevised2.Item1, LanguagePrimitives.GenericEqualityComparer);
             }
         }
 

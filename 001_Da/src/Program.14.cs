@@ -30,7 +30,7 @@ namespace Da
         /// `Array.FindIndex` returns -1 when the key is not in the array, so the widget then shows
         /// no selection.
         /// </summary>
-        static int RevisionSortWidgetIdxOf<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Array.FindIndex(activityBeforeAfterFloatKeys, key => key.Equals(_.Item2.activityNameChangedKey1.Item1));
+        static int RevisionSortWidgetIdxOf<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Array.FindIndex(activityBeforeAfterFloatKeys, key => key.Equals(_.Item2.ActivityRenamed1.Item1));
         /// <summary>
         /// `idx` must be a valid position in `activityBeforeAfterFloatKeys`. The message targets
         /// slot 1 of `ActivityNameChangedKind`.
@@ -39,7 +39,7 @@ namespace Da
         /// <summary>
         /// Gives true only for `Ascending`. Any other direction shows as false (descending).
         /// </summary>
-        static bool ActivityBeforeAfterFloatKeyDirection<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => _.Item2.activityNameChangedKey1.Item2.Equals(RevisionKeyDirection.Ascending);
+        static bool ActivityBeforeAfterFloatKeyDirection<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => _.Item2.ActivityRenamed1.Item2.Equals(RevisionKeyDirection.Ascending);
         /// <summary>
         /// The inverse of the getter above: true sends `Ascending` and false sends `Descending`,
         /// for slot 1.
@@ -50,35 +50,35 @@ namespace Da
         /// Same lookup as slot 1, but reads `activityNameChangedKey2`. The setters below send slot
         /// number 2.
         /// </summary>
-        static int RevisionSortWidgetIdx2Of<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Array.FindIndex(activityBeforeAfterFloatKeys, key => key.Equals(_.Item2.activityNameChangedKey2.Item1));
+        static int RevisionSortWidgetIdx2Of<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Array.FindIndex(activityBeforeAfterFloatKeys, key => key.Equals(_.Item2.ActivityRenamed2.Item1));
         static Msg ChangeActivityBeforeAfterFloatKeyIdx2<TModel, TAnnotations>(int idx, Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Msg.NewChangeRevisionSortKey(SyntheticEventKind.ActivityNameChangedKind, 2, activityBeforeAfterFloatKeys[idx]);
-        static bool ActivityBeforeAfterFloatKeyDirection2<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => _.Item2.activityNameChangedKey2.Item2.Equals(RevisionKeyDirection.Ascending);
+        static bool ActivityBeforeAfterFloatKeyDirection2<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => _.Item2.ActivityRenamed2.Item2.Equals(RevisionKeyDirection.Ascending);
         static Msg ChangeActivityBeforeAfterFloatDirection2<TModel, TAnnotations>(bool isAsc, Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Msg.NewChangeRevisionSortKeyDirection(SyntheticEventKind.ActivityNameChangedKind, 2, isAsc ? RevisionKeyDirection.Ascending : RevisionKeyDirection.Descending);
 
         /// <summary>
         /// Lag changes have three sort slots. Each slot repeats this four-part pattern: index
         /// getter, key setter, direction getter and direction setter.
         /// </summary>
-        static int RevisionSortWidgetIdxOf_lag<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Array.FindIndex(lagChangedKeys, key => key.Equals(_.Item2.lagChangedKey1.Item1));
+        static int RevisionSortWidgetIdxOf_lag<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Array.FindIndex(lagChangedKeys, key => key.Equals(_.Item2.LagRevised1.Item1));
         /// <summary>
         /// `idx` must be a valid position in `lagChangedKeys`.
         /// </summary>
         static Msg ChangeRevisionSortKey_lag<TModel, TAnnotations>(int idx, Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Msg.NewChangeRevisionSortKey(SyntheticEventKind.LagChangedKind, 1, lagChangedKeys[idx]);
-        static bool RevisionSortKeyDirection_lag<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => _.Item2.lagChangedKey1.Item2.Equals(RevisionKeyDirection.Ascending);
+        static bool RevisionSortKeyDirection_lag<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => _.Item2.LagRevised1.Item2.Equals(RevisionKeyDirection.Ascending);
         static Msg ChangeRevisionSortDirection_lag<TModel, TAnnotations>(bool isAsc, Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Msg.NewChangeRevisionSortKeyDirection(SyntheticEventKind.LagChangedKind, 1, isAsc ? RevisionKeyDirection.Ascending : RevisionKeyDirection.Descending);
         /// <summary>
         /// Second lag slot: reads `lagChangedKey2` and searches the same `lagChangedKeys` array.
         /// </summary>
-        static int RevisionSortWidgetIdx2Of_lag<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Array.FindIndex(lagChangedKeys, key => key.Equals(_.Item2.lagChangedKey2.Item1));
+        static int RevisionSortWidgetIdx2Of_lag<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Array.FindIndex(lagChangedKeys, key => key.Equals(_.Item2.LagRevised2.Item1));
         static Msg ChangeRevisionSortKey_lag2<TModel, TAnnotations>(int idx, Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Msg.NewChangeRevisionSortKey(SyntheticEventKind.LagChangedKind, 2, lagChangedKeys[idx]);
-        static bool RevisionSortKeyDirection_lag2<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => _.Item2.lagChangedKey2.Item2.Equals(RevisionKeyDirection.Ascending);
+        static bool RevisionSortKeyDirection_lag2<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => _.Item2.LagRevised2.Item2.Equals(RevisionKeyDirection.Ascending);
         static Msg ChangeRevisionSortDirection_lag2<TModel, TAnnotations>(bool isAsc, Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Msg.NewChangeRevisionSortKeyDirection(SyntheticEventKind.LagChangedKind, 2, isAsc ? RevisionKeyDirection.Ascending : RevisionKeyDirection.Descending);
         /// <summary>
         /// Third lag slot: reads `lagChangedKey3`.
         /// </summary>
-        static int RevisionSortWidgetIdx3Of_lag<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Array.FindIndex(lagChangedKeys, key => key.Equals(_.Item2.lagChangedKey3.Item1));
+        static int RevisionSortWidgetIdx3Of_lag<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Array.FindIndex(lagChangedKeys, key => key.Equals(_.Item2.LagRevised3.Item1));
         static Msg ChangeRevisionSortKey_lag3<TModel, TAnnotations>(int idx, Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Msg.NewChangeRevisionSortKey(SyntheticEventKind.LagChangedKind, 3, lagChangedKeys[idx]);
-        static bool RevisionSortKeyDirection_lag3<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => _.Item2.lagChangedKey3.Item2.Equals(RevisionKeyDirection.Ascending);
+        static bool RevisionSortKeyDirection_lag3<TModel, TAnnotations>(Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => _.Item2.LagRevised3.Item2.Equals(RevisionKeyDirection.Ascending);
         static Msg ChangeRevisionSortDirection_lag3<TModel, TAnnotations>(bool isAsc, Tuple<Tuple<TModel, TAnnotations>, RevisionSortKeys> _) => Msg.NewChangeRevisionSortKeyDirection(SyntheticEventKind.LagChangedKind, 3, isAsc ? RevisionKeyDirection.Ascending : RevisionKeyDirection.Descending);
         /// <summary>
         /// Every lag slot gets the same label array. The tuple argument is ignored.

@@ -192,7 +192,7 @@ namespace Da
             return new WbsTrees.WbsNodeView[] { project.scheduleElementViews.rootWbsNodeView };
         }
 
-        internal static int WbsNodeId(WbsTrees.WbsNodeView node)
+        internal static int WbsNodeViewId(WbsTrees.WbsNodeView node)
         {
             return node.Id;
         }

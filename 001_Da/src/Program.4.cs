@@ -159,7 +159,7 @@ namespace Da
                 cmd("ClearNearCriticalCommand",                 m_d => ClearNearCritical(m_d.Item1, m_d.Item2)),
 
                 // NOTE: the type of WBS TREE ANNOTATIONS
-                subModelSeq("WbsRootNodes",                     m_d => WbsRoots(m_d.Item1, m_d.Item2), n => WbsNodeId(n), () => WbsNodeBindings()),
+                subModelSeq("WbsRootNodes",                     m_d => WbsRoots(m_d.Item1, m_d.Item2), n => WbsNodeViewId(n), () => WbsNodeBindings()),
 
                 // NOTE: the type of ACTIVITY CONSTRAINT ANNOTATIONS
                 oneWay("ConstraintViews",                       m_d => ActivityConstraints(m_d.Item1, m_d.Item2)),
