@@ -75,7 +75,15 @@ namespace Da
         internal static UpdateResult reanalysed(Model model, SimulationModel dataset, PartitionedDataset partitioned)
         {
             FSharpValueOption<TimelineNodePtr> corresponding = getCorrespondingNodeInNewTimeline(dataset, partitioned);
-            SimulationModel updated = Annotations.updateSimulationModel(dataset, partitioned, model.timelineListBox, model.reportTableOfContentsListBox);
+            // The view model built for the new analysis, with the display settings the user chose kept.
+            SimulationModel fresh = Annotations.createSimulationModel(model.reportTableOfContentsListBox, dataset.name, dataset.scheduleCache, partitioned);
+            var n = fresh.networkView;
+            var o = dataset.networkView;
+            SimulationModel updated = new SimulationModel(dataset.name, dataset.simulationSettings, fresh.unifiedSchedule, partitioned,
+                fresh.timelineState, dataset.scheduleCache, fresh.reportView,
+                new Annotations.NetworkViewState(o.isLegendPaneExpanded, o.colorsMode, o.labelsMode, o.showNearCritical, o.nearCriticalThreshold,
+                    n.nearCriticalThresholdMax, n.annotations, n.renderInputs, n.singleActCodeAndNameLabels, n.chainCodeOnlyLabelCache, n.chainCodeAndNameLabelCache),
+                fresh.ganttView, fresh.scheduleElementViews, dataset.activityFind);
             Model newModel = withDataset(model, ProcessingDisplay.NoProcessing, updated);
             return Tuple.Create(newModel, Cmd.OfFunc.result(Msg.NewSelectTimelineNode(ValueOption.Map(NodeSelectionOffset.Instance, corresponding))));
         }
@@ -237,7 +245,7 @@ namespace Da
             DelayCalculation.ScheduleInputsOutputsCache cache, PartitionedDataset partitioned)
         {
             Serilog.Log.Information("dataset {name} analysed in {time}", name, time);
-            SimulationModel dataset = Annotations.createSimulationModel(name, cache, partitioned, model.timelineListBox, model.reportTableOfContentsListBox);
+            SimulationModel dataset = Annotations.createSimulationModel(model.reportTableOfContentsListBox, name, cache, partitioned);
             var newModel = new Model(model.title, ProcessingDisplay.NoProcessing, FSharpValueOption<SimulationModel>.NewValueSome(dataset),
                 model.timelineListBox, model.reportTableOfContentsListBox, model.screen,
                 isSmallStructure(dataset.partitioned.analyzed.structureLayout), model.openProjectModel, model.isShuttingDown,
