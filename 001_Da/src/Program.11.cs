@@ -18,7 +18,7 @@ namespace Da
             return f;
             Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.SimulationModel dataset)
             {
-                FSharpValueOption<TimelineNodePtr> unpacked = dataset.timelineState.hoveredNodePtr;
+                FSharpValueOption<TimelineNodePtr> unpacked = dataset.timelineState.selectedNode;
                 if (unpacked.IsNone)
                 {
                     return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
@@ -37,7 +37,7 @@ namespace Da
             {
                 if (model.isNetworkScreenEnabled)
                 {
-                    var x = dataset.simulation.scheduleStructure.GetActivityElementHandle(actId);
+                    var x = dataset.scheduleElementViews.activityViews.GetActivityElementHandle(actId);
                     var msgs = Elmish.Cmd.OfFunc.result(Msg.NewSetActivityToFind(FSharpValueOption<Shared.ElementHandle>.NewValueSome(x)));
                     var model_ = new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, Shared.Screen.Network, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                     return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, msgs);
@@ -56,7 +56,7 @@ namespace Da
             return f;
             Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.SimulationModel dataset)
             {
-                var x = dataset.simulation.scheduleStructure.GetActivityElementHandle(actId);
+                var x = dataset.scheduleElementViews.activityViews.GetActivityElementHandle(actId);
                 var msgs = Elmish.Cmd.OfFunc.result(Msg.NewSetActivityToFind(FSharpValueOption<Shared.ElementHandle>.NewValueSome(x)));
                 var model_ = new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, Shared.Screen.Gantt, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                 return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, msgs);
@@ -70,8 +70,8 @@ namespace Da
             Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.SimulationModel dataset)
             {
                 var newRevisionSorts = TimelineModule.updateRevisionKey(kind, keyNum, key, dataset.timelineState.revisionSortKeys);
-                var dataset_ = new Annotations.SimulationModel(dataset.dsaFilePath, dataset.settings, dataset.inputsOutputs, dataset.partitionedDataset, new Annotations.TimelineState(dataset.timelineState.hoveredNodePtr, dataset.timelineState.hoveredActivityEdgeType, dataset.timelineState.selectedNodePtr, newRevisionSorts, dataset.timelineState.showDate), dataset.graphNodesAndBarsPaths, dataset.readonlyDelayCalculationOutputs, dataset.network, dataset.gantt, dataset.simulation, dataset.timeline);
-                TimelineModule.sortRevisionKind(model.timelineListBox, kind, newRevisionSorts, dataset.partitionedDataset.unfilteredDelayCalculationOutputs);
+                var dataset_ = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule, dataset.partitioned, new Annotations.TimelineState(dataset.timelineState.selectedNode, dataset.timelineState.instant, dataset.timelineState.targetFinish, newRevisionSorts, dataset.timelineState.details), dataset.scheduleCache, dataset.reportView, dataset.networkView, dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
+                TimelineModule.sortRevisionKind(model.timelineListBox, kind, newRevisionSorts, dataset.partitioned);
                 var model_ = new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset_), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                 return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
             }
@@ -84,8 +84,8 @@ namespace Da
             Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> f(Annotations.SimulationModel dataset)
             {
                 var newRevisionSortKeys = TimelineModule.updateRevisionKeyDirection(kind, keyNum, keyDir, dataset.timelineState.revisionSortKeys);
-                var dataset_ = new Annotations.SimulationModel(dataset.dsaFilePath, dataset.settings, dataset.inputsOutputs, dataset.partitionedDataset, new Annotations.TimelineState(dataset.timelineState.hoveredNodePtr, dataset.timelineState.hoveredActivityEdgeType, dataset.timelineState.selectedNodePtr, newRevisionSortKeys, dataset.timelineState.showDate), dataset.graphNodesAndBarsPaths, dataset.readonlyDelayCalculationOutputs, dataset.network, dataset.gantt, dataset.simulation, dataset.timeline);
-                TimelineModule.sortRevisionKind(model.timelineListBox, kind, newRevisionSortKeys, dataset.partitionedDataset.unfilteredDelayCalculationOutputs);
+                var dataset_ = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule, dataset.partitioned, new Annotations.TimelineState(dataset.timelineState.selectedNode, dataset.timelineState.instant, dataset.timelineState.targetFinish, newRevisionSortKeys, dataset.timelineState.details), dataset.scheduleCache, dataset.reportView, dataset.networkView, dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
+                TimelineModule.sortRevisionKind(model.timelineListBox, kind, newRevisionSortKeys, dataset.partitioned);
                 var model_ = new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset_), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                 return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
             }
@@ -140,14 +140,14 @@ namespace Da
             {
                 if (vertexId.IsSome)
                 {
-                    dataset.network.graph.FocusOnVertex(vertexId.Item);
+                    dataset.networkView.renderInputs.FocusOnVertex(vertexId.Item);
                 }
             }
             else if (model.screen.IsGantt)
             {
                 if (barId.IsSome)
                 {
-                    dataset.gantt.chart.FocusOnBar(barId.Item);
+                    dataset.ganttView.renderInputs.FocusOnBar(barId.Item);
                 }
             }
         }

@@ -1,0 +1,86 @@
+using System;
+using Controls;
+using Da.Shared;
+using Microsoft.FSharp.Core;
+using Cmd = Elmish.Cmd;
+using UpdateResult = System.Tuple<Da.Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Da.Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>;
+using PartitionedDataset = Da.DelayCalculation.PartitionedDataset;
+using SimulationModel = Da.Annotations.SimulationModel;
+
+namespace Da
+{
+    public static partial class Program
+    {
+        /// <summary>
+        /// Selects a timeline node (at an instant inside it, or at its start): the list shows it, the
+        /// network is drawn as the schedule stands at that instant (structure of the node's period,
+        /// colours and labels of the chosen modes), the details pane describes the node, and the
+        /// annotation pages start again from the page last seen on that node.
+        /// </summary>
+        internal static SimulationModel ApplyTimelineSelection(Model model, FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)> props,
+            SimulationModel dataset, Unit unitVar)
+        {
+            (FSharpValueOption<int> instantOpt, int nodeId, SuperListBoxSelectionOffsetMode offsetMode) = props.Item;
+            PartitionedDataset partitioned = dataset.partitioned;
+            Timeline timeline = partitioned.timeline;
+            TimelineNode node = timeline.nodesLookup.rawArrayUnsafe[nodeId];
+            int instant = instantOpt.IsSome ? instantOpt.Item : TimelineModule.getStartInstant(node);
+            var ptr = new TimelineNodePtr(timeline, nodeId, instant);
+            model.timelineListBox.Select(nodeId, offsetMode);
+
+            var n = dataset.networkView;
+            ScheduleStructure.akk structure = partitioned.customized.diffs.rawArrayUnsafe[TimelineModule.getPeriodId(node)].beforeStructure;
+            ITimelineNodeDetails details;
+            using (var inputsOutputs = DelayCalculation.acquireEventInputsAndOutputs(dataset.scheduleCache, TimelineModule.convertToEventPtr(ptr),
+                partitioned, partitioned.simulated.simulationParameters.target, null))
+            {
+                updateVertexColors(dataset.unifiedSchedule, n, dataset.scheduleElementViews, structure, inputsOutputs);
+                updateVertexLabels(dataset.unifiedSchedule, n, structure, inputsOutputs);
+                details = TimelineDetails.getForNode(dataset.scheduleElementViews, partitioned, inputsOutputs, n.annotations.setId, structure.cnh, ptr);
+            }
+            var a = n.annotations;
+            int pageIdx = a.cachedSelectedPageByTimelineNode.TryGetValue(nodeId, out int cached) ? cached : 0;
+            var annotations = new Annotations.AnnotationState(a.show, a.setId, a.pages, Math.Min(pageIdx, a.pages.Length - 1), a.cachedSelectedPageByTimelineNode);
+            var networkView = new Annotations.NetworkViewState(n.isLegendPaneExpanded, n.colorsMode, n.labelsMode, n.showNearCritical,
+                n.nearCriticalThreshold, n.nearCriticalThresholdMax, annotations, structure.cnh, n.singleActCodeAndNameLabels,
+                n.chainCodeOnlyLabelCache, n.chainCodeAndNameLabelCache);
+            var ts = dataset.timelineState;
+            var timelineState = new Annotations.TimelineState(FSharpValueOption<TimelineNodePtr>.NewValueSome(ptr),
+                dataset.unifiedSchedule.cwt.AddMinutes(instant), ts.targetFinish, ts.revisionSortKeys, details);
+            return new SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule, partitioned, timelineState,
+                dataset.scheduleCache, dataset.reportView, networkView, dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
+        }
+
+        /// <summary>
+        /// The activity to find, within the selected node: its vertex and bar highlighted (while find
+        /// is active) and brought into view.
+        /// </summary>
+        internal static UpdateResult applyTimelineSelection(Model model, SimulationModel dataset, TimelineNodePtr ptr, ElementHandle handle, Unit unitVar)
+        {
+            Annotations.ActivityToFind activity = Annotations.ActivityToFind.create(dataset.scheduleElementViews, dataset.networkView.renderInputs,
+                dataset.ganttView.renderInputs, handle);
+            var find = dataset.activityFind;
+            if (find.isActive)
+            {
+                dataset.networkView.renderInputs.SetHighlightedVertex(activity.vertexId, true);
+                dataset.ganttView.renderInputs.SetHighlightedBar(activity.barId, true);
+            }
+            focusOnElement(model, dataset, activity.vertexId, activity.barId);
+            var updated = new SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule, dataset.partitioned,
+                dataset.timelineState, dataset.scheduleCache, dataset.reportView, dataset.networkView, dataset.ganttView,
+                dataset.scheduleElementViews, new Annotations.ActivityFindState(find.isActive, find.openFindSearchAutomatically,
+                    FSharpValueOption<Annotations.ActivityToFind>.NewValueSome(activity)));
+            return noCmd(withDataset(model, model.processingDisplay, updated));
+        }
+
+        /// <summary>The selected node drawn and described again at its instant.</summary>
+        internal static UpdateResult hoverTimelineNode(Model model, SimulationModel dataset, FSharpValueOption<TimelineNodePtr> ptr, Unit unitVar) =>
+            noCmd(withDataset(model, model.processingDisplay, ApplyTimelineSelection(model,
+                FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)>.NewValueSome(
+                    (FSharpValueOption<int>.NewValueSome(ptr.Item.instant), ptr.Item.nodeId, SuperListBoxSelectionOffsetMode.None)), dataset, null)));
+
+        /// <summary>The second kind of click on a vertex: its activity shown in the Gantt view.</summary>
+        internal static FSharpValueOption<Msg> nodeClickMsg(SimulationModel dataset, NodeClickParameters click, Unit unitVar) =>
+            FSharpValueOption<Msg>.NewValueSome(Msg.NewGoToGanttActivity(dataset.networkView.renderInputs.GetVertexActivityId(click.nodeId)));
+    }
+}
