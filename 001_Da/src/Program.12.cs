@@ -70,7 +70,7 @@ namespace Da
         internal sealed class SelectNode : FSharpFunc<int, TimelineNode> {
             public readonly Annotations.SimulationModel datasetModel;
             internal SelectNode(Annotations.SimulationModel datasetModel) { this.datasetModel = datasetModel; }
-            public override TimelineNode Invoke(int id) => datasetModel.Data.Network.nodesLookup.rawArrayUnsafe[id];
+            public override TimelineNode Invoke(int id) => datasetModel.partitioned.timeline.nodesLookup.rawArrayUnsafe[id];
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace Da
         internal sealed class SelectNextNode : FSharpFunc<int, TimelineNode> {
             public readonly Annotations.SimulationModel datasetModel;
             internal SelectNextNode(Annotations.SimulationModel datasetModel) { this.datasetModel = datasetModel; }
-            public override TimelineNode Invoke(int id) => datasetModel.Data.Network.nodesLookup.rawArrayUnsafe[id];
+            public override TimelineNode Invoke(int id) => datasetModel.partitioned.timeline.nodesLookup.rawArrayUnsafe[id];
         }
 
         /// <summary>

@@ -88,21 +88,21 @@ namespace Da
         /// <summary>
         /// The timeline range starts at the baseline data date.
         /// </summary>
-        static DateTime TimeRangeFromDate(Tuple<Model, Annotations.SimulationModel> _) => _.Item2.projectDataDate.baselineDataDate;
+        static DateTime TimeRangeFromDate(Tuple<Model, Annotations.SimulationModel> _) => _.Item2.unifiedSchedule.cwt.AddMinutes(_.Item2.partitioned.unified.snapshots.rawArrayUnsafe[0].cwz);
         /// <summary>
         /// The range ends at the target data date.
         /// </summary>
-        static DateTime TimeRangeToDate(Tuple<Model, Annotations.SimulationModel> _) => _.Item2.projectDataDate.targetDataDate;
+        static DateTime TimeRangeToDate(Tuple<Model, Annotations.SimulationModel> _) => _.Item2.unifiedSchedule.cwt.AddMinutes(_.Item2.partitioned.unified.snapshots.rawArrayUnsafe[_.Item2.partitioned.unified.snapshots.count - 1].cwz);
         /// <summary>
         /// The slider step is the reciprocal of `maxPushPullSize`. A size of zero is treated as 1
         /// so there is no division by zero. For example, size 4 gives 0.25 and size 0 gives 1.0.
         /// </summary>
-        static double Step(Tuple<Model, Annotations.SimulationModel> _) => 1.0 / (_.Item2.curTimeline.partitionConfig.maxPushPullSize == 0 ? 1.0 : _.Item2.curTimeline.partitionConfig.maxPushPullSize);
+        static double Step(Tuple<Model, Annotations.SimulationModel> _) => 1.0 / (_.Item2.partitioned.timeline.maxPushPullSize == 0 ? 1.0 : _.Item2.partitioned.timeline.maxPushPullSize);
         static TimelinePartitionScheme[] PartitionUnitLabels(Tuple<Model, Annotations.SimulationModel> _) => partitionSchemes;
         /// <summary>
         /// Gives -1 when the current scheme is not found in `partitionSchemes`.
         /// </summary>
-        static int PartitionUnitLabelIdx(Tuple<Model, Annotations.SimulationModel> _) => Array.FindIndex(partitionSchemes, mode => mode.Equals(_.Item2.curTimeline.partitionConfig.partitionScheme));
+        static int PartitionUnitLabelIdx(Tuple<Model, Annotations.SimulationModel> _) => Array.FindIndex(partitionSchemes, mode => mode.Equals(_.Item2.partitioned.timeline.partitionScheme));
         static Msg ChangePartitionUnit(int idx, Tuple<Model, Annotations.SimulationModel> _)
         {
             // -1 means no selection, for example after a failed `FindIndex`. It returns `NoOp`

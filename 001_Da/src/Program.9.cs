@@ -246,7 +246,7 @@ namespace Da {
             }
 
             public override TimelineNodePtr Invoke(TimelineNode newNode) {
-                return new TimelineNodePtr(nextPartitionedDataset.DatasetId, newNode.Id, dataDate);
+                return new TimelineNodePtr(nextPartitionedDataset.timeline, newNode.id, dataDate);
             }
         }
 
@@ -325,7 +325,7 @@ namespace Da {
             }
 
             public override TimelineNodePtr Invoke(TimelineNode newNode) {
-                return new TimelineNodePtr(nextPartitionedDataset.DatasetId, newNode.Id, prevSelectedNodePtr.DataDate);
+                return new TimelineNodePtr(nextPartitionedDataset.timeline, newNode.id, prevSelectedNodePtr.instant);
             }
         }
 
@@ -464,30 +464,30 @@ namespace Da {
                 Annotations.SimulationModel updated;
                 if (props.IsNone) {
                     model.timelineListBox.Select(null, Controls.SuperListBoxSelectionOffsetMode.None);
-                    Annotations.NetworkViewState network = dataset.NetworkViewState;
+                    Annotations.NetworkViewState network = dataset.networkView;
                     updated = new Annotations.SimulationModel(
-                        dataset.Name,
-                        dataset.SimulationSettings,
-                        dataset.Schedule,
-                        dataset.PartitionedDataset,
-                        new Annotations.TimelineState(FSharpValueOption<TimelineNodePtr>.ValueNone, DateTime.MinValue, DateTime.MinValue, dataset.TimelineState.ExpandedNodes, Annotations.TimelineNodeDetailsModule.empty),
-                        dataset.InputsOutputsCache,
-                        dataset.ReportData,
+                        dataset.name,
+                        dataset.simulationSettings,
+                        dataset.unifiedSchedule,
+                        dataset.partitioned,
+                        new Annotations.TimelineState(FSharpValueOption<TimelineNodePtr>.ValueNone, DateTime.MinValue, DateTime.MinValue, dataset.timelineState.revisionSortKeys, Annotations.TimelineNodeDetailsModule.defaultValue),
+                        dataset.scheduleCache,
+                        dataset.reportView,
                         new Annotations.NetworkViewState(
-                            network.Layout,
-                            network.Vertices,
-                            network.Edges,
-                            network.EdgeStyles,
-                            network.EdgeVisibility,
-                            network.Camera,
-                            new Annotations.AnnotationState(network.Annotations.ShowAnnotations, network.Annotations.EditMode, new AnnotationPage[0], -1, network.Annotations.PenStyle),
-                            network.ColorMode,
-                            network.SelectedActivity,
-                            network.HoveredActivity,
-                            network.Filter),
-                        dataset.LayoutSettings,
-                        dataset.SelectionState,
-                        dataset.FilterState);
+                            network.isLegendPaneExpanded,
+                            network.colorsMode,
+                            network.labelsMode,
+                            network.showNearCritical,
+                            network.nearCriticalThreshold,
+                            network.nearCriticalThresholdMax,
+                            new Annotations.AnnotationState(network.annotations.show, network.annotations.setId, new AnnotationPage[0], -1, network.annotations.cachedSelectedPageByTimelineNode),
+                            network.renderInputs,
+                            network.singleActCodeAndNameLabels,
+                            network.chainCodeOnlyLabelCache,
+                            network.chainCodeAndNameLabelCache),
+                        dataset.ganttView,
+                        dataset.scheduleElementViews,
+                        dataset.activityFind);
                 } else {
                     updated = ApplyTimelineSelection(model, props, dataset, null);
                 }
