@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Controls;
+using Da.Shared;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using Xunit;
+using CmdList = Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Da.Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>;
+using Msg = Da.Program.Msg;
+using Model = Da.Program.Model;
+
+namespace Da.Tests
+{
+    // The main program's jobs through update, on a model holding the analysed test dataset (no window:
+    // update runs with no application context, as the branches under test need none).
+    public class MainProgramTests
+    {
+        static Tuple<Model, CmdList> Update(Msg msg, Model model) => Program.update(null, msg, model);
+
+        /// <summary>The messages a command dispatches (waiting for those of a background task).</summary>
+        static List<Msg> Run(CmdList cmd, int expected = 1)
+        {
+            var dispatched = new List<Msg>();
+            var dispatch = FuncConvert.FromAction<Msg>(m => { lock (dispatched) dispatched.Add(m); });
+            foreach (var sub in cmd)
+                sub.Invoke(dispatch);
+            SpinWait.SpinUntil(() => { lock (dispatched) return dispatched.Count >= expected; }, TimeSpan.FromSeconds(60));
+            lock (dispatched) return dispatched.ToList();
+        }
+
+        /// <summary>Sends the message and then what its command dispatches, to the end.</summary>
+        static Model UpdateAll(Msg msg, Model model)
+        {
+            var pending = new Queue<Msg>(new[] { msg });
+            while (pending.Count > 0)
+            {
+                var result = Update(pending.Dequeue(), model);
+                model = result.Item1;
+                if (!result.Item2.IsEmpty)
+                    foreach (var next in Run(result.Item2))
+                        pending.Enqueue(next);
+            }
+            return model;
+        }
+
+        static Annotations.SimulationModel Dataset(Model model) => model.dataset.Item;
+
+        /// <summary>init's model after DatasetInitialized with the analysed test snapshots (first node selected).</summary>
+        static Model Analysed()
+        {
+            Model model = Program.init().Item1;
+            var cache = new DelayCalculation.ScheduleInputsOutputsCache();
+            DelayCalculation.LoadedDataset loaded = PipelineTestData.Load(); // the [pipeline] tests' snapshots
+            var result = DelayCalculation.initialPipeline(CancellationToken.None, new Progress<DelayCalculation.CalculationProgress>(), null, cache,
+                SchedulingEngine.BackwardPassTarget.ProjectFinish, 0, model.timelineListBox, TimelinePartitionScheme.Compressed, loaded);
+            var partitioned = ((Types.Cancellable<DelayCalculation.PartitionedDataset>.Complete)result).Item;
+            return UpdateAll(Msg.NewDatasetInitialized(TimeSpan.Zero, "test", cache, partitioned), model);
+        }
+
+        static FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)> Node(int id) =>
+            FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)>.NewValueSome((FSharpValueOption<int>.ValueNone, id, SuperListBoxSelectionOffsetMode.MoveTo));
+
+        [Fact] // J4
+        public void DatasetInitializedHoldsTheAnalysisAndSelectsTheFirstNode()
+        {
+            Model model = Analysed();
+            Assert.True(model.dataset.IsSome);
+            Assert.Equal(Program.ProcessingDisplay.NoProcessing, model.processingDisplay);
+            Assert.True(Dataset(model).timelineState.selectedNode.IsSome);
+            Assert.Equal(Dataset(model).timelineState.selectedNode.Item.nodeId, model.timelineListBox.SelectedId);
+        }
+
+        [Fact] // J5
+        public void CancellingRestoresTheTitleAndEndsTheProgressDisplayAndCancelTokensTheSession()
+        {
+            Model model = Program.init().Item1;
+            var processing = new Model("new", Program.ProcessingDisplay.CalculationProgress, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox,
+                model.screen, model.isNetworkScreenEnabled, model.openProjectModel, false, model.cancellationSessionManager, model.calculationProgressVM);
+            Model cancelled = Update(Msg.NewCancelDatasetProcessing(Program.RestorationStep.NewRestorePrevTitle("old")), processing).Item1;
+            Assert.Equal("old", cancelled.title);
+            Assert.Equal(Program.ProcessingDisplay.NoProcessing, cancelled.processingDisplay);
+            using (var session = model.cancellationSessionManager.StartSession())
+            {
+                model.cancellationSessionManager.TryCancelCurrentSession();
+                Assert.True(session.Token.IsCancellationRequested);
+            }
+            using (var next = model.cancellationSessionManager.StartSession())
+                Assert.False(next.Token.IsCancellationRequested);
+        }
+
+        [Fact] // J6
+        public void SelectingATimelineNodeSelectsItsRowAndDescribesIt()
+        {
+            Model model = Analysed();
+            int other = model.timelineListBox.Items.Last(item => item.isSelectable).id;
+            Model selected = Update(Msg.NewSelectTimelineNode(Node(other)), model).Item1;
+            Assert.Equal(other, Dataset(selected).timelineState.selectedNode.Item.nodeId);
+            Assert.Equal(other, selected.timelineListBox.SelectedId);
+            Model cleared = Update(Msg.NewSelectTimelineNode(FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)>.ValueNone), selected).Item1;
+            Assert.True(Dataset(cleared).timelineState.selectedNode.IsNone);
+            Assert.Null(cleared.timelineListBox.SelectedId);
+        }
+
+        [Fact] // J7
+        public void SelectScreenSwitchesTheScreen()
+        {
+            Model model = Analysed();
+            Assert.Equal(Screen.Gantt, Update(Msg.NewSelectScreen(Screen.Gantt), model).Item1.screen);
+        }
+
+        [Fact] // J8
+        public void GoToReportSectionLoadsTheSection()
+        {
+            Model model = Analysed();
+            Model moved = Update(Msg.NewGoToReportSection(1), model).Item1;
+            Assert.Equal(1, Dataset(moved).reportView.loadedSection);
+        }
+
+        [Fact] // J9
+        public void NetworkDisplayOptionsChangeTheNetworkView()
+        {
+            Model model = Analysed();
+            model = Update(Msg.NewSetLabelsMode(LabelsMode.ActCodeAndName), model).Item1;
+            model = Update(Msg.NewSetColorsMode(ColorsMode.WbsColors), model).Item1;
+            model = Update(Msg.NewSetShowNearCritical(true), model).Item1;
+            model = Update(Msg.NewSetNearCriticalThreshold(int.MaxValue), model).Item1;
+            var n = Dataset(model).networkView;
+            Assert.Equal(LabelsMode.ActCodeAndName, n.labelsMode);
+            Assert.Equal(ColorsMode.WbsColors, n.colorsMode);
+            Assert.True(n.showNearCritical);
+            Assert.Equal(n.nearCriticalThresholdMax, n.nearCriticalThreshold); // clamped
+        }
+
+        [Fact] // J10
+        public void SetPartitionSchemeRepartitionsTheTimeline()
+        {
+            Model model = Analysed();
+            Model daily = UpdateAll(Msg.NewSetPartitionScheme(TimelinePartitionScheme.Daily), model);
+            Assert.Equal(TimelinePartitionScheme.Daily, Dataset(daily).partitioned.timeline.partitionScheme);
+            Assert.True(Dataset(daily).timelineState.selectedNode.IsSome);
+        }
+
+        [Fact] // J11
+        public void SetNodeExpansionExpandsTheWbsNode()
+        {
+            Model model = Analysed();
+            var node = Dataset(model).scheduleElementViews.rootWbsNodeView;
+            Model expanded = Update(Msg.NewSetNodeExpansion(node.Id, !node.IsExpanded), model).Item1;
+            Assert.Equal(!node.IsExpanded, Dataset(expanded).scheduleElementViews.wbsNodeViews.rawArrayUnsafe[node.Id].IsExpanded);
+        }
+
+        [Fact] // J12
+        public void FindingAnActivityMarksItInTheSelectedNode()
+        {
+            Model model = Analysed();
+            var handle = Dataset(model).scheduleElementViews.activityViews.GetActivityElementHandle(FSharpValueOption<int>.NewValueSome(0));
+            model = Update(Msg.NewSetIsFindActive(true, false), model).Item1;
+            model = Update(Msg.NewSetActivityToFind(FSharpValueOption<ElementHandle>.NewValueSome(handle)), model).Item1;
+            Assert.True(Dataset(model).activityFind.isActive);
+            Assert.Equal(handle, Dataset(model).activityFind.activity.Item.handle);
+        }
+
+        [Fact] // J13
+        public void ChangingTheTargetReanalysesForIt()
+        {
+            Model model = Analysed();
+            var handle = Dataset(model).scheduleElementViews.activityViews.GetActivityElementHandle(FSharpValueOption<int>.NewValueSome(0));
+            var started = Update(Msg.NewSetTargetActivityView(handle), model);
+            Assert.Equal(Program.ProcessingDisplay.CalculationProgress, started.Item1.processingDisplay);
+            Model done = UpdateAll(Run(started.Item2).Single(), started.Item1);
+            Assert.Equal(Program.ProcessingDisplay.NoProcessing, done.processingDisplay);
+            Assert.Equal(SchedulingEngine.BackwardPassTarget.NewActivity(0), Dataset(done).partitioned.simulated.simulationParameters.target);
+        }
+
+        [Fact] // J14
+        public void SubmittingANearCriticalMaximumReanalysesWithItAndCancellingAnEditRestoresIt()
+        {
+            Model model = Analysed();
+            model = Update(Msg.StartNearCriticalEdit, model).Item1;
+            model = Update(Msg.NewEditNearCritical(2.0), model).Item1;
+            Assert.True(Dataset(model).simulationSettings.isEditingNearCritical);
+            Model cancelled = Update(Msg.CancelNearCriticalEdit, model).Item1;
+            Assert.Equal(0.0, Dataset(cancelled).simulationSettings.nearCriticalMaxDays);
+            Model submitted = UpdateAll(Msg.SubmitNearCriticalEdit, model);
+            Assert.Equal(2 * 1440, Dataset(submitted).partitioned.simulated.simulationParameters.nearCriticalMax);
+            Assert.False(Dataset(submitted).simulationSettings.isEditingNearCritical);
+        }
+
+        [Fact] // J15
+        public void AnnotationPagesStepForwardAndWrapAround()
+        {
+            Model model = Analysed();
+            model = Update(Msg.NewSetAnnotationPages(new[] { new AnnotationPage(new int[0]), new AnnotationPage(new[] { 1 }) }), model).Item1;
+            Assert.Equal(0, Dataset(model).networkView.annotations.selectedPageIdx);
+            model = Update(Msg.NextAnnotationPage, model).Item1;
+            Assert.Equal(1, Dataset(model).networkView.annotations.selectedPageIdx);
+            model = Update(Msg.NextAnnotationPage, model).Item1;
+            Assert.Equal(0, Dataset(model).networkView.annotations.selectedPageIdx);
+            model = Update(Msg.PrevAnnotationPage, model).Item1;
+            Assert.Equal(1, Dataset(model).networkView.annotations.selectedPageIdx);
+        }
+
+        [Fact] // J16
+        public void GoToGanttActivityShowsTheGanttAndFindsTheActivity()
+        {
+            Model model = Analysed();
+            var result = Update(Msg.NewGoToGanttActivity(FSharpValueOption<int>.NewValueSome(0)), model);
+            Assert.Equal(Screen.Gantt, result.Item1.screen);
+            var handle = Dataset(model).scheduleElementViews.activityViews.GetActivityElementHandle(FSharpValueOption<int>.NewValueSome(0));
+            Assert.Equal(Msg.NewSetActivityToFind(FSharpValueOption<ElementHandle>.NewValueSome(handle)), Run(result.Item2).Single());
+        }
+
+        [Fact] // J17
+        public void ChangingASortKeyStoresItForTheKind()
+        {
+            Model model = Analysed();
+            model = Update(Msg.NewChangeRevisionSortKey(SyntheticEventKind.LagChangedKind, 1, RevisionKey.FloatAfter), model).Item1;
+            model = Update(Msg.NewChangeRevisionSortKeyDirection(SyntheticEventKind.LagChangedKind, 1, RevisionKeyDirection.Ascending), model).Item1;
+            Assert.Equal((RevisionKey.FloatAfter, RevisionKeyDirection.Ascending), Dataset(model).timelineState.revisionSortKeys.LagRevised1);
+        }
+
+        [Fact] // J20 and the shutting-down guard
+        public void WhileShuttingDownEveryMessageButShutDownIsIgnored()
+        {
+            Model model = Analysed();
+            var shuttingDown = new Model(model.title, model.processingDisplay, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox,
+                model.screen, model.isNetworkScreenEnabled, model.openProjectModel, true, model.cancellationSessionManager, model.calculationProgressVM);
+            foreach (var msg in new[] { Msg.NewErrorOccurred(new Exception("x")), Msg.NewSelectScreen(Screen.Report), Msg.OpenDataset, Msg.Exit, Msg.NoOp })
+            {
+                var result = Update(msg, shuttingDown);
+                Assert.Same(shuttingDown, result.Item1);
+                Assert.True(result.Item2.IsEmpty);
+            }
+        }
+    }
+}
