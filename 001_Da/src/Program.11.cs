@@ -1,5 +1,5 @@
 using Controls;
-using Microsoft.Experimental.Collections;
+using Microsoft.Collections.Extensions;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;

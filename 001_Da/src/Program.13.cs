@@ -14,7 +14,6 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using System;
 using Da.Views;
-using Da.Cs;
 
 namespace Da
 {

@@ -11,7 +11,7 @@ using System.Collections;
 using Microsoft.FSharp.Core;
 using Shared = Da.Shared;
 
-using ScheduleDataset = DelayCalculation.PartitionedDataset;
+using ScheduleDataset = Da.DelayCalculation.PartitionedDataset;
 
 
 namespace Da
