@@ -15,6 +15,19 @@ namespace Da.Views
             InitializeComponent();
         }
 
+        /// <summary>A section chosen in the report's table of contents: the report goes to it.</summary>
+        private void OnReportSectionChosen(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            if (ReportToc.IsKeyboardFocusWithin && ReportToc.SelectedItem is Controls.SuperListBox.Row row && ReportToc.DataContext != null)
+            {
+                ICommand goToSection = ((dynamic)ReportToc.DataContext).NavigateToSectionCommand;
+                if (goToSection.CanExecute(row.Item.id))
+                {
+                    goToSection.Execute(row.Item.id);
+                }
+            }
+        }
+
         protected override void OnClosing(CancelEventArgs e)
         {
             base.OnClosing(e);
