@@ -109,6 +109,22 @@ namespace Da
             }
         }
 
+        /// <summary>Expands or collapses a section of the report's table of contents.</summary>
+        internal sealed partial class SetSectionExpandedEdit
+        {
+            public override UpdateResult Invoke(SimulationModel dataset)
+            {
+                model.reportTableOfContentsListBox.SetIsCollapsed(id, !isExpanded);
+                return noCmd(withDataset(model, model.processingDisplay, dataset));
+            }
+        }
+
+        /// <summary>The model holding the dataset as given.</summary>
+        internal sealed partial class ModelEdit
+        {
+            public override UpdateResult Invoke(SimulationModel dataset) => noCmd(withDataset(model, model.processingDisplay, dataset));
+        }
+
         /// <summary>Expands or collapses a WBS node of the annotation panel's tree.</summary>
         [Serializable]
         internal sealed class SetNodeExpansionEdit : FSharpFunc<SimulationModel, UpdateResult>
