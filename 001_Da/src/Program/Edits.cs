@@ -264,7 +264,7 @@ namespace Da
             SimulationModel dataset = Annotations.createSimulationModel(model.reportTableOfContentsListBox, name, cache, partitioned);
             var newModel = new Model(model.title, ProcessingDisplay.NoProcessing, FSharpValueOption<SimulationModel>.NewValueSome(dataset),
                 model.timelineListBox, model.reportTableOfContentsListBox, model.screen,
-                isSmallStructure(dataset.partitioned.analyzed.structureLayout), model.openProjectModel, model.isShuttingDown,
+                model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown,
                 model.cancellationSessionManager, model.calculationProgressVM);
             TimelineNode first = getNodeFromCurrentInstant(dataset, partitioned.timeline.periodRoots.rawArrayUnsafe[0].startInstant);
             return Tuple.Create(newModel, Cmd.OfFunc.result(Msg.NewSelectTimelineNode(
