@@ -47,12 +47,17 @@ namespace Da.Tests
 
         static Annotations.SimulationModel Dataset(Model model) => model.dataset.Item;
 
+        /// <summary>One of the pipeline tests' XER snapshots (one small project in two updates).</summary>
+        static DelayCalculation.SnapshotToLoad Snapshot(string name, int nodeId) =>
+            new DelayCalculation.SnapshotToLoad(nodeId, nodeId + 100,
+                Primavera.XerParser.ParseProjectInfos(System.IO.Path.Combine(AppContext.BaseDirectory, "Data", "Pipeline", name)).ResultValue.Single());
+
         /// <summary>init's model after DatasetInitialized with the analysed test snapshots (first node selected).</summary>
         static Model Analysed()
         {
             Model model = Program.init().Item1;
             var cache = new DelayCalculation.ScheduleInputsOutputsCache();
-            DelayCalculation.LoadedDataset loaded = PipelineTestData.Load(); // the [pipeline] tests' snapshots
+            DelayCalculation.LoadedDataset loaded = DelayCalculation.loadDataset(CancellationToken.None, new[] { Snapshot("update1.xer", 1), Snapshot("update2.xer", 2) }).ResultValue;
             var result = DelayCalculation.initialPipeline(CancellationToken.None, new Progress<DelayCalculation.CalculationProgress>(), null, cache,
                 SchedulingEngine.BackwardPassTarget.ProjectFinish, 0, model.timelineListBox, TimelinePartitionScheme.Compressed, loaded);
             var partitioned = ((Types.Cancellable<DelayCalculation.PartitionedDataset>.Complete)result).Item;
