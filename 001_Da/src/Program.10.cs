@@ -93,7 +93,7 @@ namespace Da
         TimelineNodePtr nodePtr)
       {
         return new ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(
-          FSharpValueOption<int>.NewValueSome(nodePtr.instant), nodePtr.nodeId,
+          FSharpValueOption<int>.NewValueSome(nodePtr.instant), nodePtr.key,
           SuperListBoxSelectionOffsetMode.ExtremumSelection);
       }
     }

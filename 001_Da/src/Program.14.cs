@@ -126,7 +126,7 @@ namespace Da
 
                 // Requests selection of the first previous node's row. The first request field is
                 // `ValueNone` and the offset mode is `MoveDown`.
-                return Msg.NewSelectTimelineNode(FSharpValueOption<ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>.NewValueSome(new ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(FSharpValueOption<int>.ValueNone, prevNodes.Value[0].id, SuperListBoxSelectionOffsetMode.MoveDown)));
+                return Msg.NewSelectTimelineNode(FSharpValueOption<ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>.NewValueSome(new ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(FSharpValueOption<int>.ValueNone, prevNodes.Value[0].key, SuperListBoxSelectionOffsetMode.MoveDown)));
             }
             // Reached when `getTwoPrevNodes` gives no value or an empty array. The list is
             // scrolled to the top and the model stays unchanged.

@@ -22,7 +22,7 @@ namespace Da
                     FSharpValueOption<ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>.NewValueSome(
                         new ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(
                             FSharpValueOption<int>.ValueNone,
-                            nextNodes.Item[0].id,
+                            nextNodes.Item[0].key,
                             SuperListBoxSelectionOffsetMode.KeepVisible)));
             }
             model.timelineListBox.ScrollToBottom();

@@ -29,13 +29,13 @@ namespace Da {
             // Yields NoOp when that same node and instant are already selected.
             return
               (selected.Tag == 1 &&
-              selected.Item.nodeId == node.id &&
+              selected.Item.key == node.key &&
               selected.Item.instant == instant) ?
               Msg.NoOp :
               (Msg.NewSelectTimelineNode(FSharpValueOption<ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>>.
                 NewValueSome(new ValueTuple<FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode>(
                   FSharpValueOption<int>.NewValueSome(instant),
-                  node.id,
+                  node.key,
                   SuperListBoxSelectionOffsetMode.MoveTo))));
         }
 

@@ -246,7 +246,7 @@ namespace Da {
             }
 
             public override TimelineNodePtr Invoke(TimelineNode newNode) {
-                return new TimelineNodePtr(nextPartitionedDataset.timeline, newNode.id, dataDate);
+                return new TimelineNodePtr(nextPartitionedDataset.timeline, newNode.key, dataDate);
             }
         }
 
@@ -272,7 +272,7 @@ namespace Da {
             }
 
             public override bool Invoke(TimelineNode node) {
-                if (node.Type is TimelineNodeType.TimelineInstant instant) {
+                if (node.nodeType is TimelineNodeType.TimelineInstant instant) {
                     return props.Instant == instant.Item.Instant;
                 }
                 return false;
@@ -306,7 +306,7 @@ namespace Da {
             }
 
             public override bool Invoke(TimelineNode node) {
-                if (node.Type is TimelineNodeType.EngineEvent engineEvent) {
+                if (node.nodeType is TimelineNodeType.EngineEvent engineEvent) {
                     int eventId = engineEvent.Item.EventRef.EventId;
                     return nextSimEvts.rawArrayUnsafe[eventId].Detail.Equals(matchValue, LanguagePrimitives.GenericEqualityComparer);
                 }
@@ -325,7 +325,7 @@ namespace Da {
             }
 
             public override TimelineNodePtr Invoke(TimelineNode newNode) {
-                return new TimelineNodePtr(nextPartitionedDataset.timeline, newNode.id, prevSelectedNodePtr.instant);
+                return new TimelineNodePtr(nextPartitionedDataset.timeline, newNode.key, prevSelectedNodePtr.instant);
             }
         }
 

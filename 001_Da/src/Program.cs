@@ -60,25 +60,25 @@ namespace Da
     
     internal static bool modelEquals(Model @this, Model that, System.Collections.IEqualityComparer comp, Unit unitVar)
     {
-      if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<SuperListBoxController>(comp, @this.ats, that.timelineListBox))
+      if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<SuperListBoxController>(comp, @this.timelineListBox, that.timelineListBox))
       {
-        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<SuperListBoxController>(comp, @this.att, that.reportTableOfContentsListBox))
+        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<SuperListBoxController>(comp, @this.reportTableOfContentsListBox, that.reportTableOfContentsListBox))
         {
-          var thisScreen = @this.atu;
+          var thisScreen = @this.screen;
           var thatScreen = that.screen;
           if (thisScreen.Equals((object) thatScreen, comp))
           {
-            if (@this.atv == that.isNetworkScreenEnabled)
+            if (@this.isNetworkScreenEnabled == that.isNetworkScreenEnabled)
             {
-              var thisOpenProject = @this.atw;
+              var thisOpenProject = @this.openProjectModel;
               var thatOpenProject = that.openProjectModel;
               if (thisOpenProject.Equals((object) thatOpenProject, comp))
               {
-                if (@this.atx == that.isShuttingDown)
+                if (@this.isShuttingDown == that.isShuttingDown)
                 {
-                  if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CancellationSessionManager>(comp, @this.aty, that.cancellationSessionManager))
+                  if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CancellationSessionManager>(comp, @this.cancellationSessionManager, that.cancellationSessionManager))
                   {
-                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CalculationProgressVM>(comp, @this.atz, that.calculationProgressVM))
+                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CalculationProgressVM>(comp, @this.calculationProgressVM, that.calculationProgressVM))
                     {
                       return true;
                     }
@@ -183,27 +183,27 @@ namespace Da
       var dataDate = unifiedSchedule.cwt;
       var rendering = structure.cnh;
       var treeNodesLookup = structure.cng.cpe;
-      var activityViews = views.brh;
-      var colorMode = networkState.bqn;
+      var activityViews = views.activityViews;
+      var colorMode = networkState.colorsMode;
       if (colorMode.IsWbs) {
           var calData1 = inputsOutputs.inputs.cxv;
-          var wbsViews1 = views.brl;
+          var wbsViews1 = views.wbsNodeViews;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new WbsColorLookup(calData1, wbsViews1));
       } else if (colorMode.IsCalendars) {
           var activityParameters2 = inputsOutputs.inputs.cxt;
           var activityCalendars2 = inputsOutputs.inputs.cxz;
-          var calendarViews2 = views.bri;
+          var calendarViews2 = views.calendarViews;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new CalendarColorLookup(activityParameters2, activityCalendars2, calendarViews2));
       } else if (colorMode.IsConstraints) {
           var constraints2 = inputsOutputs.inputs.cxw;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new ConstraintColorLookup(constraints2));
       } else if (colorMode.IsStartDates) {
-          var colorer3 = views.brn;
+          var colorer3 = views.timeColorer;
           var calData3 = inputsOutputs.outputs.cvb.cuf;
           var activityParameters3 = inputsOutputs.inputs.cxt;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new StartTimeColorLookup(dataDate, colorer3, calData3, activityParameters3));
       } else if (colorMode.IsFinishDates) {
-          var colorer4 = views.brn;
+          var colorer4 = views.timeColorer;
           var calData4 = inputsOutputs.outputs.cvb.cug;
           var activityParameters4 = inputsOutputs.inputs.cxt;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new FinishTimeColorLookup(dataDate, colorer4, calData4, activityParameters4));
@@ -217,13 +217,13 @@ namespace Da
       var rendering = structure.cnh;
       var treeNodesLookup = structure.cng.cpe;
       var ms = rendering.VertexData;
-      var data0 = networkState.bqo;
+      var data0 = networkState.labelsMode;
       var activities = unifiedSchedule.cwu.cwo;
       var calendars = unifiedSchedule.cwu.cwq;
       var activityCalendars = inputsOutputs.inputs.cxu;
-      var memoCalendarNamesByI = networkState.bqu;
-      var memoFirstAndLast = networkState.bqv;
-      var memoFirstAndLastCalendars = networkState.bqw;
+      var memoCalendarNamesByI = networkState.singleActCodeAndNameLabels;
+      var memoFirstAndLast = networkState.chainCodeOnlyLabelCache;
+      var memoFirstAndLastCalendars = networkState.chainCodeAndNameLabelCache;
       for (var i = 0; i < ms.Length; i++)
       {
         var m = ms[i];
@@ -311,24 +311,24 @@ namespace Da
 
     internal static FSharpValueOption<TimelineNodePtr> findRevisedEventNodePtr(PartitionedDataset nextPartitionedDataset, int periodId, int dataDate, int batchId)
     {
-      var matchValue = TimelineModule.getScheduleRevisedEventNodeWithSyntheticBatchId(periodId, batchId, nextPartitionedDataset.byc);
+      var matchValue = TimelineModule.getScheduleRevisedEventNodeWithSyntheticBatchId(periodId, batchId, nextPartitionedDataset.timeline);
       if (matchValue.IsNone) {
-        var matchValue2 = TimelineModule.getFirstScheduleRevisedEventNodeAtInstant(dataDate, nextPartitionedDataset.byc);
+        var matchValue2 = TimelineModule.getFirstScheduleRevisedEventNodeAtInstant(dataDate, nextPartitionedDataset.timeline);
         if (matchValue2.IsNone) {
-          return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, pickProgressNodeAtInstant(nextPartitionedDataset.byc, dataDate).arc, dataDate));
+          return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.timeline, pickProgressNodeAtInstant(nextPartitionedDataset.timeline, dataDate).key, dataDate));
         } else {
           var chosen = matchValue2.Item;
-          return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, chosen.arc, dataDate));
+          return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.timeline, chosen.key, dataDate));
         }
       } else {
         var chosen = matchValue.Item;
-        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, chosen.arc, dataDate));
+        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.timeline, chosen.key, dataDate));
       }
     }
 
     internal static FSharpValueOption<TimelineNodePtr> findRevisionNodePtr(PartitionedDataset nextPartitionedDataset, int periodId, int dataDate, int batchId, SyntheticEventKind revisionKind)
     {
-      var matchValue = ValueOption.Map<TimelineNode, TimelineNodePtr>(FSharpFunc<TimelineNode, TimelineNodePtr>.FromConverter((chosen) => { return new TimelineNodePtr(nextPartitionedDataset.byc, chosen.arc, dataDate); }), ValueOption.Bind<TimelineNode, TimelineNode>(FSharpFunc<TimelineNode, FSharpValueOption<TimelineNode>>.FromConverter((revisedNode) => { return TimelineModule.getScheduleRevisionNodeWithRevisionKind(revisionKind, revisedNode); }), TimelineModule.getScheduleRevisedEventNodeWithSyntheticBatchId(periodId, batchId, nextPartitionedDataset.byc)));
+      var matchValue = ValueOption.Map<TimelineNode, TimelineNodePtr>(FSharpFunc<TimelineNode, TimelineNodePtr>.FromConverter((chosen) => { return new TimelineNodePtr(nextPartitionedDataset.timeline, chosen.key, dataDate); }), ValueOption.Bind<TimelineNode, TimelineNode>(FSharpFunc<TimelineNode, FSharpValueOption<TimelineNode>>.FromConverter((revisedNode) => { return TimelineModule.getScheduleRevisionNodeWithRevisionKind(revisionKind, revisedNode); }), TimelineModule.getScheduleRevisedEventNodeWithSyntheticBatchId(periodId, batchId, nextPartitionedDataset.timeline)));
       if (matchValue.IsNone)
       {
         return findRevisedEventNodePtr(nextPartitionedDataset, periodId, dataDate, batchId);
@@ -341,7 +341,7 @@ namespace Da
     
     public static FSharpValueOption<TimelineNodePtr> getCorrespondingNodeInNewTimeline(Annotations.SimulationModel prevDatasetModel, PartitionedDataset nextPartitionedDataset)
     {
-      var matchValue = prevDatasetModel.bsj.bro;
+      var matchValue = prevDatasetModel.timelineState.selectedNode;
       if (matchValue.IsNone)
       {
         return FSharpValueOption<TimelineNodePtr>.ValueNone;
@@ -356,44 +356,44 @@ namespace Da
       var ptr = matchValue.Item;
       var pn = ptr.Node;
       var periodId = TimelineModule.getPeriodId(pn);
-      var data = pn.ard;
+      var data = pn.nodeType;
       if (data.IsDataDate)
       {
-        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, nextPartitionedDataset.byc.periodRoots.rawArrayUnsafe[periodId].arc, ptr.aro));
+        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.timeline, nextPartitionedDataset.timeline.periodRoots.rawArrayUnsafe[periodId].key, ptr.instant));
       }
       else if (data is TimelineNodeType.TimelineInstant)
       {
         var data2 = ((TimelineNodeType.TimelineInstant)data).item;
-        var found = UtilFs.Collections.Array.tryFindv(FSharpFunc<TimelineNode, bool>.FromConverter((st) => { return st.ard.Equals(TimelineNodeType.NewTimelineInstant(data2)); }), nextPartitionedDataset.byc.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].ari);
-        var chosen = found.IsNone ? pickProgressNodeAtInstant(nextPartitionedDataset.byc, ptr.aro) : found.Item;
-        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, chosen.arc, ptr.aro));
+        var found = UtilFs.Collections.Array.tryFindv(FSharpFunc<TimelineNode, bool>.FromConverter((st) => { return st.nodeType.Equals(TimelineNodeType.NewTimelineInstant(data2)); }), nextPartitionedDataset.timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].ari);
+        var chosen = found.IsNone ? pickProgressNodeAtInstant(nextPartitionedDataset.timeline, ptr.instant) : found.Item;
+        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.timeline, chosen.key, ptr.instant));
       }
       else if (data is TimelineNodeType.ProgressInterval)
       {
         var data3 = ((TimelineNodeType.ProgressInterval)data).item;
         var partition = data3.aqh;
-        var found = UtilFs.Collections.Array.tryFindv(new MatchesPartition(partition), nextPartitionedDataset.byc.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].arj);
-        var chosen = found.IsNone ? pickProgressNodeAtInstant(nextPartitionedDataset.byc, ptr.aro) : found.Item;
-        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, chosen.arc, ptr.aro));
+        var found = UtilFs.Collections.Array.tryFindv(new MatchesPartition(partition), nextPartitionedDataset.timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].arj);
+        var chosen = found.IsNone ? pickProgressNodeAtInstant(nextPartitionedDataset.timeline, ptr.instant) : found.Item;
+        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.timeline, chosen.key, ptr.instant));
       }
       else
       if (data is TimelineNodeType.ScheduleRevisedEvent)
       {
         var data4 = ((TimelineNodeType.ScheduleRevisedEvent)data).item;
-        return findRevisedEventNodePtr(nextPartitionedDataset, periodId, ptr.aro, data4.aql);
+        return findRevisedEventNodePtr(nextPartitionedDataset, periodId, ptr.instant, data4.aql);
       }
       else if (data is TimelineNodeType.EngineEvent)
       {
         var data5 = ((TimelineNodeType.EngineEvent)data).item;
-        var detail = prevDatasetModel.bsi.bxx.bxv.rawArrayUnsafe[periodId].ckh.rawArrayUnsafe[data5.aqt.ape].ckc;
+        var detail = prevDatasetModel.partitioned.simulated.simulations.rawArrayUnsafe[periodId].ckh.rawArrayUnsafe[data5.aqt.ape].ckc;
         if (!(detail is SimulationEventDetail.ReleaseMilestone milestone))
         {
           throw new System.Exception("impossible");
         }
         var sid = milestone.item1;
-        var nextEvents = nextPartitionedDataset.bxx.bxv.rawArrayUnsafe[periodId].ckh;
-        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.byc, ArrayModule.Find<TimelineNode>(FSharpFunc<TimelineNode, bool>.FromConverter((nd) => {
-          if (nd.ard is TimelineNodeType.EngineEvent engineEvent)
+        var nextEvents = nextPartitionedDataset.simulated.simulations.rawArrayUnsafe[periodId].ckh;
+        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.timeline, ArrayModule.Find<TimelineNode>(FSharpFunc<TimelineNode, bool>.FromConverter((nd) => {
+          if (nd.nodeType is TimelineNodeType.EngineEvent engineEvent)
           {
             var nextDetail = nextEvents.rawArrayUnsafe[engineEvent.item.aqt.ape].ckc;
             if (nextDetail is SimulationEventDetail.ReleaseMilestone nextMilestone)
@@ -403,23 +403,23 @@ namespace Da
             throw new System.Exception("impossible");
           }
           return false;
-        }), nextPartitionedDataset.byc.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].arl).arc, ptr.aro));
+        }), nextPartitionedDataset.timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].arl).key, ptr.instant));
       }
       else
       if (data is TimelineNodeType.ScheduleRevisionGroup)
       {
         var data6 = ((TimelineNodeType.ScheduleRevisionGroup)data).item;
-        return findRevisionNodePtr(nextPartitionedDataset, periodId, ptr.aro, TimelineModule.tryGetBatchId(pn).Value, data6.aqx);
+        return findRevisionNodePtr(nextPartitionedDataset, periodId, ptr.instant, TimelineModule.tryGetBatchId(pn).Value, data6.aqx);
       }
       else
       {
         var data7 = ((TimelineNodeType.ScheduleRevision)data).item;
-        var found = ValueOption.Map<TimelineNode, TimelineNodePtr>(FSharpFunc<TimelineNode, TimelineNodePtr>.FromConverter((chosen) => { return new TimelineNodePtr(nextPartitionedDataset.byc, chosen.arc, ptr.aro); }), TimelineModule.getScheduleRevisionNodeWithKindAndTarget(data7.ara, nextPartitionedDataset.byc.periodRoots.rawArrayUnsafe[periodId]));
+        var found = ValueOption.Map<TimelineNode, TimelineNodePtr>(FSharpFunc<TimelineNode, TimelineNodePtr>.FromConverter((chosen) => { return new TimelineNodePtr(nextPartitionedDataset.timeline, chosen.key, ptr.instant); }), TimelineModule.getScheduleRevisionNodeWithKindAndTarget(data7.ara, nextPartitionedDataset.timeline.periodRoots.rawArrayUnsafe[periodId]));
         var batchId = TimelineModule.tryGetBatchId(pn).Value;
         var revisionKind = AnnotatedSyntheticEventModule.getKind(data7.ara);
         if (found.IsNone)
         {
-          return findRevisionNodePtr(nextPartitionedDataset, periodId, ptr.aro, batchId, revisionKind);
+          return findRevisionNodePtr(nextPartitionedDataset, periodId, ptr.instant, batchId, revisionKind);
         }
         return found;
       }
@@ -429,7 +429,7 @@ namespace Da
     {
       FSharpValueOption<TimelineNode> match1;
       {
-        var matchValue = datasetModel.bsj.bro;
+        var matchValue = datasetModel.timelineState.selectedNode;
         if (matchValue.IsSome)
         {
           var ptr = matchValue.Item;
@@ -446,12 +446,12 @@ namespace Da
         }
       }
       var match = match1;
-      var pt = datasetModel.bsi.byc;
+      var pt = datasetModel.partitioned.timeline;
       var pt2 = pt;
       TimelineNode nd;
       if (match.IsNone)
       {
-        if (instant == datasetModel.bsi.byb.bwz.rawArrayUnsafe[0].cwz)
+        if (instant == datasetModel.partitioned.unified.snapshots.rawArrayUnsafe[0].cwz)
         {
           nd = pt.timelineEventNodesByPeriod.rawArrayUnsafe[0].arh.rawArrayUnsafe[0];
         } else {

@@ -17,9 +17,9 @@ namespace Da
       if (atr.Tag == (sbyte) 0)
         return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, Program.ProcessingDisplay.NoProcessing, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
       Annotations.SimulationModel dataset = atr.Item;
-      Annotations.SimulationSettings bsg = dataset.bsg;
-      Annotations.SimulationSettings simulationSettings = new Annotations.SimulationSettings(item1, item2, bsg.bsd, bsg.bse);
-      Annotations.SimulationModel dataset1 = new Annotations.SimulationModel(dataset.bsf, simulationSettings, dataset.bsh, dataset.bsi, dataset.bsj, dataset.bsk, dataset.bsl, dataset.bsm, dataset.bsn, dataset.bso, dataset.bsp);
+      Annotations.SimulationSettings bsg = dataset.simulationSettings;
+      Annotations.SimulationSettings simulationSettings = new Annotations.SimulationSettings(item1, item2, bsg.isEditingNearCritical, bsg.nearCriticalMaxDays);
+      Annotations.SimulationModel dataset1 = new Annotations.SimulationModel(dataset.name, simulationSettings, dataset.unifiedSchedule, dataset.partitioned, dataset.timelineState, dataset.scheduleCache, dataset.reportView, dataset.networkView, dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
       return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, Program.ProcessingDisplay.NoProcessing, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset1), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
@@ -31,12 +31,12 @@ namespace Da
       if (atr.Tag == (sbyte) 0)
         return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, Program.ProcessingDisplay.NoProcessing, model.dataset, model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
       Annotations.SimulationModel item = atr.Item;
-      int ckt = item.bsi.bxx.bxu.ckt;
+      int ckt = item.partitioned.simulated.simulationParameters.nearCriticalMax;
       double num = (double) ckt / 1440.0;
-      string bsf = item.bsf;
-      Annotations.SimulationSettings bsg = item.bsg;
-      Annotations.SimulationSettings simulationSettings = new Annotations.SimulationSettings(bsg.bsb, bsg.bsc, bsg.bsd, num);
-      Annotations.SimulationModel dataset = new Annotations.SimulationModel(bsf, simulationSettings, item.bsh, item.bsi, item.bsj, item.bsk, item.bsl, item.bsm, item.bsn, item.bso, item.bsp);
+      string bsf = item.name;
+      Annotations.SimulationSettings bsg = item.simulationSettings;
+      Annotations.SimulationSettings simulationSettings = new Annotations.SimulationSettings(bsg.target, bsg.targetHandle, bsg.isEditingNearCritical, num);
+      Annotations.SimulationModel dataset = new Annotations.SimulationModel(bsf, simulationSettings, item.unifiedSchedule, item.partitioned, item.timelineState, item.scheduleCache, item.reportView, item.networkView, item.ganttView, item.scheduleElementViews, item.activityFind);
       return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, Program.ProcessingDisplay.NoProcessing, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
@@ -69,21 +69,21 @@ namespace Da
       Microsoft.FSharp.Core.Unit unitVar)
     {
       TimelineNodePtr item = matchValue.Item;
-      Annotations.AnnotationState bqs = dataset.bsm.bqs;
-      int num = bqs.bqk - 1 >= 0 ? bqs.bqk - 1 : bqs.bqj.Length - 1;
-      Annotations.AnnotationState annotationState = new Annotations.AnnotationState(bqs.bqh, bqs.bqi, bqs.bqj, num, bqs.bql);
+      Annotations.AnnotationState bqs = dataset.networkView.annotations;
+      int num = bqs.selectedPageIdx - 1 >= 0 ? bqs.selectedPageIdx - 1 : bqs.pages.Length - 1;
+      Annotations.AnnotationState annotationState = new Annotations.AnnotationState(bqs.show, bqs.setId, bqs.pages, num, bqs.cachedSelectedPageByTimelineNode);
       if (num != 0)
       {
-        annotationState.bql[item.arn] = num;
+        annotationState.cachedSelectedPageByTimelineNode[item.key] = num;
       }
       else
       {
-        bool flag = annotationState.bql.ContainsKey(item.arn);
+        bool flag = annotationState.cachedSelectedPageByTimelineNode.ContainsKey(item.key);
         if (flag)
-          annotationState.bql.Remove(item.arn);
+          annotationState.cachedSelectedPageByTimelineNode.Remove(item.key);
       }
-      Annotations.NetworkViewState bsm = dataset.bsm;
-      Annotations.SimulationModel dataset1 = new Annotations.SimulationModel(dataset.bsf, dataset.bsg, dataset.bsh, dataset.bsi, dataset.bsj, dataset.bsk, dataset.bsl, new Annotations.NetworkViewState(bsm.bqm, bsm.bqn, bsm.bqo, bsm.bqp, bsm.bqq, bsm.bqr, annotationState, bsm.bqt, bsm.bqu, bsm.bqv, bsm.bqw), dataset.bsn, dataset.bso, dataset.bsp);
+      Annotations.NetworkViewState bsm = dataset.networkView;
+      Annotations.SimulationModel dataset1 = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule, dataset.partitioned, dataset.timelineState, dataset.scheduleCache, dataset.reportView, new Annotations.NetworkViewState(bsm.isLegendPaneExpanded, bsm.colorsMode, bsm.labelsMode, bsm.showNearCritical, bsm.nearCriticalThreshold, bsm.nearCriticalThresholdMax, annotationState, bsm.renderInputs, bsm.singleActCodeAndNameLabels, bsm.chainCodeOnlyLabelCache, bsm.chainCodeAndNameLabelCache), dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
       return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, model.processingDisplay, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset1), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
@@ -94,21 +94,21 @@ namespace Da
       Microsoft.FSharp.Core.Unit unitVar)
     {
       TimelineNodePtr item = matchValue.Item;
-      Annotations.AnnotationState bqs = dataset.bsm.bqs;
-      int num = (bqs.bqk + 1) % bqs.bqj.Length;
-      Annotations.AnnotationState annotationState = new Annotations.AnnotationState(bqs.bqh, bqs.bqi, bqs.bqj, num, bqs.bql);
+      Annotations.AnnotationState bqs = dataset.networkView.annotations;
+      int num = (bqs.selectedPageIdx + 1) % bqs.pages.Length;
+      Annotations.AnnotationState annotationState = new Annotations.AnnotationState(bqs.show, bqs.setId, bqs.pages, num, bqs.cachedSelectedPageByTimelineNode);
       if (num != 0)
       {
-        annotationState.bql[item.arn] = num;
+        annotationState.cachedSelectedPageByTimelineNode[item.key] = num;
       }
       else
       {
-        bool flag = annotationState.bql.ContainsKey(item.arn);
+        bool flag = annotationState.cachedSelectedPageByTimelineNode.ContainsKey(item.key);
         if (flag)
-          annotationState.bql.Remove(item.arn);
+          annotationState.cachedSelectedPageByTimelineNode.Remove(item.key);
       }
-      Annotations.NetworkViewState bsm = dataset.bsm;
-      Annotations.SimulationModel dataset1 = new Annotations.SimulationModel(dataset.bsf, dataset.bsg, dataset.bsh, dataset.bsi, dataset.bsj, dataset.bsk, dataset.bsl, new Annotations.NetworkViewState(bsm.bqm, bsm.bqn, bsm.bqo, bsm.bqp, bsm.bqq, bsm.bqr, annotationState, bsm.bqt, bsm.bqu, bsm.bqv, bsm.bqw), dataset.bsn, dataset.bso, dataset.bsp);
+      Annotations.NetworkViewState bsm = dataset.networkView;
+      Annotations.SimulationModel dataset1 = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule, dataset.partitioned, dataset.timelineState, dataset.scheduleCache, dataset.reportView, new Annotations.NetworkViewState(bsm.isLegendPaneExpanded, bsm.colorsMode, bsm.labelsMode, bsm.showNearCritical, bsm.nearCriticalThreshold, bsm.nearCriticalThresholdMax, annotationState, bsm.renderInputs, bsm.singleActCodeAndNameLabels, bsm.chainCodeOnlyLabelCache, bsm.chainCodeAndNameLabelCache), dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
       return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, model.processingDisplay, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset1), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 

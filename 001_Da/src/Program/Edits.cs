@@ -30,7 +30,7 @@ namespace Da
             FSharpValueOption<TimelineNodePtr> selected = dataset.timelineState.selectedNode;
             Model newModel = withDataset(model, model.processingDisplay, selected.IsNone ? dataset
                 : ApplyTimelineSelection(model, FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)>.NewValueSome(
-                    (FSharpValueOption<int>.NewValueSome(selected.Item.instant), selected.Item.nodeId, SuperListBoxSelectionOffsetMode.None)), dataset, null));
+                    (FSharpValueOption<int>.NewValueSome(selected.Item.instant), selected.Item.key, SuperListBoxSelectionOffsetMode.None)), dataset, null));
             return noCmd(newModel);
         }
 
@@ -245,7 +245,7 @@ namespace Da
                 var n = dataset.networkView;
                 var a = n.annotations;
                 FSharpValueOption<TimelineNodePtr> selected = dataset.timelineState.selectedNode;
-                int pageIdx = selected.IsSome && a.cachedSelectedPageByTimelineNode.TryGetValue(selected.Item.nodeId, out int cached) && cached < pages.Length ? cached : 0;
+                int pageIdx = selected.IsSome && a.cachedSelectedPageByTimelineNode.TryGetValue(selected.Item.key, out int cached) && cached < pages.Length ? cached : 0;
                 var annotations = new Annotations.AnnotationState(a.show, a.setId, pages, pages.Length == 0 ? -1 : pageIdx, a.cachedSelectedPageByTimelineNode);
                 return noCmd(withDataset(model, model.processingDisplay, withNetworkView(dataset, new Annotations.NetworkViewState(n.isLegendPaneExpanded,
                     n.colorsMode, n.labelsMode, n.showNearCritical, n.nearCriticalThreshold, n.nearCriticalThresholdMax, annotations, n.renderInputs,
@@ -269,7 +269,7 @@ namespace Da
             TimelineNode first = getNodeFromCurrentInstant(dataset, partitioned.timeline.periodRoots.rawArrayUnsafe[0].startInstant);
             return Tuple.Create(newModel, Cmd.OfFunc.result(Msg.NewSelectTimelineNode(
                 FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)>.NewValueSome(
-                    (FSharpValueOption<int>.ValueNone, first.id, SuperListBoxSelectionOffsetMode.MoveTo)))));
+                    (FSharpValueOption<int>.ValueNone, first.key, SuperListBoxSelectionOffsetMode.MoveTo)))));
         }
 
         /// <summary>The model at the start: no project, nothing running; the licence check comes first.</summary>

@@ -77,7 +77,7 @@ namespace Da
         internal static UpdateResult hoverTimelineNode(Model model, SimulationModel dataset, FSharpValueOption<TimelineNodePtr> ptr, Unit unitVar) =>
             noCmd(withDataset(model, model.processingDisplay, ApplyTimelineSelection(model,
                 FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)>.NewValueSome(
-                    (FSharpValueOption<int>.NewValueSome(ptr.Item.instant), ptr.Item.nodeId, SuperListBoxSelectionOffsetMode.None)), dataset, null)));
+                    (FSharpValueOption<int>.NewValueSome(ptr.Item.instant), ptr.Item.key, SuperListBoxSelectionOffsetMode.None)), dataset, null)));
 
         /// <summary>The second kind of click on a vertex: its activity shown in the Gantt view.</summary>
         internal static FSharpValueOption<Msg> nodeClickMsg(SimulationModel dataset, NodeClickParameters click, Unit unitVar) =>
