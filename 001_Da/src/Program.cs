@@ -185,24 +185,24 @@ namespace Da
       var treeNodesLookup = structure.cng.cpe;
       var activityViews = views.activityViews;
       var colorMode = networkState.colorsMode;
-      if (colorMode.IsWbs) {
+      if (colorMode.IsWbsColors) {
           var calData1 = inputsOutputs.inputs.cxv;
           var wbsViews1 = views.wbsNodeViews;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new WbsColorLookup(calData1, wbsViews1));
-      } else if (colorMode.IsCalendars) {
+      } else if (colorMode.IsCalendarColors) {
           var activityParameters2 = inputsOutputs.inputs.cxt;
           var activityCalendars2 = inputsOutputs.inputs.cxz;
           var calendarViews2 = views.calendarViews;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new CalendarColorLookup(activityParameters2, activityCalendars2, calendarViews2));
-      } else if (colorMode.IsConstraints) {
+      } else if (colorMode.IsConstraintColors) {
           var constraints2 = inputsOutputs.inputs.cxw;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new ConstraintColorLookup(constraints2));
-      } else if (colorMode.IsStartDates) {
+      } else if (colorMode.IsStartDateColors) {
           var colorer3 = views.timeColorer;
           var calData3 = inputsOutputs.outputs.cvb.cuf;
           var activityParameters3 = inputsOutputs.inputs.cxt;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new StartTimeColorLookup(dataDate, colorer3, calData3, activityParameters3));
-      } else if (colorMode.IsFinishDates) {
+      } else if (colorMode.IsFinishDateColors) {
           var colorer4 = views.timeColorer;
           var calData4 = inputsOutputs.outputs.cvb.cug;
           var activityParameters4 = inputsOutputs.inputs.cxt;
@@ -234,9 +234,9 @@ namespace Da
           if (data is NodeType.Activity)
           {
             var i_ = ((NodeType.Activity)data).item;
-            if (data0.IsActivities) {
+            if (data0.IsActCodeOnly) {
               label = activities[i_];
-            } else if (data0.IsActivitiesAndCalendars) {
+            } else if (data0.IsActCodeAndName) {
               var calIndex = activityCalendars[i_];
               var calKey = memoCalendarNamesByI[calIndex];
               label = calKey;
@@ -248,7 +248,7 @@ namespace Da
             var ins = ((NodeType.SimpleChain)data).item;
             var i1 = ins[0].cof;
             var iN = ins[ins.Length - 1].cof;
-            if (data0.IsActivities) {
+            if (data0.IsActCodeOnly) {
               var keyFirstLast = new ValueTuple<int, int>(i1, iN);
               var match = Util.tryGetv(memoFirstAndLast, keyFirstLast);
               if (match.IsNone) {
@@ -258,7 +258,7 @@ namespace Da
               } else {
                 label = match.Item;
               }
-            } else if (data0.IsActivitiesAndCalendars) {
+            } else if (data0.IsActCodeAndName) {
               var ical1 = activityCalendars[i1];
               var icalN = activityCalendars[iN];
               var keyFirstLastCalendars = new ValueTuple<int, int, int>(ical1, ins.Length, icalN);
@@ -275,18 +275,18 @@ namespace Da
             }
           } else if (data.IsSourceVertex)
           {
-            if (data0.IsActivities) {
+            if (data0.IsActCodeOnly) {
               label = "FIN";
-            } else if (data0.IsActivitiesAndCalendars) {
+            } else if (data0.IsActCodeAndName) {
               label = "FIN: [Project Finish]";
             } else {
               label = "";
             }
           } else
           {
-            if (data0.IsActivities) {
+            if (data0.IsActCodeOnly) {
               label = "STA";
-            } else if (data0.IsActivitiesAndCalendars) {
+            } else if (data0.IsActCodeAndName) {
               label = "STA: [Project Start]";
             } else {
               label = "";
