@@ -236,18 +236,18 @@ namespace Da
             bool exnTargetsCurrDay = remExceptions.Length > 0 && remExceptions[0].Date == currDay;
             Primavera.WorkShift[] dayShifts = exnTargetsCurrDay ? remExceptions[0].Shifts : standardShifts[(int)(currDay.DayOfWeek)];
             Span<Primavera.CalendarException> nextRemExns = exnTargetsCurrDay ? remExceptions.Slice(1) : remExceptions;
+            var timeSpan = currDateTime - currDay;
+            int minOfCurrDay = (int)(timeSpan.TotalMinutes);
             if (dayShifts.Length == 0)
             {
-                return getNextNonworkingPeriodOffset(nextRemExns, standardShifts, currDay.AddDays(1.0), true);
+                return offsetFromNextMidnight(getNextNonworkingPeriodOffset(nextRemExns, standardShifts, currDay.AddDays(1.0), true), minOfCurrDay);
             }
             else
             {
-                var timeSpan = currDateTime - currDay;
-                int minOfCurrDay = (int)(timeSpan.TotalMinutes);
                 var opt_ = Microsoft.FSharp.Collections.ArrayModule.TryFind((Microsoft.FSharp.Core.FSharpFunc<Primavera.WorkShift, bool>)(new ShiftFinishesAfter(minOfCurrDay)), dayShifts);
                 if (opt_ == null)
                 {
-                    return getNextNonworkingPeriodOffset(nextRemExns, standardShifts, currDay.AddDays(1.0), dayShifts[dayShifts.Length - 1].FinishMinute < 1440);
+                    return offsetFromNextMidnight(getNextNonworkingPeriodOffset(nextRemExns, standardShifts, currDay.AddDays(1.0), dayShifts[dayShifts.Length - 1].FinishMinute < 1440), minOfCurrDay);
                 }
                 else
                 {
@@ -256,6 +256,12 @@ namespace Da
                     return shifts_.FinishMinute - minOfCurrDay;
                 }
             }
+        }
+
+        // An offset measured from the next midnight, re-measured from minute minOfCurrDay of the current day.
+        private static int offsetFromNextMidnight(int offset, int minOfCurrDay)
+        {
+            return offset == int.MaxValue ? int.MaxValue : offset + (1440 - minOfCurrDay);
         }
 
         internal static DateTime getStartForwardInternal(Span<Primavera.CalendarException> remExceptions, Primavera.WorkShift[][] standardShifts, DateTime currDay, int remMinutes)

@@ -1070,7 +1070,7 @@ namespace Da
         }
 
         [Serializable]
-        public class ProcessedCalendarCache
+        public partial class ProcessedCalendarCache
         {
             internal DateTime baseDate;
             internal System.Collections.Concurrent.ConcurrentDictionary<Primavera.Calendar, System.Lazy<Calendars.ProcessedCalendar>> cache;
@@ -1111,7 +1111,7 @@ namespace Da
         }
 
         [Serializable]
-        internal sealed class CalendarShiftsComparer : System.Collections.Generic.IEqualityComparer<Primavera.Calendar>
+        internal sealed partial class CalendarShiftsComparer : System.Collections.Generic.IEqualityComparer<Primavera.Calendar>
         {
             public Calendars.ProcessedCalendarCache owner;
 

@@ -21,7 +21,7 @@ namespace Da
       {
         get
         {
-          return (this.cth & 64) != 0;
+          return (this.exists_hasSuspension & 64) != 0;
         }
         set
         {
@@ -31,11 +31,11 @@ namespace Da
 
           if (value)
           {
-            newValue = self.cth | 64;
+            newValue = self.exists_hasSuspension | 64;
           }
           else
           {
-            newValue = self.cth & 191;
+            newValue = self.exists_hasSuspension & 191;
           }
 
           self.exists_hasSuspension = (byte)newValue;
@@ -45,14 +45,14 @@ namespace Da
       {
         get
         {
-          return this.ctn < int.MaxValue;
+          return this.actualStart < int.MaxValue;
         }
       }
       public bool isFinished
       {
         get
         {
-          return this.cto < int.MaxValue;
+          return this.actualFinish < int.MaxValue;
         }
       }
 
@@ -60,34 +60,34 @@ namespace Da
       {
         get
         {
-          return this.ctj >> 3 * 1>> 0;
+          return this.predsOffset_activityType >> 3 * 1>> 0;
         }
       }
       public ActivityType ActivityType
       {
         get
         {
-          return unchecked((ActivityType)(this.ctj & 7));
+          return unchecked((ActivityType)(this.predsOffset_activityType & 7));
         }
         set
         {
           var self = this;
 
-          self.predsOffset_activityType = (self.ctj & -8) + unchecked((int)value);
+          self.predsOffset_activityType = (self.predsOffset_activityType & -8) + unchecked((int)value);
         }
       }
       public ActivityConstraintType ConstraintType
       {
         get
         {
-          return unchecked((ActivityConstraintType)((ctl & 7)>> 0));
+          return unchecked((ActivityConstraintType)((activityConstraint & 7)>> 0));
         }
       }
       public int ConstraintDate
       {
         get
         {
-          return ctl >> 3>> 0;
+          return activityConstraint >> 3>> 0;
         }
       }
       public static int GetPredsOffsetActivityType(int predOffset, ActivityType activityType)
@@ -839,7 +839,7 @@ namespace Da
       {
         if (this != null)
         {
-          return Da.Types.cso(comp, this, null);
+          return Da.Types.hashForwardPassOutput(comp, this, null);
         }
 
         return 0;

@@ -24,11 +24,11 @@ namespace Da
         {
           if (obj != null)
           {
-            if (cvl == obj.cvl)
+            if (id == obj.id)
             {
-              if (string.Equals(cvm, obj.cvm))
+              if (string.Equals(name, obj.name))
               {
-                return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<UtilFs.Collections.TypedIndexArray<int>>(cvn, obj.cvn);
+                return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<UtilFs.Collections.TypedIndexArray<int>>(versions, obj.versions);
               }
               return false;
             }

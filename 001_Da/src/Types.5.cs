@@ -33,30 +33,30 @@ namespace Da
                 Dictionary<int, (int, int)> activitySuspendResume, int[] alapActivities,
                 TypedIndexArray<bool> relationshipExists, TypedIndexArray<int> relationshipLag)
             {
-                cwx = projectId;
-                cwz = dataDate;
-                cwy = xerProject;
-                cxa = xerProjectFinish;
+                this.projectId = projectId;
+                this.dataDate = dataDate;
+                this.xerProject = xerProject;
+                this.xerProjectFinish = xerProjectFinish;
 
-                cxb = wbsNodeExists;
-                cxc = wbsNodeName;
-                cxd = calendarVersion;
+                this.wbsNodeExists = wbsNodeExists;
+                this.wbsNodeName = wbsNodeName;
+                this.calendarVersion = calendarVersion;
 
-                cxe = activityExists;
-                cxf = activityCalendarId;
-                cxg = activityType;
-                cxh = activityConstraint;
-                cxi = activityCalculationConstraint;
-                cxj = activityRemainingDuration;
-                cxk = activityActualStart;
-                cxl = activityActualFinish;
-                cxm = activityWbsNode;
-                cxn = activityName;
-                cxo = activitySuspendResume;
-                cxp = alapActivities;
+                this.activityExists = activityExists;
+                this.activityCalendarId = activityCalendarId;
+                this.activityType = activityType;
+                this.activityConstraint = activityConstraint;
+                this.activityCalculationConstraint = activityCalculationConstraint;
+                this.activityRemainingDuration = activityRemainingDuration;
+                this.activityActualStart = activityActualStart;
+                this.activityActualFinish = activityActualFinish;
+                this.activityWbsNode = activityWbsNode;
+                this.activityName = activityName;
+                this.activitySuspendResume = activitySuspendResume;
+                this.alapActivities = alapActivities;
 
-                cxq = relationshipExists;
-                cxr = relationshipLag;
+                this.relationshipExists = relationshipExists;
+                this.relationshipLag = relationshipLag;
             }
 
             public override string ToString() =>
@@ -66,7 +66,7 @@ namespace Da
             public int GetHashCode(System.Collections.IEqualityComparer comp)
             {
                 if (this == null) return 0;
-                return Types.csy(comp, this, null);
+                return Types.hashScheduleSnapshot(comp, this, null);
             }
             public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
 

@@ -20,45 +20,45 @@ namespace Da {
         public sealed partial class ScheduleInputs<TProcessedCalendar> : IEquatable<ScheduleInputs<TProcessedCalendar>>, IStructuralEquatable {
             public bool Equals(object obj, IEqualityComparer comp) {
                 return this != null
-                    ? (obj is ScheduleInputs<TProcessedCalendar> objTyped) && cxs == objTyped.cxs
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cxt, objTyped.cxt)
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cxu, objTyped.cxu)
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cxv, objTyped.cxv)
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cxw, objTyped.cxw)
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cxx, objTyped.cxx)
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cxy, objTyped.cxy)
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cxz, objTyped.cxz)
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cya, objTyped.cya)
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cyb, objTyped.cyb)
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cyc, objTyped.cyc)
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cyd, objTyped.cyd)
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cye, objTyped.cye)
-                        && cyf == objTyped.cyf
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cyg, objTyped.cyg)
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cyh, objTyped.cyh)
-                        && cyi == objTyped.cyi
-                        && cyj.Equals((object)objTyped.cyj, comp)
+                    ? (obj is ScheduleInputs<TProcessedCalendar> objTyped) && dataDate == objTyped.dataDate
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, activities, objTyped.activities)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, activityNames, objTyped.activityNames)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, activityWbsNodes, objTyped.activityWbsNodes)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, activityConstraints, objTyped.activityConstraints)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, activitySuspendResumeDates, objTyped.activitySuspendResumeDates)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, calendars, objTyped.calendars)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, calendarVersions, objTyped.calendarVersions)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, predecessorRelationships, objTyped.predecessorRelationships)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, successorRelationships, objTyped.successorRelationships)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, lags, objTyped.lags)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, remLags, objTyped.remLags)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, wbsNodeNames, objTyped.wbsNodeNames)
+                        && structure == objTyped.structure
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, topoSortedActivityIds, objTyped.topoSortedActivityIds)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, topoSortedAlapActivityIds, objTyped.topoSortedAlapActivityIds)
+                        && activeActivityOffset == objTyped.activeActivityOffset
+                        && currentForwardPassMode.Equals((object)objTyped.currentForwardPassMode, comp)
                     : obj == null;
             }
             public bool Equals(ScheduleInputs<TProcessedCalendar> obj) =>this != null
-                    ? obj != null && cxs == obj.cxs
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cxt, obj.cxt)
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cxu, obj.cxu)
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cxv, obj.cxv)
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cxw, obj.cxw)
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cxx, obj.cxx)
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cxy, obj.cxy)
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cxz, obj.cxz)
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cya, obj.cya)
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cyb, obj.cyb)
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cyc, obj.cyc)
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cyd, obj.cyd)
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cye, obj.cye)
-                        && cyf == obj.cyf
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cyg, obj.cyg)
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cyh, obj.cyh)
-                        && cyi == obj.cyi
-                        && cyj.Equals(obj.cyj)
+                    ? obj != null && dataDate == obj.dataDate
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(activities, obj.activities)
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(activityNames, obj.activityNames)
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(activityWbsNodes, obj.activityWbsNodes)
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(activityConstraints, obj.activityConstraints)
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(activitySuspendResumeDates, obj.activitySuspendResumeDates)
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(calendars, obj.calendars)
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(calendarVersions, obj.calendarVersions)
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(predecessorRelationships, obj.predecessorRelationships)
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(successorRelationships, obj.successorRelationships)
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(lags, obj.lags)
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(remLags, obj.remLags)
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(wbsNodeNames, obj.wbsNodeNames)
+                        && structure == obj.structure
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(topoSortedActivityIds, obj.topoSortedActivityIds)
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(topoSortedAlapActivityIds, obj.topoSortedAlapActivityIds)
+                        && activeActivityOffset == obj.activeActivityOffset
+                        && currentForwardPassMode.Equals(obj.currentForwardPassMode)
                     : (obj == null);
             public override sealed bool Equals(object obj) => obj is ScheduleInputs<TProcessedCalendar> t && Equals(t);
         }

@@ -9,7 +9,7 @@ namespace Da {
   [CompilationMapping(SourceConstructFlags.Module)]
   public static partial class Types {
     public static bool isMinValue(int intOrMinValue) { return intOrMinValue == int.MinValue  ; }
-    public static FSharpValueOption<int> toVOptionMin(int intOrMinValue) { return intOrMinValue == int.MinValue ? UtilFsCandidates.VNone<int>() : UtilFsCandidates.VSome<int>(intOrMinValue); }
+    public static FSharpValueOption<int> toVOptionMin(int intOrMinValue) { return intOrMinValue == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(intOrMinValue); }
     public static int toIntOrMinValue(FSharpValueOption<int> optInt) { return optInt.Tag == 0 ? int.MinValue : optInt.Item * 1; }
     internal static int hashActivityParameters(ActivityParameters @this, Unit _v) {
       int that = default;
@@ -59,13 +59,13 @@ namespace Da {
     }
     internal static int hashUnifiedCalendarVersion(IEqualityComparer comp, UnifiedCalendarVersion @this, Unit _v) {
       int that = default;
-      that = -1640531527 + (@this.cvk + (that<<6) + (that>>2));
-      that = -1640531527 + (@this.cvj.GetHashCode(comp) + (that<<6) + (that>>2));
-      that = -1640531527 + ((@this.cvi == null ? 0 : (@this.cvi).GetHashCode()) + (that<<6) + (that>>2));
-      that = -1640531527 + ((@this.cvh == null ? 0 : (@this.cvh).GetHashCode()) + (that<<6) + (that>>2));
-      that = -1640531527 + (@this.cvg + (that<<6) + (that>>2));
-      that = -1640531527 + (@this.cvf + (that<<6) + (that>>2));
-      that = -1640531527 + (@this.cve + (that<<6) + (that>>2));
+      that = -1640531527 + (@this.firstProject + (that<<6) + (that>>2));
+      that = -1640531527 + (@this.conversionFactors.GetHashCode(comp) + (that<<6) + (that>>2));
+      that = -1640531527 + ((@this.calName == null ? 0 : (@this.calName).GetHashCode()) + (that<<6) + (that>>2));
+      that = -1640531527 + ((@this.verName == null ? 0 : (@this.verName).GetHashCode()) + (that<<6) + (that>>2));
+      that = -1640531527 + (@this.processedId + (that<<6) + (that>>2));
+      that = -1640531527 + (@this.calId + (that<<6) + (that>>2));
+      that = -1640531527 + (@this.id + (that<<6) + (that>>2));
       return that;
     }
     internal static int hashUnifiedNetwork(IEqualityComparer comp, UnifiedNetwork @this, Unit _v) {
@@ -87,27 +87,27 @@ namespace Da {
     }
     internal static int hashScheduleSnapshot(IEqualityComparer comp, ScheduleSnapshot @this, Unit _v) {
       int that = default;
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxr) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxq) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxp) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxo) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxn) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxm) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxl) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxk) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxj) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxi) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxh) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxg) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxf) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxe) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxd) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxc) + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cxb) + (that<<6) + (that>>2));
-      that = -1640531527 + (@this.cxa.GetHashCode(comp) + (that<<6) + (that>>2));
-      that = -1640531527 + (@this.cwz + (that<<6) + (that>>2));
-      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.cwy) + (that<<6) + (that>>2));
-      that = -1640531527 + (@this.cwx + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.relationshipLag) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.relationshipExists) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.alapActivities) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.activitySuspendResume) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.activityName) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.activityWbsNode) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.activityActualFinish) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.activityActualStart) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.activityRemainingDuration) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.activityCalculationConstraint) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.activityConstraint) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.activityType) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.activityCalendarId) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.activityExists) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.calendarVersion) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.wbsNodeName) + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.wbsNodeExists) + (that<<6) + (that>>2));
+      that = -1640531527 + (@this.xerProjectFinish.GetHashCode(comp) + (that<<6) + (that>>2));
+      that = -1640531527 + (@this.dataDate + (that<<6) + (that>>2));
+      that = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.xerProject) + (that<<6) + (that>>2));
+      that = -1640531527 + (@this.projectId + (that<<6) + (that>>2));
       return that;
     }
 

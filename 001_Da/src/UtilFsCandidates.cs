@@ -2,35 +2,10 @@ using System.Runtime.CompilerServices;
 
 using Microsoft.FSharp.Core;
 
-using Da.Threading;
-using Correspondence =
-
-	Da.Assignment.Correspondence;
-
-using CorrespondenceBySeqExPred =
-
-	Da.Assignment.CorrespondenceBySeqExPred;
 namespace Da
 
 {
 
-	using ActivityProjections = Da.Shared.ActivityProjections;
-
-	using ActivitySlimFlatV =
-
-		Da.Shared.ActivitySlimFlatV;
-
-	using Projections =
-
-		Da.Shared.Projections;
-
-	using PriOptions =
-
-		Da.Threading.PriOptions;
-
-	using LSPriOptions =
-
-		Da.Threading.LocalSchedulerPriOptions;
 	[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
 
 	public static class UtilFsCandidates

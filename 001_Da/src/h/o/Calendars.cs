@@ -17,24 +17,24 @@ namespace h.o
 				{
 						{
 								var count = 0;
-								while (count < Da.Calendars.czv.Length)
+								while (count < Da.Calendars.increasingArray.Length)
 								{
-										Da.Calendars.czv[count] = count;
+										Da.Calendars.increasingArray[count] = count;
 										count = checked(count + 1);
 								}
 
-								ascendingIndices = new Vector<int>(Da.Calendars.czv);
+								ascendingIndices = new Vector<int>(Da.Calendars.increasingArray);
 						}
 
 						{
 								var count = 0;
-								while (count < Da.Calendars.czw.Length)
+								while (count < Da.Calendars.decreasingArray.Length)
 								{
-										Da.Calendars.czw[count] = -count;
+										Da.Calendars.decreasingArray[count] = -count;
 										count = checked(count + 1);
 								}
 
-								negatedIndices = new Vector<int>(Da.Calendars.czw);
+								negatedIndices = new Vector<int>(Da.Calendars.decreasingArray);
 						}
 				}
 		}
@@ -45,19 +45,19 @@ namespace Da
 		public static partial class Helpers
 		{
 				public static Span<Types.RelationshipParameters> getActivityPredecessorRelationships<a>(Types.ScheduleInputs<a> schedule, Types.ActivityParameters activity) =>
-						getActivityPredecessorRelationships_aux(schedule.cya, activity.ctj);
+						getActivityPredecessorRelationships_aux(schedule.predecessorRelationships, activity.predsOffset_activityType);
 
 				public static Span<Types.RelationshipParameters> getActivitySuccessorRelationships<a>(Types.ScheduleInputs<a> schedule, Types.ActivityParameters activity)
 				{
-						var relationships = schedule.cyb;
-						var index = activity.ctk;
+						var relationships = schedule.successorRelationships;
+						var index = activity.succsOffset;
 						var foundLast = index < 0;
 						var count = 0;
 						while (!foundLast)
 						{
 								count = count + 1;
 								ref var relationship = ref relationships[index];
-								foundLast = (relationship.ctp & 0x08000000) != 0;
+								foundLast = (relationship.exists_ignored_hasLag_unused_isFinal_relType_id & 0x08000000) != 0;
 								index = index + 1;
 						}
 
@@ -78,9 +78,9 @@ namespace Da
 						while (!foundIt && count < spr.Length)
 						{
 								ref var spri = ref spr[count];
-								switch (spri.ctp & 0x01FFFFFF)
+								switch (spri.exists_ignored_hasLag_unused_isFinal_relType_id & 0x01FFFFFF)
 								{
-										case var _ when (spri.ctp & 0x01FFFFFF) == relId:
+										case var _ when (spri.exists_ignored_hasLag_unused_isFinal_relType_id & 0x01FFFFFF) == relId:
 												foundIt = true;
 												break;
 
@@ -102,9 +102,9 @@ namespace Da
 						while (!foundIt && count < spr.Length)
 						{
 								ref var spri = ref spr[count];
-								switch (spri.ctp & 0x01FFFFFF)
+								switch (spri.exists_ignored_hasLag_unused_isFinal_relType_id & 0x01FFFFFF)
 								{
-										case var _ when (spri.ctp & 0x01FFFFFF) == relId:
+										case var _ when (spri.exists_ignored_hasLag_unused_isFinal_relType_id & 0x01FFFFFF) == relId:
 												foundIt = true;
 												break;
 
@@ -372,7 +372,7 @@ namespace Da
 								var handle = handles.rawArrayUnsafe[activity];
 								return new ReadOnlySpan<Types.UnifiedRel>(
 						            network.cwj.rawArrayUnsafe,
-		                handle.cwa, handle.cwb
+		                handle.offset, handle.count
 						        );
 						}
 
@@ -384,7 +384,7 @@ namespace Da
 								var handle = handles.rawArrayUnsafe[activity];
 								return new ReadOnlySpan<Types.UnifiedRel>(
 						            network.cwk,
-		                handle.cwa, handle.cwb
+		                handle.offset, handle.count
 						        );
 						}
 				}

@@ -1,0 +1,7 @@
+namespace UtilCs
+{
+    /// <summary>Helpers over ImmutableSortedDictionary (imported with using static; no member is called yet).</summary>
+    public static class ImmutableSortedDictionaryC
+    {
+    }
+}
