@@ -970,7 +970,7 @@ namespace Da
                 Calendars.UncompressedCalendar un = this.buffers;
                 curr = un._toWorkingTime[input];
                 un = this.buffers;
-                if (un._toRealTimeStart[curr] == input)
+                if (curr < un._toRealTimeStart.Length && un._toRealTimeStart[curr] == input)
                 {
                     return input;
                 }

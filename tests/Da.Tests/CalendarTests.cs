@@ -68,6 +68,8 @@ namespace Da.Tests
             Assert.Equal(m(1, 8, 13), cal.ShiftToNextStartOrFinish(m(1, 8, 12, 30)));
             Assert.Equal(m(1, 8, 9), cal.ShiftToNextStartOrFinish(m(1, 8, 9)));
             Assert.Equal(m(1, 8, 12), cal.ShiftToPrevStartOrFinish(m(1, 8, 12, 30)));
+            // An evening past the last working minute of the calendar's domain.
+            Assert.Equal(m(1, 15, 17), processed().ShiftToPrevStartOrFinish(m(1, 15, 20)));
         }
 
         [Fact]
