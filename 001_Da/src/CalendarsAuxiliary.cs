@@ -970,7 +970,7 @@ namespace Da
                 Calendars.UncompressedCalendar un = this.buffers;
                 curr = un._toWorkingTime[input];
                 un = this.buffers;
-                if (un._toRealTimeStart[curr] == input)
+                if (curr < un._toRealTimeStart.Length && un._toRealTimeStart[curr] == input)
                 {
                     return input;
                 }
@@ -1070,7 +1070,7 @@ namespace Da
         }
 
         [Serializable]
-        public class ProcessedCalendarCache
+        public partial class ProcessedCalendarCache
         {
             internal DateTime baseDate;
             internal System.Collections.Concurrent.ConcurrentDictionary<Primavera.Calendar, System.Lazy<Calendars.ProcessedCalendar>> cache;
@@ -1111,7 +1111,7 @@ namespace Da
         }
 
         [Serializable]
-        internal sealed class CalendarShiftsComparer : System.Collections.Generic.IEqualityComparer<Primavera.Calendar>
+        internal sealed partial class CalendarShiftsComparer : System.Collections.Generic.IEqualityComparer<Primavera.Calendar>
         {
             public Calendars.ProcessedCalendarCache owner;
 
