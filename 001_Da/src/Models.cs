@@ -8,11 +8,11 @@ public static partial class TimelineModule {
   public static IEnumerable<(TimelineNode tlNode, ScheduleRevisionGroupProps)> scheduleRevisionTimelineEventNodes(
     this PeriodTimelineEventNodes timelineEventNodes
   ) => timelineEventNodes
-      .ark.SelectMany(_ => _.scheduleRevisionTimelineEventNodes());
+      .revisedEventNodes.SelectMany(_ => ain.instance.Invoke(_));
 }
 
 public static partial class SimulationEventPartitionModule {
-  public static SimulationEventPartition zero => h.aip.cgl;
+  public static SimulationEventPartition zero => TimelineStartup.zero;
 }
 
 }

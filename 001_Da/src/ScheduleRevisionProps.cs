@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Da.Shared.Utils;
 using Microsoft.FSharp.Core;
 
 namespace Da
@@ -164,9 +163,9 @@ namespace Da
               ? structureChange.item.numAddedRels
               : throw new Exception("impossible"))
           : revision is AnnotatedSyntheticEvent.AnnotatedForecastDurationChanged forecastDurationChanged
-              ? forecastDurationChanged.item.@event.afterDuration - forecastDurationChanged.item.@event.beforeDuration
+              ? forecastDurationChanged.item.@event.ann - forecastDurationChanged.item.@event.anm
           : revision is AnnotatedSyntheticEvent.AnnotatedLagChanged lagChanged
-              ? lagChanged.item.@event.afterLag - lagChanged.item.@event.beforeLag
+              ? lagChanged.item.@event.aod - lagChanged.item.@event.aoc
               : Int32.MinValue
         ;
 

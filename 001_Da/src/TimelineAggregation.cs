@@ -1286,8 +1286,8 @@ namespace Da
                             {
                                 var interval = (Simulation.SimulationEventDetail.Interval)detail;
                                 Simulation.ActivityInterval[] activityIntervals = interval.item;
-                                int overlapStart = partition.windowStart < simulationEvent.start ? simulationEvent.start : partition.windowStart;
-                                int overlapFinish = partition.windowFinish < simulationEvent.finish ? partition.windowFinish : simulationEvent.finish;
+                                int overlapStart = partition.startInstant < simulationEvent.start ? simulationEvent.start : partition.startInstant;
+                                int overlapFinish = partition.finishInstant < simulationEvent.finish ? partition.finishInstant : simulationEvent.finish;
                                 int overlap = overlapFinish - overlapStart;
                                 int signedOverlap = Math.Sign(simulationEvent.delta) * overlap;
                                 var intervalIndex = 0;
@@ -1531,8 +1531,8 @@ namespace Da
                             {
                                 var interval = (Simulation.SimulationEventDetail.Interval)detail;
                                 Simulation.ActivityInterval[] activityIntervals = interval.item;
-                                int overlapStart = partition.windowStart < simulationEvent.start ? simulationEvent.start : partition.windowStart;
-                                int overlapFinish = partition.windowFinish < simulationEvent.finish ? partition.windowFinish : simulationEvent.finish;
+                                int overlapStart = partition.startInstant < simulationEvent.start ? simulationEvent.start : partition.startInstant;
+                                int overlapFinish = partition.finishInstant < simulationEvent.finish ? partition.finishInstant : simulationEvent.finish;
                                 int overlap = overlapFinish - overlapStart;
                                 var intervalIndex = 0;
                                 while (intervalIndex < activityIntervals.Length)
@@ -1569,7 +1569,7 @@ namespace Da
                                             accumulator = found.Item;
                                         }
 
-                                        accumulateDelay(activityEventCriticality, overlap, simulationEvent.delta).Invoke(accumulator);
+                                        accumulateDelay(activityEventCriticality, overlap, Math.Sign(simulationEvent.delta) * overlap).Invoke(accumulator);
                                         if (activityEventCriticality == Da.Shared.ActivityEventCriticality.Critical)
                                         {
                                             int eventStart = simulationEvent.start;

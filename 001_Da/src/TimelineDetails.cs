@@ -261,7 +261,7 @@ public static partial class TimelineDetails
 
     private static ValueTuple<int, int, int, int> getStructureChangeCounts(TimelineNode child)
     {
-      if (child.ard is TimelineNodeType.ScheduleRevision scheduleRevision && scheduleRevision.item.arb is RevisionTargetProps.StructureChange structureChange)
+      if (child.nodeType is TimelineNodeType.ScheduleRevision scheduleRevision && scheduleRevision.item.targetProps is RevisionTargetProps.StructureChange structureChange)
       {
         var counts = structureChange.item;
         return new ValueTuple<int, int, int, int>(counts.numAddedActs, counts.numRemovedActs, counts.numAddedRels, counts.numRemovedRels);
@@ -283,42 +283,42 @@ public static partial class TimelineDetails
     {
       TimelineNodeType.ScheduleRevisionGroup scheduleRevisionGroup = (TimelineNodeType.ScheduleRevisionGroup)matchValue;
       ScheduleRevisionGroupProps scheduleRevisionGroupProp = scheduleRevisionGroup.item;
-      SyntheticEventKind syntheticEventKind = scheduleRevisionGroupProp.aqx;
+      SyntheticEventKind syntheticEventKind = scheduleRevisionGroupProp.revKind;
       switch (syntheticEventKind.Tag)
       {
         case 1:
         {
-          ValueTuple<int, int, int, int> counts = node.arg.Select(child => getStructureChangeCounts(child)).Aggregate((x, y) => addCounts(x, y));
+          ValueTuple<int, int, int, int> counts = node.children.Select(child => getStructureChangeCounts(child)).Aggregate((x, y) => addCounts(x, y));
           return new NetworkRevisedWithInversionGroupDetails(periodNum, counts.Item1, counts.Item2, counts.Item3, counts.Item4);
         }
         case 2:
-          return new CalendarDefinitionRevisedGroupDetails(scheduleRevisionGroupProp.aqy);
+          return new CalendarDefinitionRevisedGroupDetails(scheduleRevisionGroupProp.description);
         case 3:
-          return new CalendarAssignmentRevisedGroupDetails(scheduleRevisionGroupProp.aqy);
+          return new CalendarAssignmentRevisedGroupDetails(scheduleRevisionGroupProp.description);
         case 4:
-          return new ActivityTypeRevisedGroupDetails(scheduleRevisionGroupProp.aqy);
+          return new ActivityTypeRevisedGroupDetails(scheduleRevisionGroupProp.description);
         case 5:
-          return new ConstraintRevisedGroupDetails(scheduleRevisionGroupProp.aqy);
+          return new ConstraintRevisedGroupDetails(scheduleRevisionGroupProp.description);
         case 6:
-          return new ActualStartRevisedGroupDetails(scheduleRevisionGroupProp.aqy);
+          return new ActualStartRevisedGroupDetails(scheduleRevisionGroupProp.description);
         case 7:
-          return new ActualFinishRevisedGroupDetails(scheduleRevisionGroupProp.aqy);
+          return new ActualFinishRevisedGroupDetails(scheduleRevisionGroupProp.description);
         case 8:
-          return new RemainingDurationRevisedGroupDetails(scheduleRevisionGroupProp.aqy);
+          return new RemainingDurationRevisedGroupDetails(scheduleRevisionGroupProp.description);
         case 9:
-          return new SuspendResumeRevisedGroupDetails(scheduleRevisionGroupProp.aqy);
+          return new SuspendResumeRevisedGroupDetails(scheduleRevisionGroupProp.description);
         case 10:
-          return new WbsAssignmentRevisedGroupDetails(scheduleRevisionGroupProp.aqy);
+          return new WbsAssignmentRevisedGroupDetails(scheduleRevisionGroupProp.description);
         case 11:
-          return new ActivityNameRevisedGroupDetails(scheduleRevisionGroupProp.aqy);
+          return new ActivityNameRevisedGroupDetails(scheduleRevisionGroupProp.description);
         case 12:
-          return new LagRevisedGroupDetails(scheduleRevisionGroupProp.aqy);
+          return new LagRevisedGroupDetails(scheduleRevisionGroupProp.description);
         case 13:
-          return new WbsNodeNameRevisedGroupDetails(scheduleRevisionGroupProp.aqy);
+          return new WbsNodeNameRevisedGroupDetails(scheduleRevisionGroupProp.description);
         default:
         {
-          ValueTuple<int, int, int, int> counts = node.arg.Select(child => getStructureChangeCounts(child)).Aggregate((x, y) => addCounts(x, y));
-          return new NetworkRevisedGroupDetails(periodNum, counts.Item1, counts.Item2, counts.Item3, counts.Item4, scheduleRevisionGroupProp.aqy);
+          ValueTuple<int, int, int, int> counts = node.children.Select(child => getStructureChangeCounts(child)).Aggregate((x, y) => addCounts(x, y));
+          return new NetworkRevisedGroupDetails(periodNum, counts.Item1, counts.Item2, counts.Item3, counts.Item4, scheduleRevisionGroupProp.description);
         }
       }
     }
@@ -327,7 +327,7 @@ public static partial class TimelineDetails
     {
       TimelineNodeType.ScheduleRevision scheduleRevision = (TimelineNodeType.ScheduleRevision)matchValue;
       ScheduleRevisionProps scheduleRevisionProp = scheduleRevision.item;
-      AnnotatedSyntheticEvent annotatedSyntheticEvent = scheduleRevisionProp.ara;
+      AnnotatedSyntheticEvent annotatedSyntheticEvent = scheduleRevisionProp.revision;
       switch (annotatedSyntheticEvent.Tag)
       {
         case 1:
@@ -743,13 +743,13 @@ public static partial class TimelineDetails
       DateTime beforeDataDate = diff.clb.cwy.DataDate;
       DateTime afterDataDate = diff.clc.cwy.DataDate;
       bool backwardPassFromProjectFinish = partitioned.bxx.bxu.cks.Equals(SchedulingEngine.BackwardPassTarget.ProjectFinish, LanguagePrimitives.GenericEqualityComparer);
-      TimelineNodeType aRD = node.ard;
+      TimelineNodeType aRD = node.nodeType;
       switch (aRD)
       {
         case TimelineNodeType.TimelinePeriod timelinePeriod:
         {
           TimelinePeriodProps timelinePeriodProp = timelinePeriod.item;
-          int totalScheduleRevisions = diffSimulation.cki.Sum(revision => revision.Item2.cjv.Length);
+          int totalScheduleRevisions = diffSimulation.scheduleRevisionEvents.Sum(revision => revision.Item2.cjv.Length);
           return new TimelinePeriodDetails(
               periodNumber,
               beforeDataDate,
@@ -757,20 +757,20 @@ public static partial class TimelineDetails
               diff.clb.cwy.ContainingFile,
               diff.clc.cwy.ContainingFile,
               backwardPassFromProjectFinish,
-              dataDate.AddMinutes((double)diffSimulation.ckn),
-              (double)(timelinePeriodProp.apx.aph - timelinePeriodProp.apx.apj) / 1440,
-              dataDate.AddMinutes((double)(diffSimulation.ckn + timelinePeriodProp.apx.aph - timelinePeriodProp.apx.apj)),
-              (double)(timelinePeriodProp.apx.api - timelinePeriodProp.apx.apk) / 1440,
-              dataDate.AddMinutes((double)diffSimulation.cko),
-              (double)timelinePeriodProp.apx.apl / 1440,
+              dataDate.AddMinutes((double)diffSimulation.initialTargetFinish),
+              (double)(timelinePeriodProp.targetFinishStats.delayAmount - timelinePeriodProp.targetFinishStats.recoveryAmount) / 1440,
+              dataDate.AddMinutes((double)(diffSimulation.initialTargetFinish + timelinePeriodProp.targetFinishStats.delayAmount - timelinePeriodProp.targetFinishStats.recoveryAmount)),
+              (double)(timelinePeriodProp.targetFinishStats.otherDelayAmount - timelinePeriodProp.targetFinishStats.otherRecoveryAmount) / 1440,
+              dataDate.AddMinutes((double)diffSimulation.finalTargetFinish),
+              (double)timelinePeriodProp.targetFinishStats.netImpact / 1440,
               totalScheduleRevisions,
-              timelinePeriodProp.apy);
+              timelinePeriodProp.description);
         }
 
         case TimelineNodeType.TimelineInstant timelineInstant:
         {
           TimelineInstantProps timelineInstantProp = timelineInstant.item;
-          if (timelineInstantProp.aqa != diff.clb.cwz)
+          if (timelineInstantProp.instant != diff.clb.cwz)
           {
             return Annotations.TimelineNodeDetailsModule.czb;
           }
@@ -783,8 +783,8 @@ public static partial class TimelineDetails
         case TimelineNodeType.ScheduleRevisedEvent scheduleRevisedEvent:
         {
           ScheduleRevisedEventProps scheduleRevisedEventProp = scheduleRevisedEvent.item;
-          int totalScheduleRevisions = diffSimulation.cki.Sum(revision => revision.Item2.cjv.Length);
-          TimelineNodeType root = TimelineModule.getRoot(node).ard;
+          int totalScheduleRevisions = diffSimulation.scheduleRevisionEvents.Sum(revision => revision.Item2.cjv.Length);
+          TimelineNodeType root = TimelineModule.getRoot(node).nodeType;
           TimelinePeriodProps rootPeriodProp;
           if (root is TimelineNodeType.TimelinePeriod rootPeriod)
           {
@@ -799,23 +799,23 @@ public static partial class TimelineDetails
               beforeDataDate,
               afterDataDate,
               backwardPassFromProjectFinish,
-              dataDate.AddMinutes((double)diffSimulation.ckn),
-              (double)(rootPeriodProp.apx.aph - rootPeriodProp.apx.apj) / 1440,
-              dataDate.AddMinutes((double)(diffSimulation.ckn + rootPeriodProp.apx.aph - rootPeriodProp.apx.apj)),
-              (double)(rootPeriodProp.apx.api - rootPeriodProp.apx.apk) / 1440,
-              dataDate.AddMinutes((double)diffSimulation.cko),
+              dataDate.AddMinutes((double)diffSimulation.initialTargetFinish),
+              (double)(rootPeriodProp.targetFinishStats.delayAmount - rootPeriodProp.targetFinishStats.recoveryAmount) / 1440,
+              dataDate.AddMinutes((double)(diffSimulation.initialTargetFinish + rootPeriodProp.targetFinishStats.delayAmount - rootPeriodProp.targetFinishStats.recoveryAmount)),
+              (double)(rootPeriodProp.targetFinishStats.otherDelayAmount - rootPeriodProp.targetFinishStats.otherRecoveryAmount) / 1440,
+              dataDate.AddMinutes((double)diffSimulation.finalTargetFinish),
               totalScheduleRevisions,
-              scheduleRevisedEventProp.aqq);
+              scheduleRevisedEventProp.description);
         }
 
         case TimelineNodeType.EngineEvent engineEvent:
         {
           EngineEventProps engineEventProp = engineEvent.item;
-          Simulation.SimulationEventDetail simulationEventDetail = diffSimulation.ckh.rawArrayUnsafe[engineEventProp.aqt.ape].ckc;
+          Simulation.SimulationEventDetail simulationEventDetail = diffSimulation.events.rawArrayUnsafe[engineEventProp.partition.firstEventIndex].detail;
           if (simulationEventDetail is Simulation.SimulationEventDetail.ForwardPassModeChangedTo forwardPassModeChangedTo)
           {
             bool isP6Mode = forwardPassModeChangedTo.item.Equals(Types.ForwardPassMode.P6, LanguagePrimitives.GenericEqualityComparer);
-            return new ForwardPassModeChangedDetails(isP6Mode, engineEventProp.aqu.apl, backwardPassFromProjectFinish, engineEventProp.aqv);
+            return new ForwardPassModeChangedDetails(isP6Mode, engineEventProp.targetFinishStats.netImpact, backwardPassFromProjectFinish, engineEventProp.description);
           }
           return Annotations.TimelineNodeDetailsModule.czb;
         }

@@ -144,7 +144,7 @@ namespace Da
           {
             new global::Da.Shared.TextFragment(startDt.ToString("ddd, "), global::Da.Shared.TextFragmentEmphasis.Weaker),
             new global::Da.Shared.TextFragment(startDt.ToString("M/d "), global::Da.Shared.TextFragmentEmphasis.Stronger),
-            new global::Da.Shared.TextFragment(finishDt.ToString("until ddd, "), global::Da.Shared.TextFragmentEmphasis.Weaker),
+            new global::Da.Shared.TextFragment(finishDt.ToString("'until' ddd, "), global::Da.Shared.TextFragmentEmphasis.Weaker),
             new global::Da.Shared.TextFragment(finishDt.ToString("M/d"), global::Da.Shared.TextFragmentEmphasis.Stronger)
           });
           return global::System.ValueTuple.Create(new global::Da.TimelineNodeDescription(matchValue, null, matchValue), global::Da.Shared.TimelineEventDurationType.NonzeroMinutesStartEndOuterDateSpan);
@@ -170,7 +170,7 @@ namespace Da
           {
             new global::Da.Shared.TextFragment(startDt.ToString("ddd, "), global::Da.Shared.TextFragmentEmphasis.Weaker),
             new global::Da.Shared.TextFragment(startDt.ToString("M/d "), global::Da.Shared.TextFragmentEmphasis.Stronger),
-            new global::Da.Shared.TextFragment(lastDayInclusive.ToString("through ddd, "), global::Da.Shared.TextFragmentEmphasis.Weaker),
+            new global::Da.Shared.TextFragment(lastDayInclusive.ToString("'through' ddd, "), global::Da.Shared.TextFragmentEmphasis.Weaker),
             new global::Da.Shared.TextFragment(lastDayInclusive.ToString("M/d"), global::Da.Shared.TextFragmentEmphasis.Stronger)
           });
           return global::System.ValueTuple.Create(new global::Da.TimelineNodeDescription(matchValue, null, matchValue), global::Da.Shared.TimelineEventDurationType.NonzeroMinutesStartEndOuterDateSpan);
@@ -198,7 +198,7 @@ namespace Da
           {
             new global::Da.Shared.TextFragment(startDt.ToString("ddd, "), global::Da.Shared.TextFragmentEmphasis.Weaker),
             new global::Da.Shared.TextFragment(startDt.ToString("M/d, "), global::Da.Shared.TextFragmentEmphasis.Stronger),
-            new global::Da.Shared.TextFragment(finishDt.ToString("until ddd, "), global::Da.Shared.TextFragmentEmphasis.Weaker),
+            new global::Da.Shared.TextFragment(finishDt.ToString("'until' ddd, "), global::Da.Shared.TextFragmentEmphasis.Weaker),
             new global::Da.Shared.TextFragment(finishDt.ToString("M/d"), global::Da.Shared.TextFragmentEmphasis.Stronger)
           });
           return global::System.ValueTuple.Create(new global::Da.TimelineNodeDescription(matchValue, null, matchValue), global::Da.Shared.TimelineEventDurationType.NonzeroMinutesStartEndOuterDateSpan);
@@ -209,13 +209,13 @@ namespace Da
     [global::Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] { 1, 1, 1 })]
     internal static global::System.ValueTuple<global::Da.TimelineNodeDescription, global::Da.Shared.TimelineEventDurationType> getProgressEventDescription<a>(global::Da.Types.UnifiedSchedule<a> unifiedSchedule, global::Da.Shared.TimelinePartitionScheme scheme, global::Da.SimulationEventPartition @event)
     {
-      global::System.DateTime docDt = unifiedSchedule.docDt;
+      global::System.DateTime docDt = unifiedSchedule.cwt;
       global::System.DateTime startDt = docDt.AddMinutes(@event.startInstant);
       global::System.DateTime finishDt = docDt.AddMinutes(@event.finishInstant);
       
       switch (scheme.Tag)
       {
-        case global::Da.Shared.TimelinePartitionScheme.Tags.Period:
+        case global::Da.Shared.TimelinePartitionScheme.Tags.Daily:
         {
           if (@event.startInstant == @event.finishInstant)
           {
@@ -225,13 +225,13 @@ namespace Da
           
           else
           {
-            return global::Da.TimelineModule.getPeriodSchemeDescription(startDt, finishDt, null);
+            return global::Da.TimelineModule.describeDailyPeriod(startDt, finishDt, null);
           }
         }
         
-        case global::Da.Shared.TimelinePartitionScheme.Tags.Partition:
+        case global::Da.Shared.TimelinePartitionScheme.Tags.Weekly:
         {
-          return global::Da.TimelineModule.getPartitionSchemeDescription(@event, startDt, finishDt, null);
+          return global::Da.TimelineModule.describeWeeklyPeriod(@event, startDt, finishDt, null);
         }
         
         default:
@@ -307,79 +307,79 @@ namespace Da
       
       switch (kind.Tag)
       {
-        case global::Da.SyntheticEventKind.Tags.StructuresInverted:
+        case global::Da.SyntheticEventKind.Tags.StructureInvertedKind:
         {
           desc = global::Da.TimelineModule.structuresInvertedDesc;
           break;
         }
         
-        case global::Da.SyntheticEventKind.Tags.CalendarsEdited:
+        case global::Da.SyntheticEventKind.Tags.CalendarEditedKind:
         {
           desc = global::Da.TimelineModule.calendarsEditedDesc;
           break;
         }
         
-        case global::Da.SyntheticEventKind.Tags.CalendarsReassigned:
+        case global::Da.SyntheticEventKind.Tags.CalendarReassignedKind:
         {
           desc = global::Da.TimelineModule.calendarsReassignedDesc;
           break;
         }
         
-        case global::Da.SyntheticEventKind.Tags.ActivityTypesChanged:
+        case global::Da.SyntheticEventKind.Tags.ActivityTypeChangedKind:
         {
           desc = global::Da.TimelineModule.activityTypesChangedDesc;
           break;
         }
         
-        case global::Da.SyntheticEventKind.Tags.ConstraintsChanged:
+        case global::Da.SyntheticEventKind.Tags.ConstraintChangedKind:
         {
           desc = global::Da.TimelineModule.constraintsChangedDesc;
           break;
         }
         
-        case global::Da.SyntheticEventKind.Tags.SuspendResumesChanged:
+        case global::Da.SyntheticEventKind.Tags.SuspendResumeChangedKind:
         {
           desc = global::Da.TimelineModule.suspendResumesChangedDesc;
           break;
         }
         
-        case global::Da.SyntheticEventKind.Tags.ActualStartsImproperlyChanged:
+        case global::Da.SyntheticEventKind.Tags.ActualStartImproperlyChangedKind:
         {
           desc = global::Da.TimelineModule.actualStartsImproperlyChangedDesc;
           break;
         }
         
-        case global::Da.SyntheticEventKind.Tags.ActualFinishesImproperlyChanged:
+        case global::Da.SyntheticEventKind.Tags.ActualFinishImproperlyChangedKind:
         {
           desc = global::Da.TimelineModule.actualFinishesImproperlyChangedDesc;
           break;
         }
         
-        case global::Da.SyntheticEventKind.Tags.RemainingDurationsRevised:
+        case global::Da.SyntheticEventKind.Tags.ForecastDurationChangedKind:
         {
           desc = global::Da.TimelineModule.remainingDurationsRevisedDesc;
           break;
         }
         
-        case global::Da.SyntheticEventKind.Tags.ActivityWbsNodesChanged:
+        case global::Da.SyntheticEventKind.Tags.ActivityWbsNodeChangedKind:
         {
           desc = global::Da.TimelineModule.activityWbsNodesChangedDesc;
           break;
         }
         
-        case global::Da.SyntheticEventKind.Tags.ActivityNamesChanged:
+        case global::Da.SyntheticEventKind.Tags.ActivityNameChangedKind:
         {
           desc = global::Da.TimelineModule.activityNamesChangedDesc;
           break;
         }
         
-        case global::Da.SyntheticEventKind.Tags.LagsChanged:
+        case global::Da.SyntheticEventKind.Tags.LagChangedKind:
         {
           desc = global::Da.TimelineModule.lagsChangedDesc;
           break;
         }
         
-        case global::Da.SyntheticEventKind.Tags.WbsNodeNamesChanged:
+        case global::Da.SyntheticEventKind.Tags.WbsNodeNameChangedKind:
         {
           desc = global::Da.TimelineModule.wbsNodeNamesChangedDesc;
           break;

@@ -13,7 +13,7 @@ namespace Da
     using Controls;
     using Microsoft.FSharp.Collections;
     using Microsoft.FSharp.Core;
-    using Simulation;
+    using static Da.Simulation;
     using System;
     using System.Collections.Generic;
     using UtilFs.Collections;
@@ -21,8 +21,8 @@ namespace Da
     public static partial class TimelineModule
     {
         /// <summary>
-        /// Returns EndIndex minus StartIndex of the node's own index range, so StartIndex 4 and
-        /// EndIndex 9 give 5. Tag 1 nodes always count as 0. Tag 5 and 6 nodes have no range of
+        /// Returns the minutes the node spans, finish instant minus start instant, so a partition
+        /// from 240 to 540 gives 300. Tag 1 nodes always count as 0. Tag 5 and 6 nodes have no range of
         /// their own and report their nearest ancestor's length. The loop climbs parents instead of
         /// recursing, and it throws if such a node has no parent.
         /// </summary>
@@ -30,7 +30,7 @@ namespace Da
         {
             while (true)
             {
-                TimelineNodeType type = node.NodeType;
+                TimelineNodeType type = node.nodeType;
                 SimulationEventPartition evtPart;
                 switch (type.Tag)
                 {
@@ -39,22 +39,22 @@ namespace Da
 
                     case 2:
                         ProgressIntervalProps props = ((TimelineNodeType.ProgressInterval)type).Item;
-                        evtPart = props.ProgressRange;
-                        return evtPart.EndIndex - evtPart.StartIndex;
+                        evtPart = props.partition;
+                        return evtPart.finishInstant - evtPart.startInstant;
 
                     case 3:
                         ScheduleRevisedEventProps dateProps = ((TimelineNodeType.ScheduleRevisedEvent)type).Item;
-                        evtPart = dateProps.ScheduleDateRange;
-                        return evtPart.EndIndex - evtPart.StartIndex;
+                        evtPart = dateProps.partition;
+                        return evtPart.finishInstant - evtPart.startInstant;
 
                     case 4:
                         EngineEventProps engProps = ((TimelineNodeType.EngineEvent)type).Item;
-                        evtPart = engProps.EngEventRange;
-                        return evtPart.EndIndex - evtPart.StartIndex;
+                        evtPart = engProps.partition;
+                        return evtPart.finishInstant - evtPart.startInstant;
 
                     case 5:
                     case 6:
-                        FSharpValueOption<TimelineNode> parent = node.Parent;
+                        FSharpValueOption<TimelineNode> parent = node.parent;
                         if (parent.Tag == 0)
                         {
                             throw new Exception("impossible");
@@ -64,8 +64,8 @@ namespace Da
 
                     default:
                         TimelinePeriodProps item = ((TimelineNodeType.TimelinePeriod)type).Item;
-                        evtPart = item.AttachedEventIndexRange;
-                        return evtPart.EndIndex - evtPart.StartIndex;
+                        evtPart = item.partition;
+                        return evtPart.finishInstant - evtPart.startInstant;
                 }
             }
         }
@@ -152,7 +152,7 @@ namespace Da
             // into this one.
             progressEventNodesBuf.Clear();
             TimelineNode periodNode = timeline.periodRoots.rawArrayUnsafe[periodId];
-            TimelineNode[] firstPeriodNodes = timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].firstEventNodesInPeriod;
+            TimelineNode[] firstPeriodNodes = timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].progressIntervalNodes;
             if (instant == getFinishInstant(periodNode))
             {
                 // With fewer than two nodes the loop starts at index -1 or 0, and tryItemv is
@@ -168,7 +168,7 @@ namespace Da
                 // The last period has no successor, so only its own trailing nodes are considered.
                 if (periodId < (timeline.periodRoots.rawArrayUnsafe.Length - 1))
                 {
-                    TimelineNode[] nextPeriodNodes = timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId + 1].firstEventNodesInPeriod;
+                    TimelineNode[] nextPeriodNodes = timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId + 1].progressIntervalNodes;
                     for (int i = 0; i < 2; i++)
                     {
                         FSharpValueOption<TimelineNode> candidate = ValueOption.Filter<TimelineNode>(new ProgressNodeAtPeriodStart(instant), UtilFsCandidates.Array.tryItemv<TimelineNode>(i, nextPeriodNodes));
@@ -193,7 +193,7 @@ namespace Da
         /// </summary>
         [CompilationArgumentCounts(new int[] { 1, 1, 1 })]
         public static FSharpValueOption<TimelineNode> getScheduleRevisedEventNodeWithSyntheticBatchId(int periodId, int batchId, Timeline timeline) => 
-            UtilFs.Collections.Array.tryFindv<TimelineNode>(FSharpFunc<TimelineNode, bool>.FromConverter(timelineNode => containsSyntheticBatchId(batchId, timelineNode)), timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].revisedEventNodesInPeriod);
+            UtilFs.Collections.Array.tryFindv<TimelineNode>(FSharpFunc<TimelineNode, bool>.FromConverter(timelineNode => containsSyntheticBatchId(batchId, timelineNode)), timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].revisedEventNodes);
 
         /// <summary>
         /// With periods 0–10 and 10–20 and instant 10, the forward index search settles on the
@@ -210,11 +210,11 @@ namespace Da
                 throw new Exception("instant does not appear in timeline");
             }
             int periodId = periodIndex.Value;
-            FSharpOption<TimelineNode> option = SeqModule.TryFind<TimelineNode>(new FirstRevisedEventInPeriod(instant), timeline.periodRoots.rawArrayUnsafe[periodId].childrenNodes);
+            FSharpOption<TimelineNode> option = SeqModule.TryFind<TimelineNode>(new FirstRevisedEventInPeriod(instant), timeline.periodRoots.rawArrayUnsafe[periodId].children);
             FSharpOption<TimelineNode> nextOption = null;
             if ((periodId + 1) < timeline.periodRoots.rawArrayUnsafe.Length)
             {
-                nextOption = SeqModule.TryFind<TimelineNode>(new FirstRevisedEventInNextPeriod(instant), timeline.periodRoots.rawArrayUnsafe[periodId + 1].childrenNodes);
+                nextOption = SeqModule.TryFind<TimelineNode>(new FirstRevisedEventInNextPeriod(instant), timeline.periodRoots.rawArrayUnsafe[periodId + 1].children);
             }
             return UtilFs.Option.toValueOption<TimelineNode>(UtilFs.Option.orElse<TimelineNode>(nextOption, option));
         }
@@ -233,11 +233,11 @@ namespace Da
                 throw new Exception("instant does not appear in timeline");
             }
             int periodId = periodIndex.Value;
-            FSharpOption<TimelineNode> option = SeqModule.TryFindBack<TimelineNode>(new LastRevisedEventInPeriod(instant), timeline.periodRoots.rawArrayUnsafe[periodId].childrenNodes);
+            FSharpOption<TimelineNode> option = SeqModule.TryFindBack<TimelineNode>(new LastRevisedEventInPeriod(instant), timeline.periodRoots.rawArrayUnsafe[periodId].children);
             FSharpOption<TimelineNode> prevOption = null;
             if ((periodId - 1) >= 0)
             {
-                prevOption = SeqModule.TryFindBack<TimelineNode>(new LastRevisedEventInPrevPeriod(instant), timeline.periodRoots.rawArrayUnsafe[periodId - 1].childrenNodes);
+                prevOption = SeqModule.TryFindBack<TimelineNode>(new LastRevisedEventInPrevPeriod(instant), timeline.periodRoots.rawArrayUnsafe[periodId - 1].children);
             }
             return UtilFs.Option.toValueOption<TimelineNode>(UtilFs.Option.orElse<TimelineNode>(prevOption, option));
         }
@@ -250,17 +250,17 @@ namespace Da
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         public static FSharpValueOption<TimelineNode> getScheduleRevisionNodeWithKindAndTarget(AnnotatedSyntheticEvent revision, TimelineNode node)
         {
-            TimelineNodeType nodeType = node.NodeType;
+            TimelineNodeType nodeType = node.nodeType;
             if (nodeType.Tag == 6)
             {
                 ScheduleRevisionProps props = ((TimelineNodeType.ScheduleRevision) nodeType).Item;
-                if (AnnotatedSyntheticEventModule.haveSameKindAndTarget(props.ScheduleRevisionEvt, revision))
+                if (AnnotatedSyntheticEventModule.haveSameKindAndTarget(props.revision, revision))
                 {
                     return FSharpValueOption<TimelineNode>.NewValueSome(node);
                 }
                 return FSharpValueOption<TimelineNode>.ValueNone;
             }
-            IReadOnlyList<TimelineNode> children = node.childrenNodes;
+            IReadOnlyList<TimelineNode> children = node.children;
             return UtilFs.Collections.Seq.tryPickv<TimelineNode, TimelineNode>(FSharpFunc<TimelineNode, FSharpValueOption<TimelineNode>>.FromConverter(child => getScheduleRevisionNodeWithKindAndTarget(revision, child)), children);
         }
 
@@ -271,7 +271,7 @@ namespace Da
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         public static FSharpValueOption<TimelineNode> getScheduleRevisionGroupNodeOfKind(SyntheticEventKind kind, TimelineNode revisionRootNode)
         {
-            IReadOnlyList<TimelineNode> children = revisionRootNode.childrenNodes;
+            IReadOnlyList<TimelineNode> children = revisionRootNode.children;
             return UtilFs.Option.toValueOption<TimelineNode>(SeqModule.TryFind<TimelineNode>(new IsRevisionGroupOfKind(kind), children));
         }
 
@@ -284,9 +284,9 @@ namespace Da
         public static TimelineNode bubbleUpCollapsed(Timeline timeline, TimelineNode node)
         {
             TimelineNode node2 = node;
-            while (timeline.listBox.HasCollapsedAncestor(node2.ItemKey))
+            while (timeline.listBox.HasCollapsedAncestor(node2.key))
             {
-                node2 = node2.Parent.Value;
+                node2 = node2.parent.Value;
             }
             return node2;
         }
@@ -317,12 +317,12 @@ namespace Da
 
         internal static IEnumerable<TimelineNode> ccr(SuperListBoxController listBox, TimelineNode node)
         {
-            return new ExpandedFrontierBackwardInListBox(listBox, node, null, null, 0, null);
+            return new aho(listBox, node, null, null, 0, null);
         }
 
         internal static IEnumerable<TimelineNode> ccs(Timeline timeline, SuperListBoxController listBox, TimelineNode node)
         {
-            return new ExpandedFrontierBackwardInTimeline(timeline, listBox, node, null, null, null, null, null, 0, null);
+            return new ahp(timeline, listBox, node, null, null, null, null, null, 0, null);
         }
 
         /// <summary>
@@ -333,7 +333,7 @@ namespace Da
         internal static IEnumerable<TimelineNode> traverseExpandedFrontierBackward(Timeline timeline, TimelineNode current)
         {
             SuperListBoxController listBox = timeline.listBox;
-            return new ExpandedFrontierBackward(timeline, current, listBox, false, 0, null);
+            return new ahn(timeline, current, listBox, false, 0, null);
         }
 
         /// <summary>
@@ -343,7 +343,7 @@ namespace Da
         public static FSharpValueOption<TimelineNode> tryGetFirstVisibleSelectableNode(Timeline timeline)
         {
             TypedIndexArray<TimelineNode> timelineNodes = timeline.periodRoots;
-            return UtilFs.Collections.Seq.tryHeadv<TimelineNode>(SeqModule.Filter<TimelineNode>(new IsFirstVisibleSelectable(timeline), traverseExpandedFrontierForward(timeline, timelineNodes.rawArrayUnsafe[0])));
+            return UtilFs.Collections.Seq.tryHeadv<TimelineNode>(SeqModule.Filter<TimelineNode>(new ahq(timeline), traverseExpandedFrontierForward(timeline, timelineNodes.rawArrayUnsafe[0])));
         }
 
         /// <summary>
@@ -355,7 +355,7 @@ namespace Da
         public static TimelineNode[] tryGetPrevVisibleSelectableNodes(int n, TimelineNodePtr current)
         {
             TimelineNode startNd = current.Node;
-            return SeqModule.ToArray<TimelineNode>(SeqModule.Truncate<TimelineNode>(n, SeqModule.Filter<TimelineNode>(new IsPrevVisibleSelectable(current, startNd), traverseExpandedFrontierBackward(current.Timeline, startNd))));
+            return SeqModule.ToArray<TimelineNode>(SeqModule.Truncate<TimelineNode>(n, SeqModule.Filter<TimelineNode>(new ahr(current, startNd), traverseExpandedFrontierBackward(current.timeline, startNd))));
         }
 
         /// <summary>
@@ -365,7 +365,7 @@ namespace Da
         public static TimelineNode[] tryGetNextVisibleSelectableNodes(int n, TimelineNodePtr current)
         {
             TimelineNode startNd = current.Node;
-            return SeqModule.ToArray<TimelineNode>(SeqModule.Truncate<TimelineNode>(n, SeqModule.Filter<TimelineNode>(new IsNextVisibleSelectable(current, startNd), traverseExpandedFrontierForward(current.Timeline, startNd))));
+            return SeqModule.ToArray<TimelineNode>(SeqModule.Truncate<TimelineNode>(n, SeqModule.Filter<TimelineNode>(new ahs(current, startNd), traverseExpandedFrontierForward(current.timeline, startNd))));
         }
 
         /// <summary>
@@ -412,18 +412,18 @@ namespace Da
         public static TimelineEventPtr convertToEventPtr(TimelineNodePtr nodePtr)
         {
             TimelineNode node = nodePtr.Node;
-            TimelineNodeType nodeType = node.NodeType;
+            TimelineNodeType nodeType = node.nodeType;
             if (nodeType.Tag == 0)
             {
                 TimelinePeriodProps props = ((TimelineNodeType.TimelinePeriod) nodeType).Item;
-                Timeline timeline = nodePtr.Timeline;
-                TypedIndexArray<TimelineNode> engEvents = timeline.timelineEventNodesByPeriod.rawArrayUnsafe[props.PeriodId].engEventNodesInPeriod;
-                int instant = nodePtr.Instant;
+                Timeline timeline = nodePtr.timeline;
+                TypedIndexArray<TimelineNode> engEvents = timeline.timelineEventNodesByPeriod.rawArrayUnsafe[props.periodId].eventNodes;
+                int instant = nodePtr.instant;
                 FSharpValueOption<int> option = binarySearchToFindEngineEventNodeAtInstant(engEvents, instant, 0, (engEvents.rawArrayUnsafe.Length - 1) * 1);
 
-                return new TimelineEventPtr(timeline, props.PeriodId, UtilFs.ValueOption.getOrElse<int>(0, option), instant);
+                return new TimelineEventPtr(timeline, props.periodId, UtilFs.ValueOption.getOrElse<int>(0, option), instant);
             }
-            return new TimelineEventPtr(nodePtr.Timeline, getPeriodId(node), getLastEventIdx(node), nodePtr.Instant);
+            return new TimelineEventPtr(nodePtr.timeline, getPeriodId(node), getLastEventIdx(node), nodePtr.instant);
         }
 
         /// <summary>
@@ -434,34 +434,34 @@ namespace Da
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         public static SimulationPtr convertToSimPtr(TypedIndexArray<DiffSimulation> simulations, TimelineEventPtr evtPtr)
         {
-            DiffSimulation sim = simulations.rawArrayUnsafe[evtPtr.PeriodId];
-            TimelineNodeType nodeType = evtPtr.Timeline.timelineEventNodesByPeriod.rawArrayUnsafe[evtPtr.PeriodId].engEventNodesInPeriod.rawArrayUnsafe[evtPtr.EventIdx].NodeType;
+            DiffSimulation sim = simulations.rawArrayUnsafe[evtPtr.periodId];
+            TimelineNodeType nodeType = evtPtr.timeline.timelineEventNodesByPeriod.rawArrayUnsafe[evtPtr.periodId].eventNodes.rawArrayUnsafe[evtPtr.eventIdx].nodeType;
             FSharpValueOption<int> eventIdx;
             switch (nodeType.Tag)
             {
                 case 1:
-                    eventIdx = ((TimelineNodeType.TimelineInstant) nodeType).Item.EventIdx;
+                    eventIdx = ((TimelineNodeType.TimelineInstant) nodeType).Item.eventIdx;
                     break;
 
                 case 2:
                     ProgressIntervalProps props = ((TimelineNodeType.ProgressInterval) nodeType).Item;
-                    eventIdx = FSharpValueOption<int>.NewValueSome(props.ProgressRange.FirstSimEventIndex);
+                    eventIdx = FSharpValueOption<int>.NewValueSome(props.partition.firstEventIndex);
                     break;
 
                 case 3:
                     ScheduleRevisedEventProps props2 = ((TimelineNodeType.ScheduleRevisedEvent) nodeType).Item;
-                    eventIdx = FSharpValueOption<int>.NewValueSome(props2.ScheduleDateRange.FirstSimEventIndex);
+                    eventIdx = FSharpValueOption<int>.NewValueSome(props2.partition.firstEventIndex);
                     break;
 
                 case 4:
                     EngineEventProps props3 = ((TimelineNodeType.EngineEvent) nodeType).Item;
-                    eventIdx = FSharpValueOption<int>.NewValueSome(props3.EngEventRange.FirstSimEventIndex);
+                    eventIdx = FSharpValueOption<int>.NewValueSome(props3.partition.firstEventIndex);
                     break;
 
                 default:
                     throw new Exception("impossible");
             }
-            return new SimulationPtr(sim, eventIdx, evtPtr.Instant);
+            return new SimulationPtr(sim, eventIdx, evtPtr.instant);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace Da
         var accUp = (int)0;
         var accDown = (int)0;
         subEventCounters.Clear();
-        for (var eventIdx = partition.Start; eventIdx <= partition.Finish; eventIdx++)
+        for (var eventIdx = partition.firstEventIndex; eventIdx <= partition.lastEventIndex; eventIdx++)
         {
           var current = simulation.events.rawArrayUnsafe[eventIdx];
           var detail = current.detail;
@@ -31,10 +31,10 @@ namespace Da
             case (SimulationEventDetail.Tags.StartJumps):
               {
                 var jumps = ((SimulationEventDetail.StartJumps)(detail)).Item;
-                if (current.delta >= 0)
-                  accUp += current.delta;
+                if (current.targetFinishDelta >= 0)
+                  accUp += current.targetFinishDelta;
                 else
-                  accDown -= current.delta;
+                  accDown -= current.targetFinishDelta;
                 for (var idx = 0; idx < jumps.Length; idx++)
                 {
                   var jump = jumps[idx];
@@ -56,20 +56,20 @@ namespace Da
                     continue;
                   subEventCounters[new ValueTuple<int, TimelineSubEventType>(jump.activityId,
                       (jump.isPostponement ? (TimelineSubEventType.Postponement) : (TimelineSubEventType.Stall)))] =
-                  (new ValueTuple<int, int>((curPush + ((current.delta >= 0) ?
-                      current.delta : 0)),
-                   (curPull - ((current.delta >= 0) ?
-                      0 : current.delta))));
+                  (new ValueTuple<int, int>((curPush + ((current.targetFinishDelta >= 0) ?
+                      current.targetFinishDelta : 0)),
+                   (curPull - ((current.targetFinishDelta >= 0) ?
+                      0 : current.targetFinishDelta))));
                 }
                 break;
               }
             case (SimulationEventDetail.Tags.FinishJumps):
               {
                 var jumps = ((SimulationEventDetail.FinishJumps)(detail)).Item;
-                if (current.delta >= 0)
-                  accUp += current.delta;
+                if (current.targetFinishDelta >= 0)
+                  accUp += current.targetFinishDelta;
                 else
-                  accDown -= current.delta;
+                  accDown -= current.targetFinishDelta;
                 for (var idx = 0; idx < jumps.Length; idx++)
                 {
                   var jump = jumps[idx];
@@ -89,20 +89,20 @@ namespace Da
                     continue;
                   subEventCounters[new ValueTuple<int, TimelineSubEventType>(jump.activityId,
                       (jump.isPostponement ? (TimelineSubEventType.Postponement) : (TimelineSubEventType.Stall)))] =
-                  (new ValueTuple<int, int>((curPush + ((current.delta >= 0) ?
-                      current.delta : 0)),
-                   (curPull - ((current.delta >= 0) ?
-                      0 : current.delta))));
+                  (new ValueTuple<int, int>((curPush + ((current.targetFinishDelta >= 0) ?
+                      current.targetFinishDelta : 0)),
+                   (curPull - ((current.targetFinishDelta >= 0) ?
+                      0 : current.targetFinishDelta))));
                 }
                 break;
               }
             case (SimulationEventDetail.Tags.EarlyActuals):
               {
                 var jumps = ((SimulationEventDetail.EarlyActuals)(detail)).Item;
-                if (current.delta >= 0)
-                  accUp += current.delta;
+                if (current.targetFinishDelta >= 0)
+                  accUp += current.targetFinishDelta;
                 else
-                  accDown -= current.delta;
+                  accDown -= current.targetFinishDelta;
                 for (var idx = 0; idx < jumps.Length; idx++)
                 {
                   var jump = jumps[idx];
@@ -124,10 +124,10 @@ namespace Da
                   {
                     subEventCounters[new ValueTuple<int, TimelineSubEventType>(jump.activityId, ((jump.isStart ?
                         TimelineSubEventType.EarlyStart : TimelineSubEventType.EarlyFinish)))] =
-                    (new ValueTuple<int, int>((curPush + ((current.delta >= 0) ?
-                        current.delta : 0)),
-                     (curPull - ((current.delta >= 0) ?
-                        0 : current.delta))));
+                    (new ValueTuple<int, int>((curPush + ((current.targetFinishDelta >= 0) ?
+                        current.targetFinishDelta : 0)),
+                     (curPull - ((current.targetFinishDelta >= 0) ?
+                        0 : current.targetFinishDelta))));
                   }
                 }
                 break;
@@ -135,12 +135,12 @@ namespace Da
             case (SimulationEventDetail.Tags.Interval):
               {
                 var intervals = ((SimulationEventDetail.Interval)(detail)).Item;
-                var partitionL = partition.TestStart;
-                var intervalL = Math.Max(partitionL, current.effectiveStart);
-                var partitionR = partition.TestFinish;
-                var intervalR = Math.Min(partitionR, current.testFinish);
+                var partitionL = partition.startInstant;
+                var intervalL = Math.Max(partitionL, current.start);
+                var partitionR = partition.finishInstant;
+                var intervalR = Math.Min(partitionR, current.finish);
                 var duration = intervalR - intervalL;
-                var correct = Math.Sign(current.delta) * duration;
+                var correct = Math.Sign(current.targetFinishDelta) * duration;
                 if (correct >= 0)
                   accUp += correct;
                 else
@@ -211,7 +211,7 @@ namespace Da
     {
       return ((Func<TargetFinishStats>)(() =>
       {
-        var detail = simulation.events.rawArrayUnsafe[partition.Start];
+        var detail = simulation.events.rawArrayUnsafe[partition.firstEventIndex];
         var matchValue = detail.detail;
         switch (matchValue.Tag)
         {
@@ -226,13 +226,13 @@ namespace Da
           case (SimulationEventDetail.Tags.Revision):
             {
               var revisions = ((SimulationEventDetail.Revision)(matchValue)).Item;
-              return new TargetFinishStats(initialTargetFinish, 0, revisions.extraImpactUp, 0, revisions.extraImpactDown, detail.delta, 0, 0);
+              return new TargetFinishStats(initialTargetFinish, 0, revisions.targetFinishPush, 0, revisions.targetFinishPull, detail.targetFinishDelta, 0, 0);
             }
           default:
             {
-              return new TargetFinishStats(initialTargetFinish, ((detail.delta >= 0)
-          ? detail.delta : 0), (int)0, Math.Abs(((detail.delta >= 0)
-          ? 0 : detail.delta)), (int)0, detail.delta, 0, 0);
+              return new TargetFinishStats(initialTargetFinish, ((detail.targetFinishDelta >= 0)
+          ? detail.targetFinishDelta : 0), (int)0, Math.Abs(((detail.targetFinishDelta >= 0)
+          ? 0 : detail.targetFinishDelta)), (int)0, detail.targetFinishDelta, 0, 0);
             }
         }
       })).Invoke();
@@ -242,7 +242,7 @@ namespace Da
     {
       var @this = new Dictionary<ValueTuple<int, TimelineSubEventType>, TimelineSubEventAccumulator>();
       var activitiesA = new HashSet<int>();
-      for (var eventIdx = partition.Start; eventIdx <= partition.Finish; eventIdx++)
+      for (var eventIdx = partition.firstEventIndex; eventIdx <= partition.lastEventIndex; eventIdx++)
       {
         var current = simulation.events.rawArrayUnsafe[eventIdx];
         var detail = current.detail;
@@ -268,13 +268,13 @@ namespace Da
                 var accumulator = matchValue_;
                 if (!jump.isPartialDriver)
                 {
-                  accumulator.push = (accumulator.mutablePush + ((current.delta >= 0) ? current.delta : 0));
-                  accumulator.pull = (accumulator.mutablePull - ((current.delta >= 0) ? 0 : current.delta));
+                  accumulator.push = (accumulator.push + ((current.targetFinishDelta >= 0) ? current.targetFinishDelta : 0));
+                  accumulator.pull = (accumulator.pull - ((current.targetFinishDelta >= 0) ? 0 : current.targetFinishDelta));
                 }
                 PushPullType packedValue0;
                 if (jump.isPartialDriver)
                 {
-                  if (current.delta >= 0)
+                  if (current.targetFinishDelta >= 0)
                   {
                     packedValue0 = PushPullType.PartialPush;
                   }
@@ -283,7 +283,7 @@ namespace Da
                     packedValue0 = PushPullType.AntiPartialPush;
                   }
                 }
-                else if (current.delta >= 0)
+                else if (current.targetFinishDelta >= 0)
                 {
                   packedValue0 = PushPullType.Push;
                 }
@@ -291,7 +291,7 @@ namespace Da
                 {
                   packedValue0 = PushPullType.AntiPush;
                 }
-                accumulator.sizableVariablesDuringTestInterval.Add(new ValueTuple<double, PushPullType>(current.effectiveStart, packedValue0));
+                accumulator.slipPoints.Add(new ValueTuple<double, PushPullType>(current.start, packedValue0));
               }
               break;
             }
@@ -315,13 +315,13 @@ namespace Da
                 var accumulator = matchValue_;
                 if (!jump.isPartialDriver)
                 {
-                  accumulator.push = (accumulator.mutablePush + ((current.delta >= 0) ? current.delta : 0));
-                  accumulator.pull = (accumulator.mutablePull - ((current.delta >= 0) ? 0 : current.delta));
+                  accumulator.push = (accumulator.push + ((current.targetFinishDelta >= 0) ? current.targetFinishDelta : 0));
+                  accumulator.pull = (accumulator.pull - ((current.targetFinishDelta >= 0) ? 0 : current.targetFinishDelta));
                 }
                 PushPullType packedValue1;
                 if (jump.isPartialDriver)
                 {
-                  if (current.delta >= 0)
+                  if (current.targetFinishDelta >= 0)
                   {
                     packedValue1 = PushPullType.PartialPush;
                   }
@@ -330,7 +330,7 @@ namespace Da
                     packedValue1 = PushPullType.AntiPartialPush;
                   }
                 }
-                else if (current.delta >= 0)
+                else if (current.targetFinishDelta >= 0)
                 {
                   packedValue1 = PushPullType.Push;
                 }
@@ -338,7 +338,7 @@ namespace Da
                 {
                   packedValue1 = PushPullType.AntiPush;
                 }
-                accumulator.sizableVariablesDuringTestInterval.Add(new ValueTuple<double, PushPullType>(current.effectiveStart, packedValue1));
+                accumulator.slipPoints.Add(new ValueTuple<double, PushPullType>(current.start, packedValue1));
               }
               break;
             }
@@ -360,20 +360,20 @@ namespace Da
                   matchValue_ = optionValue.Value;
                 }
                 var accumulator = matchValue_;
-                accumulator.amount = (accumulator.mutableOverallAmount + jump.workingTimeDelta);
+                accumulator.amount = (accumulator.amount + jump.workingTimeDelta);
                 if (jump.hasImpact)
                 {
-                  accumulator.push = (accumulator.mutablePush + ((current.delta >= 0) ? current.delta : 0));
-                  accumulator.pull = (accumulator.mutablePull - ((current.delta >= 0) ? 0 : current.delta));
+                  accumulator.push = (accumulator.push + ((current.targetFinishDelta >= 0) ? current.targetFinishDelta : 0));
+                  accumulator.pull = (accumulator.pull - ((current.targetFinishDelta >= 0) ? 0 : current.targetFinishDelta));
                 }
                 PushPullType packedValue2;
                 if (jump.hasImpact)
                 {
-                  if ((current.delta > 0L))
+                  if ((current.targetFinishDelta > 0L))
                   {
                     packedValue2 = PushPullType.Push;
                   }
-                  else if ((current.delta == 0L))
+                  else if ((current.targetFinishDelta == 0L))
                   {
                     packedValue2 = PushPullType.AntiNeutral;
                   }
@@ -382,7 +382,7 @@ namespace Da
                     packedValue2 = PushPullType.AntiPush;
                   }
                 }
-                else if ((current.delta > 0L))
+                else if ((current.targetFinishDelta > 0L))
                 {
                   packedValue2 = PushPullType.Neutral;
                 }
@@ -390,7 +390,7 @@ namespace Da
                 {
                   packedValue2 = PushPullType.AntiNeutral;
                 }
-                accumulator.sizableVariablesDuringTestInterval.Add(new ValueTuple<double, PushPullType>(current.effectiveStart, packedValue2));
+                accumulator.slipPoints.Add(new ValueTuple<double, PushPullType>(current.start, packedValue2));
                 if (jump.forcedStart)
                 {
                   activitiesA.Add(jump.activityId);
@@ -401,12 +401,12 @@ namespace Da
           case (SimulationEventDetail.Tags.Interval):
             {
               var intervals = ((SimulationEventDetail.Interval)(detail)).Item;
-              var partitionL = partition.TestStart;
-              var intervalL = Math.Max(partitionL, current.effectiveStart);
-              var partitionR = partition.TestFinish;
-              var intervalR = Math.Min(partitionR, current.testFinish);
+              var partitionL = partition.startInstant;
+              var intervalL = Math.Max(partitionL, current.start);
+              var partitionR = partition.finishInstant;
+              var intervalR = Math.Min(partitionR, current.finish);
               var duration = (intervalR - intervalL);
-              var correct = ((Math.Sign(current.delta) * duration));
+              var correct = ((Math.Sign(current.targetFinishDelta) * duration));
               for (var idx = 0; idx < (intervals.Length); idx++)
               {
                 var interval = intervals[idx];
@@ -429,16 +429,16 @@ namespace Da
                   matchValue_ = optionValue.Value;
                 }
                 var accumulator = matchValue_;
-                accumulator.amount = (accumulator.mutableOverallAmount + duration);
+                accumulator.amount = (accumulator.amount + duration);
                 if (interval.criticality.Equals(Criticality.Critical))
                 {
-                  accumulator.push = (accumulator.mutablePush + ((correct >= 0) ? correct : 0));
-                  accumulator.pull = (accumulator.mutablePull - ((correct >= 0) ? 0 : correct));
+                  accumulator.push = (accumulator.push + ((correct >= 0) ? correct : 0));
+                  accumulator.pull = (accumulator.pull - ((correct >= 0) ? 0 : correct));
                 }
                 PushPullType packedValue4;
                 if (interval.criticality.IsCritical)
                 {
-                  if (current.delta >= 0)
+                  if (current.targetFinishDelta >= 0)
                   {
                     packedValue4 = PushPullType.Push;
                   }
@@ -447,7 +447,7 @@ namespace Da
                     packedValue4 = PushPullType.AntiPush;
                   }
                 }
-                else if (current.delta >= 0)
+                else if (current.targetFinishDelta >= 0)
                 {
                   packedValue4 = PushPullType.Neutral;
                 }
@@ -455,24 +455,24 @@ namespace Da
                 {
                   packedValue4 = PushPullType.AntiNeutral;
                 }
-                if ((accumulator.intervalsDuringTestInterval.Count == 0))
+                if ((accumulator.intervals.Count == 0))
                 {
-                  accumulator.intervalsDuringTestInterval.Add(new ValueTuple<CoordinateInterval, PushPullType>(new CoordinateInterval(intervalL, intervalR), packedValue4));
+                  accumulator.intervals.Add(new ValueTuple<CoordinateInterval, PushPullType>(new CoordinateInterval(intervalL, intervalR), packedValue4));
                 }
                 else
                 {
-                  var matchValue_0 = accumulator.intervalsDuringTestInterval[(accumulator.intervalsDuringTestInterval.Count - 1)];
+                  var matchValue_0 = accumulator.intervals[(accumulator.intervals.Count - 1)];
                   var lastPushPullType = matchValue_0.Item2;
                   var item = matchValue_0.Item1;
                   if (((item.Finish == intervalL) && (lastPushPullType == packedValue4)))
                   {
-                    var lastIntervals = accumulator.intervalsDuringTestInterval;
-                    var lastIdx = (accumulator.intervalsDuringTestInterval.Count - 1);
+                    var lastIntervals = accumulator.intervals;
+                    var lastIdx = (accumulator.intervals.Count - 1);
                     lastIntervals[lastIdx] = new ValueTuple<CoordinateInterval, PushPullType>(new CoordinateInterval(item.Start, intervalR), packedValue4);
                   }
                   else
                   {
-                    accumulator.intervalsDuringTestInterval.Add(new ValueTuple<CoordinateInterval, PushPullType>(new CoordinateInterval(intervalL, intervalR), packedValue4));
+                    accumulator.intervals.Add(new ValueTuple<CoordinateInterval, PushPullType>(new CoordinateInterval(intervalL, intervalR), packedValue4));
                   }
                 }
               }
@@ -484,25 +484,10 @@ namespace Da
             }
         }
       }
-      var partitionL2 = (double)partition.TestStart;
-      var span = (partition.TestFinish - partitionL2);
+      var partitionL2 = (double)partition.startInstant;
+      var span = (partition.finishInstant - partitionL2);
       var scale = ((span == 0.0) ? 0.0 : (1.0 / span));
-      return
-      SeqModule.ToArray(SeqModule.Map(
-      FSharpFunc<KeyValuePair<ValueTuple<int, TimelineSubEventType>, TimelineSubEventAccumulator>, TimelineSubEvent>.FromConverter(
-              delegate (KeyValuePair<ValueTuple<int, TimelineSubEventType>, TimelineSubEventAccumulator> matchValue_)
-          {
-            return new TimelineSubEvent(matchValue_.Key.Item1, matchValue_.Key.Item2,
-            matchValue_.Value.amount,
-            (new CoordinateInterval((partition.TestStart - partitionL2)*scale, (partition.TestFinish - partitionL2)*scale)),
-            matchValue_.Value.push, matchValue_.Value.pull,
-                (from interval in matchValue_.Value.intervalsDuringTestInterval
-                 select new ValueTuple<CoordinateInterval, PushPullType>(new CoordinateInterval((interval.Item1.Start - partitionL2)*scale,
-                (interval.Item1.Finish - partitionL2)*scale), interval.Item2)),
-                (from variable in matchValue_.Value.sizableVariablesDuringTestInterval
-                 select new ValueTuple<double, PushPullType>((variable.Item1 - partitionL2)*scale, variable.Item2)),
-                (activitiesA.Contains(matchValue_.Key.Item1)));
-          }), @this));
+      return SeqModule.ToArray(SeqModule.Map(new SubEventBuilder<a>(scheduleInputs, activitiesA, partitionL2, scale), @this));
     }
     internal static double getHoursPerDay<a>(ScheduleInputs<a> scheduleInputs, int actId)
     {
@@ -514,7 +499,7 @@ namespace Da
     public static TimelineSubEvent[] getSubEvents<a>(ScheduleInputs<a> scheduleInputs,
       DiffSimulation simulation, SimulationEventPartition partition)
     {
-      var matchValue = simulation.events.rawArrayUnsafe[partition.Start];
+      var matchValue = simulation.events.rawArrayUnsafe[partition.firstEventIndex];
       if (matchValue.IsProgressRelated)
       {
         var res = collectSubEvents(scheduleInputs, simulation, partition, null);

@@ -15,8 +15,8 @@ namespace Da
     {
       string[] fields = new string[]
       {
-        @this.cgh, @this.cgg, @this.cgf, @this.cge, @this.cgd, @this.cgc,
-        @this.cgb, @this.cga, @this.cfz, @this.cfy, @this.cfx, @this.cfw
+        @this.column5ToolTip, @this.column5Label, @this.column4ToolTip, @this.column4Label, @this.column3ToolTip, @this.column3Label,
+        @this.column2ToolTip, @this.column2Label, @this.column1ToolTip, @this.column1Label, @this.column0ToolTip, @this.column0Label
       };
       int hash = 0;
       foreach (string field in fields)
@@ -29,29 +29,29 @@ namespace Da
 
     internal static bool revisionGroup6HeadersEqualFromFourth(TimelineModule.RevisionGroup6ColumnHeaders @this, TimelineModule.RevisionGroup6ColumnHeaders that, Microsoft.FSharp.Core.Unit unitVar0)
     {
-      return string.Equals(@this.cfz, that.cfz)
-          && string.Equals(@this.cga, that.cga)
-          && string.Equals(@this.cgb, that.cgb)
-          && string.Equals(@this.cgc, that.cgc)
-          && string.Equals(@this.cgd, that.cgd)
-          && string.Equals(@this.cge, that.cge)
-          && string.Equals(@this.cgf, that.cgf)
-          && string.Equals(@this.cgg, that.cgg)
-          && string.Equals(@this.cgh, that.cgh);
+      return string.Equals(@this.column1ToolTip, that.column1ToolTip)
+          && string.Equals(@this.column2Label, that.column2Label)
+          && string.Equals(@this.column2ToolTip, that.column2ToolTip)
+          && string.Equals(@this.column3Label, that.column3Label)
+          && string.Equals(@this.column3ToolTip, that.column3ToolTip)
+          && string.Equals(@this.column4Label, that.column4Label)
+          && string.Equals(@this.column4ToolTip, that.column4ToolTip)
+          && string.Equals(@this.column5Label, that.column5Label)
+          && string.Equals(@this.column5ToolTip, that.column5ToolTip);
     }
 
     internal static bool revisionGroup6HeadersEqualFromThird(TimelineModule.RevisionGroup6ColumnHeaders @this, TimelineModule.RevisionGroup6ColumnHeaders obj, Microsoft.FSharp.Core.Unit unitVar0)
     {
-      return string.Equals(@this.cfy, obj.cfy)
-          && string.Equals(@this.cfz, obj.cfz)
-          && string.Equals(@this.cga, obj.cga)
-          && string.Equals(@this.cgb, obj.cgb)
-          && string.Equals(@this.cgc, obj.cgc)
-          && string.Equals(@this.cgd, obj.cgd)
-          && string.Equals(@this.cge, obj.cge)
-          && string.Equals(@this.cgf, obj.cgf)
-          && string.Equals(@this.cgg, obj.cgg)
-          && string.Equals(@this.cgh, obj.cgh);
+      return string.Equals(@this.column1Label, obj.column1Label)
+          && string.Equals(@this.column1ToolTip, obj.column1ToolTip)
+          && string.Equals(@this.column2Label, obj.column2Label)
+          && string.Equals(@this.column2ToolTip, obj.column2ToolTip)
+          && string.Equals(@this.column3Label, obj.column3Label)
+          && string.Equals(@this.column3ToolTip, obj.column3ToolTip)
+          && string.Equals(@this.column4Label, obj.column4Label)
+          && string.Equals(@this.column4ToolTip, obj.column4ToolTip)
+          && string.Equals(@this.column5Label, obj.column5Label)
+          && string.Equals(@this.column5ToolTip, obj.column5ToolTip);
     }
 
     public static TimelineModule.RevisionGroup6ColumnHeaders networkRevisedHeaders
@@ -59,7 +59,7 @@ namespace Da
       [CompilationMapping(SourceConstructFlags.Value)]
       get
       {
-        return h.aip.cib;
+        return TimelineStartup.networkRevisedHeaders;
       }
     }
 
@@ -68,7 +68,7 @@ namespace Da
       [CompilationMapping(SourceConstructFlags.Value)]
       get
       {
-        return h.aip.cic;
+        return TimelineStartup.lagRevisedHeaders;
       }
     }
 
@@ -77,7 +77,7 @@ namespace Da
       [CompilationMapping(SourceConstructFlags.Value)]
       get
       {
-        return h.aip.cid;
+        return TimelineStartup.listBoxItemsBuf;
       }
     }
 
@@ -98,7 +98,7 @@ namespace Da
     {
       TimelineNodeType.ScheduleRevision scheduleRevision = (TimelineNodeType.ScheduleRevision) matchValue;
       ScheduleRevisionProps obj1 = scheduleRevision.item;
-      switch (obj1.ara.Tag)
+      switch (obj1.revision.Tag)
       {
         case 2:
           return (obj1, 810, true);
@@ -126,7 +126,7 @@ namespace Da
     {
       TimelineNodeType.ScheduleRevisionGroup scheduleRevisionGroup = (TimelineNodeType.ScheduleRevisionGroup) matchValue;
       ScheduleRevisionGroupProps obj1 = scheduleRevisionGroup.item;
-      SyntheticEventKind syntheticEventKind = obj1.aqx;
+      SyntheticEventKind syntheticEventKind = obj1.revKind;
       int width;
       object headerData;
       switch (syntheticEventKind.Tag)
@@ -163,7 +163,7 @@ namespace Da
           headerData = (object) networkRevisedHeaders;
           break;
       }
-      TimelineModule.addToListBoxBuf.Add(new Controls.SuperListBoxItem(obj1.aqw, headerData, node.arc, width, false, false, false, false, false));
+      TimelineModule.addToListBoxBuf.Add(new Controls.SuperListBoxItem(obj1.headerItemId, headerData, node.key, width, false, false, false, false, false));
     }
 
     internal sealed class SameProgressWeek : OptimizedClosures.FSharpFunc<SimulationEventPartition, SimulationEventPartition, bool>
@@ -180,14 +180,14 @@ namespace Da
 
       public override bool Invoke(SimulationEventPartition evt1, SimulationEventPartition evt2)
       {
-        TypedIndexArray<Simulation.SimulationEvent> typedIndexArray = this.simulation.ckh;
-        if (!typedIndexArray.rawArrayUnsafe[evt1.ape].IsProgressRelated)
+        TypedIndexArray<Simulation.SimulationEvent> typedIndexArray = this.simulation.events;
+        if (!typedIndexArray.rawArrayUnsafe[evt1.firstEventIndex].IsProgressRelated)
           return false;
-        typedIndexArray = this.simulation.ckh;
-        if (!typedIndexArray.rawArrayUnsafe[evt2.ape].IsProgressRelated)
+        typedIndexArray = this.simulation.events;
+        if (!typedIndexArray.rawArrayUnsafe[evt2.firstEventIndex].IsProgressRelated)
           return false;
-        DateTime dateTime1 = this.baseDate.AddMinutes((double) evt1.apc);
-        DateTime dateTime2 = this.baseDate.AddMinutes((double) evt2.apc);
+        DateTime dateTime1 = this.baseDate.AddMinutes((double) evt1.startInstant);
+        DateTime dateTime2 = this.baseDate.AddMinutes((double) evt2.startInstant);
         DateTime date1 = dateTime1.Date;
         DateTime dateTime3 = date1.AddDays(-(double) (int) dateTime1.DayOfWeek);
         DateTime date2 = dateTime2.Date;

@@ -38,18 +38,18 @@ namespace Da {
                 current0 = null;
                 return 0;
               default:
-                currentIsLeaf = ((IReadOnlyCollection<TimelineNode>) current.arg).Count == 0;
-                FSharpValueOption<TimelineNode> fsharpValueOption = current.are;
+                currentIsLeaf = ((IReadOnlyCollection<TimelineNode>) current.children).Count == 0;
+                FSharpValueOption<TimelineNode> fsharpValueOption = current.parent;
                 if (fsharpValueOption.IsNone)
                 {
-                    if (currentIsLeaf || listBox.GetIsCollapsed(current.arc))
+                    if (currentIsLeaf || listBox.GetIsCollapsed(current.key))
                     {
                         pc = 2;
                         current0 = current;
                         return 1;
                     }
                 }
-                else if (!listBox.HasCollapsedAncestor(current.arc) && (currentIsLeaf || listBox.GetIsCollapsed(current.arc)))
+                else if (!listBox.HasCollapsedAncestor(current.key) && (currentIsLeaf || listBox.GetIsCollapsed(current.key)))
                 {
                     pc = 1;
                     current0 = current;
@@ -138,12 +138,12 @@ namespace Da {
                         current = (TimelineNode) null;
                         return 0;
                     default:
-                        if (((IReadOnlyCollection<TimelineNode>) node.arg).Count == 0 || listBox.GetIsCollapsed(node.arc)) {
+                        if (((IReadOnlyCollection<TimelineNode>) node.children).Count == 0 || listBox.GetIsCollapsed(node.key)) {
                             pc = 1;
                             current = node;
                             return 1;
                         }
-                        indexEnum = Operators.OperatorIntrinsics.RangeInt32(((IReadOnlyCollection<TimelineNode>) node.arg).Count - 1, -1, 0).GetEnumerator();
+                        indexEnum = Operators.OperatorIntrinsics.RangeInt32(((IReadOnlyCollection<TimelineNode>) node.children).Count - 1, -1, 0).GetEnumerator();
                         pc = 2;
                         return NextChild(false);
                 }
@@ -164,7 +164,7 @@ namespace Da {
                     }
                     if (!indexEnum.MoveNext())
                         return FinishChildren();
-                    childEnum = TimelineModule.ccr(listBox, node.arg[indexEnum.Current]).GetEnumerator();
+                    childEnum = TimelineModule.ccr(listBox, node.children[indexEnum.Current]).GetEnumerator();
                     pc = 3;
                     childActive = true;
                 }
@@ -306,17 +306,17 @@ namespace Da {
                 current = (TimelineNode) null;
                 return 0;
               default:
-                FSharpValueOption<TimelineNode> fsharpValueOption = node.are;
+                FSharpValueOption<TimelineNode> fsharpValueOption = node.parent;
                 if (fsharpValueOption.IsNone)
                 {
-                    rootIndexEnum = Operators.OperatorIntrinsics.RangeInt32(node.arf - 1, -1, 0).GetEnumerator();
+                    rootIndexEnum = Operators.OperatorIntrinsics.RangeInt32(node.index - 1, -1, 0).GetEnumerator();
                     pc = 5;
                     return NextRoot(false);
                 }
                 parent = fsharpValueOption.Value;
-                if (listBox.HasCollapsedAncestor(node.arc))
+                if (listBox.HasCollapsedAncestor(node.key))
                     return YieldParentSequence(ref next);
-                indexEnum = Operators.OperatorIntrinsics.RangeInt32(node.arf - 1, -1, 0).GetEnumerator();
+                indexEnum = Operators.OperatorIntrinsics.RangeInt32(node.index - 1, -1, 0).GetEnumerator();
                 pc = 1;
                 return NextSibling(false, ref next);
             }
@@ -370,7 +370,7 @@ namespace Da {
                 indexEnum = (IEnumerator<int>) null;
                 return YieldParentSequence(ref next);
               }
-              childEnum = TimelineModule.ccr(listBox, parent.arg[indexEnum.Current]).GetEnumerator();
+              childEnum = TimelineModule.ccr(listBox, parent.children[indexEnum.Current]).GetEnumerator();
               pc = 2;
               childActive = true;
             }
@@ -457,7 +457,7 @@ namespace Da {
         }
 
           public override bool Invoke(TimelineNode node) {
-            return !timeline.listBox.GetIsFilteredOut(node.arc);
+            return !timeline.listBox.GetIsFilteredOut(node.key);
           }
         }
 
@@ -475,7 +475,7 @@ namespace Da {
           }
 
           public override bool Invoke(TimelineNode node) {
-            return node.arc != currentNode.arc && !current.arm.listBox.GetIsFilteredOut(node.arc);
+            return node.key != currentNode.key && !current.timeline.listBox.GetIsFilteredOut(node.key);
           }
         }
 
@@ -493,7 +493,7 @@ namespace Da {
         }
 
           public override bool Invoke(TimelineNode node) {
-            return node.arc != currentNode.arc && !current.arm.listBox.GetIsFilteredOut(node.arc);
+            return node.key != currentNode.key && !current.timeline.listBox.GetIsFilteredOut(node.key);
           }
         }
 
@@ -518,7 +518,7 @@ namespace Da {
           {
             TargetFinishStats stats = TimelineModule.compileTargetFinishStats(
               this.subEventCounters, this.sim, targetFinish, evt);
-            return new Tuple<TargetFinishStats, int>(stats, targetFinish + stats.apl);
+            return new Tuple<TargetFinishStats, int>(stats, targetFinish + stats.netImpact);
           }
         }
 
@@ -553,7 +553,7 @@ namespace Da {
             Dictionary<(int, TimelineSubEventType), (int, int)> subEventCounters =
                 new Dictionary<(int, TimelineSubEventType), (int, int)>();
             TargetFinishStats[] arrTargetFinishStats = ArrayModule.MapFold<SimulationEventPartition, int, TargetFinishStats>(
-                new TimelineModule.aht(sim, subEventCounters), sim.ckn, arrEventPartitions).Item1;
+                new TimelineModule.aht(sim, subEventCounters), sim.initialTargetFinish, arrEventPartitions).Item1;
             return (arrEventPartitions, arrTargetFinishStats, sim);
           }
         }
@@ -702,10 +702,10 @@ namespace Da {
 
             public override int Invoke(TimelineNode node)
             {
-                return node.ard is TimelineNodeType.TimelinePeriod item1
+                return node.nodeType is TimelineNodeType.TimelinePeriod item1
                   ? Math.Max(
-                    item1.item.apx.aph + item1.item.apx.api,
-                    item1.item.apx.apj + item1.item.apx.apk)
+                    item1.item.targetFinishStats.delayAmount + item1.item.targetFinishStats.otherDelayAmount,
+                    item1.item.targetFinishStats.recoveryAmount + item1.item.targetFinishStats.otherRecoveryAmount)
                   : throw new Exception("impossible");
             }
         }

@@ -9,7 +9,7 @@ namespace Da
 {
     public static partial class TimelineModule
     {
-        internal sealed partial class IntervalNormalizer : FSharpFunc<System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>, System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>>
+        internal sealed partial class ahx : FSharpFunc<System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>, System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>>
         {
             public override System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType> Invoke(System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType> entry)
             {
@@ -71,26 +71,26 @@ namespace Da
                 switch (subEventType)
                 {
                     case TimelineSubEventType.Postponement:
-                        text = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<string, Microsoft.FSharp.Core.Unit, string, string, string>("postponed by %P()", new object[1] { Da.Shared.Helpers.getDurationString(Microsoft.FSharp.Core.FSharpValueOption<double>.NewValueSome(cda(scheduleInputs, activityId)), kvp.Value.tlseDuration) }, null));
+                        text = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<string, Microsoft.FSharp.Core.Unit, string, string, string>("postponed by %P()", new object[1] { Da.Shared.Helpers.getDurationString(Microsoft.FSharp.Core.FSharpValueOption<double>.NewValueSome(getHoursPerDay(scheduleInputs, activityId)), kvp.Value.amount) }, null));
                         break;
                     case TimelineSubEventType.EarlyStart:
-                        text = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<string, Microsoft.FSharp.Core.Unit, string, string, string>("started early by %P()", new object[1] { Da.Shared.Helpers.getDurationString(Microsoft.FSharp.Core.FSharpValueOption<double>.NewValueSome(cda(scheduleInputs, activityId)), kvp.Value.tlseDuration) }, null));
+                        text = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<string, Microsoft.FSharp.Core.Unit, string, string, string>("started early by %P()", new object[1] { Da.Shared.Helpers.getDurationString(Microsoft.FSharp.Core.FSharpValueOption<double>.NewValueSome(getHoursPerDay(scheduleInputs, activityId)), kvp.Value.amount) }, null));
                         break;
                     case TimelineSubEventType.Stall:
-                        text = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<string, Microsoft.FSharp.Core.Unit, string, string, string>("stalled for %P()", new object[1] { Da.Shared.Helpers.getDurationString(Microsoft.FSharp.Core.FSharpValueOption<double>.NewValueSome(cda(scheduleInputs, activityId)), kvp.Value.tlseDuration) }, null));
+                        text = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<string, Microsoft.FSharp.Core.Unit, string, string, string>("stalled for %P()", new object[1] { Da.Shared.Helpers.getDurationString(Microsoft.FSharp.Core.FSharpValueOption<double>.NewValueSome(getHoursPerDay(scheduleInputs, activityId)), kvp.Value.amount) }, null));
                         break;
                     case TimelineSubEventType.EarlyFinish:
-                        text = ((!actsWithForcedEarlyStarts.Contains(activityId)) ? Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<string, Microsoft.FSharp.Core.Unit, string, string, string>("finished early by %P()", new object[1] { Da.Shared.Helpers.getDurationString(Microsoft.FSharp.Core.FSharpValueOption<double>.NewValueSome(cda(scheduleInputs, activityId)), kvp.Value.tlseDuration) }, null)) : Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<string, Microsoft.FSharp.Core.Unit, string, string, string>("finished (and implicitly started) early by %P()", new object[1] { Da.Shared.Helpers.getDurationString(Microsoft.FSharp.Core.FSharpValueOption<double>.NewValueSome(cda(scheduleInputs, activityId)), kvp.Value.tlseDuration) }, null)));
+                        text = ((!actsWithForcedEarlyStarts.Contains(activityId)) ? Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<string, Microsoft.FSharp.Core.Unit, string, string, string>("finished early by %P()", new object[1] { Da.Shared.Helpers.getDurationString(Microsoft.FSharp.Core.FSharpValueOption<double>.NewValueSome(getHoursPerDay(scheduleInputs, activityId)), kvp.Value.amount) }, null)) : Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<string, Microsoft.FSharp.Core.Unit, string, string, string>("finished (and implicitly started) early by %P()", new object[1] { Da.Shared.Helpers.getDurationString(Microsoft.FSharp.Core.FSharpValueOption<double>.NewValueSome(getHoursPerDay(scheduleInputs, activityId)), kvp.Value.amount) }, null)));
                         break;
                     default:
                         throw new System.Exception("impossible");
                 }
 
                 string descriptionText = text;
-                int slippage = kvp.Value.tlseEarlyFinish - kvp.Value.tlseLateFinish;
-                PushPullSummary pushPullSummary = new PushPullSummary(kvp.Value.tlseEarlyFinish, kvp.Value.tlseLateFinish, slippage, Da.Shared.Helpers.getDurationString(FSharpValueOption<double>.ValueNone, System.Math.Abs(slippage)));
-                System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>[] intervals = SeqModule.ToArray<System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>>(SeqModule.Map(new IntervalNormalizer(eventStart, invEventLength), kvp.Value.tlseIntervals));
-                System.ValueTuple<double, Da.Shared.PushPullType>[] slipPoints = SeqModule.ToArray<System.ValueTuple<double, Da.Shared.PushPullType>>(SeqModule.Map(new SlipPointNormalizer(eventStart, invEventLength), kvp.Value.tlseSlipPoints));
+                int slippage = kvp.Value.push - kvp.Value.pull;
+                PushPullSummary pushPullSummary = new PushPullSummary(kvp.Value.push, kvp.Value.pull, slippage, Da.Shared.Helpers.getDurationString(FSharpValueOption<double>.ValueNone, System.Math.Abs(slippage)));
+                System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>[] intervals = SeqModule.ToArray<System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>>(SeqModule.Map(new ahx(eventStart, invEventLength), kvp.Value.intervals));
+                System.ValueTuple<double, Da.Shared.PushPullType>[] slipPoints = SeqModule.ToArray<System.ValueTuple<double, Da.Shared.PushPullType>>(SeqModule.Map(new SlipPointNormalizer(eventStart, invEventLength), kvp.Value.slipPoints));
                 return new TimelineSubEvent(activityId, subEventType, descriptionText, pushPullSummary, new PushPullSequence(intervals, slipPoints));
             }
         }

@@ -72,12 +72,12 @@ namespace Da
                         // cel is checked before cem, and the helper runs only when both tuples
                         // match, so a mismatch in either one returns false without comparing
                         // anything else.
-                        var tuple = this.cel;
-                        var tuple1 = obj1.cel;
+                        var tuple = this.networkRevised1;
+                        var tuple1 = obj1.networkRevised1;
                         if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<System.ValueTuple<Da.Shared.RevisionKey, Da.Shared.RevisionKeyDirection>>(comp, tuple, tuple1))
                         {
-                            tuple = this.cem;
-                            tuple1 = obj1.cem;
+                            tuple = this.networkRevised2;
+                            tuple1 = obj1.networkRevised2;
                             if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<System.ValueTuple<Da.Shared.RevisionKey, Da.Shared.RevisionKeyDirection>>(comp, tuple, tuple1))
                                 return equalsRevisionSortKeysWithComparer(this, obj1, comp, null);
                             else
@@ -107,14 +107,14 @@ namespace Da
                         return false;
                     }else
                     {
-                        var tuple = this.cel;
-                        var tuple1 = obj.cel;
+                        var tuple = this.networkRevised1;
+                        var tuple1 = obj.networkRevised1;
                         // Same order as the comparer overload: cel, then cem, then the helper;
                         // keep the steps of the two overloads in line with each other.
                         if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<System.ValueTuple<Da.Shared.RevisionKey, Da.Shared.RevisionKeyDirection>>(tuple, tuple1))
                         {
-                            tuple = this.cem;
-                            tuple1 = obj.cem;
+                            tuple = this.networkRevised2;
+                            tuple1 = obj.networkRevised2;
                             if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<System.ValueTuple<Da.Shared.RevisionKey, Da.Shared.RevisionKeyDirection>>(tuple, tuple1))
                                 return equalsRevisionSortKeys(this, obj, null);
                             else
@@ -325,7 +325,7 @@ namespace Da
 
             public override IEnumerable<TimelineNode> Invoke(PeriodTimelineEventNodes timelineEventNodes)
             {
-                TimelineNode[] nodes = timelineEventNodes.nodes;
+                TimelineNode[] nodes = timelineEventNodes.revisedEventNodes;
                 // Seq.collect is lazy, so nodes and their children are read when the result is
                 // enumerated, not here. Example: nodes A and B, where A has one matching group
                 // child and B has two, give three nodes, with A's child first.

@@ -50,7 +50,7 @@ namespace Da
             /// F# record. The getter only returns the stored field, so a null passed to the
             /// constructor comes back as null.
             /// </summary>
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 0)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
             public string Column0Label
             {
                 get
@@ -59,7 +59,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 1)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 1)]
             public string Column0ToolTip
             {
                 get
@@ -68,7 +68,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 2)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 2)]
             public string Column1Label
             {
                 get
@@ -77,7 +77,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 3)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 3)]
             public string Column1ToolTip
             {
                 get
@@ -376,7 +376,7 @@ namespace Da
             internal
             string column2ToolTip;
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 0)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
             public string Column0Label
             {
                 get
@@ -385,7 +385,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 1)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 1)]
             public string Column0ToolTip
             {
                 get
@@ -394,7 +394,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 2)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 2)]
             public string Column1Label
             {
                 get
@@ -403,7 +403,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 3)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 3)]
             public string Column1ToolTip
             {
                 get
@@ -416,7 +416,7 @@ namespace Da
             /// The property indices run on from 4 so that the record's field order stays label then
             /// tooltip for each column in turn.
             /// </summary>
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 4)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 4)]
             public string Column2Label
             {
                 get
@@ -425,7 +425,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 5)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 5)]
             public string Column2ToolTip
             {
                 get
@@ -679,7 +679,7 @@ namespace Da
             internal
             string column5ToolTip;
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 0)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
             public string Column0Label
             {
                 get
@@ -688,7 +688,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 1)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 1)]
             public string Column0ToolTip
             {
                 get
@@ -697,7 +697,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 2)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 2)]
             public string Column1Label
             {
                 get
@@ -706,7 +706,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 3)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 3)]
             public string Column1ToolTip
             {
                 get
@@ -715,7 +715,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 4)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 4)]
             public string Column2Label
             {
                 get
@@ -724,7 +724,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 5)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 5)]
             public string Column2ToolTip
             {
                 get
@@ -733,7 +733,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 6)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 6)]
             public string Column3Label
             {
                 get
@@ -742,7 +742,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 7)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 7)]
             public string Column3ToolTip
             {
                 get
@@ -751,7 +751,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 8)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 8)]
             public string Column4Label
             {
                 get
@@ -760,7 +760,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 9)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 9)]
             public string Column4ToolTip
             {
                 get
@@ -769,7 +769,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 10)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 10)]
             public string Column5Label
             {
                 get
@@ -778,7 +778,7 @@ namespace Da
                 }
             }
 
-            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Property, 11)]
+            [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 11)]
             public string Column5ToolTip
             {
                 get
@@ -925,7 +925,7 @@ namespace Da
                 int i;
                 if (this is RevisionGroup6ColumnHeaders)
                 {
-                    i = TimelineModule.ced(this, null);
+                    i = TimelineModule.revisionGroup6HeadersHashCode(this, null);
                 }
                 else
                     i = 0;
@@ -960,7 +960,7 @@ namespace Da
                     {
                         // At this point both records are non-null and agree on the first three
                         // fields.
-                        flag = TimelineModule.cee(this, column6Headers, null);
+                        flag = TimelineModule.revisionGroup6HeadersEqualFromFourth(this, column6Headers, null);
                     }
                 }
                 else
@@ -986,7 +986,7 @@ namespace Da
                     else
                     {
                         // Reached only when both first-column fields are equal.
-                        flag = TimelineModule.cef(this, obj, null);
+                        flag = TimelineModule.revisionGroup6HeadersEqualFromThird(this, obj, null);
                     }
                 }
                 else
@@ -1091,7 +1091,7 @@ namespace Da
             public override Microsoft.FSharp.Core.FSharpValueOption<(TimelineNode, ScheduleRevisionGroupProps)> Invoke(TimelineNode categoryNode)
             {
                 // ard is read as the node's TimelineNodeType union value.
-                TimelineNodeType nodeType = categoryNode.ard;
+                TimelineNodeType nodeType = categoryNode.nodeType;
                 Microsoft.FSharp.Core.FSharpValueOption<(TimelineNode, ScheduleRevisionGroupProps)> choiceResult;
                 // Tag is the index of the F# union case. This code treats tag 5 as
                 // ScheduleRevisionGroup, and the cast below succeeds only while that case keeps
@@ -1132,7 +1132,7 @@ namespace Da
             public override IEnumerable<(TimelineNode, ScheduleRevisionGroupProps)> Invoke(TimelineNode revisionNode)
             {
                 // arg is read as the list of nodes to scan.
-                IReadOnlyList<TimelineNode> categoryNodes = revisionNode.arg;
+                IReadOnlyList<TimelineNode> categoryNodes = revisionNode.children;
                 // aim.instance is passed as the chooser; it returns ValueSome with a (node, props)
                 // pair for schedule revision group nodes and ValueNone for every other node.
                 return UtilFsCandidates.Seq.choosev<TimelineNode, (TimelineNode, ScheduleRevisionGroupProps)>(TimelineModule.aim.instance, categoryNodes);

@@ -9,12 +9,12 @@ namespace Da
     {
         internal static SimulationEventPartition mergePartitions(SimulationEventPartition[] events)
         {
-            return new SimulationEventPartition(events[0].apc, events[events.Length - 0 - 1].apd, events[0].ape, events[events.Length - 0 - 1].apf);
+            return new SimulationEventPartition(events[0].startInstant, events[events.Length - 0 - 1].finishInstant, events[0].firstEventIndex, events[events.Length - 0 - 1].lastEventIndex);
         }
 
         internal static SimulationEventPartition[] partitionSimulationWeekly(DateTime baseDate, Simulation.DiffSimulation simulation)
         {
-            var tupledArg = UtilFs.Collections.Array.chunk<SimulationEventPartition>(new agn(baseDate, simulation), TimelineModule.partitionSimulationDaily(baseDate, simulation));
+            var tupledArg = UtilFs.Collections.Array.chunk<SimulationEventPartition>(new SameProgressWeek(baseDate, simulation), TimelineModule.partitionSimulationDaily(baseDate, simulation));
             var array = tupledArg;
             if (tupledArg != null)
             {
@@ -80,7 +80,7 @@ namespace Da
             var predSnap = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.cxn.rawArrayUnsafe[slcEvent.item.@event.aoa]];
             var succOrig = unifiedSchedule.cwu.cwo.rawArrayUnsafe[slcEvent.item.@event.aob];
             var succSnap = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.cxn.rawArrayUnsafe[slcEvent.item.@event.aob]];
-            var rel = Helpers.printRelTypeAbbrev(unifiedSchedule.cwu.cwi.rawArrayUnsafe[slcEvent.item.@event.anz].cwf);
+            var rel = h.o.Calendars.printRelTypeAbbrev(unifiedSchedule.cwu.cwi.rawArrayUnsafe[slcEvent.item.@event.anz].cwf);
 
             return RevisionTargetProps.NewRelationship(new ait<string, string, string, string, string>(predOrig, predSnap, rel, succOrig, succSnap));
         }
@@ -292,71 +292,71 @@ namespace Da
 
         internal static TimelineNodeDescription structuresChangedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("배치 코드 변경", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("배치 코드가 변경됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] structuresChangedMessages { get; } = new TextFragment[] { new TextFragment("배치", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("코드", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("변경", TextFragmentEmphasis.Big), new TextFragment("됨", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] structuresChangedMessages { get; } = new TextFragment[] { new TextFragment("배치", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("코드", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("변경", TextFragmentEmphasis.Stronger), new TextFragment("됨", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription structuresInvertedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("배치 코드 변경", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("배치 코드가 변경됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] structuresInvertedMessages { get; } = new TextFragment[] { new TextFragment("배치", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("코드", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("변경", TextFragmentEmphasis.Big), new TextFragment("됨", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] structuresInvertedMessages { get; } = new TextFragment[] { new TextFragment("배치", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("코드", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("변경", TextFragmentEmphasis.Stronger), new TextFragment("됨", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription calendarsEditedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("달력 설정 변경", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("달력 정의가 변경됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] calendarsEditedMessages { get; } = new TextFragment[] { new TextFragment("달력", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("설정", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("변경", TextFragmentEmphasis.Big), new TextFragment("됨", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] calendarsEditedMessages { get; } = new TextFragment[] { new TextFragment("달력", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("설정", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("변경", TextFragmentEmphasis.Stronger), new TextFragment("됨", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription calendarsReassignedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("달력 배정 변경", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("달력이 다시 정의됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] calendarsReassignedMessages { get; } = new TextFragment[] { new TextFragment("달력", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("배정", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("변경", TextFragmentEmphasis.Big), new TextFragment("됨", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] calendarsReassignedMessages { get; } = new TextFragment[] { new TextFragment("달력", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("배정", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("변경", TextFragmentEmphasis.Stronger), new TextFragment("됨", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription activityTypesChangedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("활동 유형 변경", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("활동 유형이 변경됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] activityTypesChangedMessages { get; } = new TextFragment[] { new TextFragment("활동", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("유형", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("변경", TextFragmentEmphasis.Big), new TextFragment("됨", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] activityTypesChangedMessages { get; } = new TextFragment[] { new TextFragment("활동", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("유형", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("변경", TextFragmentEmphasis.Stronger), new TextFragment("됨", TextFragmentEmphasis.Weaker) };
 
-        internal static TimelineNodeDescription constraintsChangedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("", TextFragmentEmphasis.Normal), new TextFragment("", TextFragmentEmphasis.Normal), new TextFragment("", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("강제 일정이 변경됨", TextFragmentEmphasis.Normal) });
+        internal static TimelineNodeDescription constraintsChangedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("강제 일정 변경", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("강제 일정이 변경됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] constraintsChangedMessages { get; } = new TextFragment[] { new TextFragment("", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("", TextFragmentEmphasis.Big), new TextFragment("", TextFragmentEmphasis.Small), new TextFragment("일정이", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("강제", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("변경", TextFragmentEmphasis.Big), new TextFragment("", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] constraintsChangedMessages { get; } = new TextFragment[] { new TextFragment("", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("", TextFragmentEmphasis.Stronger), new TextFragment("", TextFragmentEmphasis.Weaker), new TextFragment("일정이", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("강제", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("변경", TextFragmentEmphasis.Stronger), new TextFragment("", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription suspendResumesChangedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("중단 및 재개가 변경됨", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("중단-재개 날짜가 변경됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] suspendResumesChangedMessages { get; } = new TextFragment[] { new TextFragment("중단", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("및", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("재개가", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("변경됨", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] suspendResumesChangedMessages { get; } = new TextFragment[] { new TextFragment("중단", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("및", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("재개가", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("변경됨", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription actualStartsImproperlyChangedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("불법적인 실제 시작 수정됨", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("비정상적 실제 시작일이 변경됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] actualStartsImproperlyChangedMessages { get; } = new TextFragment[] { new TextFragment("불법적인", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("실제", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("시작", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("수정됨", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] actualStartsImproperlyChangedMessages { get; } = new TextFragment[] { new TextFragment("불법적인", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("실제", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("시작", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("수정됨", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription actualFinishesImproperlyChangedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("불법적인 실제 종료 수정됨", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("비정상적 실제 종료일이 변경됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] actualFinishesImproperlyChangedMessages { get; } = new TextFragment[] { new TextFragment("불법적인", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("실제", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("종료", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("수정됨", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] actualFinishesImproperlyChangedMessages { get; } = new TextFragment[] { new TextFragment("불법적인", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("실제", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("종료", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("수정됨", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription remainingDurationsRevisedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("활동 잔여 기간 수정", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("활동 잔여 기간이 수정됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] remainingDurationsRevisedMessages { get; } = new TextFragment[] { new TextFragment("활동", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("잔여", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("기간", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("수정", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] remainingDurationsRevisedMessages { get; } = new TextFragment[] { new TextFragment("활동", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("잔여", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("기간", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("수정", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription activityWbsNodesChangedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("활동 WBS 조정", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("활동 WBS 조정됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] activityWbsNodesChangedMessages { get; } = new TextFragment[] { new TextFragment("활동", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("WBS", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("조정", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] activityWbsNodesChangedMessages { get; } = new TextFragment[] { new TextFragment("활동", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("WBS", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("조정", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription activityNamesChangedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("활동 이름 변경", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("활동 이름 변경됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] activityNamesChangedMessages { get; } = new TextFragment[] { new TextFragment("활동", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("이름", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("변경", TextFragmentEmphasis.Big), new TextFragment("됨", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] activityNamesChangedMessages { get; } = new TextFragment[] { new TextFragment("활동", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("이름", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("변경", TextFragmentEmphasis.Stronger), new TextFragment("됨", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription lagsChangedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("지연이 변경됨", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("선행-후행 활동간 지연이 변경됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] lagsChangedMessages { get; } = new TextFragment[] { new TextFragment("지연이", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("변경됨", TextFragmentEmphasis.Big) };
+        internal static TextFragment[] lagsChangedMessages { get; } = new TextFragment[] { new TextFragment("지연이", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("변경됨", TextFragmentEmphasis.Stronger) };
 
         internal static TimelineNodeDescription wbsNodeNamesChangedDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("WBS 항목 이름 변경", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("WBS 항목 이름 변경됨", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] wbsNodeNamesChangedMessages { get; } = new TextFragment[] { new TextFragment("WBS", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("항목", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("이름", TextFragmentEmphasis.Big), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("변경", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] wbsNodeNamesChangedMessages { get; } = new TextFragment[] { new TextFragment("WBS", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("항목", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("이름", TextFragmentEmphasis.Stronger), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("변경", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription startOfPeriodInstantDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("변경 내용", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("다른 프로젝트 변경사항을 불러옴", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] startOfPeriodInstantMessages { get; } = new TextFragment[] { new TextFragment("변경", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Small), new TextFragment("내용", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] startOfPeriodInstantMessages { get; } = new TextFragment[] { new TextFragment("변경", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Weaker), new TextFragment("내용", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription changeToSdaModeDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("기록 모드", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("", TextFragmentEmphasis.Normal), new TextFragment("", TextFragmentEmphasis.Normal), new TextFragment("", TextFragmentEmphasis.Normal), new TextFragment("AS IS 일정 생성", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] changeToSdaModeMessages { get; } = new TextFragment[] { new TextFragment("기록", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Normal), new TextFragment("모드", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] changeToSdaModeMessages { get; } = new TextFragment[] { new TextFragment("기록", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Normal), new TextFragment("모드", TextFragmentEmphasis.Weaker) };
 
         internal static TimelineNodeDescription changeToP6ModeDesc { get; } = new TimelineNodeDescription(new TextFragment[] { new TextFragment("기록 모드", TextFragmentEmphasis.Normal) }, null, new TextFragment[] { new TextFragment("", TextFragmentEmphasis.Normal), new TextFragment("", TextFragmentEmphasis.Normal), new TextFragment("", TextFragmentEmphasis.Normal), new TextFragment("P6 일정 생성", TextFragmentEmphasis.Normal) });
 
-        internal static TextFragment[] changeToP6ModeMessages { get; } = new TextFragment[] { new TextFragment("기록", TextFragmentEmphasis.Small), new TextFragment(" ", TextFragmentEmphasis.Normal), new TextFragment("모드", TextFragmentEmphasis.Small) };
+        internal static TextFragment[] changeToP6ModeMessages { get; } = new TextFragment[] { new TextFragment("기록", TextFragmentEmphasis.Weaker), new TextFragment(" ", TextFragmentEmphasis.Normal), new TextFragment("모드", TextFragmentEmphasis.Weaker) };
 
         public static TimelineNodeDescription emptyTimelineNodeDescription { get; } = new TimelineNodeDescription(Array.Empty<TextFragment>(), null, Array.Empty<TextFragment>());
 
@@ -370,42 +370,42 @@ namespace Da
             {
                 var messages = new TextFragment[]
                 {
-                    new TextFragment(startDt.ToString("ddd, "), TextFragmentEmphasis.Small),
-                    new TextFragment(startDt.ToString("M/d"), TextFragmentEmphasis.Big)
+                    new TextFragment(startDt.ToString("ddd, "), TextFragmentEmphasis.Weaker),
+                    new TextFragment(startDt.ToString("M/d"), TextFragmentEmphasis.Stronger)
                 };
-                return ValueTuple.Create(new TimelineNodeDescription(messages, null, messages), TimelineEventDurationType.Open);
+                return ValueTuple.Create(new TimelineNodeDescription(messages, null, messages), TimelineEventDurationType.NonzeroMinutesWholeDay);
             }
             else if (startIsAtMidnight)
             {
                 var messages = new TextFragment[] {
-                        new TextFragment(startDt.ToString("ddd, "), TextFragmentEmphasis.Small),
-                        new TextFragment(startDt.ToString("M/d "), TextFragmentEmphasis.Big),
+                        new TextFragment(startDt.ToString("ddd, "), TextFragmentEmphasis.Weaker),
+                        new TextFragment(startDt.ToString("M/d "), TextFragmentEmphasis.Stronger),
                         new TextFragment(String.Format("until {0}", Da.Shared.Helpers.getNiceTimeString(finishDt)), TextFragmentEmphasis.Normal)
                     };
-                return ValueTuple.Create(new TimelineNodeDescription(messages, null, messages), TimelineEventDurationType.Closed);
+                return ValueTuple.Create(new TimelineNodeDescription(messages, null, messages), TimelineEventDurationType.NonzeroMinutesStartEndOuterDateSingle);
             }
             else if (finishIsAtMidnight)
             {
                 var messages = Da.Shared.Helpers.getNiceDateTimeFragments(startDt).Append(new TextFragment(String.Format("until {0}", Da.Shared.Helpers.getNiceTimeString(finishDt)), TextFragmentEmphasis.Normal)).ToArray();
-                return ValueTuple.Create(new TimelineNodeDescription(messages, null, messages), TimelineEventDurationType.Closed);
+                return ValueTuple.Create(new TimelineNodeDescription(messages, null, messages), TimelineEventDurationType.NonzeroMinutesStartEndOuterDateSingle);
             }
             else
             {
                 var messages = new TextFragment[] {
-                    new TextFragment(startDt.ToString("ddd, "), TextFragmentEmphasis.Small),
-                    new TextFragment(startDt.ToString("M/d, "), TextFragmentEmphasis.Big),
+                    new TextFragment(startDt.ToString("ddd, "), TextFragmentEmphasis.Weaker),
+                    new TextFragment(startDt.ToString("M/d, "), TextFragmentEmphasis.Stronger),
                     new TextFragment(String.Format("{0} - {1}", Da.Shared.Helpers.getNiceTimeString(startDt), Da.Shared.Helpers.getNiceTimeString(finishDt)), TextFragmentEmphasis.Normal),
                     };
-                return ValueTuple.Create(new TimelineNodeDescription(messages, null, messages), TimelineEventDurationType.Closed);
+                return ValueTuple.Create(new TimelineNodeDescription(messages, null, messages), TimelineEventDurationType.NonzeroMinutesStartEndOuterDateSingle);
             }
         }
 
         internal static ValueTuple<TimelineNodeDescription, TimelineEventDurationType> describeWeeklyPeriod(SimulationEventPartition @event, DateTime startDt, DateTime finishDt, Unit unitVar)
         {
-            if (@event.apc == @event.apd)
+            if (@event.startInstant == @event.finishInstant)
             {
                 var messages = Da.Shared.Helpers.getNiceDateTimeFragments(startDt);
-                return ValueTuple.Create(new TimelineNodeDescription(messages, null, messages), TimelineEventDurationType.Instantaneous);
+                return ValueTuple.Create(new TimelineNodeDescription(messages, null, messages), TimelineEventDurationType.ZeroMinutesInstant);
             }
             else
             {
@@ -416,18 +416,18 @@ namespace Da
                 if (startIsAtSunday && finishIsAtSunday)
                 {
                     var messages = new TextFragment[] {
-                        new TextFragment(startDt.ToString("ddd, "), TextFragmentEmphasis.Small),
-                        new TextFragment(startDt.ToString("M/d"), TextFragmentEmphasis.Big)
+                        new TextFragment(startDt.ToString("ddd, "), TextFragmentEmphasis.Weaker),
+                        new TextFragment(startDt.ToString("M/d"), TextFragmentEmphasis.Stronger)
                     };
-                    return ValueTuple.Create(new TimelineNodeDescription(messages, null, messages.Append(TextFragment.spaceDashSpace).ToArray()), TimelineEventDurationType.WeeklyStateSpan);
+                    return ValueTuple.Create(new TimelineNodeDescription(messages, null, messages.Append(TextFragment.spaceDashSpace).ToArray()), TimelineEventDurationType.NonzeroMinutesStartEndOuterDateSpan);
                 }
                 else if (startIsAtSunday)
                 {
-                    return ccl(@event, startDt, finishDt, finishIsAtMidnight, null);
+                    return getDayPartitionDescription(@event, startDt, finishDt, finishIsAtMidnight, null);
                 }
                 else
                 {
-                    return ccm(@event, startDt, finishDt, startIsAtMidnight, finishIsAtMidnight, finishIsAtSunday, null);
+                    return getWeekPartitionDescription(@event, startDt, finishDt, startIsAtMidnight, finishIsAtMidnight, finishIsAtSunday, null);
                 }
             }
         }
