@@ -5,16 +5,6 @@ namespace Da
 
 		Da.Types;
 
-	using CalendarProjections =
-
-		Da.Shared.CalendarProjections;
-
-	using Rvi = Da.Shared.RangeBoundaries;
-
-	using CalendarQuarters =
-
-		Da.Shared.CalendarQuarters;
-
 	using Microsoft.FSharp.Core;
 
 	using System;

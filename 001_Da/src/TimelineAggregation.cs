@@ -1012,9 +1012,9 @@ namespace Da
             var intervalPosition = 0;
             var instantPosition = 0;
             UtilFs.Collections.TypedIndexArray<System.ReadOnlyMemory<Da.Shared.ActivityTimelineInterval>> intervals;
-            int activityCount = unifiedSchedule.activities.count;
+            int activityCount = unifiedSchedule.cwu.cwg;
             intervals = new UtilFs.Collections.TypedIndexArray<System.ReadOnlyMemory<Da.Shared.ActivityTimelineInterval>>(Microsoft.FSharp.Collections.ArrayModule.ZeroCreate<System.ReadOnlyMemory<Da.Shared.ActivityTimelineInterval>>(activityCount));
-            activityCount = unifiedSchedule.activities.count;
+            activityCount = unifiedSchedule.cwu.cwg;
             var instants = new UtilFs.Collections.TypedIndexArray<System.ReadOnlyMemory<Da.Shared.ActivityTimelineInstant>>(Microsoft.FSharp.Collections.ArrayModule.ZeroCreate<System.ReadOnlyMemory<Da.Shared.ActivityTimelineInstant>>(activityCount));
             var ranges = dictionary.GetEnumerator();
             try
@@ -1099,7 +1099,7 @@ namespace Da
         [CompilationArgumentCounts(new[] { 1, 1 })]
         public static UtilFs.Collections.TypedIndexArray<ReadOnlyMemory<Shared.CalendarWorkingInterval>> compileCalendarWorkingIntervals(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, UtilFs.Collections.TypedIndexArray<Simulation.DiffSimulation> simulations)
         {
-            Types.UnifiedCalendar[] ops = unifiedSchedule.calendars.items.rawArrayUnsafe;
+            Types.UnifiedCalendar[] ops = unifiedSchedule.cwv.calendars.rawArrayUnsafe;
             ops = ops ?? throw new System.ArgumentNullException("array");
             var array = new System.ReadOnlyMemory<Shared.CalendarWorkingInterval>[ops.Length];
             for (var index = 0; index < array.Length; index++)
@@ -1183,13 +1183,13 @@ namespace Da
                                         {
                                             output.Add(
                                                 start.activityId,
-                                                new Impacts(simulationEvent.delta, 0, simulationEvent.start));
+                                                new Impacts(simulationEvent.targetFinishDelta, 0, simulationEvent.start));
                                         }
                                         else
                                         {
                                             Impacts impacts = existing.Item;
                                             output[start.activityId] = new Impacts(
-                                                impacts.delay + simulationEvent.delta,
+                                                impacts.delay + simulationEvent.targetFinishDelta,
                                                 impacts.recovery,
                                                 impacts.earliestCriticalOrNearCriticalImpact);
                                         }
@@ -1235,13 +1235,13 @@ namespace Da
                                         {
                                             output.Add(
                                                 finishJump.activityId,
-                                                new Impacts(simulationEvent.delta, 0, simulationEvent.start));
+                                                new Impacts(simulationEvent.targetFinishDelta, 0, simulationEvent.start));
                                         }
                                         else
                                         {
                                             Impacts impacts = existing.Item;
                                             output[finishJump.activityId] = new Impacts(
-                                                impacts.delay + simulationEvent.delta,
+                                                impacts.delay + simulationEvent.targetFinishDelta,
                                                 impacts.recovery,
                                                 impacts.earliestCriticalOrNearCriticalImpact);
                                         }
@@ -1266,12 +1266,12 @@ namespace Da
                                         {
                                             output.Add(
                                                 earlyActual.activityId,
-                                                new Impacts(0, -simulationEvent.delta, simulationEvent.start));
+                                                new Impacts(0, -simulationEvent.targetFinishDelta, simulationEvent.start));
                                         }
                                         else
                                         {
                                             Impacts impacts = existing.Item;
-                                            int recovery = impacts.recovery - simulationEvent.delta;
+                                            int recovery = impacts.recovery - simulationEvent.targetFinishDelta;
                                             int earliest = impacts.earliestCriticalOrNearCriticalImpact;
                                             int eventStart = simulationEvent.start;
                                             int newEarliest = earliest < eventStart ? earliest : eventStart;
@@ -1289,7 +1289,7 @@ namespace Da
                                 int overlapStart = partition.startInstant < simulationEvent.start ? simulationEvent.start : partition.startInstant;
                                 int overlapFinish = partition.finishInstant < simulationEvent.finish ? partition.finishInstant : simulationEvent.finish;
                                 int overlap = overlapFinish - overlapStart;
-                                int signedOverlap = Math.Sign(simulationEvent.delta) * overlap;
+                                int signedOverlap = Math.Sign(simulationEvent.targetFinishDelta) * overlap;
                                 var intervalIndex = 0;
                                 while (intervalIndex < activityIntervals.Length)
                                 {
@@ -1420,7 +1420,7 @@ namespace Da
                                         accumulator = found.Item;
                                     }
 
-                                    accumulateDelay(criticality, 0, simulationEvent.delta).Invoke(accumulator);
+                                    accumulateDelay(criticality, 0, simulationEvent.targetFinishDelta).Invoke(accumulator);
                                 }
 
                                 break;
@@ -1470,7 +1470,7 @@ namespace Da
                                         accumulator = found.Item;
                                     }
 
-                                    accumulateDelay(criticality, 0, simulationEvent.delta).Invoke(accumulator);
+                                    accumulateDelay(criticality, 0, simulationEvent.targetFinishDelta).Invoke(accumulator);
                                 }
 
                                 break;
@@ -1521,7 +1521,7 @@ namespace Da
                                             }
                                         }
 
-                                        accumulator.accelImpact = accumulator.accelImpact + simulationEvent.delta;
+                                        accumulator.accelImpact = accumulator.accelImpact + simulationEvent.targetFinishDelta;
                                     }
                                 }
 
@@ -1569,7 +1569,7 @@ namespace Da
                                             accumulator = found.Item;
                                         }
 
-                                        accumulateDelay(activityEventCriticality, overlap, Math.Sign(simulationEvent.delta) * overlap).Invoke(accumulator);
+                                        accumulateDelay(activityEventCriticality, overlap, Math.Sign(simulationEvent.targetFinishDelta) * overlap).Invoke(accumulator);
                                         if (activityEventCriticality == Da.Shared.ActivityEventCriticality.Critical)
                                         {
                                             int eventStart = simulationEvent.start;

@@ -279,11 +279,11 @@ namespace Da
 
     internal static global::Da.TimelineNodeDescription getEngineEventDescription(global::Da.Simulation.SimulationEventDetail simEvtDetail)
     {
-      if (simEvtDetail.Tag == global::Da.Simulation.SimulationEventDetail.Tags.ForwardPassModeChangedTo)
+      if (simEvtDetail.Tag == 5)
       {
         global::Da.Simulation.SimulationEventDetail.ForwardPassModeChangedTo _forwardPassModeChangedTo = (global::Da.Simulation.SimulationEventDetail.ForwardPassModeChangedTo)simEvtDetail;
         
-        if (_forwardPassModeChangedTo.item.Tag == global::Da.ForwardPassType.Tags.P6)
+        if (_forwardPassModeChangedTo.item.IsP6)
         {
           return global::Da.TimelineModule.changeToP6ModeDesc;
         }
@@ -394,7 +394,7 @@ namespace Da
       
       global::Da.Shared.TextFragment revisionsDescPart = new global::Da.Shared.TextFragment(PrintfModule.PrintFormatToStringThen<string>(new Microsoft.FSharp.Core.PrintfFormat<string, Microsoft.FSharp.Core.Unit, string, string, a>(" (%P())", new object[]{numRevisions}, null)), global::Da.Shared.TextFragmentEmphasis.Weak);
       global::Da.Shared.TextFragment[] m2 = desc.description;
-      return new global::Da.TimelineNodeDescription(global::UtilFsCandidates.Array.@add<global::Da.Shared.TextFragment, global::Da.Shared.TextFragment>(revisionsDescPart, m2), desc.details, desc.fullDescription);
+      return new global::Da.TimelineNodeDescription(global::Da.UtilFsCandidates.Array.@add<global::Da.Shared.TextFragment, global::Da.Shared.TextFragment>(revisionsDescPart, m2), desc.details, desc.fullDescription);
     }
 
     internal static int getLastEventIdx(global::Da.TimelineNode node)

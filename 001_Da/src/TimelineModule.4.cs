@@ -6,8 +6,8 @@ using UtilFs;
 using UtilFs.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using static Types;
-using static Simulation;
+using static Da.Types;
+using static Da.Simulation;
 using CoordinateInterval = Da.Shared.CoordinateInterval;
 
 namespace Da
@@ -28,7 +28,7 @@ namespace Da
           var detail = current.detail;
           switch (detail.Tag)
           {
-            case (SimulationEventDetail.Tags.StartJumps):
+            case 0:
               {
                 var jumps = ((SimulationEventDetail.StartJumps)(detail)).Item;
                 if (current.targetFinishDelta >= 0)
@@ -63,7 +63,7 @@ namespace Da
                 }
                 break;
               }
-            case (SimulationEventDetail.Tags.FinishJumps):
+            case 1:
               {
                 var jumps = ((SimulationEventDetail.FinishJumps)(detail)).Item;
                 if (current.targetFinishDelta >= 0)
@@ -96,7 +96,7 @@ namespace Da
                 }
                 break;
               }
-            case (SimulationEventDetail.Tags.EarlyActuals):
+            case 2:
               {
                 var jumps = ((SimulationEventDetail.EarlyActuals)(detail)).Item;
                 if (current.targetFinishDelta >= 0)
@@ -132,7 +132,7 @@ namespace Da
                 }
                 break;
               }
-            case (SimulationEventDetail.Tags.Interval):
+            case 3:
               {
                 var intervals = ((SimulationEventDetail.Interval)(detail)).Item;
                 var partitionL = partition.startInstant;
@@ -215,15 +215,15 @@ namespace Da
         var matchValue = detail.detail;
         switch (matchValue.Tag)
         {
-          case (SimulationEventDetail.Tags.StartJumps):
-          case (SimulationEventDetail.Tags.FinishJumps):
-          case (SimulationEventDetail.Tags.EarlyActuals):
-          case (SimulationEventDetail.Tags.Interval):
+          case 0:
+          case 1:
+          case 2:
+          case 3:
             {
               var res = computeProgressStats(subEventCounters, simulation, initialTargetFinish, partition, null);
               return res;
             }
-          case (SimulationEventDetail.Tags.Revision):
+          case 4:
             {
               var revisions = ((SimulationEventDetail.Revision)(matchValue)).Item;
               return new TargetFinishStats(initialTargetFinish, 0, revisions.targetFinishPush, 0, revisions.targetFinishPull, detail.targetFinishDelta, 0, 0);
@@ -248,7 +248,7 @@ namespace Da
         var detail = current.detail;
         switch (detail.Tag)
         {
-          case (SimulationEventDetail.Tags.StartJumps):
+          case 0:
             {
               var jumps = ((SimulationEventDetail.StartJumps)(detail)).Item;
               for (var idx = 0; idx < (jumps.Length); idx++)
@@ -295,7 +295,7 @@ namespace Da
               }
               break;
             }
-          case (SimulationEventDetail.Tags.FinishJumps):
+          case 1:
             {
               var jumps = ((SimulationEventDetail.FinishJumps)(detail)).Item;
               for (var idx = 0; idx < (jumps.Length); idx++)
@@ -342,7 +342,7 @@ namespace Da
               }
               break;
             }
-          case (SimulationEventDetail.Tags.EarlyActuals):
+          case 2:
             {
               var jumps = ((SimulationEventDetail.EarlyActuals)(detail)).Item;
               for (var idx = 0; idx < (jumps.Length); idx++)
@@ -398,7 +398,7 @@ namespace Da
               }
               break;
             }
-          case (SimulationEventDetail.Tags.Interval):
+          case 3:
             {
               var intervals = ((SimulationEventDetail.Interval)(detail)).Item;
               var partitionL = partition.startInstant;
@@ -492,8 +492,8 @@ namespace Da
     internal static double getHoursPerDay<a>(ScheduleInputs<a> scheduleInputs, int actId)
     {
       var calendars = scheduleInputs.calendars;
-      var calendarIdx = scheduleInputs.activities.rawArrayUnsafe[actId].calendarIdx;
-      return calendars.rawArrayUnsafe[calendarIdx].calendar.HoursPerDay;
+      var calendarIdx = scheduleInputs.activities.rawArrayUnsafe[actId].calendarId;
+      return ((Calendars.ProcessedCalendar)(object)calendars.rawArrayUnsafe[calendarIdx]).calendar.ConversionFactors.HoursPerDay;
     }
     [CompilationArgumentCounts(new int[]{ 1, 1, 1 })]
     public static TimelineSubEvent[] getSubEvents<a>(ScheduleInputs<a> scheduleInputs,

@@ -590,7 +590,7 @@ namespace Da {
           public override int GenerateNext(ref IEnumerable<TextFragment> next) {
             switch (pc) {
               case 1:
-                fragmentEnum = ((IEnumerable<TextFragment>) Helpers.getNiceDateTimeFragmentsWithYear(periodStartDate)).GetEnumerator();
+                fragmentEnum = ((IEnumerable<TextFragment>) Da.Shared.Helpers.getNiceDateTimeFragmentsWithYear(periodStartDate)).GetEnumerator();
                 pc = 2;
                 return NextStartFragment();
               case 2:
@@ -599,7 +599,7 @@ namespace Da {
                 return NextStartFragment();
               case 4:
                 pc = 5;
-                next = Helpers.getNiceDateTimeFragmentsWithYear(periodFinishDate);
+                next = Da.Shared.Helpers.getNiceDateTimeFragmentsWithYear(periodFinishDate);
                 return 2;
               case 5:
                 pc = 6;

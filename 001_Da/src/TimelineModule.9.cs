@@ -1052,7 +1052,7 @@ namespace Da
             /// Captured at construction; Invoke reads only its collapsedRootNodes set of period
             /// ids.
             /// </summary>
-            public air<HashSet<(int, SyntheticEventKind)>, HashSet<int>, HashSet<int>> collapsedNodes;
+            public Da.Shared.CollapsedNodeSets<HashSet<(int, SyntheticEventKind)>, HashSet<int>, HashSet<int>> collapsedNodes;
 
             public override Microsoft.FSharp.Core.Unit Invoke(TimelineNode rootNode)
             {
@@ -1067,7 +1067,7 @@ namespace Da
             }
 
             [System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal ail(TimelineModule.IsCollapsedChoice isCollapsedChoice, air<HashSet<(int, SyntheticEventKind)>, HashSet<int>, HashSet<int>> collapsedNodes)
+            internal ail(TimelineModule.IsCollapsedChoice isCollapsedChoice, Da.Shared.CollapsedNodeSets<HashSet<(int, SyntheticEventKind)>, HashSet<int>, HashSet<int>> collapsedNodes)
                 : base()
             {
                 this.isCollapsedChoice = isCollapsedChoice;

@@ -77,10 +77,10 @@ namespace Da
         {
             var slcEvent = (AnnotatedSyntheticEvent.AnnotatedLagChanged)@event;
             var predOrig = unifiedSchedule.cwu.cwo.rawArrayUnsafe[slcEvent.item.@event.aoa];
-            var predSnap = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.cxn.rawArrayUnsafe[slcEvent.item.@event.aoa]];
+            var predSnap = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[slcEvent.item.@event.aoa]];
             var succOrig = unifiedSchedule.cwu.cwo.rawArrayUnsafe[slcEvent.item.@event.aob];
-            var succSnap = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.cxn.rawArrayUnsafe[slcEvent.item.@event.aob]];
-            var rel = h.o.Calendars.printRelTypeAbbrev(unifiedSchedule.cwu.cwi.rawArrayUnsafe[slcEvent.item.@event.anz].cwf);
+            var succSnap = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[slcEvent.item.@event.aob]];
+            var rel = Helpers.printRelTypeAbbrev(unifiedSchedule.cwu.cwi.rawArrayUnsafe[slcEvent.item.@event.anz].relType);
 
             return RevisionTargetProps.NewRelationship(new ait<string, string, string, string, string>(predOrig, predSnap, rel, succOrig, succSnap));
         }
@@ -202,7 +202,7 @@ namespace Da
                 case 2:
                     {
                         var calendarEditedEvent = (AnnotatedSyntheticEvent.AnnotatedCalendarEdited)@event;
-                        var value_4 = unifiedSchedule.cwv.cvo.rawArrayUnsafe[calendarEditedEvent.item.@event.amj].cvm;
+                        var value_4 = unifiedSchedule.cwv.calendars.rawArrayUnsafe[calendarEditedEvent.item.@event.amj].name;
                         return RevisionTargetProps.NewCalendar(new aiv<string>(value_4));
                     }
                 case 3:
@@ -210,7 +210,7 @@ namespace Da
                         var csaEvent = (AnnotatedSyntheticEvent.AnnotatedCalendarReassigned)@event;
                         var origId = unifiedSchedule.cwu.cwo.rawArrayUnsafe[csaEvent.item.@event.amo];
 
-                        var snapId = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.cxn.rawArrayUnsafe[csaEvent.item.@event.amo]];
+                        var snapId = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[csaEvent.item.@event.amo]];
                         return RevisionTargetProps.NewActivity(new aiq<string, string>(origId, snapId));
                     }
                 case 4:
@@ -218,7 +218,7 @@ namespace Da
                         var electedEvent_1 = (AnnotatedSyntheticEvent.AnnotatedActivityTypeChanged)@event;
                         var origId_1 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_1.item.@event.ams];
 
-                        var snapId_1 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.cxn.rawArrayUnsafe[electedEvent_1.item.@event.ams]];
+                        var snapId_1 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_1.item.@event.ams]];
                         return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_1, snapId_1));
                     }
                 case 5:
@@ -226,7 +226,7 @@ namespace Da
                         var electedEvent_2 = (AnnotatedSyntheticEvent.AnnotatedConstraintChanged)@event;
                         var origId_2 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_2.item.@event.amv];
 
-                        var snapId_2 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.cxn.rawArrayUnsafe[electedEvent_2.item.@event.amv]];
+                        var snapId_2 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_2.item.@event.amv]];
                         return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_2, snapId_2));
                     }
                 case 9:
@@ -234,7 +234,7 @@ namespace Da
                         var electedEvent_3 = (AnnotatedSyntheticEvent.AnnotatedSuspendResumeChanged)@event;
                         var origId_3 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_3.item.@event.ano];
 
-                        var snapId_3 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.cxn.rawArrayUnsafe[electedEvent_3.item.@event.ano]];
+                        var snapId_3 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_3.item.@event.ano]];
                         return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_3, snapId_3));
                     }
                 case 6:
@@ -242,7 +242,7 @@ namespace Da
                         var electedEvent_4 = (AnnotatedSyntheticEvent.AnnotatedActualStartImproperlyChanged)@event;
                         var origId_4 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_4.item.@event.anb];
 
-                        var snapId_4 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.cxn.rawArrayUnsafe[electedEvent_4.item.@event.anb]];
+                        var snapId_4 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_4.item.@event.anb]];
                         return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_4, snapId_4));
                     }
                 case 7:
@@ -250,7 +250,7 @@ namespace Da
                         var electedEvent_5 = (AnnotatedSyntheticEvent.AnnotatedActualFinishImproperlyChanged)@event;
                         var origId_5 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_5.item.@event.ang];
 
-                        var snapId_5 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.cxn.rawArrayUnsafe[electedEvent_5.item.@event.ang]];
+                        var snapId_5 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_5.item.@event.ang]];
                         return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_5, snapId_5));
                     }
                 case 8:
@@ -258,7 +258,7 @@ namespace Da
                         var electedEvent_6 = (AnnotatedSyntheticEvent.AnnotatedForecastDurationChanged)@event;
                         var origId_6 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_6.item.@event.anj];
 
-                        var snapId_6 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.cxn.rawArrayUnsafe[electedEvent_6.item.@event.anj]];
+                        var snapId_6 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_6.item.@event.anj]];
                         return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_6, snapId_6));
                     }
                 case 10:
@@ -266,14 +266,14 @@ namespace Da
                         var electedEvent_7 = (AnnotatedSyntheticEvent.AnnotatedActivityWbsNodeChanged)@event;
                         var origId_7 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_7.item.@event.ant];
 
-                        var snapId_7 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.cxn.rawArrayUnsafe[electedEvent_7.item.@event.ant]];
+                        var snapId_7 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_7.item.@event.ant]];
                         return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_7, snapId_7));
                     }
                 case 11:
                     {
                         var electedEvent_8 = (AnnotatedSyntheticEvent.AnnotatedActivityNameChanged)@event;
                         var origId_8 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_8.item.@event.anw];
-                        var snapId_8 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.cxn.rawArrayUnsafe[electedEvent_8.item.@event.anw]];
+                        var snapId_8 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_8.item.@event.anw]];
                         return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_8, snapId_8));
                     }
                 case 12:
@@ -282,8 +282,8 @@ namespace Da
                     {
                         var electedEvent_9 = (AnnotatedSyntheticEvent.AnnotatedWbsNodeNameChanged)@event;
                         var matchValue = electedEvent_9.item;
-                        var origParentWbsId = unifiedSchedule.cww.cvx.rawArrayUnsafe[matchValue.aoe].cvs;
-                        return RevisionTargetProps.NewWbsNode(new aiq<string, string>(origParentWbsId, unifiedSchedule.cww.cvz.rawArrayUnsafe[matchValue.aog]));
+                        var origParentWbsId = unifiedSchedule.cww.nodes.rawArrayUnsafe[matchValue.aoe].fullCode;
+                        return RevisionTargetProps.NewWbsNode(new aiq<string, string>(origParentWbsId, unifiedSchedule.cww.nodeNames.rawArrayUnsafe[matchValue.aog]));
                     }
             }
         }

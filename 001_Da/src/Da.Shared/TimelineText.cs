@@ -269,8 +269,6 @@ namespace Da.Shared
                 ? new[] { new TextFragment(dt.ToString("ddd, ", culture), TextFragmentEmphasis.Weaker), new TextFragment(dt.ToString("M/d/yyyy", culture), TextFragmentEmphasis.Stronger) }
                 : new[] { new TextFragment(dt.ToString("ddd, ", culture), TextFragmentEmphasis.Weaker), new TextFragment(dt.ToString("M/d/yyyy ", culture), TextFragmentEmphasis.Stronger), new TextFragment(getNiceTimeString(dt), TextFragmentEmphasis.Weak) };
 
-        public static string getNiceDateTimeStringWithYear(DateTime dt) => string.Concat(Array.ConvertAll(getNiceDateTimeFragmentsWithYear(dt), f => f.text));
-
         /// <summary>"8 AM - 12 PM" for a shift.</summary>
         public static string getNiceShiftTimeString(DateTime start, DateTime finish) => getNiceTimeString(start) + " - " + getNiceTimeString(finish);
 

@@ -99,8 +99,8 @@ namespace Da
                 token.ThrowIfCancellationRequested();
                 var (partitions, stats, sim) = new ahu(partitionScheme, baseDate).Invoke(simulations[periodId]);
                 Simulation.SimulationEvent[] events = sim.events.rawArrayUnsafe;
-                int periodStart = sim.diff.clb.cwz;
-                int periodFinish = sim.diff.clc.cwz;
+                int periodStart = sim.diff.before.dataDate;
+                int periodFinish = sim.diff.after.dataDate;
                 var periodPartition = new SimulationEventPartition(periodStart, periodFinish, 0, events.Length - 1);
                 var periodStats = sumTargetFinishStats(sim.initialTargetFinish, stats);
                 TextFragment[] periodText = SeqModuleToArray(new ahv(baseDate.AddMinutes(periodStart), baseDate.AddMinutes(periodFinish), null, 0, null));
@@ -136,10 +136,10 @@ namespace Da
                     else if (first.detail is Simulation.SimulationEventDetail.Revision revision)
                     {
                         Simulation.ScheduleRevisionBatch batch = revision.Item;
-                        TextFragment[] text = Helpers.getNiceDateTimeFragments(baseDate.AddMinutes(partition.startInstant));
+                        TextFragment[] text = Da.Shared.Helpers.getNiceDateTimeFragments(baseDate.AddMinutes(partition.startInstant));
                         node = addNode(nodesLookup, TimelineNodeType.NewScheduleRevisedEvent(new ScheduleRevisedEventProps(batch.inputBatch.id, partition, eventNodes.Count, stats[i],
                             new TimelineNodeDescription(text, null, text))), parent);
-                        addRevisionGroups(nodesLookup, unifiedSchedule, sim.diff.clc, node, batch.annotatedEvents);
+                        addRevisionGroups(nodesLookup, unifiedSchedule, sim.diff.after, node, batch.annotatedEvents);
                         revisedEventNodes.Add(node);
                     }
                     else

@@ -452,14 +452,14 @@ namespace Da
             return 0;
         }
 
-        internal static int cdw(RevisionGroup2ColumnHeaders @this, RevisionGroup2ColumnHeaders obj, Unit unitVar) =>
-            compareOrdinalFrom(new[] { @this.column0Label, @this.column0ToolTip, @this.column1Label, @this.column1ToolTip }, new[] { obj.column0Label, obj.column0ToolTip, obj.column1Label, obj.column1ToolTip }, 1);
-
         internal static string[] fields3(RevisionGroup3ColumnHeaders h) =>
             new[] { h.column0Label, h.column0ToolTip, h.column1Label, h.column1ToolTip, h.column2Label, h.column2ToolTip };
 
-        internal static int cdx(RevisionGroup3ColumnHeaders @this, RevisionGroup3ColumnHeaders obj, Unit unitVar) =>
+        internal static int cdw(RevisionGroup3ColumnHeaders @this, RevisionGroup3ColumnHeaders obj, Unit unitVar) =>
             compareOrdinalFrom(fields3(@this), fields3(obj), 1);
+
+        internal static int cdx(RevisionGroup3ColumnHeaders @this, RevisionGroup3ColumnHeaders obj, Unit unitVar) =>
+            cdw(@this, obj, null);
 
         internal static int cdy(RevisionGroup3ColumnHeaders @this, Unit unitVar)
         {
