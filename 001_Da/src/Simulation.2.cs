@@ -17,7 +17,7 @@ namespace Da
         {
             Criticality criticalityOf(int shiftLimit)
             {
-                if (shiftLimit == 0) return Criticality.Critical;
+                if (shiftLimit <= 0) return Criticality.Critical;
                 if (shiftLimit <= parameters.ckt) return Criticality.NearCritical;
                 return Criticality.NonCritical;
             }
@@ -29,7 +29,7 @@ namespace Da
                 Array.Copy(forwardPassOutput.cuf.rawArrayUnsafe, actRemStartsCopy, actRemStartsCopy.Length);
 
                 scheduleWithImpulse(Impulse.Forward, impulseData, parameters.cks, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
-                cjo(maxProjectFinish, forwardPassOutput);
+                updateMaxProjectFinish(maxProjectFinish, forwardPassOutput);
                 int newTargetFinish = getTargetFinish.Invoke(forwardPassOutput);
                 if (newTargetFinish > currTargetFinish.contents)
                 {
@@ -265,7 +265,7 @@ namespace Da
                         if (remainingDuration == 0)
                         {
                             UncompressedCalendar calendar = scheduleInputs.cxy.rawArrayUnsafe[act_1.cti].buffers;
-                            if (!(calendar.crs[stop] > 0))
+                            if (!(calendar.realTimeDistanceToNextNonworkingPeriod[stop] > 0))
                             {
                                 executingActivitiesWithFinishJump.Add(actId_6);
                                 potentialDcLimit = stop;
@@ -289,23 +289,23 @@ namespace Da
                     schedule(parameters.cks, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
                 }
 
-                cjo(maxProjectFinish, forwardPassOutput);
+                updateMaxProjectFinish(maxProjectFinish, forwardPassOutput);
                 newTargetFinish = getTargetFinish.Invoke(forwardPassOutput);
                 int newSumOfTotalFloat = newTargetFinish - currTargetFinish.contents;
                 activityIntervals.Clear();
                 foreach (int actId_8 in postponingActivities)
                 {
-                    activityIntervals.Add(new ActivityInterval(actId_8, IntervalStatus.NotStarted, criticalityOf(Math.Min(backwardPassOutputA.contents.cum.rawArrayUnsafe[actId_8], backwardPassOutputA.contents.cun.rawArrayUnsafe[actId_8]))));
+                    activityIntervals.Add(new ActivityInterval(actId_8, IntervalStatus.Postponing, criticalityOf(Math.Min(backwardPassOutputA.contents.cum.rawArrayUnsafe[actId_8], backwardPassOutputA.contents.cun.rawArrayUnsafe[actId_8]))));
                 }
 
                 foreach (int actId_9 in stallingActivities)
                 {
-                    activityIntervals.Add(new ActivityInterval(actId_9, IntervalStatus.Idle, criticalityOf(backwardPassOutputA.contents.cun.rawArrayUnsafe[actId_9])));
+                    activityIntervals.Add(new ActivityInterval(actId_9, IntervalStatus.Stalling, criticalityOf(backwardPassOutputA.contents.cun.rawArrayUnsafe[actId_9])));
                 }
 
                 foreach (int actId_10 in executingActivities)
                 {
-                    activityIntervals.Add(new ActivityInterval(actId_10, IntervalStatus.InProgress, criticalityOf(Math.Min(backwardPassOutputA.contents.cum.rawArrayUnsafe[actId_10], backwardPassOutputA.contents.cun.rawArrayUnsafe[actId_10]))));
+                    activityIntervals.Add(new ActivityInterval(actId_10, IntervalStatus.Executing, criticalityOf(Math.Min(backwardPassOutputA.contents.cum.rawArrayUnsafe[actId_10], backwardPassOutputA.contents.cun.rawArrayUnsafe[actId_10]))));
                 }
 
                 events.Add(new SimulationEvent(events.Count * 1, intervalStart, stop, newSumOfTotalFloat, SimulationEventDetail.NewInterval(activityIntervals.ToArray())));
@@ -368,7 +368,7 @@ namespace Da
                     }
 
                     schedule(parameters.cks, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
-                    cjo(maxProjectFinish, forwardPassOutput);
+                    updateMaxProjectFinish(maxProjectFinish, forwardPassOutput);
 
                     int startAlteredTargetFinish = getTargetFinish.Invoke(forwardPassOutput);
                     if (startAlteredTargetFinish > currTargetFinish.contents)
@@ -450,7 +450,7 @@ namespace Da
                 }
 
                 scheduleInputs.activeActivityOffset = finishIndex;
-                cjp(parameters, scheduleInputs, diff, events, engineBuffers, forwardPassOutput, actMinRemainingBeforeStall, getTargetFinish, startingActivities, finishingActivities, startingEarlyActivities, finishingEarlyActivities, earlyActuals, backwardPassOutputA, backwardPassOutputB, maxProjectFinish, currTargetFinish, stop);
+                applyActualsAtIntervalFinish(parameters, scheduleInputs, diff, events, engineBuffers, forwardPassOutput, actMinRemainingBeforeStall, getTargetFinish, startingActivities, finishingActivities, startingEarlyActivities, finishingEarlyActivities, earlyActuals, backwardPassOutputA, backwardPassOutputB, maxProjectFinish, currTargetFinish, stop);
                 if (executingActivities.Count > 0)
                 {
                     consumptionIntervals.Add(new DurationConsumptionInterval(intervalStart, stop, executingActivities.ToArray()));

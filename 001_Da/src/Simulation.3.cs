@@ -8,15 +8,19 @@ namespace Da
 {
     public static partial class Simulation
     {
-        /// <summary>Late-transform reduced arguments into actual context-dependent state.</summary>
-        public static void playBackSimulation(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.Structure> structures, SimulationPtr ptr, Types.ScheduleInputs<Calendars.ProcessedCalendar> scheduleInputs)
+        /// <summary>
+        /// Replays a period's simulation on inputs rewound to the period start, up to the pointer: the
+        /// revisions recorded up to its event, the forward-pass mode in force at it, the duration the
+        /// executing activities consumed and the actual starts and finishes before its data date.
+        /// </summary>
+        public static void playBackSimulation(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.akk> structures, SimulationPtr ptr, Types.ScheduleInputs<Calendars.ProcessedCalendar> scheduleInputs)
         {
             DiffSimulation simulation = ptr.simulation;
-            int sample = ptr.snapshotId;
+            int sample = ptr.dataDate;
             scheduleInputs.dataDate = sample;
 
-            FSharpValueOption<int> forwardPass = ptr.currentForwardPass;
-            if (forwardPass.IsSome && forwardPass.Value >= simulation.startDate && forwardPass.Value < simulation.endDate)
+            FSharpValueOption<int> eventIdx = ptr.idx;
+            if (eventIdx.IsSome && eventIdx.Item >= simulation.switchToSDAModeEventIdx && eventIdx.Item < simulation.switchToP6ModeEventIdx)
             {
                 scheduleInputs.currentForwardPassMode = Types.ForwardPassMode.SDA;
             }
@@ -25,69 +29,68 @@ namespace Da
                 scheduleInputs.currentForwardPassMode = Types.ForwardPassMode.P6;
             }
 
-            foreach (DurationConsumptionInterval interval in simulation.durationConsumptionIntervals)
+            if (eventIdx.IsSome)
+            {
+                foreach (ValueTuple<int, ScheduleRevisionBatch> revision in simulation.scheduleRevisionEvents)
+                {
+                    if (revision.Item1 > eventIdx.Item)
+                    {
+                        break;
+                    }
+                    foreach (SyntheticEvent syntheticEvent in revision.Item2.generatedSyntheticEvents)
+                    {
+                        applySyntheticEvent(unifiedSchedule, snapshots, structures, scheduleInputs, syntheticEvent);
+                    }
+                }
+            }
+
+            TypedIndexArray<Types.ActivityParameters> activities = scheduleInputs.activities;
+            foreach (DurationConsumptionInterval interval in simulation.consumptionIntervals)
             {
                 if (interval.start >= sample)
                 {
                     break;
                 }
-                foreach (int driverId in interval.driverIds)
+                foreach (int driverId in interval.activityIds)
                 {
-                    Types.ActivityParameters actLive = scheduleInputs.scheduleActivities.rawArrayUnsafe[driverId];
-                    Calendars.ProcessedCalendar calendar = scheduleInputs.scheduleCalendars.rawArrayUnsafe[actLive.calendarId];
+                    Types.ActivityParameters actLive = activities.rawArrayUnsafe[driverId];
+                    Calendars.ProcessedCalendar calendar = scheduleInputs.calendars.rawArrayUnsafe[actLive.calendarId];
                     int consumedDuration =
                         calendar.GetWorkingMinutesBetween(interval.start, interval.finish < sample ? interval.finish : sample);
-                    actLive.remainingDuration = actLive.remainingDurationAfterRevision - consumedDuration;
+                    actLive.remainingDuration = Math.Max(0, actLive.remainingDuration - consumedDuration);
                 }
             }
 
-            TypedIndexArray<Types.ActivityParameters> activities = scheduleInputs.scheduleActivities;
-
-            // Activity execution revised into the past, to a new forced start
-            foreach (ActivityStartedEvent startEvent in simulation.scheduleEvents.activityStarted)
+            foreach (ActivityStartedEvent startEvent in simulation.diff.actualStarts)
             {
-                if (startEvent.started > sample)
+                if (startEvent.ama > sample)
                 {
                     break;
                 }
-                activities.rawArrayUnsafe[startEvent.activityId].actualStart = startEvent.started;
+                activities.rawArrayUnsafe[startEvent.alz].actualStart = startEvent.ama;
             }
 
-            foreach (ActivityFinishedEvent finishEvent in simulation.scheduleEvents.activityFinished)
+            foreach (ActivityFinishedEvent finishEvent in simulation.diff.actualFinishes)
             {
-                if (finishEvent.finished > sample)
+                if (finishEvent.amc > sample)
                 {
                     break;
                 }
-                Types.ActivityParameters actStatus = activities.rawArrayUnsafe[finishEvent.activityId];
+                Types.ActivityParameters actStatus = activities.rawArrayUnsafe[finishEvent.amb];
                 if (actStatus.actualStart == int.MaxValue)
                 {
-                    actStatus.actualStart = finishEvent.finished;
+                    actStatus.actualStart = finishEvent.amc;
                 }
-                actStatus.actualFinish = finishEvent.finished;
+                actStatus.actualFinish = finishEvent.amc;
                 actStatus.remainingDuration = 0;
             }
 
-            if (forwardPass.IsNone)
+            Types.RelationshipParameters[] rels = scheduleInputs.predecessorRelationships.rawArrayUnsafe;
+            Types.RelationshipParameters[] succRels = scheduleInputs.successorRelationships;
+            for (int i = 0; i < succRels.Length; i++)
             {
-                return;
-            }
-            int snapshotId = forwardPass.Value;
-            foreach (ValueTuple<int, ScheduleRevisionBatch> revision in simulation.scheduleRevisions)
-            {
-                if (revision.Item1 > snapshotId)
-                {
-                    break;
-                }
-                ScheduleRevisionBatch batch = revision.Item2;
-                foreach (SyntheticEvent syntheticEvent in batch.positive.events)
-                {
-                    applySyntheticEvent(unifiedSchedule, snapshots, structures, scheduleInputs, syntheticEvent);
-                }
-                foreach (SyntheticEvent syntheticEvent in batch.negative)
-                {
-                    applySyntheticEvent(unifiedSchedule, snapshots, structures, scheduleInputs, syntheticEvent);
-                }
+                int relId = succRels[i].exists_ignored_hasLag_unused_isFinal_relType_id & 0x01FFFFFF;
+                scheduleInputs.remLags.rawArrayUnsafe[relId] = SchedulingEngine.computeRemainingLag(scheduleInputs, activities.rawArrayUnsafe[succRels[i].relatedId], rels[relId]);
             }
         }
 

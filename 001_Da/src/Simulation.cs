@@ -9,17 +9,19 @@ namespace Da
 {
     public static partial class Simulation
     {
-        internal static AnnotatedSyntheticEvent applyAndAnnotateSyntheticEvent(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, Random rand, SyntheticEvent event_)
+        internal static AnnotatedSyntheticEvent applyAndAnnotateSyntheticEvent(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent event_)
         {
             if (event_ is SyntheticEvent.StructureChanged structureChanged)
             {
                 var eventArgs = structureChanged.item;
                 int revision = eventArgs.amd;
+                var before = floats.copyFloats();
                 applyStructureChangeBatch(unifiedSchedule, schedule, snapshots.rawArrayUnsafe[revision], eventArgs.ame);
-                
-                int backwardPassType = rand.Next(5);
+                var after = floats.rescheduledFloats();
 
-                return AnnotatedSyntheticEvent.NewAnnotatedStructureChanged(new ajw<int, int, StructureChangedEvent>(rand.Next(5), backwardPassType, eventArgs));
+                int beforeFloat = ScheduleStructure.getBatchMinBeforeActivityFloat(unifiedSchedule.cwu, before.Item1, before.Item2, eventArgs.ame);
+
+                return AnnotatedSyntheticEvent.NewAnnotatedStructureChanged(new ajw<int, int, StructureChangedEvent>(ScheduleStructure.getBatchMinAfterActivityFloat(unifiedSchedule.cwu, after.Item1, after.Item2, eventArgs.ame), beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.StructureInverted structureInverted)
             {
@@ -27,6 +29,7 @@ namespace Da
                 int revision = eventArgs.amf;
                 var snapshot = snapshots.rawArrayUnsafe[revision];
                 var batches = eventArgs.amg;
+                var before = floats.copyFloats();
                 for (int batchIndex = 0; batchIndex < batches.Length; batchIndex++)
                     applyStructureChangeBatch(unifiedSchedule, schedule, snapshot, batches[batchIndex]);
                 int newStructureIndex = eventArgs.ami;
@@ -34,82 +37,88 @@ namespace Da
                 schedule.structure = eventArgs.ami;
                 schedule.topoSortedActivityIds = structure.cni;
                 ResizeArray.sortBy<int, int>(new aiy(structure), schedule.cyh);
+                var after = floats.rescheduledFloats();
 
-                int backwardPassType = rand.Next(5);
+                int beforeFloat = int.MaxValue, afterFloat = int.MaxValue;
+                foreach (var batch in batches)
+                {
+                    beforeFloat = Math.Min(beforeFloat, ScheduleStructure.getBatchMinBeforeActivityFloat(unifiedSchedule.cwu, before.Item1, before.Item2, batch));
+                    afterFloat = Math.Min(afterFloat, ScheduleStructure.getBatchMinAfterActivityFloat(unifiedSchedule.cwu, after.Item1, after.Item2, batch));
+                }
 
-                return AnnotatedSyntheticEvent.NewAnnotatedStructureInverted(new ajw<int, int, StructureInvertedEvent>(rand.Next(5), backwardPassType, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedStructureInverted(new ajw<int, int, StructureInvertedEvent>(afterFloat, beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.CalendarEdited calendarEdited)
             {
                 var eventArgs = calendarEdited.item;
                 schedule.cxy.rawArrayUnsafe[eventArgs.amj] = unifiedSchedule.cwv.cvq.rawArrayUnsafe[eventArgs.amn];
                 schedule.cxz.rawArrayUnsafe[eventArgs.amj] = unifiedSchedule.cwv.cvp.rawArrayUnsafe[eventArgs.amm];
+                floats.rescheduledFloats();
                 return AnnotatedSyntheticEvent.NewAnnotatedCalendarEdited(new ajx<CalendarEditedEvent, int>(eventArgs, 0));
             }
             else if (event_ is SyntheticEvent.CalendarReassigned calendarReassigned)
             {
                 var eventArgs = calendarReassigned.item;
+                int beforeFloat = floats.activityFloat(eventArgs.amo);
                 schedule.cxt.rawArrayUnsafe[eventArgs.amo].calendarId = eventArgs.amq;
 
-                int backwardPassType = rand.Next(5);
-
-                return AnnotatedSyntheticEvent.NewAnnotatedCalendarReassigned(new ajw<int, int, ActivityCalendarReassignedEvent>(rand.Next(5), backwardPassType, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedCalendarReassigned(new ajw<int, int, ActivityCalendarReassignedEvent>(floats.afterFloat(eventArgs.amo), beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.ActivityTypeChanged activityTypeChanged)
             {
                 var eventArgs = activityTypeChanged.item;
+                int beforeFloat = floats.activityFloat(eventArgs.ams);
                 var activityParameters = schedule.cxt.rawArrayUnsafe[eventArgs.ams];
                 Primavera.ActivityType actType = eventArgs.amu;
                 activityParameters.predsOffset_activityType = (activityParameters.ctj & ~7) + (int)actType;
                 activityParameters.remainingDuration = (activityParameters.cto < int.MaxValue ? 0 : snapshots.rawArrayUnsafe[eventArgs.amr].cxj.rawArrayUnsafe[activityParameters.ctg]);
 
-                int backwardPassType = rand.Next(5);
-
-                return AnnotatedSyntheticEvent.NewAnnotatedActivityTypeChanged(new ajw<int, int, ActivityTypeChangedEvent>(rand.Next(5), backwardPassType, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedActivityTypeChanged(new ajw<int, int, ActivityTypeChangedEvent>(floats.afterFloat(eventArgs.ams), beforeFloat, eventArgs));
             }
-            else if (event_ is SyntheticEvent.ActivityFreeFloatChanged)
+            else if (event_ is SyntheticEvent.ConstraintChanged)
             {
-                return applyAndAnnotateFreeFloatChanged(structures, schedule, rand, event_, null);
+                return annotateConstraintChanged(structures, schedule, floats, event_, null);
             }
-            else if (event_ is SyntheticEvent.ActivityTotalFloatChanged)
+            else if (event_ is SyntheticEvent.ActualStartImproperlyChanged)
             {
-                return applyAndAnnotateTotalFloatChanged(snapshots, schedule, rand, event_, null);
+                return annotateActualStartChanged(snapshots, schedule, floats, event_, null);
             }
-            else if (event_ is SyntheticEvent.ActivityDurationChanged)
+            else if (event_ is SyntheticEvent.ActualFinishImproperlyChanged)
             {
-                return applyAndAnnotateDurationChanged(snapshots, schedule, rand, event_, null);
+                return annotateActualFinishChanged(snapshots, schedule, floats, event_, null);
             }
             else if (event_ is SyntheticEvent.ForecastDurationChanged forecastDurationChanged)
             {
                 var eventArgs = forecastDurationChanged.item;
+                int beforeFloat = floats.activityFloat(eventArgs.anj);
                 var activityParameters = schedule.cxt.rawArrayUnsafe[eventArgs.anj];
                 activityParameters.remainingDuration = (activityParameters.cto == int.MaxValue ? eventArgs.ann : 0);
 
-                int forwardPassType = rand.Next(5);
-
-                return AnnotatedSyntheticEvent.NewAnnotatedForecastDurationChanged(new ajy<int, int, ForecastDurationChangedEvent>(rand.Next(5), forwardPassType, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedForecastDurationChanged(new ajy<int, int, ForecastDurationChangedEvent>(floats.afterFloat(eventArgs.anj), beforeFloat, eventArgs));
             }
-            else if (event_ is SyntheticEvent.ActivityDependencyAdded)
+            else if (event_ is SyntheticEvent.SuspendResumeChanged)
             {
-                return applyAndAnnotateDependencyAdded(schedule, rand, event_, null);
+                return annotateSuspendResumeChanged(schedule, floats, event_, null);
             }
             else if (event_ is SyntheticEvent.ActivityWbsNodeChanged activityWbsNodeChanged)
             {
                 var eventArgs = activityWbsNodeChanged.item;
+                int beforeFloat = floats.activityFloat(eventArgs.ant);
                 schedule.cxv.rawArrayUnsafe[eventArgs.ant] = eventArgs.anv;
 
-                int backwardPassType = rand.Next(5);
-
-                return AnnotatedSyntheticEvent.NewAnnotatedActivityWbsNodeChanged(new ajw<int, int, ActivityWbsNodeChangedEvent>(rand.Next(5), backwardPassType, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedActivityWbsNodeChanged(new ajw<int, int, ActivityWbsNodeChangedEvent>(beforeFloat, beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.ActivityNameChanged activityNameChanged)
             {
                 var eventArgs = activityNameChanged.item;
+                int beforeFloat = floats.activityFloat(eventArgs.anw);
                 schedule.cxu.rawArrayUnsafe[eventArgs.anw] = eventArgs.any;
 
-                int backwardPassType = rand.Next(5);
-
-                return AnnotatedSyntheticEvent.NewAnnotatedActivityNameChanged(new ajy<int, int, ActivityNameChangedEvent>(rand.Next(5), backwardPassType, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedActivityNameChanged(new ajy<int, int, ActivityNameChangedEvent>(beforeFloat, beforeFloat, eventArgs));
+            }
+            else if (event_ is SyntheticEvent.LagChanged)
+            {
+                return annotateLagChanged(unifiedSchedule, schedule, floats, event_, null);
             }
             else if (event_ is SyntheticEvent.WbsNodeNameChanged wbsNodeNameChanged)
             {
@@ -117,10 +126,6 @@ namespace Da
                 schedule.cye.rawArrayUnsafe[eventArgs.aoe] = eventArgs.aog;
 
                 return AnnotatedSyntheticEvent.NewAnnotatedWbsNodeNameChanged(eventArgs);
-            }
-            else if (event_ is SyntheticEvent.ActivityDependencyRemoved)
-            {
-                return applyAndAnnotateDependencyRemoved(unifiedSchedule, schedule, rand, event_, null);
             }
             else throw new MatchFailureException();
         }
@@ -132,7 +137,7 @@ namespace Da
                 var actId = actTarget.item;
                 switch (forwardPass.ctz.rawArrayUnsafe[actId])
                 {
-                    case Types.ActivityStatus.Completed:
+                    case Types.ActivityStatus.Complete:
                         return scheduleInputs.cxt.rawArrayUnsafe[actId].cto;
                     default:
                         return forwardPass.cug.rawArrayUnsafe[actId];

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenbera.Shared;
+using Da.Shared;
 using UtilFs.Collections;
 
-namespace Zenbera 
+namespace Da
 {
   public static partial class Simulation {
     internal static CriticalSetStatus compareCriticalSets<TK, TV>(Dictionary<TK, TV> criticalSetA, Dictionary<TK, TV> criticalSetB) where TK : notnull {
@@ -241,8 +241,9 @@ namespace Zenbera
         }
     }
 
-    internal static AnnotatedSyntheticEvent annotateConstraintChanged(TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, System.Random rand, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
+    internal static AnnotatedSyntheticEvent annotateConstraintChanged(TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
         ConstraintChangedEvent item = ((SyntheticEvent.ConstraintChanged)@event).item;
+        int beforeFloat = floats.activityFloat(item.amv);
         ref Types.ActivityParameters other = ref schedule.cxt.rawArrayUnsafe[item.amv];
         bool were_cm = (other.ctl & 7) == 5;
         bool new_cm = item.amy.Equals((object)Primavera.ActivityConstraint.AsLateAsPossible, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
@@ -265,12 +266,13 @@ namespace Zenbera
                 schedule.cyh.Insert(num, item.amv);
             }
         }
-        int secondDraw = rand.Next(5);
-        return AnnotatedSyntheticEvent.NewAnnotatedConstraintChanged(new ajw<int,int,ConstraintChangedEvent>(rand.Next(5), secondDraw, item));
+        
+        return AnnotatedSyntheticEvent.NewAnnotatedConstraintChanged(new ajw<int,int,ConstraintChangedEvent>(floats.afterFloat(item.amv), beforeFloat, item));
     }
 
-    internal static AnnotatedSyntheticEvent annotateActualStartChanged(TypedIndexArray<Types.ScheduleSnapshot> snapshots, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, System.Random rand, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
+    internal static AnnotatedSyntheticEvent annotateActualStartChanged(TypedIndexArray<Types.ScheduleSnapshot> snapshots, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
         ActualStartImproperlyChangedEvent item = ((SyntheticEvent.ActualStartImproperlyChanged)@event).item;
+        int beforeFloat = floats.activityFloat(item.anb);
         ref Types.ActivityParameters other = ref schedule.cxt.rawArrayUnsafe[item.anb];
         Microsoft.FSharp.Core.FSharpValueOption<int> ane = item.ane;
         if (ane.IsNone) {
@@ -288,12 +290,13 @@ namespace Zenbera
                 other.remainingDuration = 0;
             }
         }
-        int secondDraw = rand.Next(5);
-        return AnnotatedSyntheticEvent.NewAnnotatedActualStartImproperlyChanged(new ajw<int,int,ActualStartImproperlyChangedEvent>(rand.Next(5), secondDraw, item));
+        
+        return AnnotatedSyntheticEvent.NewAnnotatedActualStartImproperlyChanged(new ajw<int,int,ActualStartImproperlyChangedEvent>(floats.afterFloat(item.anb), beforeFloat, item));
     }
 
-    internal static AnnotatedSyntheticEvent annotateActualFinishChanged(TypedIndexArray<Types.ScheduleSnapshot> snapshots, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, System.Random rand, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
+    internal static AnnotatedSyntheticEvent annotateActualFinishChanged(TypedIndexArray<Types.ScheduleSnapshot> snapshots, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
         ActualFinishImproperlyChangedEvent item = ((SyntheticEvent.ActualFinishImproperlyChanged)@event).item;
+        int beforeFloat = floats.activityFloat(item.ang);
         ref Types.ActivityParameters other = ref schedule.cxt.rawArrayUnsafe[item.ang];
         Microsoft.FSharp.Core.FSharpValueOption<int> ani = item.ani;
         if (ani.IsNone) {
@@ -308,12 +311,13 @@ namespace Zenbera
                 other.actualStart = newFinish;
             }
         }
-        int secondDraw = rand.Next(5);
-        return AnnotatedSyntheticEvent.NewAnnotatedActualFinishImproperlyChanged(new ajw<int,int,ActualFinishImproperlyChangedEvent>(rand.Next(5), secondDraw, item));
+        
+        return AnnotatedSyntheticEvent.NewAnnotatedActualFinishImproperlyChanged(new ajw<int,int,ActualFinishImproperlyChangedEvent>(floats.afterFloat(item.ang), beforeFloat, item));
     }
 
-    internal static AnnotatedSyntheticEvent annotateSuspendResumeChanged(Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, System.Random rand, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
+    internal static AnnotatedSyntheticEvent annotateSuspendResumeChanged(Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
         SuspendResumeChangedEvent item = ((SyntheticEvent.SuspendResumeChanged)@event).item;
+        int beforeFloat = floats.activityFloat(item.ano);
         if (item.anr.IsNone && item.ans.IsNone) {
             schedule.cxx.Remove(item.ano);
             ref Types.ActivityParameters actParams = ref schedule.cxt.rawArrayUnsafe[item.ano];
@@ -325,12 +329,13 @@ namespace Zenbera
             ref Types.ActivityParameters other2 = ref actParams2;
             other2.exists_hasSuspension = (byte)(actParams2.cth | 64u);
         }
-        int secondDraw = rand.Next(5);
-        return AnnotatedSyntheticEvent.NewAnnotatedSuspendResumeChanged(new ajw<int,int,SuspendResumeChangedEvent>(rand.Next(5), secondDraw, item));
+        
+        return AnnotatedSyntheticEvent.NewAnnotatedSuspendResumeChanged(new ajw<int,int,SuspendResumeChangedEvent>(floats.afterFloat(item.ano), beforeFloat, item));
     }
 
-    internal static AnnotatedSyntheticEvent annotateLagChanged(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, System.Random rand, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
+    internal static AnnotatedSyntheticEvent annotateLagChanged(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
         LagChangedEvent item = ((SyntheticEvent.LagChanged)@event).item;
+        int beforeFloat = floats.activityFloat(item.aob);
         bool hasLag = item.aod != 0;
         ref Types.RelationshipParameters other = ref schedule.cya.rawArrayUnsafe[item.anz];
         other.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? other.ctp | 1 << 29 : other.ctp & ~(1 << 29));
@@ -338,8 +343,8 @@ namespace Zenbera
         unifiedRel.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? unifiedRel.ctp | 1 << 29 : unifiedRel.ctp & ~(1 << 29));
         schedule.cyc.rawArrayUnsafe[item.anz] = item.aod;
         schedule.cyd.rawArrayUnsafe[item.anz] = SchedulingEngine.computeRemainingLag(schedule, schedule.cxt.rawArrayUnsafe[item.aob], other);
-        int secondDraw = rand.Next(5);
-        return AnnotatedSyntheticEvent.NewAnnotatedLagChanged(new ajw<int,int,LagChangedEvent>(rand.Next(5), secondDraw, item));
+        
+        return AnnotatedSyntheticEvent.NewAnnotatedLagChanged(new ajw<int,int,LagChangedEvent>(floats.afterFloat(item.aob), beforeFloat, item));
     }
   }
 }

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Primavera;
+using UtilFs.Collections;
+using Xunit;
+using static Da.Types;
+using RT = Primavera.RelationshipType;
+
+namespace Da.Tests
+{
+    /// <summary>
+    /// The CPM engine on a hand-built network. Calendar: every day worked round the clock except
+    /// Sunday; the base date is Monday 1 Jan 2024, so day 6 (and 13) is the non-working day. Data date:
+    /// day 2. Working time w (days) maps to real time w for w &lt; 6, else w + 1.
+    ///
+    ///   A  in progress (started day 0), 2 days left            -> 2..4
+    ///   B  3 days, FS A                                         -> 4..8  (over the Sunday)
+    ///   C  2 days, SS B + 1 day                                 -> 5..8
+    ///   D  1 day,  FF B + 1 day                                 -> 8..9
+    ///   E  2 days, FS C, start on or after day 9                -> 9..11
+    ///   F  1 day,  FS D, SF E + 2 days                          -> 10..11
+    ///   G  finish milestone, FS E, FS F, FS H                   -> 11
+    ///   H  1 day, ALAP, FS A                                    -> 4..5 early, placed 10..11
+    /// </summary>
+    public class EngineTests
+    {
+        const int D = 1440;
+        const int A = 0, B = 1, C = 2, Dd = 3, E = 4, F = 5, G = 6, H = 7;
+
+        static readonly (int p, int s, RT t, int lag)[] Rels =
+        {
+            (A, B, RT.FS, 0), (B, C, RT.SS, D), (B, Dd, RT.FF, D), (C, E, RT.FS, 0), (Dd, F, RT.FS, 0),
+            (E, F, RT.SF, 2 * D), (E, G, RT.FS, 0), (F, G, RT.FS, 0), (H, G, RT.FS, 0), (A, H, RT.FS, 0),
+        };
+
+        static Calendars.ProcessedCalendar SixDayCalendar(DateTime baseDate)
+        {
+            var allDay = new[] { new WorkShift(0, 1440) };
+            var week = new WorkShift[7][];
+            for (int d = 0; d < 7; d++) week[d] = d == (int)DayOfWeek.Sunday ? new WorkShift[0] : allDay;
+            var calendar = new Calendar("six days", week, new CalendarException[0], new TimeConversionFactors(24));
+            return new Calendars.ProcessedCalendar(0, calendar, 40 * D, baseDate);
+        }
+
+        sealed class Network
+        {
+            public ScheduleInputs<Calendars.ProcessedCalendar> inputs;
+            public ScheduleCalculationOutputs outputs;
+            public int[] relIdOf;
+        }
+
+        /// <summary>Packs activities and relationships the way the unified network does: relationship ids
+        /// run per successor, the successor copy is grouped per predecessor.</summary>
+        static Network Build()
+        {
+            int n = 8;
+            var baseDate = new DateTime(2024, 1, 1);
+            var bySucc = Enumerable.Range(0, Rels.Length).OrderBy(i => Rels[i].s).ThenBy(i => i).ToArray();
+            var relIdOf = new int[Rels.Length];
+            for (int id = 0; id < bySucc.Length; id++) relIdOf[bySucc[id]] = id;
+            var preds = new RelationshipParameters[Rels.Length];
+            var predOff = Enumerable.Repeat(-1, n).ToArray();
+            var lags = new int[Rels.Length];
+            for (int id = 0; id < bySucc.Length; id++)
+            {
+                var r = Rels[bySucc[id]];
+                if (predOff[r.s] < 0) predOff[r.s] = id;
+                bool isFinal = id == bySucc.Length - 1 || Rels[bySucc[id + 1]].s != r.s;
+                preds[id] = new RelationshipParameters(RelationshipParameters.GetExistsIgnoredHasLagIsFinalRelTypeId(true, false, r.lag != 0, isFinal, r.t, id), r.p);
+                lags[id] = r.lag;
+            }
+            var byPred = Enumerable.Range(0, Rels.Length).OrderBy(i => Rels[i].p).ThenBy(i => relIdOf[i]).ToArray();
+            var succs = new RelationshipParameters[Rels.Length];
+            var succOff = Enumerable.Repeat(-1, n).ToArray();
+            for (int k = 0; k < byPred.Length; k++)
+            {
+                var r = Rels[byPred[k]];
+                if (succOff[r.p] < 0) succOff[r.p] = k;
+                bool isFinal = k == byPred.Length - 1 || Rels[byPred[k + 1]].p != r.p;
+                succs[k] = new RelationshipParameters(RelationshipParameters.GetExistsIgnoredHasLagIsFinalRelTypeId(true, false, r.lag != 0, isFinal, r.t, relIdOf[byPred[k]]), r.s);
+            }
+            var types = new[] { ActivityType.TaskDependent, ActivityType.TaskDependent, ActivityType.TaskDependent, ActivityType.TaskDependent, ActivityType.TaskDependent, ActivityType.TaskDependent, ActivityType.FinishMilestone, ActivityType.TaskDependent };
+            var durations = new[] { 2 * D, 3 * D, 2 * D, D, 2 * D, D, 0, D };
+            var constraints = new int[n];
+            constraints[E] = ActivityParameters.GetActivityConstraint(ActivityConstraintType.SOOA, 9 * D);
+            constraints[H] = ActivityParameters.GetActivityConstraint(ActivityConstraintType.ALAP, 0);
+            var acts = Enumerable.Range(0, n).Select(i => new ActivityParameters(i, ActivityParameters.GetExistsHasSuspension(true, false), 0,
+                ActivityParameters.GetPredsOffsetActivityType(predOff[i], types[i]), succOff[i], constraints[i], durations[i],
+                i == A ? 0 : int.MaxValue, int.MaxValue)).ToArray();
+            var inputs = new ScheduleInputs<Calendars.ProcessedCalendar>(
+                2 * D, new TypedIndexArray<ActivityParameters>(acts), new TypedIndexArray<int>(new int[n]), new TypedIndexArray<int>(new int[n]),
+                new TypedIndexArray<ActivityConstraint>(new ActivityConstraint[n]), new Dictionary<int, (int, int)>(),
+                new TypedIndexArray<Calendars.ProcessedCalendar>(new[] { SixDayCalendar(baseDate) }),
+                new TypedIndexArray<UnifiedCalendarVersion>(new UnifiedCalendarVersion[1]),
+                new TypedIndexArray<RelationshipParameters>(preds), succs, new TypedIndexArray<int>(lags), new TypedIndexArray<int>((int[])lags.Clone()),
+                new TypedIndexArray<int>(new int[1]), 0, new[] { A, B, C, Dd, E, F, H, G }, new List<int> { H }, 0, ForwardPassMode.P6);
+            return new Network { inputs = inputs, outputs = Simulation.createScheduleOutputs(inputs), relIdOf = relIdOf };
+        }
+
+        static void Schedule(Network net, SchedulingEngine.BackwardPassTarget target)
+        {
+            var o = net.outputs;
+            SchedulingEngine.schedule(target, net.inputs, o.buffers, o.forwardPass, o.backwardPass);
+            SchedulingEngine.computeCriticalSet(SchedulingEngine.CriticalSetCalculationMode.Normal, net.inputs, o.buffers, o.forwardPass, o.backwardPass, o.criticalSet);
+        }
+
+        static int[] Days(TypedIndexArray<int> xs) => xs.rawArrayUnsafe.Select(x => x == int.MaxValue ? -1 : x / D).ToArray();
+
+        [Fact]
+        public void ScheduleFromProjectFinishGivesHandWorkedDatesFloatsAndCriticalSet()
+        {
+            var net = Build();
+            Schedule(net, SchedulingEngine.BackwardPassTarget.ProjectFinish);
+            var fwd = net.outputs.forwardPass;
+            var bwd = net.outputs.backwardPass;
+            //                    A  B  C  D  E   F   G   H
+            Assert.Equal(new[] { 2, 4, 5, 8, 9, 10, 11, 10 }, Days(fwd.actRemStarts));
+            Assert.Equal(new[] { 4, 8, 8, 9, 11, 11, 11, 11 }, Days(fwd.actRemFinishes));
+            Assert.Equal(11 * D, fwd.projectFinish);
+            Assert.Equal(ActivityStatus.InProgress, fwd.actStatuses.rawArrayUnsafe[A]);
+            Assert.Equal(new[] { 3, 5, 7, 9, 9, 10, 11, 10 }, Days(bwd.actLogicalLateStarts));
+            Assert.Equal(new[] { 5, 9, 9, 10, 11, 11, 11, 11 }, Days(bwd.actLateFinishes));
+            // Floats are real minutes: C's start float spans the Sunday, its finish float does not.
+            Assert.Equal(new[] { 1, 1, 2, 1, 0, 0, 0, 0 }, Days(bwd.actStartTotalFloats));
+            Assert.Equal(new[] { 1, 1, 1, 1, 0, 0, 0, 0 }, Days(bwd.actFinishTotalFloats));
+            var cs = net.outputs.criticalSet;
+            Assert.Equal(new[] { E, F, G, H }, cs.criticalSetActIds.OrderBy(x => x).ToArray());
+            var expectedRels = new[] { 5, 6, 7, 8 }.Select(i => net.relIdOf[i]).OrderBy(x => x).ToArray();
+            Assert.Equal(expectedRels, cs.criticalSetRelIds.OrderBy(x => x).ToArray());
+            // A, at the data date with a day of float, is the first that may join.
+            Assert.Equal(D, cs.timeUntilNextPotentialSetAddition.Item);
+        }
+
+        [Fact]
+        public void TargetingAnActivityFloatsOnlyItsAncestorsAndMakesThemCritical()
+        {
+            var net = Build();
+            Schedule(net, SchedulingEngine.BackwardPassTarget.NewActivity(C));
+            var bwd = net.outputs.backwardPass;
+            Assert.Equal(new[] { 0, 0, 0, -1, -1, -1, -1, -1 }, Days(bwd.actStartTotalFloats));
+            Assert.Equal(new[] { 0, 0, 0, -1, -1, -1, -1, -1 }, Days(bwd.actFinishTotalFloats));
+            var cs = net.outputs.criticalSet;
+            Assert.Equal(new[] { A, B, C }, cs.criticalSetActIds.OrderBy(x => x).ToArray());
+            Assert.Equal(new[] { net.relIdOf[0], net.relIdOf[1] }.OrderBy(x => x).ToArray(), cs.criticalSetRelIds.OrderBy(x => x).ToArray());
+            Assert.True(cs.timeUntilNextPotentialSetAddition.IsNone);
+        }
+
+        [Fact]
+        public void AlapActivityIsPlacedAgainstItsSuccessor()
+        {
+            var net = Build();
+            var o = net.outputs;
+            SchedulingEngine.forwardPass(false, net.inputs, o.buffers, o.forwardPass, SchedulingEngine.Impulse.None, SchedulingEngine.ImpulseDataModule.empty);
+            Assert.Equal(10 * D, o.forwardPass.actRemStarts.rawArrayUnsafe[H]);
+            Assert.Equal(11 * D, o.forwardPass.actRemFinishes.rawArrayUnsafe[H]);
+            // As soon as possible it would run 4..5.
+            net.inputs.activities.rawArrayUnsafe[H].activityConstraint = 0;
+            SchedulingEngine.forwardPass(false, net.inputs, o.buffers, o.forwardPass, SchedulingEngine.Impulse.None, SchedulingEngine.ImpulseDataModule.empty);
+            Assert.Equal(4 * D, o.forwardPass.actRemStarts.rawArrayUnsafe[H]);
+        }
+    }
+}
