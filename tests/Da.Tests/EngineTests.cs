@@ -51,51 +51,59 @@ namespace Da.Tests
         }
 
         /// <summary>Packs activities and relationships the way the unified network does: relationship ids
-        /// run per successor, the successor copy is grouped per predecessor.</summary>
-        static Network Build()
+        /// run per successor, the successor copy is grouped per predecessor. Topological order = ids.</summary>
+        static Network Build((int p, int s, RT t, int lag)[] rels, ActivityType[] types, int[] durations, int[] constraints, int[] actualStarts, int dataDate)
         {
-            int n = 8;
-            var baseDate = new DateTime(2024, 1, 1);
-            var bySucc = Enumerable.Range(0, Rels.Length).OrderBy(i => Rels[i].s).ThenBy(i => i).ToArray();
-            var relIdOf = new int[Rels.Length];
+            int n = types.Length;
+            var bySucc = Enumerable.Range(0, rels.Length).OrderBy(i => rels[i].s).ThenBy(i => i).ToArray();
+            var relIdOf = new int[rels.Length];
             for (int id = 0; id < bySucc.Length; id++) relIdOf[bySucc[id]] = id;
-            var preds = new RelationshipParameters[Rels.Length];
+            var preds = new RelationshipParameters[rels.Length];
             var predOff = Enumerable.Repeat(-1, n).ToArray();
-            var lags = new int[Rels.Length];
+            var lags = new int[rels.Length];
             for (int id = 0; id < bySucc.Length; id++)
             {
-                var r = Rels[bySucc[id]];
+                var r = rels[bySucc[id]];
                 if (predOff[r.s] < 0) predOff[r.s] = id;
-                bool isFinal = id == bySucc.Length - 1 || Rels[bySucc[id + 1]].s != r.s;
+                bool isFinal = id == bySucc.Length - 1 || rels[bySucc[id + 1]].s != r.s;
                 preds[id] = new RelationshipParameters(RelationshipParameters.GetExistsIgnoredHasLagIsFinalRelTypeId(true, false, r.lag != 0, isFinal, r.t, id), r.p);
                 lags[id] = r.lag;
             }
-            var byPred = Enumerable.Range(0, Rels.Length).OrderBy(i => Rels[i].p).ThenBy(i => relIdOf[i]).ToArray();
-            var succs = new RelationshipParameters[Rels.Length];
+            var byPred = Enumerable.Range(0, rels.Length).OrderBy(i => rels[i].p).ThenBy(i => relIdOf[i]).ToArray();
+            var succs = new RelationshipParameters[rels.Length];
             var succOff = Enumerable.Repeat(-1, n).ToArray();
             for (int k = 0; k < byPred.Length; k++)
             {
-                var r = Rels[byPred[k]];
+                var r = rels[byPred[k]];
                 if (succOff[r.p] < 0) succOff[r.p] = k;
-                bool isFinal = k == byPred.Length - 1 || Rels[byPred[k + 1]].p != r.p;
+                bool isFinal = k == byPred.Length - 1 || rels[byPred[k + 1]].p != r.p;
                 succs[k] = new RelationshipParameters(RelationshipParameters.GetExistsIgnoredHasLagIsFinalRelTypeId(true, false, r.lag != 0, isFinal, r.t, relIdOf[byPred[k]]), r.s);
             }
-            var types = new[] { ActivityType.TaskDependent, ActivityType.TaskDependent, ActivityType.TaskDependent, ActivityType.TaskDependent, ActivityType.TaskDependent, ActivityType.TaskDependent, ActivityType.FinishMilestone, ActivityType.TaskDependent };
-            var durations = new[] { 2 * D, 3 * D, 2 * D, D, 2 * D, D, 0, D };
-            var constraints = new int[n];
-            constraints[E] = ActivityParameters.GetActivityConstraint(ActivityConstraintType.SOOA, 9 * D);
-            constraints[H] = ActivityParameters.GetActivityConstraint(ActivityConstraintType.ALAP, 0);
             var acts = Enumerable.Range(0, n).Select(i => new ActivityParameters(i, ActivityParameters.GetExistsHasSuspension(true, false), 0,
                 ActivityParameters.GetPredsOffsetActivityType(predOff[i], types[i]), succOff[i], constraints[i], durations[i],
-                i == A ? 0 : int.MaxValue, int.MaxValue)).ToArray();
+                actualStarts[i], int.MaxValue)).ToArray();
+            var alap = Enumerable.Range(0, n).Where(i => (constraints[i] & 7) == (int)ActivityConstraintType.ALAP).ToList();
             var inputs = new ScheduleInputs<Calendars.ProcessedCalendar>(
-                2 * D, new TypedIndexArray<ActivityParameters>(acts), new TypedIndexArray<int>(new int[n]), new TypedIndexArray<int>(new int[n]),
+                dataDate, new TypedIndexArray<ActivityParameters>(acts), new TypedIndexArray<int>(new int[n]), new TypedIndexArray<int>(new int[n]),
                 new TypedIndexArray<ActivityConstraint>(new ActivityConstraint[n]), new Dictionary<int, (int, int)>(),
-                new TypedIndexArray<Calendars.ProcessedCalendar>(new[] { SixDayCalendar(baseDate) }),
+                new TypedIndexArray<Calendars.ProcessedCalendar>(new[] { SixDayCalendar(new DateTime(2024, 1, 1)) }),
                 new TypedIndexArray<UnifiedCalendarVersion>(new UnifiedCalendarVersion[1]),
                 new TypedIndexArray<RelationshipParameters>(preds), succs, new TypedIndexArray<int>(lags), new TypedIndexArray<int>((int[])lags.Clone()),
-                new TypedIndexArray<int>(new int[1]), 0, new[] { A, B, C, Dd, E, F, H, G }, new List<int> { H }, 0, ForwardPassMode.P6);
+                new TypedIndexArray<int>(new int[1]), 0, Enumerable.Range(0, n).ToArray(), alap, 0, ForwardPassMode.P6);
             return new Network { inputs = inputs, outputs = Simulation.createScheduleOutputs(inputs), relIdOf = relIdOf };
+        }
+
+        const int None = int.MaxValue;
+        const ActivityType Task = ActivityType.TaskDependent;
+
+        static Network Build()
+        {
+            var net = Build(Rels, new[] { Task, Task, Task, Task, Task, Task, ActivityType.FinishMilestone, Task },
+                new[] { 2 * D, 3 * D, 2 * D, D, 2 * D, D, 0, D },
+                new[] { 0, 0, 0, 0, ActivityParameters.GetActivityConstraint(ActivityConstraintType.SOOA, 9 * D), 0, 0, ActivityParameters.GetActivityConstraint(ActivityConstraintType.ALAP, 0) },
+                new[] { 0, None, None, None, None, None, None, None }, 2 * D);
+            net.inputs.topoSortedActivityIds = new[] { A, B, C, Dd, E, F, H, G };
+            return net;
         }
 
         static void Schedule(Network net, SchedulingEngine.BackwardPassTarget target)
@@ -158,6 +166,57 @@ namespace Da.Tests
             net.inputs.activities.rawArrayUnsafe[H].activityConstraint = 0;
             SchedulingEngine.forwardPass(false, net.inputs, o.buffers, o.forwardPass, SchedulingEngine.Impulse.None, SchedulingEngine.ImpulseDataModule.empty);
             Assert.Equal(4 * D, o.forwardPass.actRemStarts.rawArrayUnsafe[H]);
+        }
+
+        [Fact]
+        public void RemainingLagAfterAnActualFinishRunsDownWithTheDataDate()
+        {
+            // P finished at day 1; FS lag 2 days to S (1 day).
+            var net = Build(new[] { (0, 1, RT.FS, 2 * D) }, new[] { Task, Task }, new[] { 0, D }, new int[2], new[] { 0, None }, 2 * D);
+            var inputs = net.inputs;
+            inputs.activities.rawArrayUnsafe[0].actualFinish = D;
+            inputs.remLags.rawArrayUnsafe[0] = SchedulingEngine.computeRemainingLag(inputs, inputs.activities.rawArrayUnsafe[1], inputs.predecessorRelationships.rawArrayUnsafe[0]);
+            Assert.Equal(D, inputs.remLags.rawArrayUnsafe[0]);
+            Schedule(net, SchedulingEngine.BackwardPassTarget.ProjectFinish);
+            Assert.Equal(3 * D, net.outputs.forwardPass.actRemStarts.rawArrayUnsafe[1]);
+            inputs.dataDate = 2 * D + D / 2;
+            Schedule(net, SchedulingEngine.BackwardPassTarget.ProjectFinish);
+            Assert.Equal(D / 2, inputs.remLags.rawArrayUnsafe[0]);
+            Assert.Equal(3 * D, net.outputs.forwardPass.actRemStarts.rawArrayUnsafe[1]);
+        }
+
+        [Fact]
+        public void RetainedLogicAndMandatoryStart()
+        {
+            // S in progress with a day left waits for its unfinished FS predecessor P (2..4).
+            var net = Build(new[] { (0, 1, RT.FS, 0) }, new[] { Task, Task }, new[] { 2 * D, D }, new int[2], new[] { None, 0 }, 2 * D);
+            Schedule(net, SchedulingEngine.BackwardPassTarget.ProjectFinish);
+            var fwd = net.outputs.forwardPass;
+            Assert.Equal(new[] { 4, 5 }, new[] { fwd.actRemStarts.rawArrayUnsafe[1] / D, fwd.actRemFinishes.rawArrayUnsafe[1] / D });
+            Assert.True(fwd.relDrivingDateIsRetained.rawArrayUnsafe[0]);
+            // A mandatory start on day 3 overrides the logic; P must then finish a day earlier than it can.
+            net = Build(new[] { (0, 1, RT.FS, 0) }, new[] { Task, Task }, new[] { 2 * D, D },
+                new[] { 0, ActivityParameters.GetActivityConstraint(ActivityConstraintType.MS, 3 * D) }, new[] { None, None }, 2 * D);
+            Schedule(net, SchedulingEngine.BackwardPassTarget.ProjectFinish);
+            Assert.Equal(3 * D, net.outputs.forwardPass.actRemStarts.rawArrayUnsafe[1]);
+            Assert.Equal(-D, net.outputs.backwardPass.actFinishTotalFloats.rawArrayUnsafe[0]);
+            Assert.Contains(0, net.outputs.criticalSet.criticalSetActIds);
+        }
+
+        [Fact]
+        public void ForwardImpulseMovesAFinishAtANonWorkingGapAcrossIt()
+        {
+            // X (4 days from Wednesday) ends as Sunday begins; an instant later it would end on Monday.
+            var net = Build(new (int, int, RT, int)[0], new[] { Task }, new[] { 4 * D }, new int[1], new[] { None }, 2 * D);
+            var o = net.outputs;
+            var impulse = new SchedulingEngine.ImpulseData(0, 0, 0);
+            SchedulingEngine.scheduleWithImpulse(SchedulingEngine.Impulse.Forward, impulse, SchedulingEngine.BackwardPassTarget.ProjectFinish, net.inputs, o.buffers, o.forwardPass, o.backwardPass);
+            Assert.Equal(7 * D, o.forwardPass.projectFinish);
+            Assert.Equal(2 * D, o.forwardPass.actRemStarts.rawArrayUnsafe[0]);
+            Assert.Equal(4 * D, impulse.cqa);
+            Assert.Equal(int.MaxValue, impulse.cqb);
+            SchedulingEngine.schedule(SchedulingEngine.BackwardPassTarget.ProjectFinish, net.inputs, o.buffers, o.forwardPass, o.backwardPass);
+            Assert.Equal(6 * D, o.forwardPass.projectFinish);
         }
     }
 }
