@@ -10,8 +10,8 @@ namespace Da
     {
         /// <summary>
         /// Replays a period's simulation on inputs rewound to the period start, up to the pointer: the
-        /// revisions recorded up to its event, the forward-pass mode in force at it, the duration the
-        /// executing activities consumed and the actual starts and finishes before its data date.
+        /// forward-pass mode in force at its event, the duration the executing activities consumed and
+        /// the actual starts and finishes up to its data date, then the revisions recorded up to its event.
         /// </summary>
         public static void playBackSimulation(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.akk> structures, SimulationPtr ptr, Types.ScheduleInputs<Calendars.ProcessedCalendar> scheduleInputs)
         {
@@ -27,21 +27,6 @@ namespace Da
             else
             {
                 scheduleInputs.currentForwardPassMode = Types.ForwardPassMode.P6;
-            }
-
-            if (eventIdx.IsSome)
-            {
-                foreach (ValueTuple<int, ScheduleRevisionBatch> revision in simulation.scheduleRevisionEvents)
-                {
-                    if (revision.Item1 > eventIdx.Item)
-                    {
-                        break;
-                    }
-                    foreach (SyntheticEvent syntheticEvent in revision.Item2.generatedSyntheticEvents)
-                    {
-                        applySyntheticEvent(unifiedSchedule, snapshots, structures, scheduleInputs, syntheticEvent);
-                    }
-                }
             }
 
             TypedIndexArray<Types.ActivityParameters> activities = scheduleInputs.activities;
@@ -83,6 +68,21 @@ namespace Da
                 }
                 actStatus.actualFinish = finishEvent.amc;
                 actStatus.remainingDuration = 0;
+            }
+
+            if (eventIdx.IsSome)
+            {
+                foreach (ValueTuple<int, ScheduleRevisionBatch> revision in simulation.scheduleRevisionEvents)
+                {
+                    if (revision.Item1 > eventIdx.Item)
+                    {
+                        break;
+                    }
+                    foreach (SyntheticEvent syntheticEvent in revision.Item2.generatedSyntheticEvents)
+                    {
+                        applySyntheticEvent(unifiedSchedule, snapshots, structures, scheduleInputs, syntheticEvent);
+                    }
+                }
             }
 
             Types.RelationshipParameters[] rels = scheduleInputs.predecessorRelationships.rawArrayUnsafe;

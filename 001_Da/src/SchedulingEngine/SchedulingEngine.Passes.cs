@@ -468,8 +468,8 @@ public static partial class SchedulingEngine
             ? fwd.cuj
             : (acts[targetId].actualFinish < int.MaxValue ? acts[targetId].actualFinish : remFinishes[targetId]);
 
-        Array.Fill(relSuccBiasedFloat, int.MaxValue);
-        Array.Fill(relTotalFloat, int.MaxValue);
+        System.Array.Fill(relSuccBiasedFloat, int.MaxValue);
+        System.Array.Fill(relTotalFloat, int.MaxValue);
 
         int[] order = inputs.topoSortedActivityIds;
         for (int k = order.Length - 1; k >= 0; k--)
