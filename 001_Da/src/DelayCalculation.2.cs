@@ -45,7 +45,7 @@ namespace Da
       int[] taskWbsNodes = after.cxm.rawArrayUnsafe;
       int[] taskActivityNamesPre = before.cxn.rawArrayUnsafe;
       int[] taskActivityNames = after.cxn.rawArrayUnsafe;
-      DateTime cutoff = dataset.bwy.cwt;
+      DateTime cutoff = dataset.schedule.cwt;
       Types.UnifiedCalendarVersion[] calendarVersionsPreArr = before.cxd.rawArrayUnsafe;
       Types.UnifiedCalendarVersion[] calendarVersionsArr = after.cxd.rawArrayUnsafe;
       int k = 0;
@@ -88,7 +88,7 @@ namespace Da
           Primavera.ActivityConstraint postConstraint = taskConstraints[i];
           if (!preConstraint.Equals((object)postConstraint, LanguagePrimitives.GenericEqualityComparer))
           {
-            taskConstraintChanges.Add(new ConstraintChangedEvent(tToken, taskConstraintsPre[i], mapActivityConstraint(cutoff, taskConstraints[i]), taskConstraints[i], mapActivityConstraint(cutoff, taskConstraints[i])));
+            taskConstraintChanges.Add(new ConstraintChangedEvent(tToken, taskConstraintsPre[i], mapActivityConstraint(cutoff, taskConstraintsPre[i]), taskConstraints[i], mapActivityConstraint(cutoff, taskConstraints[i])));
           }
           if (taskActualStartPre[i] != taskActualStart[i])
           {
@@ -219,7 +219,7 @@ namespace Da
       bool[] wbsNodeExistsAfter = after.cxb.rawArrayUnsafe;
       int[] wbsNodeNamesPre = before.cxc.rawArrayUnsafe;
       int[] wbsNodeNames = after.cxc.rawArrayUnsafe;
-      Types.UnifiedNetwork network = dataset.bwy.cwu;
+      Types.UnifiedNetwork network = dataset.schedule.cwu;
 
       for
       (
@@ -276,8 +276,8 @@ namespace Da
       ScheduleStructure.Fragnet[] deletedRels = ScheduleStructure.getFragnets(deletedTasks, network, before);
       ScheduleStructure.Fragnet[] createdRels = ScheduleStructure.getFragnets(addedTasks, network, after);
       ScheduleStructure.StructureChangeBatch[] changes = ScheduleStructure.batchStructureChanges(network, createdRels, deletedRels, addedLinks, deletedLinks);
-      UtilFs.Collections.ResizeArray.sortBy<ActivityStartedEvent, int>(aeo.byv, taskStarts);
-      UtilFs.Collections.ResizeArray.sortBy<ActivityFinishedEvent, int>(aep.byw, taskFinishes);
+      UtilFs.Collections.ResizeArray.sortBy<ActivityStartedEvent, int>(StartedActivityIndex.Instance, taskStarts);
+      UtilFs.Collections.ResizeArray.sortBy<ActivityFinishedEvent, int>(FinishedActivityIndex.Instance, taskFinishes);
       return new DiffedSnapshots(id, before, after, changes, calendarEdits.ToArray(), taskStarts.ToArray(), taskFinishes.ToArray(), taskCalendarReassignments.ToArray(), taskTypeChanges.ToArray(), taskConstraintChanges.ToArray(), taskActualStartImproperlyChanges.ToArray(), taskActualFinishImproperlyChanges.ToArray(), taskSuspendResumeChanges.ToArray(), taskWbsNodeChanges.ToArray(), taskNameChanges.ToArray(), linkLagChanges.ToArray(), structureNameChanges.ToArray());
     }
 
@@ -335,23 +335,23 @@ namespace Da
       double endProgress = 80.0;
       System.Diagnostics.Stopwatch totalStopwatch = System.Diagnostics.Stopwatch.StartNew();
       reportPercent.Invoke(0);
-      Types.UnifiedNetwork network = dataset.bxb.bwy.cwu;
+      Types.UnifiedNetwork network = dataset.unified.schedule.cwu;
       Stack<int> stack = new Stack<int>();
       UtilFs.Collections.TypedIndexArray<VisitState> visited = new UtilFs.Collections.TypedIndexArray<VisitState>(ArrayModule.ZeroCreate<VisitState>(network.cwg));
-      UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes = dataset.bxb.bwy.cww.cvx;
-      UtilFs.Collections.TypedIndexArray<bool> tasks = new UtilFs.Collections.TypedIndexArray<bool>(ArrayModule.ZeroCreate<bool>(dataset.bxb.bwz.rawArrayUnsafe[0].cxe.rawArrayUnsafe.Length));
-      Array.Copy(dataset.bxb.bwz.rawArrayUnsafe[0].cxe.rawArrayUnsafe, tasks.rawArrayUnsafe, tasks.rawArrayUnsafe.Length);
-      UtilFs.Collections.TypedIndexArray<bool> links = new UtilFs.Collections.TypedIndexArray<bool>(ArrayModule.ZeroCreate<bool>(dataset.bxb.bwz.rawArrayUnsafe[0].cxq.rawArrayUnsafe.Length));
-      Array.Copy(dataset.bxb.bwz.rawArrayUnsafe[0].cxq.rawArrayUnsafe, links.rawArrayUnsafe, links.rawArrayUnsafe.Length);
+      UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes = dataset.unified.schedule.cww.cvx;
+      UtilFs.Collections.TypedIndexArray<bool> tasks = new UtilFs.Collections.TypedIndexArray<bool>(ArrayModule.ZeroCreate<bool>(dataset.unified.snapshots.rawArrayUnsafe[0].cxe.rawArrayUnsafe.Length));
+      Array.Copy(dataset.unified.snapshots.rawArrayUnsafe[0].cxe.rawArrayUnsafe, tasks.rawArrayUnsafe, tasks.rawArrayUnsafe.Length);
+      UtilFs.Collections.TypedIndexArray<bool> links = new UtilFs.Collections.TypedIndexArray<bool>(ArrayModule.ZeroCreate<bool>(dataset.unified.snapshots.rawArrayUnsafe[0].cxq.rawArrayUnsafe.Length));
+      Array.Copy(dataset.unified.snapshots.rawArrayUnsafe[0].cxq.rawArrayUnsafe, links.rawArrayUnsafe, links.rawArrayUnsafe.Length);
       UtilFs.Collections.TypedIndexArray<bool> activeTasks = new UtilFs.Collections.TypedIndexArray<bool>(ArrayModule.ZeroCreate<bool>(tasks.rawArrayUnsafe.Length));
       UtilFs.Collections.TypedIndexArray<bool> activeLinks = new UtilFs.Collections.TypedIndexArray<bool>(ArrayModule.ZeroCreate<bool>(links.rawArrayUnsafe.Length));
       List<Tuple<int, int[], Trees.TreeifiedSchedule>> bashTrees = new List<Tuple<int, int[], Trees.TreeifiedSchedule>>();
       int lastSnapshot = 0;
 
-      for (int i = 0; i < dataset.bxc.rawArrayUnsafe.Length; i++)
+      for (int i = 0; i < dataset.diffs.rawArrayUnsafe.Length; i++)
       {
-        reportPercent.Invoke((int)((double)i / ((double)dataset.bxc.rawArrayUnsafe.Length + 1.0) * 80.0));
-        DiffedSnapshots diff = dataset.bxc.rawArrayUnsafe[i * 1];
+        reportPercent.Invoke((int)((double)i / ((double)dataset.diffs.rawArrayUnsafe.Length + 1.0) * 80.0));
+        DiffedSnapshots diff = dataset.diffs.rawArrayUnsafe[i * 1];
         token.ThrowIfCancellationRequested();
         
         if (diff.aoo.Length == 0)
@@ -377,33 +377,33 @@ namespace Da
         }
         
         int[] trUnifiedTaskToBashTask = bvw(network, stack, visited, activeTasks, activeLinks);
-        UtilFs.Collections.TypedIndexArray<Primavera.ActivityType> activityTypes = dataset.bxb.bwz.rawArrayUnsafe[lastSnapshot].cxg;
-        UtilFs.Collections.TypedIndexArray<int> actWbsNodes = dataset.bxb.bwz.rawArrayUnsafe[lastSnapshot].cxm;
+        UtilFs.Collections.TypedIndexArray<Primavera.ActivityType> activityTypes = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].cxg;
+        UtilFs.Collections.TypedIndexArray<int> actWbsNodes = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].cxm;
         FSharpFunc<IEnumerable<Types.UnifiedRel>, int> mostInwardPredWithDatedPred = bvx(globalWbsNodes, actWbsNodes);
-        Trees.TreeifiedSchedule bashTree = Trees.cnp(new aeq(mostInwardPredWithDatedPred), trUnifiedTaskToBashTask, activeTasks, activeLinks, activityTypes, network);
+        Trees.TreeifiedSchedule bashTree = Trees.cnp(new RelsMeasure(mostInwardPredWithDatedPred), trUnifiedTaskToBashTask, activeTasks, activeLinks, activityTypes, network);
         bashTrees.Add(new Tuple<int, int[], Trees.TreeifiedSchedule>(lastSnapshot, trUnifiedTaskToBashTask, bashTree));
         Array.Copy(diff.aon.cxe.rawArrayUnsafe, tasks.rawArrayUnsafe, tasks.rawArrayUnsafe.Length);
         Array.Copy(diff.aon.cxq.rawArrayUnsafe, links.rawArrayUnsafe, links.rawArrayUnsafe.Length);
         lastSnapshot = diff.aon.cwx;
       }
 
-      reportPercent.Invoke((int)((double)dataset.bxc.rawArrayUnsafe.Length / ((double)dataset.bxc.rawArrayUnsafe.Length + 1.0) * 80.0));
+      reportPercent.Invoke((int)((double)dataset.diffs.rawArrayUnsafe.Length / ((double)dataset.diffs.rawArrayUnsafe.Length + 1.0) * 80.0));
       int[] taskIdToTask = bvw(network, stack, visited, tasks, links);
-      UtilFs.Collections.TypedIndexArray<Primavera.ActivityType> activityTypes2 = dataset.bxb.bwz.rawArrayUnsafe[lastSnapshot].cxg;
-      UtilFs.Collections.TypedIndexArray<int> actWbsNodes2 = dataset.bxb.bwz.rawArrayUnsafe[lastSnapshot].cxm;
+      UtilFs.Collections.TypedIndexArray<Primavera.ActivityType> activityTypes2 = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].cxg;
+      UtilFs.Collections.TypedIndexArray<int> actWbsNodes2 = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].cxm;
       FSharpFunc<IEnumerable<Types.UnifiedRel>, int> mostInwardPredWithDatedPred2 = bvx(globalWbsNodes, actWbsNodes2);
-      Trees.TreeifiedSchedule bashTree2 = Trees.cnp(new aer(mostInwardPredWithDatedPred2), taskIdToTask, tasks, links, activityTypes2, network);
+      Trees.TreeifiedSchedule bashTree2 = Trees.cnp(new OtherRelsMeasure(mostInwardPredWithDatedPred2), taskIdToTask, tasks, links, activityTypes2, network);
       bashTrees.Add(new Tuple<int, int[], Trees.TreeifiedSchedule>(lastSnapshot, taskIdToTask, bashTree2));
       reportPercent.Invoke((int)endProgress);
       Dictionary<int, double> percentCompleteByStructure = new Dictionary<int, double>();
       
-      SeqModule.IterateIndexed<Tuple<int, int[], Trees.TreeifiedSchedule>>(new aes(percentCompleteByStructure), bashTrees);
+      SeqModule.IterateIndexed<Tuple<int, int[], Trees.TreeifiedSchedule>>(new StructureProgressUpdater(percentCompleteByStructure), bashTrees);
       ParallelQuery<Tuple<int, int[], Trees.TreeifiedSchedule>> orderedTrees = PSeqModule.ordered<Tuple<int, int[], Trees.TreeifiedSchedule>>(bashTrees);
       ParallelQuery<Tuple<int, int[], Trees.TreeifiedSchedule>> cancellableTrees = PSeqModule.withCancellation<Tuple<int, int[], Trees.TreeifiedSchedule>>(token, orderedTrees);
       ParallelQuery<ScheduleStructure.akk> structureAnalyzedSchedule = PSeqModule.mapi<Tuple<int, int[], Trees.TreeifiedSchedule>, ScheduleStructure.akk>(new aet(reportPercent, dataset, network, globalWbsNodes, percentCompleteByStructure), cancellableTrees);
       IEnumerable<ScheduleStructure.akk> analyzedFragments = structureAnalyzedSchedule;
       UtilFs.Collections.TypedIndexArray<ScheduleStructure.akk> projectFragments = new UtilFs.Collections.TypedIndexArray<ScheduleStructure.akk>(SeqModule.ToArray<ScheduleStructure.akk>(analyzedFragments));
-      UtilFs.Collections.TypedIndexArray<ScheduleStructure.akk> taskFinishPct = new UtilFs.Collections.TypedIndexArray<ScheduleStructure.akk>(ArrayModule.ZeroCreate<ScheduleStructure.akk>(dataset.bxb.bwz.rawArrayUnsafe.Length));
+      UtilFs.Collections.TypedIndexArray<ScheduleStructure.akk> taskFinishPct = new UtilFs.Collections.TypedIndexArray<ScheduleStructure.akk>(ArrayModule.ZeroCreate<ScheduleStructure.akk>(dataset.unified.snapshots.rawArrayUnsafe.Length));
       int fragmentIndex = 0;
       int lastPairIndex = projectFragments.rawArrayUnsafe.Length - 2;
       
@@ -436,7 +436,7 @@ namespace Da
         snapshotIndex = snapshotIndex + 1;
       }
 
-      return new StructureAnalyzedDataset(dataset, dataset.bxb, projectFragments, taskFinishPct, totalStopwatch.Elapsed);
+      return new StructureAnalyzedDataset(dataset, dataset.unified, projectFragments, taskFinishPct, totalStopwatch.Elapsed);
     }
 
     internal static void bwd(List<ValueTuple<int, Types.UnifiedCalendarVersion>> calRevisionChanges, UtilFs.Collections.TypedIndexArray<Types.UnifiedCalendarVersion> calendarVersions, CalendarEditedEvent evt)

@@ -5,15 +5,15 @@ using System.Diagnostics;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using Calendars;
+using static Da.Calendars;
 using Controls;
-using Customization;
+using static Da.Customization;
 using Da.Shared;
 using FSharp.Collections.ParallelSeq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using Simulation;
-using Types;
+using static Da.Simulation;
+using static Da.Types;
 using UtilFs;
 using UtilFs.Collections;
 
@@ -260,8 +260,8 @@ namespace Da
 
         internal static ProcessedCalendar getProcessedCalendar(UnifiedSchedule<ProcessedCalendar> schedule, UnifiedCalendarVersion calVersion)
         {
-            TypedIndexArray<ProcessedCalendar> projCalendarSnapshot = schedule.projCalendarSnapshot.calendars;
-            int index = calVersion.index;
+            TypedIndexArray<ProcessedCalendar> projCalendarSnapshot = schedule.cwv.cvq;
+            int index = calVersion.cvg;
             return projCalendarSnapshot.rawArrayUnsafe[index];
         }
 
@@ -273,12 +273,12 @@ namespace Da
                 ScheduleInputs<ProcessedCalendar> input = createScheduleInputs(dataset, diffId);
                 ScheduleCalculationOutputs outputs = createScheduleOutputs<ProcessedCalendar>(input);
                 SchedulingEngine.forwardPass(
-                    false, input, outputs.virtualRecs, outputs.forwardPass, SchedulingEngine.Impulse.None,
+                    false, input, outputs.buffers, outputs.forwardPass, SchedulingEngine.Impulse.None,
                     SchedulingEngine.ImpulseDataModule.empty);
                 _this.inputsCache.Add(diffId, (input, true, FSharpValueOption<SimulationPtr>.ValueNone));
                 _this.outputsCache.Add(diffId, (outputs, SchedulingEngine.BackwardPassTarget.ProjectFinish, FSharpValueOption<SimulationPtr>.ValueNone));
                 _this.initialRemLagsCache.Add(diffId,
-                    (new TypedIndexArray<int>(ArrayModule.Copy(input.remainingLags.rawArrayUnsafe)),
+                    (new TypedIndexArray<int>(ArrayModule.Copy(input.remLags.rawArrayUnsafe)),
                         diff));
                 return new CachedScheduleInputs(input, new afv(_this, diffId));
             }
@@ -304,15 +304,17 @@ namespace Da
                 (ScheduleCalculationOutputs, SchedulingEngine.BackwardPassTarget, FSharpValueOption<SimulationPtr>) tuple3 = _this.outputsCache[diffId];
                 var outputs = tuple3.Item1;
                 SchedulingEngine.forwardPass(
-                    false, input2, outputs.virtualRecs, outputs.forwardPass, SchedulingEngine.Impulse.None,
+                    false, input2, outputs.buffers, outputs.forwardPass, SchedulingEngine.Impulse.None,
                     SchedulingEngine.ImpulseDataModule.empty);
-                _this.initialRemLagsCache[diffId] = (new TypedIndexArray<int>(ArrayModule.Copy(input2.remainingLags.rawArrayUnsafe)), diff);
+                _this.initialRemLagsCache[diffId] = (new TypedIndexArray<int>(ArrayModule.Copy(input2.remLags.rawArrayUnsafe)), diff);
                 _this.outputsCache[diffId] = (outputs, SchedulingEngine.BackwardPassTarget.ProjectFinish, FSharpValueOption<SimulationPtr>.ValueNone);
             }
             _this.inputsCache[diffId] = (input2, true, FSharpValueOption<SimulationPtr>.ValueNone);
             return new CachedScheduleInputs(input2, new afw(_this, diffId));
         }
 
+#if TIMELINE
+        // Needs the timeline (TimelineEventPtr, PartitionedDataset): built with [timeline].
         internal static CachedScheduleInputs acquireEventInputs(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr, PartitionedDataset dataset, Unit unit)
         {
             ScheduleInputs<ProcessedCalendar> inputs = _this.checkOutInputs(dataset, ptr);
@@ -327,18 +329,20 @@ namespace Da
             var previousTarget = tuple.Item2;
             FSharpValueOption<SimulationPtr> previousSimPtr = tuple.Item3;
             var outputs = tuple.Item1;
-            SimulationPtr simPtr = TimelineModule.convertToSimPtr(dataset.simulated.simulationMap, ptr);
+            SimulationPtr simPtr = TimelineModule.convertToSimPtr(dataset.simulated.simulations, ptr);
             bool upToDate =
                 previousTarget.Equals(backwardPassTarget, LanguagePrimitives.GenericEqualityComparer)
                 && previousSimPtr.Equals(FSharpValueOption<SimulationPtr>.NewValueSome(simPtr), LanguagePrimitives.GenericEqualityComparer);
             if (!upToDate)
             {
-                SchedulingEngine.schedule(backwardPassTarget, inputs, outputs.virtualRecs, outputs.forwardPass, outputs.forwardPassCriticality);
+                SchedulingEngine.schedule(backwardPassTarget, inputs, outputs.buffers, outputs.forwardPass, outputs.backwardPass);
                 SchedulingEngine.computeCriticalSet<ProcessedCalendar>(SchedulingEngine.CriticalSetCalculationMode.Normal, inputs,
-                    outputs.virtualRecs, outputs.forwardPass, outputs.forwardPassCriticality, outputs.criticalSetBuf);
+                    outputs.buffers, outputs.forwardPass, outputs.backwardPass, outputs.criticalSet);
             }
             return new CachedScheduleInputsAndOutputs(inputs, outputs, new afy(_this, ptr));
         }
+
+#endif
 
         internal static void checkInDiffInputs(ScheduleInputsOutputsCache _this, int diffId, Unit unit)
         {
@@ -382,12 +386,14 @@ namespace Da
             var ret =
                 PSeqModule.map(
                         new aga(token, ctx, inputsCache, reportPercent, dataset, fractionCompleteByPeriod, invNumPeriods, simulationParameters),
-                        PSeqModule.withCancellation(token, PSeqModule.ordered(typedIndexArray)))
+                        PSeqModule.withCancellation(token, PSeqModule.ordered(typedIndexArray.rawArrayUnsafe)))
                     .ToArray();
             reportPercent.Invoke(100);
-            return new SimulatedDataset(dataset, dataset.schedule, dataset.simulationMap, dataset.undoRecords, simulationParameters, new TypedIndexArray<DiffSimulation>(ret), stopwatch.Elapsed);
+            return new SimulatedDataset(dataset, dataset.analyzed, dataset.diffed, dataset.unified, simulationParameters, new TypedIndexArray<DiffSimulation>(ret), stopwatch.Elapsed);
         }
 
+#if TIMELINE
+        // Ends at the partitioning step (partitionDataset), which [timeline] brings.
         public static Cancellable<PartitionedDataset> initialPipeline(
             CancellationToken token,
             IProgress<CalculationProgress> progress,
@@ -403,10 +409,10 @@ namespace Da
             try
             {
                 progress.Report(new CalculationProgress(1, 3, "Unify", 0));
-                UnifiedDataset unified = DelayCalculation.unifyDataset(token, new age(progress), dataset);
+                UnifiedDataset unified = DelayCalculation.unifyDataset(token, new ReportUnifyStage(progress), dataset);
                 progress.Report(new CalculationProgress(2, 3, "Analyze Network", 0));
                 StructureAnalyzedDataset structureAnalyzed = analyzeStructureOfDataset(token,
-                    new agd(progress), diffDataset(token, unified));
+                    new ReportAnalyzeNetworkStage(progress), diffDataset(token, unified));
                 progress.Report(new CalculationProgress(3, 3, "Simulate", 0));
                 Cancellable<PartitionedDataset> value =
                     Cancellable<PartitionedDataset>
@@ -414,7 +420,7 @@ namespace Da
                             partitionDataset(
                                     token, controller, partitionScheme,
                                     simulateDataset(token, appCtx, inputsOutputsCache, backwardPassTarget,
-                                        nearCriticalMax, new agc(progress),
+                                        nearCriticalMax, new ReportSimulateStage(progress),
                                         customizeDataset(token, structureAnalyzed)))
                                 );
                 result = value;
@@ -451,7 +457,7 @@ namespace Da
                                 inputsOutputsCache,
                                 backwardPassTarget,
                                 nearCriticalMax,
-                                new agf(progress),
+                                new ReportSimulateOnly(progress),
                                 dataset)));
                 result = value;
             }
@@ -461,5 +467,6 @@ namespace Da
             }
             return result;
         }
+    #endif
     }
 }

@@ -16,11 +16,11 @@ namespace Da
                 if (this is object)
                 {
                     var num = 0;
-                    num = (-1640531527 + (this.byk.GetHashCode(comp) + ((num << 6) + (num >> 2))));
-                    num = (-1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<List<ValueTuple<UnificationActivity, RelationshipType>>>(comp, this.byj) + ((num << 6) + (num >> 2))));
-                    num = (-1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DateTime>(comp, this.byi) + ((num << 6) + (num >> 2))));
-                    num = (-1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<HashSet<string>>(comp, this.byh) + ((num << 6) + (num >> 2))));
-                    num = (-1640531527 + ((this.byg is object ? this.byg.GetHashCode() : 0) + ((num << 6) + (num >> 2))));
+                    num = (-1640531527 + (this._visitState.GetHashCode(comp) + ((num << 6) + (num >> 2))));
+                    num = (-1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<List<ValueTuple<UnificationActivity, RelationshipType>>>(comp, this._predecessors) + ((num << 6) + (num >> 2))));
+                    num = (-1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DateTime>(comp, this._earliestActualFinish) + ((num << 6) + (num >> 2))));
+                    num = (-1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<HashSet<string>>(comp, this._names) + ((num << 6) + (num >> 2))));
+                    num = (-1640531527 + ((this._code is object ? this._code.GetHashCode() : 0) + ((num << 6) + (num >> 2))));
                     return num;
                 }
 
@@ -38,7 +38,7 @@ namespace Da
                     if (tmp is object)
                     {
                         UnificationActivity other = tmp;
-                        return string.Equals(this.byg, other.byg) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<HashSet<string>>(comp, this.byh, other.byh) && global::System.DateTime.Equals(this.byi, other.byi) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<List<ValueTuple<UnificationActivity, RelationshipType>>>(comp, this.byj, other.byj) && this.byk.Equals(other.byk, comp);
+                        return string.Equals(this._code, other._code) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<HashSet<string>>(comp, this._names, other._names) && global::System.DateTime.Equals(this._earliestActualFinish, other._earliestActualFinish) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<List<ValueTuple<UnificationActivity, RelationshipType>>>(comp, this._predecessors, other._predecessors) && this._visitState.Equals(other._visitState, comp);
                     }
 
                     return false;
@@ -52,7 +52,7 @@ namespace Da
                 {
                     if (obj is object)
                     {
-                        return string.Equals(this.byg, obj.byg) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<HashSet<string>>(this.byh, obj.byh) && global::System.DateTime.Equals(this.byi, obj.byi) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<List<ValueTuple<UnificationActivity, RelationshipType>>>(this.byj, obj.byj) && this.byk.Equals(obj.byk);
+                        return string.Equals(this._code, obj._code) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<HashSet<string>>(this._names, obj._names) && global::System.DateTime.Equals(this._earliestActualFinish, obj._earliestActualFinish) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<List<ValueTuple<UnificationActivity, RelationshipType>>>(this._predecessors, obj._predecessors) && this._visitState.Equals(obj._visitState);
                     }
 
                     return false;
@@ -165,7 +165,7 @@ namespace Da
             }
             public override DateTime Invoke(SnapshotToLoad s)
             {
-                return s.bwr.DataDate;
+                return s.projectInfo.DataDate;
             }
         }
 
@@ -179,7 +179,7 @@ namespace Da
             }
             public override DateTime Invoke(SnapshotToLoad s)
             {
-                return s.bwr.DataDate;
+                return s.projectInfo.DataDate;
             }
         }
 
@@ -196,7 +196,7 @@ namespace Da
             }
             public override FSharpResult<Schedule, LoadFailure> Invoke(SnapshotToLoad snapshot)
             {
-                FSharpResult<Primavera.XerParser.Output, Primavera.XerParser.ParseScheduleError> parsed = Primavera.XerParser.ParseSchedule(this.token, this.parseOptions, snapshot.bwr);
+                FSharpResult<Primavera.XerParser.Output, Primavera.XerParser.ParseScheduleError> parsed = Primavera.XerParser.ParseSchedule(this.token, this.parseOptions, snapshot.projectInfo);
                 if (parsed.IsError)
                 {
                     Primavera.XerParser.ParseScheduleError errorValue = parsed.ErrorValue;
@@ -321,7 +321,7 @@ namespace Da
             }
             public override DateTime Invoke(SnapshotToLoad snapshot)
             {
-                return snapshot.bwr.PlannedStart;
+                return snapshot.projectInfo.PlannedStart;
             }
         }
 
@@ -425,7 +425,7 @@ namespace Da
             {
                 UnificationActivity first = _arg2.Item1;
                 UnificationActivity second = _arg1.Item1;
-                return -DateTime.Compare(first.byi, second.byi);
+                return -DateTime.Compare(first._earliestActualFinish, second._earliestActualFinish);
             }
         }
 

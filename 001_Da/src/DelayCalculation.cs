@@ -171,7 +171,7 @@ namespace Da
             var stopwatch = System.Diagnostics.Stopwatch.StartNew();
             if (snapshots.Length < 2) throw new Exception("no enough project infos to analyze");
 
-            if (snapshots.Select(snapshotToLoad => snapshotToLoad.snapshot.DataDate).Distinct().Count() < snapshots.Length)
+            if (snapshots.Select(snapshotToLoad => snapshotToLoad.projectInfo.DataDate).Distinct().Count() < snapshots.Length)
                 throw new Exception("duplicate data dates");
 
             var conversionOptions
@@ -180,13 +180,13 @@ namespace Da
                                   .FullCalendarData);
 
              var sortedSnapshots
-                   = snapshots.OrderBy(snapshotToLoad => snapshotToLoad.snapshot.DataDate).ToArray();
+                   = snapshots.OrderBy(snapshotToLoad => snapshotToLoad.projectInfo.DataDate).ToArray();
 
              var loadResults
                    = sortedSnapshots
                        .AsParallel()
                        .AsOrdered()
-                       .Select(snapshotToLoad => loadProjectFile(token, conversionOptions, snapshotToLoad.path))
+                       .Select(snapshotToLoad => loadProjectFile(token, conversionOptions, snapshotToLoad))
                        .ToArray();
 
              var (loadedSchedules, loadErrors)
@@ -228,14 +228,14 @@ namespace Da
         )
         {
              globalActIdByActCode.Add(act.
-                                          actId, nextGlobalActId.contents);
+                                          code, nextGlobalActId.contents);
             globalPredHandles[nextGlobalActId.contents] = new Types.RelsHandle(nextGlobalRelId.contents,
                                                                         act.
                                                                             predecessors
                                                                             .Count);
-            actCodes[nextGlobalActId.contents] = act.actId;
+            actCodes[nextGlobalActId.contents] = act.code;
 
-            foreach (var linkedActName in act.activityNames)
+            foreach (var linkedActName in act.names)
             {
                 var globalActId =
                     activityNames.GetOrIncrement((nextGlobalActId.contents, linkedActName));
@@ -246,7 +246,7 @@ namespace Da
                 var (rel, relType) = act.predecessors[i];
                 var globalRelId = nextGlobalRelId.contents + (i * 1);
 
-                if (globalActIdByActCode.TryGetValue(rel.actId, out var predGlobalActId))
+                if (globalActIdByActCode.TryGetValue(rel.code, out var predGlobalActId))
                 {
                          globalRelIdByGlobalActIds.Add((predGlobalActId, nextGlobalActId.contents, relType),
                                                        globalRelId);
@@ -256,7 +256,7 @@ namespace Da
                 }
                 else
                 {
-                         deferredPredRels.Add((globalRelId, rel.actId,
+                         deferredPredRels.Add((globalRelId, rel.code,
                                                   nextGlobalActId.contents,
                                                   relType));
                 }
