@@ -28,6 +28,13 @@ namespace Da
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal int _tag;
 
+            public static class Tags
+            {
+                public const int NotVisited = 0;
+                public const int Visiting = 1;
+                public const int Visited = 2;
+            }
+
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             [DebuggerNonUserCode]
             [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
@@ -217,7 +224,7 @@ namespace Da
                 TypedIndexArray<T> typedIndexArray = bufSelector.Invoke(prevCustomizedSnapshot);
                 T[] array = typedIndexArray.rawArrayUnsafe;
                 T[] destinationArray = new T[array.Length];
-                Array.Copy(array, destinationArray, destinationArray.Length);
+                System.Array.Copy(array, destinationArray, destinationArray.Length);
                 TypedIndexArray<T> typedIndexArray2 = new TypedIndexArray<T>(destinationArray);
                 foreach (var t in changes)
                 {
@@ -249,7 +256,7 @@ namespace Da
                         dictionary.Remove(key);
                         continue;
                     }
-                    TValue newValue = ValueOption.GetValue<TValue>(value);
+                    TValue newValue = Microsoft.FSharp.Core.ValueOption.GetValue<TValue>(value);
                     int newCalendarValue = calendarValue.IsNone ? int.MinValue : calendarValue.Value;
                     dictionary[key] = (newValue, newCalendarValue);
                 }

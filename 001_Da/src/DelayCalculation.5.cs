@@ -360,19 +360,19 @@ namespace Da
       /// directly.
       /// </summary>
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      internal global::Types.UnifiedSchedule<global::Calendars.ProcessedCalendar> _schedule;
+      internal global::Da.Types.UnifiedSchedule<global::Da.Calendars.ProcessedCalendar> _schedule;
       
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      internal global::UtilFs.Collections.TypedIndexArray<global::Types.ScheduleSnapshot> _snapshots;
+      internal global::UtilFs.Collections.TypedIndexArray<global::Da.Types.ScheduleSnapshot> _snapshots;
       
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       internal global::System.TimeSpan _time;
 
       [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
-      public global::Types.UnifiedSchedule<global::Calendars.ProcessedCalendar> schedule { get { return this._schedule; } }
+      public global::Da.Types.UnifiedSchedule<global::Da.Calendars.ProcessedCalendar> schedule { get { return this._schedule; } }
       
       [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 1)]
-      public global::UtilFs.Collections.TypedIndexArray<global::Types.ScheduleSnapshot> snapshots { get { return this._snapshots; } }
+      public global::UtilFs.Collections.TypedIndexArray<global::Da.Types.ScheduleSnapshot> snapshots { get { return this._snapshots; } }
       
       [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 2)]
       public global::System.TimeSpan time { get { return this._time; } }
@@ -380,7 +380,7 @@ namespace Da
       /// <summary>
       /// Stores the schedule, snapshot array and time by reference without validation.
       /// </summary>
-      public UnifiedDataset(global::Types.UnifiedSchedule<global::Calendars.ProcessedCalendar> schedule, global::UtilFs.Collections.TypedIndexArray<global::Types.ScheduleSnapshot> snapshots, global::System.TimeSpan time) {
+      public UnifiedDataset(global::Da.Types.UnifiedSchedule<global::Da.Calendars.ProcessedCalendar> schedule, global::UtilFs.Collections.TypedIndexArray<global::Da.Types.ScheduleSnapshot> snapshots, global::System.TimeSpan time) {
         this._schedule = schedule;
         this._snapshots = snapshots;
         this._time = time;
@@ -399,7 +399,7 @@ namespace Da
         if (this != null) {
           int hash = 0;
           hash = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::System.TimeSpan>(comp, this._time) + ((hash << 6) + (hash >> 2)));
-          hash = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::Types.ScheduleSnapshot>>(comp, this._snapshots) + ((hash << 6) + (hash >> 2)));
+          hash = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::Da.Types.ScheduleSnapshot>>(comp, this._snapshots) + ((hash << 6) + (hash >> 2)));
           // Calls the schedule's comparer hash directly; a null schedule throws
           // NullReferenceException here instead of hashing to 0.
           hash = -1640531527 + (this._schedule.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
@@ -423,13 +423,13 @@ namespace Da
         if (this != null) {
           UnifiedDataset other = obj as UnifiedDataset;
           if (other != null) {
-            global::Types.UnifiedSchedule<global::Calendars.ProcessedCalendar> thisSchedule = this._schedule;
-            global::Types.UnifiedSchedule<global::Calendars.ProcessedCalendar> otherSchedule = other._schedule;
+            global::Da.Types.UnifiedSchedule<global::Da.Calendars.ProcessedCalendar> thisSchedule = this._schedule;
+            global::Da.Types.UnifiedSchedule<global::Da.Calendars.ProcessedCalendar> otherSchedule = other._schedule;
             // The schedule is compared through its own structural Equals with the comparer. A null
             // schedule on this side throws, while a null on the other side is left to that method
             // to handle.
             if (thisSchedule.Equals((object)otherSchedule, comp)) {
-              if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::Types.ScheduleSnapshot>>(comp, this._snapshots, other._snapshots)) {
+              if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::Da.Types.ScheduleSnapshot>>(comp, this._snapshots, other._snapshots)) {
                 return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::System.TimeSpan>(comp, this._time, other._time);
               } else {
                 return false;
@@ -457,7 +457,7 @@ namespace Da
                   // tolerates null schedules that the hash and comparer paths do not.
                   if (object.Equals(this._schedule, obj._schedule))
                   {
-                      if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::Types.ScheduleSnapshot>>(this._snapshots, obj._snapshots))
+                      if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::Da.Types.ScheduleSnapshot>>(this._snapshots, obj._snapshots))
                       {
                           return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::System.TimeSpan>(this._time, obj._time);
                       }

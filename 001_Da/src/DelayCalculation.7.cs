@@ -4,6 +4,7 @@ using System.Threading;
 using Microsoft.FSharp.Core;
 using System.Diagnostics;
 using Primavera;
+using Activity = Primavera.Activity;
 
 namespace Da
 {

@@ -1,7 +1,7 @@
 using Microsoft.FSharp.Core;
 using Primavera;
 using Primavera.Helpers;
-using Primavera.XerParser;
+using static Primavera.XerParser;
 using System;
 using System.Collections.Generic;
 using System.Linq;

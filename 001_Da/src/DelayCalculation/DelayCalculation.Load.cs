@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using Microsoft.FSharp.Core;
 using Primavera;
-using Primavera.XerParser;
+using static Primavera.XerParser;
 using UtilFs.Collections;
 
 namespace Da
@@ -54,25 +54,3 @@ namespace Da
     }
 }
 
-namespace UtilFs.Collections
-{
-    public static partial class Array
-    {
-        /// <summary>
-        /// Splits the results the function gives for the items: the Ok values in order, and the
-        /// errors with the index of the item that gave each.
-        /// </summary>
-        public static Tuple<TOk[], Tuple<int, TError>[]> partitionResulti<T, TOk, TError>(FSharpFunc<T, FSharpResult<TOk, TError>> f, T[] items)
-        {
-            var oks = new System.Collections.Generic.List<TOk>(items.Length);
-            var errors = new System.Collections.Generic.List<Tuple<int, TError>>();
-            for (var i = 0; i < items.Length; i++)
-            {
-                var result = f.Invoke(items[i]);
-                if (result.IsOk) oks.Add(result.ResultValue);
-                else errors.Add(new Tuple<int, TError>(i, result.ErrorValue));
-            }
-            return new Tuple<TOk[], Tuple<int, TError>[]>(oks.ToArray(), errors.ToArray());
-        }
-    }
-}

@@ -18,7 +18,7 @@ namespace Da
         internal static ScheduleInputs<ProcessedCalendar> createScheduleInputs(CustomizedDataset dataset, int diffId)
         {
             var diff = dataset.diffs.rawArrayUnsafe[diffId];
-            var snapshot = diff.clb;
+            var snapshot = diff.before;
             var unified = dataset.unified.schedule;
             var network = unified.cwu;
             var numActs = network.cwg;
@@ -28,25 +28,25 @@ namespace Da
 
             var activities = new ActivityParameters[numActs];
             for (var a = 0; a < numActs; a++)
-                activities[a] = new ActivityParameters(a, 0, 0, 0, succHandles[a].cwb == 0 ? -1 : succHandles[a].cwa, 0, 0, 0, 0);
+                activities[a] = new ActivityParameters(a, 0, 0, 0, succHandles[a].count == 0 ? -1 : succHandles[a].offset, 0, 0, 0, 0);
             var predecessorRelationships = new RelationshipParameters[rels.Length];
             for (var r = 0; r < rels.Length; r++)
-                predecessorRelationships[r] = new RelationshipParameters(r | ((int)rels[r].cwf << 25), rels[r].cwd);
+                predecessorRelationships[r] = new RelationshipParameters(r | ((int)rels[r].relType << 25), rels[r].predActId);
             for (var a = 0; a < numActs; a++)
-                if (predHandles[a].cwb > 0)
-                    predecessorRelationships[predHandles[a].cwa + predHandles[a].cwb - 1].exists_ignored_hasLag_unused_isFinal_relType_id |= 0x08000000;
+                if (predHandles[a].count > 0)
+                    predecessorRelationships[predHandles[a].offset + predHandles[a].count - 1].exists_ignored_hasLag_unused_isFinal_relType_id |= 0x08000000;
             var successorRelationships = new RelationshipParameters[network.cwk.Length];
             for (var p = 0; p < successorRelationships.Length; p++)
-                successorRelationships[p] = new RelationshipParameters(network.cwk[p].cwc | ((int)network.cwk[p].cwf << 25), network.cwk[p].cwe);
+                successorRelationships[p] = new RelationshipParameters(network.cwk[p].id | ((int)network.cwk[p].relType << 25), network.cwk[p].succActId);
             for (var a = 0; a < numActs; a++)
-                if (succHandles[a].cwb > 0)
-                    successorRelationships[succHandles[a].cwa + succHandles[a].cwb - 1].exists_ignored_hasLag_unused_isFinal_relType_id |= 0x08000000;
+                if (succHandles[a].count > 0)
+                    successorRelationships[succHandles[a].offset + succHandles[a].count - 1].exists_ignored_hasLag_unused_isFinal_relType_id |= 0x08000000;
 
             var calendarVersions = (UnifiedCalendarVersion[])snapshot.cxd.rawArrayUnsafe.Clone();
             var calendars = new ProcessedCalendar[calendarVersions.Length];
-            for (var c = 0; c < calendars.Length; c++) calendars[c] = unified.cwv.cvq.rawArrayUnsafe[calendarVersions[c].cvg];
+            for (var c = 0; c < calendars.Length; c++) calendars[c] = unified.cwv.processedCalendars.rawArrayUnsafe[calendarVersions[c].processedId];
 
-            var structure = diff.cld;
+            var structure = diff.beforeStructure;
             var inputs = new ScheduleInputs<ProcessedCalendar>(snapshot.cwz, new TypedIndexArray<ActivityParameters>(activities),
                 new TypedIndexArray<int>((int[])snapshot.cxn.rawArrayUnsafe.Clone()), new TypedIndexArray<int>((int[])snapshot.cxm.rawArrayUnsafe.Clone()),
                 new TypedIndexArray<Primavera.ActivityConstraint>((Primavera.ActivityConstraint[])snapshot.cxh.rawArrayUnsafe.Clone()),
@@ -69,7 +69,7 @@ namespace Da
         internal static void rewindScheduleInputs(CustomizedDataset dataset, FSharpValueOption<TypedIndexArray<int>> initialRemLags, int diffId, ScheduleInputs<ProcessedCalendar> inputs)
         {
             var diff = dataset.diffs.rawArrayUnsafe[diffId];
-            var snapshot = diff.clb;
+            var snapshot = diff.before;
             var unified = dataset.unified.schedule;
             var network = unified.cwu;
             var predHandles = network.cwm.rawArrayUnsafe;
@@ -80,7 +80,7 @@ namespace Da
                 var act = activities[a];
                 act.exists_hasSuspension = (byte)((snapshot.cxe.rawArrayUnsafe[a] ? 0x80 : 0) | (snapshot.cxo.ContainsKey(a) ? 0x40 : 0));
                 act.calendarId = snapshot.cxf.rawArrayUnsafe[a];
-                act.predsOffset_activityType = ((predHandles[a].cwb == 0 ? -1 : predHandles[a].cwa) << 3) + (int)snapshot.cxg.rawArrayUnsafe[a];
+                act.predsOffset_activityType = ((predHandles[a].count == 0 ? -1 : predHandles[a].offset) << 3) + (int)snapshot.cxg.rawArrayUnsafe[a];
                 act.activityConstraint = snapshot.cxi.rawArrayUnsafe[a];
                 act.remainingDuration = snapshot.cxj.rawArrayUnsafe[a];
                 act.actualStart = snapshot.cxk.rawArrayUnsafe[a];
@@ -107,7 +107,7 @@ namespace Da
             {
                 for (var r = 0; r < preds.Length; r++)
                     inputs.remLags.rawArrayUnsafe[r] = exists[r] && lags[r] != 0
-                        ? SchedulingEngine.computeRemainingLag(inputs, activities[network.cwi.rawArrayUnsafe[r].cwe], preds[r])
+                        ? SchedulingEngine.computeRemainingLag(inputs, activities[network.cwi.rawArrayUnsafe[r].succActId], preds[r])
                         : lags[r];
             }
             System.Array.Copy(snapshot.cxn.rawArrayUnsafe, inputs.activityNames.rawArrayUnsafe, activities.Length);
@@ -120,9 +120,9 @@ namespace Da
             {
                 var version = snapshot.cxd.rawArrayUnsafe[c];
                 inputs.calendarVersions.rawArrayUnsafe[c] = version;
-                inputs.calendars.rawArrayUnsafe[c] = unified.cwv.cvq.rawArrayUnsafe[version.cvg];
+                inputs.calendars.rawArrayUnsafe[c] = unified.cwv.processedCalendars.rawArrayUnsafe[version.processedId];
             }
-            var structure = diff.cld;
+            var structure = diff.beforeStructure;
             inputs.structure = System.Array.IndexOf(dataset.analyzed.structures.rawArrayUnsafe, structure);
             inputs.topoSortedActivityIds = structure.cni;
             inputs.topoSortedAlapActivityIds.Clear();
@@ -193,6 +193,60 @@ namespace Da
             internal afw(ScheduleInputsOutputsCache _this, int diffId) { this._this = _this; this.diffId = diffId; }
             public override Unit Invoke(Unit unitVar) { checkInDiffInputs(_this, diffId, null); return null; }
         }
+
+#if TIMELINE
+        public sealed partial class ScheduleInputsOutputsCache
+        {
+            /// <summary>
+            /// Checks out the inputs of the event's period, played back to the event: rewound to the
+            /// period start and replayed, unless they already stand at that point.
+            /// </summary>
+            internal ScheduleInputs<ProcessedCalendar> checkOutInputs(PartitionedDataset dataset, TimelineEventPtr ptr)
+            {
+                var diffId = ptr.arq;
+                var customized = dataset.customized;
+                var simPtr = TimelineModule.convertToSimPtr(dataset.simulated.simulations, ptr);
+                if (!inputsCache.ContainsKey(diffId))
+                    acquireDiffInputs(this, diffId, customized, customized.diffs.rawArrayUnsafe[diffId], null);
+                else if (inputsCache[diffId].Item2)
+                    throw new Exception("that diff is already checked out");
+                var (inputs, _, atPtr) = inputsCache[diffId];
+                if (!atPtr.Equals(FSharpValueOption<SimulationPtr>.NewValueSome(simPtr)))
+                {
+                    rewindScheduleInputs(customized, FSharpValueOption<TypedIndexArray<int>>.NewValueSome(initialRemLagsCache[diffId].Item1), diffId, inputs);
+                    playBackSimulation(customized.unified.schedule, customized.snapshots, customized.analyzed.structures, simPtr, inputs);
+                }
+                inputsCache[diffId] = (inputs, true, FSharpValueOption<SimulationPtr>.NewValueSome(simPtr));
+                return inputs;
+            }
+
+            /// <summary>Checks the event's inputs back in, keeping the point they stand at.</summary>
+            internal void checkInEventInputs(TimelineEventPtr ptr)
+            {
+                var (inputs, checkedOut, atPtr) = inputsCache[ptr.arq];
+                if (!checkedOut) throw new Exception("attempting to check in for an event that is not checked out");
+                inputsCache[ptr.arq] = (inputs, false, atPtr);
+            }
+        }
+
+        [Serializable]
+        internal sealed class afx : FSharpFunc<Unit, Unit>
+        {
+            public ScheduleInputsOutputsCache _this;
+            public TimelineEventPtr ptr;
+            internal afx(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr) { this._this = _this; this.ptr = ptr; }
+            public override Unit Invoke(Unit unitVar) { _this.checkInEventInputs(ptr); return null; }
+        }
+
+        [Serializable]
+        internal sealed class afy : FSharpFunc<Unit, Unit>
+        {
+            public ScheduleInputsOutputsCache _this;
+            public TimelineEventPtr ptr;
+            internal afy(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr) { this._this = _this; this.ptr = ptr; }
+            public override Unit Invoke(Unit unitVar) { _this.checkInEventInputs(ptr); return null; }
+        }
+#endif
 
         /// <summary>Marks every period's progress as not yet begun.</summary>
         [Serializable]
@@ -284,11 +338,11 @@ namespace Da
             private DiffSimulation simulate(ScheduleInputs<ProcessedCalendar> inputs, Customization.CustomizedDiff diff)
             {
                 var parameters = simulationParameters;
-                var target = parameters.cks;
+                var target = parameters.target;
                 var unified = dataset.unified;
                 var numActs = inputs.activities.rawArrayUnsafe.Length;
-                var periodStart = diff.clb.cwz;
-                var periodFinish = diff.clc.cwz;
+                var periodStart = diff.before.cwz;
+                var periodFinish = diff.after.cwz;
                 var outputs = createScheduleOutputs(inputs);
                 var buffers = outputs.buffers;
                 var forwardPass = outputs.forwardPass;
@@ -322,11 +376,11 @@ namespace Da
                 // Progress, in the simulation's forward-pass mode.
                 var switchToSDAModeEventIdx = events.Count;
                 switchForwardPassMode(ForwardPassMode.SDA, periodStart);
-                var upcomingActualStarts = new Queue<ActivityStartedEvent>(diff.cle);
-                var upcomingActualFinishes = new Queue<ActivityFinishedEvent>(diff.clf);
+                var upcomingActualStarts = new Queue<ActivityStartedEvent>(diff.actualStarts);
+                var upcomingActualFinishes = new Queue<ActivityFinishedEvent>(diff.actualFinishes);
                 var actMinRemainingBeforeStall = new Dictionary<int, int>();
                 var remainingForActivity = new RemainingForActivity(inputs, diff);
-                foreach (var act in diff.clg)
+                foreach (var act in diff.inProgressActsAtPeriodStart)
                 {
                     var remaining = remainingForActivity.Invoke(act);
                     actMinRemainingBeforeStall[remaining.Item1] = remaining.Item2;
@@ -360,10 +414,10 @@ namespace Da
                 // Revisions, in P6 mode, at the period finish.
                 var switchToP6ModeEventIdx = events.Count;
                 switchForwardPassMode(ForwardPassMode.P6, periodFinish);
-                var after = diff.clc;
+                var after = diff.after;
                 var floats = new RevisionFloats(target, inputs, buffers, forwardPass, backwardPassB.contents);
                 var numRemDurationUpdates = 0;
-                foreach (var batch in diff.clh)
+                foreach (var batch in diff.syntheticBatches)
                 {
                     var generated = new List<SyntheticEvent>();
                     foreach (var slot in batch.slots)
@@ -379,7 +433,7 @@ namespace Da
                             if ((act.exists_hasSuspension & 0x80) == 0 || act.actualFinish < int.MaxValue) continue;
                             if (act.remainingDuration == after.cxj.rawArrayUnsafe[a]) continue;
                             generated.Add(SyntheticEvent.NewForecastDurationChanged(new ForecastDurationChangedEvent(a, after.cwx,
-                                diff.clb.cxj.rawArrayUnsafe[a], act.remainingDuration, after.cxj.rawArrayUnsafe[a])));
+                                diff.before.cxj.rawArrayUnsafe[a], act.remainingDuration, after.cxj.rawArrayUnsafe[a])));
                             numRemDurationUpdates++;
                         }
                     }
@@ -405,7 +459,7 @@ namespace Da
                     var activityFloat = Math.Min(finalBackwardPass.cum.rawArrayUnsafe[a], finalBackwardPass.cun.rawArrayUnsafe[a]);
                     if (activityFloat < int.MaxValue / 2) maxActivityFloat = Math.Max(maxActivityFloat, activityFloat);
                 }
-                fractionCompleteByPeriod[diff.id] = 1.0;
+                lock (fractionCompleteByPeriod) fractionCompleteByPeriod[diff.id] = 1.0;
                 return new DiffSimulation(diff, new TypedIndexArray<SimulationEvent>(events.ToArray()), scheduleRevisionEvents.ToArray(),
                     switchToSDAModeEventIdx, switchToP6ModeEventIdx, numRemDurationUpdates, initialRemLags, initialTargetFinish,
                     currTargetFinish.contents, maxProjectFinish.contents, maxActivityFloat, consumptionIntervals.ToArray());

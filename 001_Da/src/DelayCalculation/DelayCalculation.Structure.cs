@@ -38,12 +38,12 @@ namespace Da
                         case VisitState.Tags.NotVisited:
                             states[act] = VisitState.Visiting;
                             var handle = network.cwm.rawArrayUnsafe[act];
-                            for (var i = handle.cwb - 1; i >= 0; i--)
+                            for (var i = handle.count - 1; i >= 0; i--)
                             {
-                                var rel = network.cwj.rawArrayUnsafe[handle.cwa + i];
-                                if (!links.rawArrayUnsafe[rel.cwc] || !tasks.rawArrayUnsafe[rel.cwd]) continue;
-                                if (states[rel.cwd].IsNotVisited) stack.Push(rel.cwd);
-                                else if (states[rel.cwd].IsVisiting) hasCycle = true;
+                                var rel = network.cwj.rawArrayUnsafe[handle.offset + i];
+                                if (!links.rawArrayUnsafe[rel.id] || !tasks.rawArrayUnsafe[rel.predActId]) continue;
+                                if (states[rel.predActId].IsNotVisited) stack.Push(rel.predActId);
+                                else if (states[rel.predActId].IsVisiting) hasCycle = true;
                             }
                             break;
                         case VisitState.Tags.Visiting:
@@ -139,7 +139,7 @@ namespace Da
                 this.actWbsNodes = actWbsNodes;
             }
 
-            public override string Invoke(int actId) => globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[actId]].cvs;
+            public override string Invoke(int actId) => globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[actId]].fullCode;
         }
 
         /// <summary>The full code of the deepest WBS node common to a chain's activities.</summary>
@@ -161,7 +161,7 @@ namespace Da
                 var common = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[chain[0].ActivityId]];
                 foreach (var link in chain)
                     common = WbsTrees.getDeepestCommonAncestor(common, globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[link.ActivityId]]);
-                return common.cvs;
+                return common.fullCode;
             }
         }
 

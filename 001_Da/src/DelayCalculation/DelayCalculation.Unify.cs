@@ -6,6 +6,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Primavera;
 using Primavera.Helpers;
+using Activity = Primavera.Activity;
 using UtilFs.Collections;
 
 namespace Da
@@ -114,7 +115,7 @@ namespace Da
 
             // Successor-ordered copy of the relationships.
             var succCounts = new int[numActs];
-            foreach (var rel in globalPredRels) succCounts[rel.cwd]++;
+            foreach (var rel in globalPredRels) succCounts[rel.predActId]++;
             var globalSuccHandles = new Types.RelsHandle[numActs];
             var offset = 0;
             for (var a = 0; a < numActs; a++)
@@ -127,9 +128,9 @@ namespace Da
             var filled = new int[numActs];
             foreach (var rel in globalPredRels)
             {
-                var pos = globalSuccHandles[rel.cwd].cwa + filled[rel.cwd]++;
+                var pos = globalSuccHandles[rel.predActId].offset + filled[rel.predActId]++;
                 succRels[pos] = rel;
-                succPositionByRelId[rel.cwc] = pos;
+                succPositionByRelId[rel.id] = pos;
             }
 
             // Activity names by name id.
@@ -182,7 +183,7 @@ namespace Da
                     if (calVersions.Count > 0)
                     {
                         var last = versions[calVersions[calVersions.Count - 1]];
-                        if (last.cvg == pc.Id && last.cvj.Equals(calendar.ConversionFactors)) continue;
+                        if (last.processedId == pc.Id && last.conversionFactors.Equals(calendar.ConversionFactors)) continue;
                     }
                     var verName = calVersions.Count == 0 ? calendar.Name : calendar.Name + " (" + (calVersions.Count + 1) + ")";
                     calVersions.Add(versions.Count);
@@ -212,11 +213,11 @@ namespace Da
             Types.UnifiedWbsNode newWbsNode(string fullCode, string name, FSharpValueOption<Types.UnifiedWbsNode> parent)
             {
                 var children = new List<Types.UnifiedWbsNode>();
-                var node = new Types.UnifiedWbsNode(wbsNodes.Count, fullCode, name, parent.IsSome ? parent.Value.cvu + 1 : 0, parent, children);
+                var node = new Types.UnifiedWbsNode(wbsNodes.Count, fullCode, name, parent.IsSome ? parent.Value.depth + 1 : 0, parent, children);
                 wbsNodes.Add(node);
                 wbsChildren.Add(children);
-                if (parent.IsSome) wbsChildren[parent.Value.cvr].Add(node);
-                wbsIdByFullCode[fullCode] = node.cvr;
+                if (parent.IsSome) wbsChildren[parent.Value.id].Add(node);
+                wbsIdByFullCode[fullCode] = node.id;
                 wbsNameId(name);
                 return node;
             }
@@ -230,12 +231,12 @@ namespace Da
                 {
                     var node = nodes[w];
                     wbsNameId(node.Name);
-                    if (node.ParentId.IsNone) { toGlobal[w] = rootNode.cvr; continue; }
+                    if (node.ParentId.IsNone) { toGlobal[w] = rootNode.id; continue; }
                     var parent = wbsNodes[toGlobal[node.ParentId.Value]];
-                    var fullCode = parent.cvr == rootNode.cvr ? node.Code : parent.cvs + "." + node.Code;
+                    var fullCode = parent.id == rootNode.id ? node.Code : parent.fullCode + "." + node.Code;
                     toGlobal[w] = wbsIdByFullCode.TryGetValue(fullCode, out var id)
                         ? id
-                        : newWbsNode(fullCode, node.Name, FSharpValueOption<Types.UnifiedWbsNode>.NewValueSome(parent)).cvr;
+                        : newWbsNode(fullCode, node.Name, FSharpValueOption<Types.UnifiedWbsNode>.NewValueSome(parent)).id;
                 }
                 wbsScheduleIdToGlobalIdByProject.Add(i, new TypedIndexArray<int>(toGlobal));
             }
@@ -274,10 +275,10 @@ namespace Da
             /// <summary>The snapshot's calendar version of a calendar: its latest version made up to this snapshot, else its first.</summary>
             private Types.UnifiedCalendarVersion versionAt(int calId, int snapshotId)
             {
-                var calVersions = globalCalendars.rawArrayUnsafe[calId].cvn.rawArrayUnsafe;
+                var calVersions = globalCalendars.rawArrayUnsafe[calId].versions.rawArrayUnsafe;
                 var version = versions.rawArrayUnsafe[calVersions[0]];
                 foreach (var v in calVersions)
-                    if (versions.rawArrayUnsafe[v].cvk <= snapshotId) version = versions.rawArrayUnsafe[v];
+                    if (versions.rawArrayUnsafe[v].firstProject <= snapshotId) version = versions.rawArrayUnsafe[v];
                 return version;
             }
 
@@ -299,7 +300,7 @@ namespace Da
                     wbsNodeName[wbsToGlobal[w]] = wbsNodeNames.GetOrIncrement(scheduleWbs[w].Name);
                 }
                 for (var w = 0; w < wbsNodeExists.Length; w++)
-                    if (!wbsNodeExists[w]) wbsNodeName[w] = wbsNodeNames.GetOrIncrement(globalWbsNodes.rawArrayUnsafe[w].cvt);
+                    if (!wbsNodeExists[w]) wbsNodeName[w] = wbsNodeNames.GetOrIncrement(globalWbsNodes.rawArrayUnsafe[w].initialName);
 
                 var calendarVersion = new Types.UnifiedCalendarVersion[globalCalendars.rawArrayUnsafe.Length];
                 for (var c = 0; c < calendarVersion.Length; c++) calendarVersion[c] = versionAt(c, snapshotId);

@@ -27,8 +27,8 @@ namespace Da.ModuleData
 
 namespace Da
 {
-  using Calendars;
-  using Types;
+  using static Da.Calendars;
+  using static Da.Types;
 
   public static partial class DelayCalculation
   {

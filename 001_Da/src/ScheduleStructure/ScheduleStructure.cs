@@ -112,10 +112,10 @@ public static partial class ScheduleStructure
                 acts.Add(act);
                 foreach (var rel in relsOf(network, act))
                 {
-                    if (!relExists[rel.cwc]) continue;
-                    var other = rel.cwd == act ? rel.cwe : rel.cwd;
+                    if (!relExists[rel.id]) continue;
+                    var other = rel.predActId == act ? rel.succActId : rel.predActId;
                     // A relationship inside the fragnet is met from both ends: keep it once.
-                    if (!inSet.Contains(other) || rel.cwe == act) rels.Add(rel.cwc);
+                    if (!inSet.Contains(other) || rel.succActId == act) rels.Add(rel.id);
                     if (inSet.Contains(other) && seen.Add(other)) stack.Push(other);
                 }
             }
@@ -147,7 +147,7 @@ public static partial class ScheduleStructure
         void unionFragnet(Fragnet f)
         {
             foreach (var a in f.cmp) union(a, f.cmp[0]);
-            foreach (var r in f.cmq) { union(rels[r].cwd, f.cmp[0]); union(rels[r].cwe, f.cmp[0]); }
+            foreach (var r in f.cmq) { union(rels[r].predActId, f.cmp[0]); union(rels[r].succActId, f.cmp[0]); }
         }
 
         var fragnetRels = new HashSet<int>();
@@ -155,8 +155,8 @@ public static partial class ScheduleStructure
         foreach (var f in deletedFragnets) { unionFragnet(f); fragnetRels.UnionWith(f.cmq); }
         var added = addedLinks.FindAll(r => !fragnetRels.Contains(r));
         var removed = deletedLinks.FindAll(r => !fragnetRels.Contains(r));
-        foreach (var r in added) union(rels[r].cwd, rels[r].cwe);
-        foreach (var r in removed) union(rels[r].cwd, rels[r].cwe);
+        foreach (var r in added) union(rels[r].predActId, rels[r].succActId);
+        foreach (var r in removed) union(rels[r].predActId, rels[r].succActId);
 
         var batchOfRoot = new Dictionary<int, int>();
         var parts = new List<(List<Fragnet> addedF, List<Fragnet> removedF, List<int> addedR, List<int> removedR)>();
@@ -173,8 +173,8 @@ public static partial class ScheduleStructure
         }
         foreach (var f in createdFragnets) parts[batchOf(f.cmp[0])].addedF.Add(f);
         foreach (var f in deletedFragnets) parts[batchOf(f.cmp[0])].removedF.Add(f);
-        foreach (var r in added) parts[batchOf(rels[r].cwd)].addedR.Add(r);
-        foreach (var r in removed) parts[batchOf(rels[r].cwd)].removedR.Add(r);
+        foreach (var r in added) parts[batchOf(rels[r].predActId)].addedR.Add(r);
+        foreach (var r in removed) parts[batchOf(rels[r].predActId)].removedR.Add(r);
 
         return parts.ConvertAll(p => new StructureChangeBatch(p.addedF.ToArray(), p.removedF.ToArray(), p.addedR.ToArray(), p.removedR.ToArray())).ToArray();
     }
@@ -209,8 +209,8 @@ public static partial class ScheduleStructure
         foreach (var r in rels)
         {
             var rel = network.cwi.rawArrayUnsafe[r];
-            if (!absentSet.Contains(rel.cwd)) min = Math.Min(min, finishFloat.rawArrayUnsafe[rel.cwd]);
-            if (!absentSet.Contains(rel.cwe)) min = Math.Min(min, startFloat.rawArrayUnsafe[rel.cwe]);
+            if (!absentSet.Contains(rel.predActId)) min = Math.Min(min, finishFloat.rawArrayUnsafe[rel.predActId]);
+            if (!absentSet.Contains(rel.succActId)) min = Math.Min(min, startFloat.rawArrayUnsafe[rel.succActId]);
         }
         return min;
     }
@@ -224,8 +224,8 @@ public static partial class ScheduleStructure
     internal static IEnumerable<Types.UnifiedRel> relsOf(Types.UnifiedNetwork network, int act)
     {
         var preds = network.cwm.rawArrayUnsafe[act];
-        for (var i = 0; i < preds.cwb; i++) yield return network.cwj.rawArrayUnsafe[preds.cwa + i];
+        for (var i = 0; i < preds.count; i++) yield return network.cwj.rawArrayUnsafe[preds.offset + i];
         var succs = network.cwn.rawArrayUnsafe[act];
-        for (var i = 0; i < succs.cwb; i++) yield return network.cwk[succs.cwa + i];
+        for (var i = 0; i < succs.count; i++) yield return network.cwk[succs.offset + i];
     }
 }

@@ -66,10 +66,10 @@ public static partial class Trees
             children[act] = new List<int>();
             preds.Clear();
             var handle = network.cwm.rawArrayUnsafe[act];
-            for (var i = 0; i < handle.cwb; i++)
+            for (var i = 0; i < handle.count; i++)
             {
-                var rel = network.cwj.rawArrayUnsafe[handle.cwa + i];
-                if (links.rawArrayUnsafe[rel.cwc] && children[rel.cwd] != null) preds.Add(rel);
+                var rel = network.cwj.rawArrayUnsafe[handle.offset + i];
+                if (links.rawArrayUnsafe[rel.id] && children[rel.predActId] != null) preds.Add(rel);
             }
             var picked = preds.Count == 0 ? -1 : pickParent.Invoke(preds);
             if (picked < 0)
@@ -78,8 +78,8 @@ public static partial class Trees
             }
             else
             {
-                parentRelIds[act] = preds[picked].cwc;
-                children[preds[picked].cwd].Add(act);
+                parentRelIds[act] = preds[picked].id;
+                children[preds[picked].predActId].Add(act);
             }
         }
 

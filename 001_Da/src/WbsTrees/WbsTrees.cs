@@ -8,12 +8,12 @@ public static partial class WbsTrees
     /// <summary>The deepest node that is an ancestor of (or equal to) both nodes.</summary>
     public static Types.UnifiedWbsNode getDeepestCommonAncestor(Types.UnifiedWbsNode a, Types.UnifiedWbsNode b)
     {
-        while (a.cvu > b.cvu) a = a.cvv.Value;
-        while (b.cvu > a.cvu) b = b.cvv.Value;
-        while (a.cvr != b.cvr)
+        while (a.depth > b.depth) a = a.parent.Value;
+        while (b.depth > a.depth) b = b.parent.Value;
+        while (a.id != b.id)
         {
-            a = a.cvv.Value;
-            b = b.cvv.Value;
+            a = a.parent.Value;
+            b = b.parent.Value;
         }
         return a;
     }
