@@ -29,25 +29,25 @@ namespace Da
       List<ActivityNameChangedEvent> taskNameChanges = new List<ActivityNameChangedEvent>();
       List<LagChangedEvent> linkLagChanges = new List<LagChangedEvent>();
       List<WbsNodeNameChangedEvent> structureNameChanges = new List<WbsNodeNameChangedEvent>();
-      bool[] taskExists = before.cxe.rawArrayUnsafe;
-      bool[] taskExistsAfter = after.cxe.rawArrayUnsafe;
-      int[] taskCalendarPre = before.cxf.rawArrayUnsafe;
-      int[] taskCalendar = after.cxf.rawArrayUnsafe;
-      Primavera.ActivityType[] taskTypesPre = before.cxg.rawArrayUnsafe;
-      Primavera.ActivityType[] taskTypes = after.cxg.rawArrayUnsafe;
-      Primavera.ActivityConstraint[] taskConstraintsPre = before.cxh.rawArrayUnsafe;
-      Primavera.ActivityConstraint[] taskConstraints = after.cxh.rawArrayUnsafe;
-      int[] taskActualStartPre = before.cxk.rawArrayUnsafe;
-      int[] taskActualStart = after.cxk.rawArrayUnsafe;
-      int[] taskActualFinishPre = before.cxl.rawArrayUnsafe;
-      int[] taskActualFinish = after.cxl.rawArrayUnsafe;
-      int[] taskWbsNodesPre = before.cxm.rawArrayUnsafe;
-      int[] taskWbsNodes = after.cxm.rawArrayUnsafe;
-      int[] taskActivityNamesPre = before.cxn.rawArrayUnsafe;
-      int[] taskActivityNames = after.cxn.rawArrayUnsafe;
+      bool[] taskExists = before.activityExists.rawArrayUnsafe;
+      bool[] taskExistsAfter = after.activityExists.rawArrayUnsafe;
+      int[] taskCalendarPre = before.activityCalendarId.rawArrayUnsafe;
+      int[] taskCalendar = after.activityCalendarId.rawArrayUnsafe;
+      Primavera.ActivityType[] taskTypesPre = before.activityType.rawArrayUnsafe;
+      Primavera.ActivityType[] taskTypes = after.activityType.rawArrayUnsafe;
+      Primavera.ActivityConstraint[] taskConstraintsPre = before.activityConstraint.rawArrayUnsafe;
+      Primavera.ActivityConstraint[] taskConstraints = after.activityConstraint.rawArrayUnsafe;
+      int[] taskActualStartPre = before.activityActualStart.rawArrayUnsafe;
+      int[] taskActualStart = after.activityActualStart.rawArrayUnsafe;
+      int[] taskActualFinishPre = before.activityActualFinish.rawArrayUnsafe;
+      int[] taskActualFinish = after.activityActualFinish.rawArrayUnsafe;
+      int[] taskWbsNodesPre = before.activityWbsNode.rawArrayUnsafe;
+      int[] taskWbsNodes = after.activityWbsNode.rawArrayUnsafe;
+      int[] taskActivityNamesPre = before.activityName.rawArrayUnsafe;
+      int[] taskActivityNames = after.activityName.rawArrayUnsafe;
       DateTime cutoff = dataset.schedule.cwt;
-      Types.UnifiedCalendarVersion[] calendarVersionsPreArr = before.cxd.rawArrayUnsafe;
-      Types.UnifiedCalendarVersion[] calendarVersionsArr = after.cxd.rawArrayUnsafe;
+      Types.UnifiedCalendarVersion[] calendarVersionsPreArr = before.calendarVersion.rawArrayUnsafe;
+      Types.UnifiedCalendarVersion[] calendarVersionsArr = after.calendarVersion.rawArrayUnsafe;
       int k = 0;
 
       while (k < calendarVersionsPreArr.Length)
@@ -57,13 +57,13 @@ namespace Da
         
         if (!calendarVersionPre.Equals((object)calendarVersion, LanguagePrimitives.GenericEqualityComparer))
         {
-          calendarEdits.Add(new CalendarEditedEvent(k * 1, calendarVersionsPreArr[k].cve, calendarVersionsPreArr[k].cvg, calendarVersionsArr[k].cve, calendarVersionsArr[k].cvg));
+          calendarEdits.Add(new CalendarEditedEvent(k * 1, calendarVersionsPreArr[k].id, calendarVersionsPreArr[k].processedId, calendarVersionsArr[k].id, calendarVersionsArr[k].processedId));
         }
         k = k + 1;
       }
 
-      int dataDate = before.cwz;
-      int calendarChangesTime = after.cwx;
+      int dataDate = before.dataDate;
+      int calendarChangesTime = after.projectId;
       int i = 0;
       
       while (i < taskExists.Length)
@@ -153,8 +153,8 @@ namespace Da
         i++;
       }
 
-      Dictionary<int, ValueTuple<int, int>> mapBefore = before.cxo;
-      Dictionary<int, ValueTuple<int, int>> mapAfter = after.cxo;
+      Dictionary<int, ValueTuple<int, int>> mapBefore = before.activitySuspendResume;
+      Dictionary<int, ValueTuple<int, int>> mapAfter = after.activitySuspendResume;
       Dictionary<int, ValueTuple<int, int>>.Enumerator enumerator2 = mapBefore.GetEnumerator();
       
       try
@@ -215,10 +215,10 @@ namespace Da
         enumerator2.Dispose();
       }
 
-      bool[] wbsNodeExists = before.cxb.rawArrayUnsafe;
-      bool[] wbsNodeExistsAfter = after.cxb.rawArrayUnsafe;
-      int[] wbsNodeNamesPre = before.cxc.rawArrayUnsafe;
-      int[] wbsNodeNames = after.cxc.rawArrayUnsafe;
+      bool[] wbsNodeExists = before.wbsNodeExists.rawArrayUnsafe;
+      bool[] wbsNodeExistsAfter = after.wbsNodeExists.rawArrayUnsafe;
+      int[] wbsNodeNamesPre = before.wbsNodeName.rawArrayUnsafe;
+      int[] wbsNodeNames = after.wbsNodeName.rawArrayUnsafe;
       Types.UnifiedNetwork network = dataset.schedule.cwu;
 
       for
@@ -240,10 +240,10 @@ namespace Da
         }
       }
       
-      bool[] linkExists = before.cxq.rawArrayUnsafe;
-      bool[] linkExistsAfter = after.cxq.rawArrayUnsafe;
-      int[] linkLagsPre = before.cxr.rawArrayUnsafe;
-      int[] linkLags = after.cxr.rawArrayUnsafe;
+      bool[] linkExists = before.relationshipExists.rawArrayUnsafe;
+      bool[] linkExistsAfter = after.relationshipExists.rawArrayUnsafe;
+      int[] linkLagsPre = before.relationshipLag.rawArrayUnsafe;
+      int[] linkLags = after.relationshipLag.rawArrayUnsafe;
       UtilFs.Collections.TypedIndexArray<Types.UnifiedRel> rels = network.cwi;
       int j = 0;
 
@@ -258,7 +258,7 @@ namespace Da
           {
             int relToken = j * 1;
             Types.UnifiedRel rel = rels.rawArrayUnsafe[relToken];
-            linkLagChanges.Add(new LagChangedEvent(rel.cwc, rel.cwd, rel.cwe, linkLagsPre[j], linkLags[j]));
+            linkLagChanges.Add(new LagChangedEvent(rel.id, rel.predActId, rel.succActId, linkLagsPre[j], linkLags[j]));
           }
         }
         else if (linkExistedBefore && !linkStillExists)
@@ -325,9 +325,9 @@ namespace Da
 
     internal static int bwb(UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, UtilFs.Collections.TypedIndexArray<int> actWbsNodes, Types.UnifiedRel succRel)
     {
-      Types.UnifiedWbsNode wbs1 = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.cwd]];
-      Types.UnifiedWbsNode wbs2 = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.cwe]];
-      return WbsTrees.getDeepestCommonAncestor(wbs1, wbs2).cvu;
+      Types.UnifiedWbsNode wbs1 = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.predActId]];
+      Types.UnifiedWbsNode wbs2 = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.succActId]];
+      return WbsTrees.getDeepestCommonAncestor(wbs1, wbs2).depth;
     }
 
     public static StructureAnalyzedDataset analyzeStructureOfDataset(CancellationToken token, FSharpFunc<int, Unit> reportPercent, DiffedDataset dataset)
@@ -338,11 +338,11 @@ namespace Da
       Types.UnifiedNetwork network = dataset.unified.schedule.cwu;
       Stack<int> stack = new Stack<int>();
       UtilFs.Collections.TypedIndexArray<VisitState> visited = new UtilFs.Collections.TypedIndexArray<VisitState>(ArrayModule.ZeroCreate<VisitState>(network.cwg));
-      UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes = dataset.unified.schedule.cww.cvx;
-      UtilFs.Collections.TypedIndexArray<bool> tasks = new UtilFs.Collections.TypedIndexArray<bool>(ArrayModule.ZeroCreate<bool>(dataset.unified.snapshots.rawArrayUnsafe[0].cxe.rawArrayUnsafe.Length));
-      Array.Copy(dataset.unified.snapshots.rawArrayUnsafe[0].cxe.rawArrayUnsafe, tasks.rawArrayUnsafe, tasks.rawArrayUnsafe.Length);
-      UtilFs.Collections.TypedIndexArray<bool> links = new UtilFs.Collections.TypedIndexArray<bool>(ArrayModule.ZeroCreate<bool>(dataset.unified.snapshots.rawArrayUnsafe[0].cxq.rawArrayUnsafe.Length));
-      Array.Copy(dataset.unified.snapshots.rawArrayUnsafe[0].cxq.rawArrayUnsafe, links.rawArrayUnsafe, links.rawArrayUnsafe.Length);
+      UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes = dataset.unified.schedule.cww.nodes;
+      UtilFs.Collections.TypedIndexArray<bool> tasks = new UtilFs.Collections.TypedIndexArray<bool>(ArrayModule.ZeroCreate<bool>(dataset.unified.snapshots.rawArrayUnsafe[0].activityExists.rawArrayUnsafe.Length));
+      Array.Copy(dataset.unified.snapshots.rawArrayUnsafe[0].activityExists.rawArrayUnsafe, tasks.rawArrayUnsafe, tasks.rawArrayUnsafe.Length);
+      UtilFs.Collections.TypedIndexArray<bool> links = new UtilFs.Collections.TypedIndexArray<bool>(ArrayModule.ZeroCreate<bool>(dataset.unified.snapshots.rawArrayUnsafe[0].relationshipExists.rawArrayUnsafe.Length));
+      Array.Copy(dataset.unified.snapshots.rawArrayUnsafe[0].relationshipExists.rawArrayUnsafe, links.rawArrayUnsafe, links.rawArrayUnsafe.Length);
       UtilFs.Collections.TypedIndexArray<bool> activeTasks = new UtilFs.Collections.TypedIndexArray<bool>(ArrayModule.ZeroCreate<bool>(tasks.rawArrayUnsafe.Length));
       UtilFs.Collections.TypedIndexArray<bool> activeLinks = new UtilFs.Collections.TypedIndexArray<bool>(ArrayModule.ZeroCreate<bool>(links.rawArrayUnsafe.Length));
       List<Tuple<int, int[], Trees.TreeifiedSchedule>> bashTrees = new List<Tuple<int, int[], Trees.TreeifiedSchedule>>();
@@ -377,20 +377,20 @@ namespace Da
         }
         
         int[] trUnifiedTaskToBashTask = bvw(network, stack, visited, activeTasks, activeLinks);
-        UtilFs.Collections.TypedIndexArray<Primavera.ActivityType> activityTypes = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].cxg;
-        UtilFs.Collections.TypedIndexArray<int> actWbsNodes = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].cxm;
+        UtilFs.Collections.TypedIndexArray<Primavera.ActivityType> activityTypes = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].activityType;
+        UtilFs.Collections.TypedIndexArray<int> actWbsNodes = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].activityWbsNode;
         FSharpFunc<IEnumerable<Types.UnifiedRel>, int> mostInwardPredWithDatedPred = bvx(globalWbsNodes, actWbsNodes);
         Trees.TreeifiedSchedule bashTree = Trees.cnp(new RelsMeasure(mostInwardPredWithDatedPred), trUnifiedTaskToBashTask, activeTasks, activeLinks, activityTypes, network);
         bashTrees.Add(new Tuple<int, int[], Trees.TreeifiedSchedule>(lastSnapshot, trUnifiedTaskToBashTask, bashTree));
-        Array.Copy(diff.aon.cxe.rawArrayUnsafe, tasks.rawArrayUnsafe, tasks.rawArrayUnsafe.Length);
-        Array.Copy(diff.aon.cxq.rawArrayUnsafe, links.rawArrayUnsafe, links.rawArrayUnsafe.Length);
-        lastSnapshot = diff.aon.cwx;
+        Array.Copy(diff.aon.activityExists.rawArrayUnsafe, tasks.rawArrayUnsafe, tasks.rawArrayUnsafe.Length);
+        Array.Copy(diff.aon.relationshipExists.rawArrayUnsafe, links.rawArrayUnsafe, links.rawArrayUnsafe.Length);
+        lastSnapshot = diff.aon.projectId;
       }
 
       reportPercent.Invoke((int)((double)dataset.diffs.rawArrayUnsafe.Length / ((double)dataset.diffs.rawArrayUnsafe.Length + 1.0) * 80.0));
       int[] taskIdToTask = bvw(network, stack, visited, tasks, links);
-      UtilFs.Collections.TypedIndexArray<Primavera.ActivityType> activityTypes2 = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].cxg;
-      UtilFs.Collections.TypedIndexArray<int> actWbsNodes2 = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].cxm;
+      UtilFs.Collections.TypedIndexArray<Primavera.ActivityType> activityTypes2 = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].activityType;
+      UtilFs.Collections.TypedIndexArray<int> actWbsNodes2 = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].activityWbsNode;
       FSharpFunc<IEnumerable<Types.UnifiedRel>, int> mostInwardPredWithDatedPred2 = bvx(globalWbsNodes, actWbsNodes2);
       Trees.TreeifiedSchedule bashTree2 = Trees.cnp(new OtherRelsMeasure(mostInwardPredWithDatedPred2), taskIdToTask, tasks, links, activityTypes2, network);
       bashTrees.Add(new Tuple<int, int[], Trees.TreeifiedSchedule>(lastSnapshot, taskIdToTask, bashTree2));

@@ -12,7 +12,9 @@ using Da.Shared;
 using FSharp.Collections.ParallelSeq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+#if SIMULATION
 using static Da.Simulation;
+#endif
 using static Da.Types;
 using UtilFs;
 using UtilFs.Collections;
@@ -267,11 +269,12 @@ namespace Da
 
         internal static ProcessedCalendar getProcessedCalendar(UnifiedSchedule<ProcessedCalendar> schedule, UnifiedCalendarVersion calVersion)
         {
-            TypedIndexArray<ProcessedCalendar> projCalendarSnapshot = schedule.cwv.cvq;
-            int index = calVersion.cvg;
+            TypedIndexArray<ProcessedCalendar> projCalendarSnapshot = schedule.cwv.processedCalendars;
+            int index = calVersion.processedId;
             return projCalendarSnapshot.rawArrayUnsafe[index];
         }
 
+#if SIMULATION
         internal static CachedScheduleInputs acquireDiffInputs(ScheduleInputsOutputsCache _this, int diffId, CustomizedDataset dataset, CustomizedDiff diff, Unit unit)
         {
             FSharpValueOption<(ScheduleInputs<ProcessedCalendar>, bool, FSharpValueOption<SimulationPtr>)> cached = General.__na0737b51f2201b12c048cd47(_this.inputsCache, diffId);
@@ -320,6 +323,7 @@ namespace Da
             return new CachedScheduleInputs(input2, new afw(_this, diffId));
         }
 
+#endif
 #if TIMELINE
         // Needs the timeline (TimelineEventPtr, PartitionedDataset): built with [timeline].
         internal static CachedScheduleInputs acquireEventInputs(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr, PartitionedDataset dataset, Unit unit)
@@ -351,6 +355,7 @@ namespace Da
 
 #endif
 
+#if SIMULATION
         internal static void checkInDiffInputs(ScheduleInputsOutputsCache _this, int diffId, Unit unit)
         {
             ScheduleInputsOutputsCache scheduleInputsOutputsCache = _this;
@@ -399,6 +404,7 @@ namespace Da
             return new SimulatedDataset(dataset, dataset.analyzed, dataset.diffed, dataset.unified, simulationParameters, new TypedIndexArray<DiffSimulation>(ret), stopwatch.Elapsed);
         }
 
+#endif
 #if TIMELINE
         // Ends at the partitioning step (partitionDataset), which [timeline] brings.
         public static Cancellable<PartitionedDataset> initialPipeline(

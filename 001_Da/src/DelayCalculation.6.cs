@@ -100,6 +100,7 @@ namespace Da {
             }
         }
 
+#if SIMULATION
         /// <summary>
         /// Result of the simulation stage. It carries the customised, analysed, diffed and unified
         /// results beside the simulation parameters and per-diff simulations, and it compares all
@@ -232,6 +233,7 @@ namespace Da {
             }
         }
 
+#endif
 #if TIMELINE
         // Needs the timeline's types: built with [timeline].
         /// <summary>

@@ -412,7 +412,7 @@ namespace Da
             }
             public override Tuple<string, int> Invoke(Types.UnifiedCalendar cal)
             {
-                return new Tuple<string, int>(cal.cvm, cal.cvl);
+                return new Tuple<string, int>(cal.name, cal.id);
             }
         }
 

@@ -79,39 +79,15 @@ namespace Da.Tests
             Assert.Equal((int)(new DateTime(2024, 1, 8, 8, 0, 0) - unified.schedule.cwt).TotalMinutes, started.ama);
 
             var build = act(unified, "A1020");
-            Assert.Equal(40 * 60, diff.aom.cxj.rawArrayUnsafe[build]);
-            Assert.Equal(64 * 60, diff.aon.cxj.rawArrayUnsafe[build]);
+            Assert.Equal(40 * 60, diff.aom.activityRemainingDuration.rawArrayUnsafe[build]);
+            Assert.Equal(64 * 60, diff.aon.activityRemainingDuration.rawArrayUnsafe[build]);
 
             var batch = Assert.Single(diff.aoo);
             var added = Assert.Single(batch.addedRelationships);
             var rel = unified.schedule.cwu.cwi.rawArrayUnsafe[added];
-            Assert.Equal((act(unified, "A1030"), build), (rel.cwd, rel.cwe));
+            Assert.Equal((act(unified, "A1030"), build), (rel.predActId, rel.succActId));
             Assert.Empty(batch.removedRelationships);
             Assert.Empty(diff.constraintChanges);
-        }
-
-        [Fact]
-        public void SimulationYieldsTheProgressDelayAndTheRevisions()
-        {
-            var unified = unifyDataset(CancellationToken.None, ignorePercent, loadUpdates());
-            var analyzed = analyzeStructureOfDataset(CancellationToken.None, ignorePercent, diffDataset(CancellationToken.None, unified));
-            var customized = customizeDataset(CancellationToken.None, analyzed);
-            var simulated = simulateDataset(CancellationToken.None, null, new ScheduleInputsOutputsCache(),
-                SchedulingEngine.BackwardPassTarget.ProjectFinish, 0, ignorePercent, customized);
-
-            var simulation = Assert.Single(simulated.simulations.rawArrayUnsafe);
-            var events = simulation.events.rawArrayUnsafe;
-            var progressDelay = events.Where(e => e.detail is Simulation.SimulationEventDetail.Interval).Sum(e => e.targetFinishDelta);
-            Assert.True(progressDelay > 0, "Design's missing progress delays the finish");
-
-            var revisions = simulation.scheduleRevisionEvents.Select(r => r.Item2).ToArray();
-            var duration = Assert.Single(revisions, r => r.generatedSyntheticEvents.Any(e => e is SyntheticEvent.ForecastDurationChanged));
-            var durationEvent = ((SyntheticEvent.ForecastDurationChanged)duration.generatedSyntheticEvents.Single()).Item;
-            Assert.Equal((act(unified, "A1020"), 64 * 60), (durationEvent.anj, durationEvent.ann));
-            Assert.True(duration.targetFinishPush > 0);
-            var structure = Assert.Single(revisions, r => r.generatedSyntheticEvents.Any(e => e is SyntheticEvent.StructureChanged));
-            Assert.True(structure.targetFinishPush > 0);
-            Assert.True(simulation.finalTargetFinish > simulation.initialTargetFinish);
         }
     }
 }

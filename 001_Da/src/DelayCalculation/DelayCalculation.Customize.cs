@@ -30,13 +30,13 @@ namespace Da
                 var diff = diffs[d];
                 var before = diff.aom;
                 var after = diff.aon;
-                var beforeStructure = structuresByProject[before.cwx];
-                var afterStructure = structuresByProject[after.cwx];
+                var beforeStructure = structuresByProject[before.projectId];
+                var afterStructure = structuresByProject[after.projectId];
 
                 var inProgress = new List<int>();
-                var exists = before.cxe.rawArrayUnsafe;
+                var exists = before.activityExists.rawArrayUnsafe;
                 for (var a = 0; a < exists.Length; a++)
-                    if (exists[a] && before.cxk.rawArrayUnsafe[a] < int.MaxValue && before.cxl.rawArrayUnsafe[a] == int.MaxValue)
+                    if (exists[a] && before.activityActualStart.rawArrayUnsafe[a] < int.MaxValue && before.activityActualFinish.rawArrayUnsafe[a] == int.MaxValue)
                         inProgress.Add(a);
 
                 var batches = new List<SyntheticBatch>();
@@ -47,10 +47,10 @@ namespace Da
                 if (diff.aoo.Length > 0)
                 {
                     if (!ReferenceEquals(beforeStructure, afterStructure))
-                        addEvent(SyntheticEvent.NewStructureInverted(new StructureInvertedEvent(after.cwx, diff.aoo,
+                        addEvent(SyntheticEvent.NewStructureInverted(new StructureInvertedEvent(after.projectId, diff.aoo,
                             System.Array.IndexOf(structures, beforeStructure), System.Array.IndexOf(structures, afterStructure))));
                     else
-                        foreach (var batch in diff.aoo) addEvent(SyntheticEvent.NewStructureChanged(new StructureChangedEvent(after.cwx, batch)));
+                        foreach (var batch in diff.aoo) addEvent(SyntheticEvent.NewStructureChanged(new StructureChangedEvent(after.projectId, batch)));
                 }
                 foreach (var e in diff.calendarEdits) addEvent(SyntheticEvent.NewCalendarEdited(e));
                 foreach (var e in diff.calendarReassignments) addEvent(SyntheticEvent.NewCalendarReassigned(e));

@@ -1,3 +1,4 @@
+#if SIMULATION
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -42,19 +43,19 @@ namespace Da
                 if (succHandles[a].count > 0)
                     successorRelationships[succHandles[a].offset + succHandles[a].count - 1].exists_ignored_hasLag_unused_isFinal_relType_id |= 0x08000000;
 
-            var calendarVersions = (UnifiedCalendarVersion[])snapshot.cxd.rawArrayUnsafe.Clone();
+            var calendarVersions = (UnifiedCalendarVersion[])snapshot.calendarVersion.rawArrayUnsafe.Clone();
             var calendars = new ProcessedCalendar[calendarVersions.Length];
             for (var c = 0; c < calendars.Length; c++) calendars[c] = unified.cwv.processedCalendars.rawArrayUnsafe[calendarVersions[c].processedId];
 
             var structure = diff.beforeStructure;
-            var inputs = new ScheduleInputs<ProcessedCalendar>(snapshot.cwz, new TypedIndexArray<ActivityParameters>(activities),
-                new TypedIndexArray<int>((int[])snapshot.cxn.rawArrayUnsafe.Clone()), new TypedIndexArray<int>((int[])snapshot.cxm.rawArrayUnsafe.Clone()),
-                new TypedIndexArray<Primavera.ActivityConstraint>((Primavera.ActivityConstraint[])snapshot.cxh.rawArrayUnsafe.Clone()),
-                new Dictionary<int, (int, int)>(snapshot.cxo),
+            var inputs = new ScheduleInputs<ProcessedCalendar>(snapshot.dataDate, new TypedIndexArray<ActivityParameters>(activities),
+                new TypedIndexArray<int>((int[])snapshot.activityName.rawArrayUnsafe.Clone()), new TypedIndexArray<int>((int[])snapshot.activityWbsNode.rawArrayUnsafe.Clone()),
+                new TypedIndexArray<Primavera.ActivityConstraint>((Primavera.ActivityConstraint[])snapshot.activityConstraint.rawArrayUnsafe.Clone()),
+                new Dictionary<int, (int, int)>(snapshot.activitySuspendResume),
                 new TypedIndexArray<ProcessedCalendar>(calendars), new TypedIndexArray<UnifiedCalendarVersion>(calendarVersions),
                 new TypedIndexArray<RelationshipParameters>(predecessorRelationships), successorRelationships,
                 new TypedIndexArray<int>(new int[rels.Length]), new TypedIndexArray<int>(new int[rels.Length]),
-                new TypedIndexArray<int>((int[])snapshot.cxc.rawArrayUnsafe.Clone()),
+                new TypedIndexArray<int>((int[])snapshot.wbsNodeName.rawArrayUnsafe.Clone()),
                 System.Array.IndexOf(dataset.analyzed.structures.rawArrayUnsafe, structure), structure.cni, new List<int>(),
                 0, ForwardPassMode.P6);
             rewindScheduleInputs(dataset, FSharpValueOption<TypedIndexArray<int>>.ValueNone, diffId, inputs);
@@ -73,21 +74,21 @@ namespace Da
             var unified = dataset.unified.schedule;
             var network = unified.cwu;
             var predHandles = network.cwm.rawArrayUnsafe;
-            inputs.dataDate = snapshot.cwz;
+            inputs.dataDate = snapshot.dataDate;
             var activities = inputs.activities.rawArrayUnsafe;
             for (var a = 0; a < activities.Length; a++)
             {
                 var act = activities[a];
-                act.exists_hasSuspension = (byte)((snapshot.cxe.rawArrayUnsafe[a] ? 0x80 : 0) | (snapshot.cxo.ContainsKey(a) ? 0x40 : 0));
-                act.calendarId = snapshot.cxf.rawArrayUnsafe[a];
-                act.predsOffset_activityType = ((predHandles[a].count == 0 ? -1 : predHandles[a].offset) << 3) + (int)snapshot.cxg.rawArrayUnsafe[a];
-                act.activityConstraint = snapshot.cxi.rawArrayUnsafe[a];
-                act.remainingDuration = snapshot.cxj.rawArrayUnsafe[a];
-                act.actualStart = snapshot.cxk.rawArrayUnsafe[a];
-                act.actualFinish = snapshot.cxl.rawArrayUnsafe[a];
+                act.exists_hasSuspension = (byte)((snapshot.activityExists.rawArrayUnsafe[a] ? 0x80 : 0) | (snapshot.activitySuspendResume.ContainsKey(a) ? 0x40 : 0));
+                act.calendarId = snapshot.activityCalendarId.rawArrayUnsafe[a];
+                act.predsOffset_activityType = ((predHandles[a].count == 0 ? -1 : predHandles[a].offset) << 3) + (int)snapshot.activityType.rawArrayUnsafe[a];
+                act.activityConstraint = snapshot.activityCalculationConstraint.rawArrayUnsafe[a];
+                act.remainingDuration = snapshot.activityRemainingDuration.rawArrayUnsafe[a];
+                act.actualStart = snapshot.activityActualStart.rawArrayUnsafe[a];
+                act.actualFinish = snapshot.activityActualFinish.rawArrayUnsafe[a];
             }
-            var exists = snapshot.cxq.rawArrayUnsafe;
-            var lags = snapshot.cxr.rawArrayUnsafe;
+            var exists = snapshot.relationshipExists.rawArrayUnsafe;
+            var lags = snapshot.relationshipLag.rawArrayUnsafe;
             var preds = inputs.predecessorRelationships.rawArrayUnsafe;
             for (var r = 0; r < preds.Length; r++)
             {
@@ -110,15 +111,15 @@ namespace Da
                         ? SchedulingEngine.computeRemainingLag(inputs, activities[network.cwi.rawArrayUnsafe[r].succActId], preds[r])
                         : lags[r];
             }
-            System.Array.Copy(snapshot.cxn.rawArrayUnsafe, inputs.activityNames.rawArrayUnsafe, activities.Length);
-            System.Array.Copy(snapshot.cxm.rawArrayUnsafe, inputs.activityWbsNodes.rawArrayUnsafe, activities.Length);
-            System.Array.Copy(snapshot.cxh.rawArrayUnsafe, inputs.activityConstraints.rawArrayUnsafe, activities.Length);
-            System.Array.Copy(snapshot.cxc.rawArrayUnsafe, inputs.wbsNodeNames.rawArrayUnsafe, snapshot.cxc.rawArrayUnsafe.Length);
+            System.Array.Copy(snapshot.activityName.rawArrayUnsafe, inputs.activityNames.rawArrayUnsafe, activities.Length);
+            System.Array.Copy(snapshot.activityWbsNode.rawArrayUnsafe, inputs.activityWbsNodes.rawArrayUnsafe, activities.Length);
+            System.Array.Copy(snapshot.activityConstraint.rawArrayUnsafe, inputs.activityConstraints.rawArrayUnsafe, activities.Length);
+            System.Array.Copy(snapshot.wbsNodeName.rawArrayUnsafe, inputs.wbsNodeNames.rawArrayUnsafe, snapshot.wbsNodeName.rawArrayUnsafe.Length);
             inputs.activitySuspendResumeDates.Clear();
-            foreach (var kv in snapshot.cxo) inputs.activitySuspendResumeDates.Add(kv.Key, kv.Value);
+            foreach (var kv in snapshot.activitySuspendResume) inputs.activitySuspendResumeDates.Add(kv.Key, kv.Value);
             for (var c = 0; c < inputs.calendars.rawArrayUnsafe.Length; c++)
             {
-                var version = snapshot.cxd.rawArrayUnsafe[c];
+                var version = snapshot.calendarVersion.rawArrayUnsafe[c];
                 inputs.calendarVersions.rawArrayUnsafe[c] = version;
                 inputs.calendars.rawArrayUnsafe[c] = unified.cwv.processedCalendars.rawArrayUnsafe[version.processedId];
             }
@@ -126,7 +127,7 @@ namespace Da
             inputs.structure = System.Array.IndexOf(dataset.analyzed.structures.rawArrayUnsafe, structure);
             inputs.topoSortedActivityIds = structure.cni;
             inputs.topoSortedAlapActivityIds.Clear();
-            foreach (var a in snapshot.cxp) if (snapshot.cxe.rawArrayUnsafe[a]) inputs.topoSortedAlapActivityIds.Add(a);
+            foreach (var a in snapshot.alapActivities) if (snapshot.activityExists.rawArrayUnsafe[a]) inputs.topoSortedAlapActivityIds.Add(a);
             inputs.topoSortedAlapActivityIds.Sort((x, y) => structure.cnj.rawArrayUnsafe[x].CompareTo(structure.cnj.rawArrayUnsafe[y]));
             inputs.activeActivityOffset = 0;
             inputs.currentForwardPassMode = ForwardPassMode.P6;
@@ -341,8 +342,8 @@ namespace Da
                 var target = parameters.target;
                 var unified = dataset.unified;
                 var numActs = inputs.activities.rawArrayUnsafe.Length;
-                var periodStart = diff.before.cwz;
-                var periodFinish = diff.after.cwz;
+                var periodStart = diff.before.dataDate;
+                var periodFinish = diff.after.dataDate;
                 var outputs = createScheduleOutputs(inputs);
                 var buffers = outputs.buffers;
                 var forwardPass = outputs.forwardPass;
@@ -431,9 +432,9 @@ namespace Da
                         {
                             var act = inputs.activities.rawArrayUnsafe[a];
                             if ((act.exists_hasSuspension & 0x80) == 0 || act.actualFinish < int.MaxValue) continue;
-                            if (act.remainingDuration == after.cxj.rawArrayUnsafe[a]) continue;
-                            generated.Add(SyntheticEvent.NewForecastDurationChanged(new ForecastDurationChangedEvent(a, after.cwx,
-                                diff.before.cxj.rawArrayUnsafe[a], act.remainingDuration, after.cxj.rawArrayUnsafe[a])));
+                            if (act.remainingDuration == after.activityRemainingDuration.rawArrayUnsafe[a]) continue;
+                            generated.Add(SyntheticEvent.NewForecastDurationChanged(new ForecastDurationChangedEvent(a, after.projectId,
+                                diff.before.activityRemainingDuration.rawArrayUnsafe[a], act.remainingDuration, after.activityRemainingDuration.rawArrayUnsafe[a])));
                             numRemDurationUpdates++;
                         }
                     }
@@ -467,3 +468,4 @@ namespace Da
         }
     }
 }
+#endif

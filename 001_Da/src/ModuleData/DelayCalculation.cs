@@ -348,6 +348,7 @@ namespace Da
       }
     }
 
+#if SIMULATION
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     public partial class CachedScheduleInputs : IDisposable
@@ -362,5 +363,6 @@ namespace Da
       /// </summary>
       internal ScheduleInputs<ProcessedCalendar> inputs;
     }
-  }
+  #endif
+}
 }

@@ -96,7 +96,7 @@ public static partial class ScheduleStructure
     {
         if (tasks.Count == 0) return new Fragnet[0];
         var inSet = new HashSet<int>(tasks);
-        var relExists = snapshot.cxq.rawArrayUnsafe;
+        var relExists = snapshot.relationshipExists.rawArrayUnsafe;
         var seen = new HashSet<int>();
         var stack = new Stack<int>();
         var fragnets = new List<Fragnet>();
