@@ -18,7 +18,7 @@ namespace Da
             Criticality criticalityOf(int shiftLimit)
             {
                 if (shiftLimit <= 0) return Criticality.Critical;
-                if (shiftLimit <= parameters.ckt) return Criticality.NearCritical;
+                if (shiftLimit <= parameters.nearCriticalMax) return Criticality.NearCritical;
                 return Criticality.NonCritical;
             }
 
@@ -26,9 +26,9 @@ namespace Da
             {
                 numSamples.contents++;
 
-                Array.Copy(forwardPassOutput.cuf.rawArrayUnsafe, actRemStartsCopy, actRemStartsCopy.Length);
+                System.Array.Copy(forwardPassOutput.cuf.rawArrayUnsafe, actRemStartsCopy, actRemStartsCopy.Length);
 
-                scheduleWithImpulse(Impulse.Forward, impulseData, parameters.cks, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
+                scheduleWithImpulse(Impulse.Forward, impulseData, parameters.target, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
                 updateMaxProjectFinish(maxProjectFinish, forwardPassOutput);
                 int newTargetFinish = getTargetFinish.Invoke(forwardPassOutput);
                 if (newTargetFinish > currTargetFinish.contents)
@@ -83,7 +83,7 @@ namespace Da
                 stallingActivities.Clear();
                 activeActivities.Clear();
                 nextFutureRemStart.contents = int.MaxValue;
-                TypedIndexArray<ActivityParameters> activities = scheduleInputs.cxt;
+                TypedIndexArray<ActivityParameters> activities = scheduleInputs.activities;
                 int actPos_1 = 0;
                 TypedIndexArray<int> actFinishes = forwardPassOutput.cuf;
 
@@ -98,7 +98,7 @@ namespace Da
                         if (actFinish == intervalStart && !actIsBeingPushed.rawArrayUnsafe[actId_1])
                         {
                             ActivityParameters act = activities.rawArrayUnsafe[actId_1];
-                            if ((act.cth & 128) != 0)
+                            if ((act.exists_hasSuspension & 128) != 0)
                             {
                                 ActivityStatus status = forwardPassOutput.ctz.rawArrayUnsafe[actId_1];
                                 switch (status)
@@ -128,7 +128,7 @@ namespace Da
                             if (matchesConstraint)
                             {
                                 ActivityParameters futureAct = activities.rawArrayUnsafe[actId_1];
-                                if ((futureAct.cth & 128) != 0)
+                                if ((futureAct.exists_hasSuspension & 128) != 0)
                                 {
                                     nextFutureRemStart.contents = Math.Min(nextFutureRemStart.contents, actFinish);
                                 }
@@ -181,15 +181,15 @@ namespace Da
                 while (actPos_2 < actIsShifting.rawArrayUnsafe.Length && hasActShifting)
                 {
                     int actId_3 = actPos_2 * 1;
-                    ActivityParameters shiftingAct = scheduleInputs.cxt.rawArrayUnsafe[actId_3];
+                    ActivityParameters shiftingAct = scheduleInputs.activities.rawArrayUnsafe[actId_3];
                     bool hasNoMoreWork;
-                    if (nearFastShiftLimit.rawArrayUnsafe[actId_3] <= 0 && !(shiftingAct.cto < int.MaxValue))
+                    if (nearFastShiftLimit.rawArrayUnsafe[actId_3] <= 0 && !(shiftingAct.actualFinish < int.MaxValue))
                     {
                         hasNoMoreWork = true;
                     }
                     else if (fastShiftLimit.rawArrayUnsafe[actId_3] <= 0)
                     {
-                        hasNoMoreWork = !(shiftingAct.ctn < int.MaxValue);
+                        hasNoMoreWork = !(shiftingAct.actualStart < int.MaxValue);
                     }
                     else
                     {
@@ -220,14 +220,14 @@ namespace Da
                     foreach (int actId_4 in postponingActivities)
                     {
                         int heightMin = Math.Min(backwardPassOutputA.contents.cum.rawArrayUnsafe[actId_4], backwardPassOutputA.contents.cun.rawArrayUnsafe[actId_4]);
-                        int hmin = heightMin > parameters.ckt ? heightMin - parameters.ckt : heightMin;
+                        int hmin = heightMin > parameters.nearCriticalMax ? heightMin - parameters.nearCriticalMax : heightMin;
                         dcLimit = Math.Min(dcLimit, hmin);
                     }
 
                     foreach (int actId_5 in stallingActivities)
                     {
                         int heightMin_2 = backwardPassOutputA.contents.cun.rawArrayUnsafe[actId_5];
-                        int hmin = heightMin_2 > parameters.ckt ? heightMin_2 - parameters.ckt : heightMin_2;
+                        int hmin = heightMin_2 > parameters.nearCriticalMax ? heightMin_2 - parameters.nearCriticalMax : heightMin_2;
                         dcLimit = Math.Min(dcLimit, hmin);
                     }
 
@@ -241,13 +241,13 @@ namespace Da
                 if (executingActivities.Count > 0)
                 {
                     int calIndex = 0;
-                    int indexLimit_5 = scheduleInputs.cxy.rawArrayUnsafe.Length - 1;
+                    int indexLimit_5 = scheduleInputs.calendars.rawArrayUnsafe.Length - 1;
 
                     if (indexLimit_5 >= calIndex)
                     {
                         do
                         {
-                            workingMinInIntervalByCalId.rawArrayUnsafe[calIndex * 1] = scheduleInputs.cxy.rawArrayUnsafe[calIndex * 1].GetWorkingMinutesBetween(intervalStart, stop);
+                            workingMinInIntervalByCalId.rawArrayUnsafe[calIndex * 1] = scheduleInputs.calendars.rawArrayUnsafe[calIndex * 1].GetWorkingMinutesBetween(intervalStart, stop);
                             calIndex++;
                         }
                         while (calIndex != indexLimit_5 + 1);
@@ -255,16 +255,16 @@ namespace Da
 
                     foreach (int actId_6 in executingActivities)
                     {
-                        ActivityParameters act_1 = scheduleInputs.cxt.rawArrayUnsafe[actId_6];
-                        int workingMinInInterval = workingMinInIntervalByCalId.rawArrayUnsafe[act_1.cti];
+                        ActivityParameters act_1 = scheduleInputs.activities.rawArrayUnsafe[actId_6];
+                        int workingMinInInterval = workingMinInIntervalByCalId.rawArrayUnsafe[act_1.calendarId];
                         int remainingBeforeStall = actMinRemainingBeforeStall[actId_6];
                         int effectivelyWorkedDuration = Math.Min(workingMinInInterval, remainingBeforeStall);
                         actMinRemainingBeforeStall[actId_6] = remainingBeforeStall - effectivelyWorkedDuration;
-                        int remainingDuration = act_1.ctm - effectivelyWorkedDuration;
+                        int remainingDuration = act_1.remainingDuration - effectivelyWorkedDuration;
                         act_1.remainingDuration = remainingDuration;
                         if (remainingDuration == 0)
                         {
-                            UncompressedCalendar calendar = scheduleInputs.cxy.rawArrayUnsafe[act_1.cti].buffers;
+                            UncompressedCalendar calendar = scheduleInputs.calendars.rawArrayUnsafe[act_1.calendarId].buffers;
                             if (!(calendar.realTimeDistanceToNextNonworkingPeriod[stop] > 0))
                             {
                                 executingActivitiesWithFinishJump.Add(actId_6);
@@ -282,11 +282,11 @@ namespace Da
                         actIsShifting.rawArrayUnsafe[actId_7] = true;
                     }
 
-                    scheduleWithImpulse(Impulse.Backward, impulseData, parameters.cks, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
+                    scheduleWithImpulse(Impulse.Backward, impulseData, parameters.target, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
                 }
                 else
                 {
-                    schedule(parameters.cks, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
+                    schedule(parameters.target, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
                 }
 
                 updateMaxProjectFinish(maxProjectFinish, forwardPassOutput);
@@ -360,14 +360,14 @@ namespace Da
                         if (activeActivities.Contains(actId_11) && forwardPassOutput.cug.rawArrayUnsafe[actId_11] == stop)
                         {
                             activitiesIgnoringStartJump.Add(actId_11);
-                            ActivityParameters act_2 = scheduleInputs.cxt.rawArrayUnsafe[actId_11];
-                            if (!(act_2.ctn < int.MaxValue)) act_2.actualStart = stop;
+                            ActivityParameters act_2 = scheduleInputs.activities.rawArrayUnsafe[actId_11];
+                            if (!(act_2.actualStart < int.MaxValue)) act_2.actualStart = stop;
                             act_2.actualFinish = stop;
                             act_2.remainingDuration = 0;
                         }
                     }
 
-                    schedule(parameters.cks, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
+                    schedule(parameters.target, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
                     updateMaxProjectFinish(maxProjectFinish, forwardPassOutput);
 
                     int startAlteredTargetFinish = getTargetFinish.Invoke(forwardPassOutput);
@@ -399,8 +399,8 @@ namespace Da
 
                         foreach (int actId_14 in executingActivitiesWithFinishJump)
                         {
-                            ActivityParameters act_3 = scheduleInputs.cxt.rawArrayUnsafe[actId_14];
-                            if (act_3.ctm == 0)
+                            ActivityParameters act_3 = scheduleInputs.activities.rawArrayUnsafe[actId_14];
+                            if (act_3.remainingDuration == 0)
                             {
                                 bool isFinishNeitherFastNorNearFast = !(backwardPassOutputA.contents.cun.rawArrayUnsafe[actId_14] > 0);
                                 if (isFinishNeitherFastNorNearFast && !activitiesIgnoringStartJump.Contains(actId_14))
@@ -421,8 +421,8 @@ namespace Da
                     currTargetFinish.contents = startAlteredTargetFinish;
                 }
 
-                int[] activityOrder = scheduleInputs.cyg;
-                int finishIndex = scheduleInputs.cyi;
+                int[] activityOrder = scheduleInputs.topoSortedActivityIds;
+                int finishIndex = scheduleInputs.activeActivityOffset;
 
                 while (true)
                 {
@@ -431,9 +431,9 @@ namespace Da
                     {
                         int actId_15 = activityOrder[finishIndex];
                         ActivityParameters act_4 = activities.rawArrayUnsafe[actId_15];
-                        if (!(act_4.cto < int.MaxValue))
+                        if (!(act_4.actualFinish < int.MaxValue))
                         {
-                            isFinished = (act_4.cth & 128) == 0;
+                            isFinished = (act_4.exists_hasSuspension & 128) == 0;
                         }
                         else
                         {

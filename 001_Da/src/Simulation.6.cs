@@ -350,7 +350,7 @@ namespace Da
             }
         }
 
-        [Serializable, StructuralEquality, StructuralComparison]
+        [Serializable]
         [CompilationMapping(SourceConstructFlags.RecordType), Struct]
         public struct DurationConsumptionInterval : IEquatable<DurationConsumptionInterval>, IStructuralEquatable, IComparable<DurationConsumptionInterval>, IComparable, IStructuralComparable
         {

@@ -7,9 +7,9 @@ using static Microsoft.FSharp.Core.ExtraTopLevelOperators;
 using Microsoft.FSharp.Collections;
 using UtilFs;
 using UtilFs.Collections;
-using Calendars;
-using Customization;
-using Types;
+using static Da.Calendars;
+using static Da.Customization;
+using static Da.Types;
 
 namespace Da {
     public static partial class Simulation {
@@ -20,8 +20,8 @@ namespace Da {
                 if (this != null) {
                     if ((SimulationParameters) obj != null) {
                         int result;
-                        SchedulingEngine.BackwardPassTarget target = cks;
-                        SchedulingEngine.BackwardPassTarget otherTarget = other.cks;
+                        SchedulingEngine.BackwardPassTarget target = this.target;
+                        SchedulingEngine.BackwardPassTarget otherTarget = other.target;
 
                         result = target.CompareTo((object) otherTarget, comp);
 
@@ -33,8 +33,8 @@ namespace Da {
                             return result;
                         }
 
-                        int value = ckt;
-                        int otherValue = other.ckt;
+                        int value = this.nearCriticalMax;
+                        int otherValue = other.nearCriticalMax;
 
                         if (value < otherValue) {
                             return -1;
@@ -57,8 +57,8 @@ namespace Da {
                 if (this != null) {
                     int hash = 0;
 
-                    hash = -1640531527 + (ckt + ((hash << 6) + (hash >> 2)));
-                    hash = -1640531527 + (cks.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
+                    hash = -1640531527 + (this.nearCriticalMax + ((hash << 6) + (hash >> 2)));
+                    hash = -1640531527 + (this.target.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
 
                     return hash;
                 }
@@ -75,11 +75,11 @@ namespace Da {
                     SimulationParameters other = obj as SimulationParameters;
 
                     if (other != null) {
-                        SchedulingEngine.BackwardPassTarget target = cks;
-                        SchedulingEngine.BackwardPassTarget otherTarget = other.cks;
+                        SchedulingEngine.BackwardPassTarget target = this.target;
+                        SchedulingEngine.BackwardPassTarget otherTarget = other.target;
 
                         if (target.Equals((object) otherTarget, comp)) {
-                            return ckt == other.ckt;
+                            return this.nearCriticalMax == other.nearCriticalMax;
                         }
 
                         return false;
@@ -94,8 +94,8 @@ namespace Da {
             public bool Equals(SimulationParameters obj) {
                 if (this != null) {
                     if (obj != null) {
-                        if (cks.Equals(obj.cks)) {
-                            return ckt == obj.ckt;
+                        if (this.target.Equals(obj.target)) {
+                            return this.nearCriticalMax == obj.nearCriticalMax;
                         }
 
                         return false;
@@ -181,7 +181,7 @@ namespace Da {
             }
 
             public override bool Invoke(SimulationEvent evt) {
-                return !(evt.ckc.Tag == 4);
+                return !(evt.detail.Tag == 4);
             }
 
             internal static readonly IsNotRevision Instance = new IsNotRevision();
@@ -362,8 +362,8 @@ namespace Da {
             public override bool Invoke(Tuple<SimulationEvent, SimulationEvent> tupledArg) {
                 SimulationEvent event1 = tupledArg.Item1;
                 SimulationEvent event2 = tupledArg.Item2;
-                SimulationEventDetail detail1 = event1.ckc;
-                SimulationEventDetail detail2 = event2.ckc;
+                SimulationEventDetail detail1 = event1.detail;
+                SimulationEventDetail detail2 = event2.detail;
                 bool detailsEqual;
 
                 switch (detail1.Tag) {
@@ -503,8 +503,8 @@ namespace Da {
                     }
                 }
 
-                if (detailsEqual && event1.cjz == event2.cjz && event1.cka == event2.cka) {
-                    return event1.ckb == event2.ckb;
+                if (detailsEqual && event1.start == event2.start && event1.finish == event2.finish) {
+                    return event1.targetFinishDelta == event2.targetFinishDelta;
                 }
 
                 return false;
@@ -526,21 +526,21 @@ namespace Da {
                 if (group.Length == 1) {
                     single = group[0];
 
-                    return new SimulationEvent(idx * 1, single.cjz, single.cka, single.ckb, single.ckc);
+                    return new SimulationEvent(idx * 1, single.start, single.finish, single.targetFinishDelta, single.detail);
                 }
 
                 int newIdx = idx * 1;
-                int firstValue = group[0].cjz;
-                int lastValue = group[group.Length - 0 - 1].cka;
+                int firstValue = group[0].start;
+                int lastValue = group[group.Length - 0 - 1].finish;
 
                 int total = 0;
                 int index = 0;
 
                 for ( ; index < group.Length; index++) {
-                    total = checked(total + group[index].ckb);
+                    total = checked(total + group[index].targetFinishDelta);
                 }
 
-                return new SimulationEvent(newIdx, firstValue, lastValue, total, group[0].ckc);
+                return new SimulationEvent(newIdx, firstValue, lastValue, total, group[0].detail);
             }
 
             internal static readonly MergeEventGroup Instance = new MergeEventGroup();
@@ -597,7 +597,7 @@ namespace Da {
                 SimulationEvent simEvent1,
                 SimulationEvent simEvent2
             ) {
-                ValueTuple<SimulationEventDetail, SimulationEventDetail> details = new ValueTuple<SimulationEventDetail, SimulationEventDetail>(simEvent1.ckc, simEvent2.ckc);
+                ValueTuple<SimulationEventDetail, SimulationEventDetail> details = new ValueTuple<SimulationEventDetail, SimulationEventDetail>(simEvent1.detail, simEvent2.detail);
 
                 if (details.Item1.Tag == 3) {
                     SimulationEventDetail.Interval interval1 = (SimulationEventDetail.Interval) details.Item1;
@@ -644,13 +644,13 @@ namespace Da {
 
             public override Tuple<int, int> Invoke(int actId) {
                 int diffValue;
-                TypedIndexArray<int> diffValues = diff.clc.cxj;
+                TypedIndexArray<int> diffValues = diff.after.activityRemainingDuration;
                 diffValue = diffValues.rawArrayUnsafe[actId];
                 int activityId = actId;
 
                 int remaining;
-                TypedIndexArray<ActivityParameters> parameters = scheduleInputs.cxt;
-                remaining = parameters.rawArrayUnsafe[actId].ctm - diffValue;
+                TypedIndexArray<ActivityParameters> parameters = scheduleInputs.activities;
+                remaining = parameters.rawArrayUnsafe[actId].remainingDuration - diffValue;
 
                 int clamped;
 

@@ -36,10 +36,10 @@ namespace Da
                     SimulationPtr simulationPtr = (SimulationPtr)obj;
                     // ckx is compared with the supplied comparer first, and cky and ckz are only
                     // examined when it matches.
-                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Simulation.DiffSimulation>(comp, this.ckx, simulationPtr.ckx))
+                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Simulation.DiffSimulation>(comp, this.simulationValue, simulationPtr.simulationValue))
                     {
-                        FSharpValueOption<int> x = this.cky;
-                        FSharpValueOption<int> obj2 = simulationPtr.cky;
+                        FSharpValueOption<int> x = this.idxValue;
+                        FSharpValueOption<int> obj2 = simulationPtr.idxValue;
                         // cky is an optional int, so two ValueNone values are equal, and two
                         // ValueSome values must carry the same number.
                         if (!(x.Equals(obj2, comp)))
@@ -48,7 +48,7 @@ namespace Da
                         }
                         else
                         {
-                            return this.ckz == simulationPtr.ckz;
+                            return this.dataDateValue == simulationPtr.dataDateValue;
                         }
                     }
                     else
@@ -63,15 +63,15 @@ namespace Da
                 // This typed overload avoids boxing and uses F#'s equivalence-relation equality
                 // instead of a caller-supplied comparer, checking the same three fields in the
                 // same order.
-                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Simulation.DiffSimulation>(this.ckx, obj.ckx))
+                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Simulation.DiffSimulation>(this.simulationValue, obj.simulationValue))
                 {
-                    if (!(LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpValueOption<int>>(this.cky, obj.cky)))
+                    if (!(LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpValueOption<int>>(this.idxValue, obj.idxValue)))
                     {
                         return false;
                     }
                     else
                     {
-                        return this.ckz == obj.ckz;
+                        return this.dataDateValue == obj.dataDateValue;
                     }
                 }
                 else

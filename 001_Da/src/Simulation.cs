@@ -36,7 +36,7 @@ namespace Da
                 var structure = structures.rawArrayUnsafe[newStructureIndex];
                 schedule.structure = eventArgs.ami;
                 schedule.topoSortedActivityIds = structure.cni;
-                ResizeArray.sortBy<int, int>(new aiy(structure), schedule.cyh);
+                ResizeArray.sortBy<int, int>(FSharpFunc<int, int>.FromConverter(actId => structure.cnj.rawArrayUnsafe[actId]), schedule.topoSortedAlapActivityIds);
                 var after = floats.rescheduledFloats();
 
                 int beforeFloat = int.MaxValue, afterFloat = int.MaxValue;
@@ -51,8 +51,8 @@ namespace Da
             else if (event_ is SyntheticEvent.CalendarEdited calendarEdited)
             {
                 var eventArgs = calendarEdited.item;
-                schedule.cxy.rawArrayUnsafe[eventArgs.amj] = unifiedSchedule.cwv.cvq.rawArrayUnsafe[eventArgs.amn];
-                schedule.cxz.rawArrayUnsafe[eventArgs.amj] = unifiedSchedule.cwv.cvp.rawArrayUnsafe[eventArgs.amm];
+                schedule.calendars.rawArrayUnsafe[eventArgs.amj] = unifiedSchedule.cwv.processedCalendars.rawArrayUnsafe[eventArgs.amn];
+                schedule.calendarVersions.rawArrayUnsafe[eventArgs.amj] = unifiedSchedule.cwv.versions.rawArrayUnsafe[eventArgs.amm];
                 floats.rescheduledFloats();
                 return AnnotatedSyntheticEvent.NewAnnotatedCalendarEdited(new ajx<CalendarEditedEvent, int>(eventArgs, 0));
             }
@@ -60,7 +60,7 @@ namespace Da
             {
                 var eventArgs = calendarReassigned.item;
                 int beforeFloat = floats.activityFloat(eventArgs.amo);
-                schedule.cxt.rawArrayUnsafe[eventArgs.amo].calendarId = eventArgs.amq;
+                schedule.activities.rawArrayUnsafe[eventArgs.amo].calendarId = eventArgs.amq;
 
                 return AnnotatedSyntheticEvent.NewAnnotatedCalendarReassigned(new ajw<int, int, ActivityCalendarReassignedEvent>(floats.afterFloat(eventArgs.amo), beforeFloat, eventArgs));
             }
@@ -68,10 +68,10 @@ namespace Da
             {
                 var eventArgs = activityTypeChanged.item;
                 int beforeFloat = floats.activityFloat(eventArgs.ams);
-                var activityParameters = schedule.cxt.rawArrayUnsafe[eventArgs.ams];
+                var activityParameters = schedule.activities.rawArrayUnsafe[eventArgs.ams];
                 Primavera.ActivityType actType = eventArgs.amu;
-                activityParameters.predsOffset_activityType = (activityParameters.ctj & ~7) + (int)actType;
-                activityParameters.remainingDuration = (activityParameters.cto < int.MaxValue ? 0 : snapshots.rawArrayUnsafe[eventArgs.amr].cxj.rawArrayUnsafe[activityParameters.ctg]);
+                activityParameters.predsOffset_activityType = (activityParameters.predsOffset_activityType & ~7) + (int)actType;
+                activityParameters.remainingDuration = (activityParameters.actualFinish < int.MaxValue ? 0 : snapshots.rawArrayUnsafe[eventArgs.amr].activityRemainingDuration.rawArrayUnsafe[activityParameters.id]);
 
                 return AnnotatedSyntheticEvent.NewAnnotatedActivityTypeChanged(new ajw<int, int, ActivityTypeChangedEvent>(floats.afterFloat(eventArgs.ams), beforeFloat, eventArgs));
             }
@@ -91,8 +91,8 @@ namespace Da
             {
                 var eventArgs = forecastDurationChanged.item;
                 int beforeFloat = floats.activityFloat(eventArgs.anj);
-                var activityParameters = schedule.cxt.rawArrayUnsafe[eventArgs.anj];
-                activityParameters.remainingDuration = (activityParameters.cto == int.MaxValue ? eventArgs.ann : 0);
+                var activityParameters = schedule.activities.rawArrayUnsafe[eventArgs.anj];
+                activityParameters.remainingDuration = (activityParameters.actualFinish == int.MaxValue ? eventArgs.ann : 0);
 
                 return AnnotatedSyntheticEvent.NewAnnotatedForecastDurationChanged(new ajy<int, int, ForecastDurationChangedEvent>(floats.afterFloat(eventArgs.anj), beforeFloat, eventArgs));
             }
@@ -104,7 +104,7 @@ namespace Da
             {
                 var eventArgs = activityWbsNodeChanged.item;
                 int beforeFloat = floats.activityFloat(eventArgs.ant);
-                schedule.cxv.rawArrayUnsafe[eventArgs.ant] = eventArgs.anv;
+                schedule.activityWbsNodes.rawArrayUnsafe[eventArgs.ant] = eventArgs.anv;
 
                 return AnnotatedSyntheticEvent.NewAnnotatedActivityWbsNodeChanged(new ajw<int, int, ActivityWbsNodeChangedEvent>(beforeFloat, beforeFloat, eventArgs));
             }
@@ -112,7 +112,7 @@ namespace Da
             {
                 var eventArgs = activityNameChanged.item;
                 int beforeFloat = floats.activityFloat(eventArgs.anw);
-                schedule.cxu.rawArrayUnsafe[eventArgs.anw] = eventArgs.any;
+                schedule.activityNames.rawArrayUnsafe[eventArgs.anw] = eventArgs.any;
 
                 return AnnotatedSyntheticEvent.NewAnnotatedActivityNameChanged(new ajy<int, int, ActivityNameChangedEvent>(beforeFloat, beforeFloat, eventArgs));
             }
@@ -123,7 +123,7 @@ namespace Da
             else if (event_ is SyntheticEvent.WbsNodeNameChanged wbsNodeNameChanged)
             {
                 var eventArgs = wbsNodeNameChanged.item;
-                schedule.cye.rawArrayUnsafe[eventArgs.aoe] = eventArgs.aog;
+                schedule.wbsNodeNames.rawArrayUnsafe[eventArgs.aoe] = eventArgs.aog;
 
                 return AnnotatedSyntheticEvent.NewAnnotatedWbsNodeNameChanged(eventArgs);
             }
@@ -138,7 +138,7 @@ namespace Da
                 switch (forwardPass.ctz.rawArrayUnsafe[actId])
                 {
                     case Types.ActivityStatus.Complete:
-                        return scheduleInputs.cxt.rawArrayUnsafe[actId].cto;
+                        return scheduleInputs.activities.rawArrayUnsafe[actId].actualFinish;
                     default:
                         return forwardPass.cug.rawArrayUnsafe[actId];
                 }
@@ -168,15 +168,15 @@ namespace Da
             var activityStats = new Dictionary<int, (int, int, bool, bool, bool)>();
 
             return ArrayModule.ForAll<Tuple<SimulationEvent, SimulationEvent>>(
-                new ajl(actRemainingIntervals, actStartFinishStabilities, actStartFinishMilestones, activityStats),
+                new EventsEqual(actRemainingIntervals, actStartFinishStabilities, actStartFinishMilestones, activityStats),
                 ArrayModule.Zip<SimulationEvent, SimulationEvent>(simEvents1, simEvents2));
         }
 
         public static SimulationEvent[] normalizeSimEvents(SimulationEvent[] simEvents)
         {
             var activityStatusesBeforeFinish = new Dictionary<int, (IntervalStatus, Criticality)>();
-            return ArrayModule.MapIndexed<SimulationEvent[], SimulationEvent>(ajm.ckv,
-                UtilFs.Collections.Array.chunk<SimulationEvent>(new ajo(activityStatusesBeforeFinish), simEvents));
+            return ArrayModule.MapIndexed<SimulationEvent[], SimulationEvent>(MergeEventGroup.Instance,
+                UtilFs.Collections.Array.chunk<SimulationEvent>(new IntervalEventsEqual(activityStatusesBeforeFinish), simEvents));
         }
 
         internal static void applyActualsAtIntervalFinish(SimulationParameters parameters, Types.ScheduleInputs<Calendars.ProcessedCalendar> scheduleInputs, Customization.CustomizedDiff diff, List<SimulationEvent> events,
@@ -202,37 +202,37 @@ namespace Da
                         finishingEarlyActivities_.Add((activityId1, activityFinish));
                 }
                 foreach (int startingActivityId in startingActivities)
-                    scheduleInputs.cxt.rawArrayUnsafe[startingActivityId].actualStart = intervalFinish;
+                    scheduleInputs.activities.rawArrayUnsafe[startingActivityId].actualStart = intervalFinish;
                 foreach (int finishingActivityId in finishingActivities)
                 {
-                    var activityParams = scheduleInputs.cxt.rawArrayUnsafe[finishingActivityId];
-                    if (!(activityParams.ctn < int.MaxValue))
+                    var activityParams = scheduleInputs.activities.rawArrayUnsafe[finishingActivityId];
+                    if (!(activityParams.actualStart < int.MaxValue))
                         activityParams.actualStart = intervalFinish;
                     activityParams.actualFinish = intervalFinish;
                     activityParams.remainingDuration = 0;
                 }
-                SchedulingEngine.schedule(parameters.cks, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
+                SchedulingEngine.schedule(parameters.target, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
                 updateMaxProjectFinish(maxProjectFinish, forwardPassOutput);
                 int targetFinish = getTargetFinish.Invoke(forwardPassOutput);
                 earlyActuals_.Clear();
                 foreach ((int finishingActivityId, int actualFinish) in startingEarlyActivities_)
                 {
-                    var act = scheduleInputs.cxt.rawArrayUnsafe[finishingActivityId];
-                    if ((act.ctj & 7) != 2)
+                    var act = scheduleInputs.activities.rawArrayUnsafe[finishingActivityId];
+                    if ((act.predsOffset_activityType & 7) != 2)
                     {
                         bool isTodoFinishOfAct = targetFinish < currTargetFinish.contents && backwardPassOutputA.contents.cut.rawArrayUnsafe[finishingActivityId];
-                        var calendar = scheduleInputs.cxy.rawArrayUnsafe[act.cti];
+                        var calendar = scheduleInputs.calendars.rawArrayUnsafe[act.calendarId];
                         int quickestStart = calendar.GetWorkingMinutesBetweenUnsafe(intervalFinish, actualFinish);
                         earlyActuals_.Add(new EarlyActual(finishingActivityId, actualFinish, quickestStart, true, false, isTodoFinishOfAct));
                     }
                 }
                 foreach ((int startingActivityId, int actualStart) in finishingEarlyActivities_)
                 {
-                    var act = scheduleInputs.cxt.rawArrayUnsafe[startingActivityId];
-                    if ((act.ctj & 7) != 1)
+                    var act = scheduleInputs.activities.rawArrayUnsafe[startingActivityId];
+                    if ((act.predsOffset_activityType & 7) != 1)
                     {
                         bool isQuickestFinish = targetFinish < currTargetFinish.contents && backwardPassOutputA.contents.cuu.rawArrayUnsafe[startingActivityId];
-                        var calendar = scheduleInputs.cxy.rawArrayUnsafe[act.cti];
+                        var calendar = scheduleInputs.calendars.rawArrayUnsafe[act.calendarId];
                         int quickestStart = calendar.GetWorkingMinutesBetweenUnsafe(intervalFinish, actualStart);
                         bool isNew = !actMinRemainingBeforeStall.ContainsKey(startingActivityId);
                         earlyActuals_.Add(new EarlyActual(startingActivityId, actualStart, quickestStart, false, isNew, isQuickestFinish));
@@ -248,11 +248,11 @@ namespace Da
                 currTargetFinish.contents = targetFinish;
                 foreach (int startingActivity in startingActivities)
                 {
-                    int minRemaining = diff.clc.cxj.rawArrayUnsafe[startingActivity];
-                    actMinRemainingBeforeStall.Add(startingActivity, Math.Max(0, scheduleInputs.cxt.rawArrayUnsafe[startingActivity].ctm - minRemaining));
+                    int minRemaining = diff.after.activityRemainingDuration.rawArrayUnsafe[startingActivity];
+                    actMinRemainingBeforeStall.Add(startingActivity, Math.Max(0, scheduleInputs.activities.rawArrayUnsafe[startingActivity].remainingDuration - minRemaining));
                 }
                 foreach (int finishingActivity in finishingActivities)
-                    if (!actMinRemainingBeforeStall.Remove(finishingActivity) && !diff.cli.Contains(finishingActivity))
+                    if (!actMinRemainingBeforeStall.Remove(finishingActivity) && !diff.actsWithImproperStarts.Contains(finishingActivity))
                         throw new Exception("finishing act wasn't in actMinRemainingBeforeStall");
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Microsoft.FSharp.Core;
 using UtilFs.Collections;
@@ -79,10 +80,57 @@ namespace Da
             }
         }
 
+        /// <summary>Structural compare, equality and hash over an anonymous record's fields, in F# order.</summary>
+        [Serializable]
+        public abstract class AnonymousRecordBase : IStructuralEquatable, IStructuralComparable, IComparable
+        {
+            internal abstract object[] Fields { get; }
+
+            public int CompareTo(object obj, IComparer comp)
+            {
+                if (obj == null) return 1;
+                object[] x = Fields, y = ((AnonymousRecordBase)obj).Fields;
+                for (int i = 0; i < x.Length; i++)
+                {
+                    int c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, x[i], y[i]);
+                    if (c != 0) return c;
+                }
+                return 0;
+            }
+
+            public int CompareTo(object obj) => CompareTo(obj, LanguagePrimitives.GenericComparer);
+
+            public bool Equals(object obj, IEqualityComparer comp)
+            {
+                if (!(obj is AnonymousRecordBase other) || other.GetType() != GetType()) return false;
+                object[] x = Fields, y = other.Fields;
+                for (int i = 0; i < x.Length; i++)
+                {
+                    if (!LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, x[i], y[i])) return false;
+                }
+                return true;
+            }
+
+            public override bool Equals(object obj) => Equals(obj, LanguagePrimitives.GenericEqualityComparer);
+
+            public int GetHashCode(IEqualityComparer comp)
+            {
+                object[] x = Fields;
+                int h = 0;
+                for (int i = x.Length - 1; i >= 0; i--)
+                {
+                    h = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, x[i]) + ((h << 6) + (h >> 2)));
+                }
+                return h;
+            }
+
+            public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+        }
+
         /// <summary>A revision annotated with the floats before and after it: {| afterFloat; beforeFloat; event |}.</summary>
         [Serializable]
         [CompilationMapping(SourceConstructFlags.RecordType)]
-        public sealed class ajw<TAfterFloat, TBeforeFloat, TEvent>
+        public sealed class ajw<TAfterFloat, TBeforeFloat, TEvent> : AnonymousRecordBase
         {
             public ajw(TAfterFloat afterFloat, TBeforeFloat beforeFloat, TEvent @event)
             {
@@ -94,12 +142,13 @@ namespace Da
             public TAfterFloat afterFloat { get; }
             public TBeforeFloat beforeFloat { get; }
             public TEvent @event { get; }
+            internal override object[] Fields => new object[] { afterFloat, beforeFloat, @event };
         }
 
         /// <summary>A calendar edit annotated with the number of activities on the calendar after it: {| event; numActivitiesAfter |}.</summary>
         [Serializable]
         [CompilationMapping(SourceConstructFlags.RecordType)]
-        public sealed class ajx<TEvent, TNumActivitiesAfter>
+        public sealed class ajx<TEvent, TNumActivitiesAfter> : AnonymousRecordBase
         {
             public ajx(TEvent @event, TNumActivitiesAfter numActivitiesAfter)
             {
@@ -109,12 +158,13 @@ namespace Da
 
             public TEvent @event { get; }
             public TNumActivitiesAfter numActivitiesAfter { get; }
+            internal override object[] Fields => new object[] { @event, numActivitiesAfter };
         }
 
         /// <summary>A duration or name revision annotated with the floats before and after it.</summary>
         [Serializable]
         [CompilationMapping(SourceConstructFlags.RecordType)]
-        public sealed class ajy<TAfterFloat, TBeforeFloat, TEvent>
+        public sealed class ajy<TAfterFloat, TBeforeFloat, TEvent> : AnonymousRecordBase
         {
             public ajy(TAfterFloat afterFloat, TBeforeFloat beforeFloat, TEvent @event)
             {
@@ -126,6 +176,7 @@ namespace Da
             public TAfterFloat afterFloat { get; }
             public TBeforeFloat beforeFloat { get; }
             public TEvent @event { get; }
+            internal override object[] Fields => new object[] { afterFloat, beforeFloat, @event };
         }
     }
 }

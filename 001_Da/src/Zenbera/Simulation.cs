@@ -58,44 +58,44 @@ namespace Da
     internal static void applyConstraintChanged(TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, 
     SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
         ConstraintChangedEvent item = ((SyntheticEvent.ConstraintChanged)@event).item;
-        ref Types.ActivityParameters other = ref schedule.cxt.rawArrayUnsafe[item.amv];
-        bool was_cm = (other.ctl & 7) == 5;
+        ref Types.ActivityParameters other = ref schedule.activities.rawArrayUnsafe[item.amv];
+        bool was_cm = (other.activityConstraint & 7) == 5;
         bool new_cm = item.amy.Equals((object)Primavera.ActivityConstraint.AsLateAsPossible, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
         {
             other.activityConstraint = item.amz;
         }
         {
-            schedule.cxw.rawArrayUnsafe[item.amv] = item.amy;
+            schedule.activityConstraints.rawArrayUnsafe[item.amv] = item.amy;
         }
         if (was_cm && !new_cm) {
-            schedule.cyh.Remove(item.amv);
+            schedule.topoSortedAlapActivityIds.Remove(item.amv);
             return;
         }
         if (was_cm && new_cm) { return; }
         if (!new_cm) {
             return;
         }
-        int structureId = schedule.cyf;
+        int structureId = schedule.structure;
         TypedIndexArray<int> toposorted_rank = structures.rawArrayUnsafe[structureId].cnj;
         int activityId = item.amv;
         int rank = toposorted_rank.rawArrayUnsafe[activityId];
-        int num = schedule.cyh.FindIndex((int y) => (toposorted_rank.rawArrayUnsafe[y] > rank));
+        int num = schedule.topoSortedAlapActivityIds.FindIndex((int y) => (toposorted_rank.rawArrayUnsafe[y] > rank));
         if (num == -1) {
-            schedule.cyh.Add(item.amv);
+            schedule.topoSortedAlapActivityIds.Add(item.amv);
             return;
         }
-        schedule.cyh.Insert(num, item.amv);
+        schedule.topoSortedAlapActivityIds.Insert(num, item.amv);
     }
 
     internal static void applyLagChanged(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
         LagChangedEvent item = ((SyntheticEvent.LagChanged)@event).item;
         bool hasLag = item.aod != 0;
-        ref Types.RelationshipParameters other = ref schedule.cya.rawArrayUnsafe[item.anz];
-        other.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? other.ctp | 1 << 29 : other.ctp & ~(1 << 29));
-        ref Types.RelationshipParameters unifiedRel = ref schedule.cyb[unifiedSchedule.cwu.cwl.rawArrayUnsafe[item.anz]];
-        unifiedRel.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? unifiedRel.ctp | 1 << 29 : unifiedRel.ctp & ~(1 << 29));
-        schedule.cyc.rawArrayUnsafe[item.anz] = item.aod;
-        schedule.cyd.rawArrayUnsafe[item.anz] = SchedulingEngine.computeRemainingLag(schedule, schedule.cxt.rawArrayUnsafe[item.aob], other);
+        ref Types.RelationshipParameters other = ref schedule.predecessorRelationships.rawArrayUnsafe[item.anz];
+        other.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? other.exists_ignored_hasLag_unused_isFinal_relType_id | 1 << 29 : other.exists_ignored_hasLag_unused_isFinal_relType_id & ~(1 << 29));
+        ref Types.RelationshipParameters unifiedRel = ref schedule.successorRelationships[unifiedSchedule.cwu.cwl.rawArrayUnsafe[item.anz]];
+        unifiedRel.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? unifiedRel.exists_ignored_hasLag_unused_isFinal_relType_id | 1 << 29 : unifiedRel.exists_ignored_hasLag_unused_isFinal_relType_id & ~(1 << 29));
+        schedule.lags.rawArrayUnsafe[item.anz] = item.aod;
+        schedule.remLags.rawArrayUnsafe[item.anz] = SchedulingEngine.computeRemainingLag(schedule, schedule.activities.rawArrayUnsafe[item.aob], other);
     }
 
     internal static void applySyntheticEvent(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, SyntheticEvent @event) {
@@ -123,29 +123,29 @@ namespace Da
                 ScheduleStructure.akk finStruct = structures.rawArrayUnsafe[structureId];
                 schedule.structure = item2.ami;
                 schedule.topoSortedActivityIds = finStruct.cni;
-                ResizeArray.sortBy<int, int>(Microsoft.FSharp.Core.FSharpFunc<int, int>.FromConverter((int self) => finStruct.cnj.rawArrayUnsafe[self]), schedule.cyh);
+                ResizeArray.sortBy<int, int>(Microsoft.FSharp.Core.FSharpFunc<int, int>.FromConverter((int self) => finStruct.cnj.rawArrayUnsafe[self]), schedule.topoSortedAlapActivityIds);
                 return;
             }
 
             case 2: {
                 CalendarEditedEvent item3 = ((SyntheticEvent.CalendarEdited)@event).item;
-                schedule.cxy.rawArrayUnsafe[item3.amj] = unifiedSchedule.cwv.cvq.rawArrayUnsafe[item3.amn];
-                schedule.cxz.rawArrayUnsafe[item3.amj] = unifiedSchedule.cwv.cvp.rawArrayUnsafe[item3.amm];
+                schedule.calendars.rawArrayUnsafe[item3.amj] = unifiedSchedule.cwv.processedCalendars.rawArrayUnsafe[item3.amn];
+                schedule.calendarVersions.rawArrayUnsafe[item3.amj] = unifiedSchedule.cwv.versions.rawArrayUnsafe[item3.amm];
                 return;
             }
 
             case 3: {
                 ActivityCalendarReassignedEvent item4 = ((SyntheticEvent.CalendarReassigned)@event).item;
-                schedule.cxt.rawArrayUnsafe[item4.amo].calendarId = item4.amq;
+                schedule.activities.rawArrayUnsafe[item4.amo].calendarId = item4.amq;
                 return;
             }
 
             case 4: {
                 ActivityTypeChangedEvent item5 = ((SyntheticEvent.ActivityTypeChanged)@event).item;
-                ref Types.ActivityParameters actParams = ref schedule.cxt.rawArrayUnsafe[item5.ams];
+                ref Types.ActivityParameters actParams = ref schedule.activities.rawArrayUnsafe[item5.ams];
                 ref Types.ActivityParameters other = ref actParams;
-                other.predsOffset_activityType = (actParams.ctj & -8) + (int)item5.amu;
-                actParams.remainingDuration = ((actParams.cto < int.MaxValue) ? 0 : snapshots.rawArrayUnsafe[item5.amr].cxj.rawArrayUnsafe[actParams.ctg]);
+                other.predsOffset_activityType = (actParams.predsOffset_activityType & -8) + (int)item5.amu;
+                actParams.remainingDuration = ((actParams.actualFinish < int.MaxValue) ? 0 : snapshots.rawArrayUnsafe[item5.amr].activityRemainingDuration.rawArrayUnsafe[actParams.id]);
                 return;
             }
 
@@ -156,19 +156,19 @@ namespace Da
 
             case 6: {
                 ActualStartImproperlyChangedEvent item6 = ((SyntheticEvent.ActualStartImproperlyChanged)@event).item;
-                ref Types.ActivityParameters actParams2 = ref schedule.cxt.rawArrayUnsafe[item6.anb];
+                ref Types.ActivityParameters actParams2 = ref schedule.activities.rawArrayUnsafe[item6.anb];
                 Microsoft.FSharp.Core.FSharpValueOption<int> ane = item6.ane;
                 if (ane.IsNone) {
                     actParams2.actualStart = int.MaxValue;
-                    if (actParams2.cto < int.MaxValue) {
+                    if (actParams2.actualFinish < int.MaxValue) {
                         actParams2.actualFinish = int.MaxValue;
-                        actParams2.remainingDuration = snapshots.rawArrayUnsafe[item6.ana].cxj.rawArrayUnsafe[actParams2.ctg];
+                        actParams2.remainingDuration = snapshots.rawArrayUnsafe[item6.ana].activityRemainingDuration.rawArrayUnsafe[actParams2.id];
                     }
                     return;
                 }
                 var newStart = ane.Item;
                 actParams2.actualStart = newStart;
-                if (actParams2.cto < newStart || (actParams2.ctj & 7) == 1 || (actParams2.ctj & 7) == 2) {
+                if (actParams2.actualFinish < newStart || (actParams2.predsOffset_activityType & 7) == 1 || (actParams2.predsOffset_activityType & 7) == 2) {
                     actParams2.actualFinish = newStart;
                     actParams2.remainingDuration = 0;
                 }
@@ -177,17 +177,17 @@ namespace Da
 
             case 7: {
                 ActualFinishImproperlyChangedEvent item7 = ((SyntheticEvent.ActualFinishImproperlyChanged)@event).item;
-                ref Types.ActivityParameters actParams3 = ref schedule.cxt.rawArrayUnsafe[item7.ang];
+                ref Types.ActivityParameters actParams3 = ref schedule.activities.rawArrayUnsafe[item7.ang];
                 Microsoft.FSharp.Core.FSharpValueOption<int> ani = item7.ani;
                 if (ani.IsNone) {
                     actParams3.actualFinish = int.MaxValue;
-                    actParams3.remainingDuration = snapshots.rawArrayUnsafe[item7.anf].cxj.rawArrayUnsafe[actParams3.ctg];
+                    actParams3.remainingDuration = snapshots.rawArrayUnsafe[item7.anf].activityRemainingDuration.rawArrayUnsafe[actParams3.id];
                     return;
                 }
                 var newFinish = ani.Item;
                 actParams3.actualFinish = newFinish;
                 actParams3.remainingDuration = 0;
-                if (actParams3.ctn > newFinish || (actParams3.ctj & 7) == 1 || (actParams3.ctj & 7) == 2) {
+                if (actParams3.actualStart > newFinish || (actParams3.predsOffset_activityType & 7) == 1 || (actParams3.predsOffset_activityType & 7) == 2) {
                     actParams3.actualStart = newFinish;
                 }
                 return;
@@ -195,36 +195,36 @@ namespace Da
 
             case 8: {
                 ForecastDurationChangedEvent item8 = ((SyntheticEvent.ForecastDurationChanged)@event).item;
-                ref Types.ActivityParameters actParams4 = ref schedule.cxt.rawArrayUnsafe[item8.anj];
-                actParams4.remainingDuration = ((actParams4.cto < int.MaxValue) ? 0 : item8.ann);
+                ref Types.ActivityParameters actParams4 = ref schedule.activities.rawArrayUnsafe[item8.anj];
+                actParams4.remainingDuration = ((actParams4.actualFinish < int.MaxValue) ? 0 : item8.ann);
                 return;
             }
 
             case 9: {
                 SuspendResumeChangedEvent item9 = ((SyntheticEvent.SuspendResumeChanged)@event).item;
                 if (item9.anr.IsNone && item9.ans.IsNone) {
-                    schedule.cxx.Remove(item9.ano);
-                    ref Types.ActivityParameters actParams5 = ref schedule.cxt.rawArrayUnsafe[item9.ano];
+                    schedule.activitySuspendResumeDates.Remove(item9.ano);
+                    ref Types.ActivityParameters actParams5 = ref schedule.activities.rawArrayUnsafe[item9.ano];
                     ref Types.ActivityParameters other2 = ref actParams5;
-                    other2.exists_hasSuspension = (byte)(actParams5.cth & 191u);
+                    other2.exists_hasSuspension = (byte)(actParams5.exists_hasSuspension & 191u);
                 } else {
-                    schedule.cxx[item9.ano] = ValueTuple.Create<int, int>(Microsoft.FSharp.Core.ValueOption.GetValue<int>(item9.anr), (item9.ans.IsNone ? int.MinValue : (item9.ans.Item * 1)));
-                    ref Types.ActivityParameters actParams6 = ref schedule.cxt.rawArrayUnsafe[item9.ano];
+                    schedule.activitySuspendResumeDates[item9.ano] = ValueTuple.Create<int, int>(Microsoft.FSharp.Core.ValueOption.GetValue<int>(item9.anr), (item9.ans.IsNone ? int.MinValue : (item9.ans.Item * 1)));
+                    ref Types.ActivityParameters actParams6 = ref schedule.activities.rawArrayUnsafe[item9.ano];
                     ref Types.ActivityParameters other3 = ref actParams6;
-                    other3.exists_hasSuspension = (byte)(actParams6.cth | 64u);
+                    other3.exists_hasSuspension = (byte)(actParams6.exists_hasSuspension | 64u);
                 }
                 return;
             }
 
             case 0xa: {
                 ActivityWbsNodeChangedEvent item10 = ((SyntheticEvent.ActivityWbsNodeChanged)@event).item;
-                schedule.cxv.rawArrayUnsafe[item10.ant] = item10.anv;
+                schedule.activityWbsNodes.rawArrayUnsafe[item10.ant] = item10.anv;
                 return;
             }
 
             case 0xb: {
                 ActivityNameChangedEvent item11 = ((SyntheticEvent.ActivityNameChanged)@event).item;
-                schedule.cxu.rawArrayUnsafe[item11.anw] = item11.any;
+                schedule.activityNames.rawArrayUnsafe[item11.anw] = item11.any;
                 return;
             }
 
@@ -235,7 +235,7 @@ namespace Da
 
             case 0xd: {
                 WbsNodeNameChangedEvent item12 = ((SyntheticEvent.WbsNodeNameChanged)@event).item;
-                schedule.cye.rawArrayUnsafe[item12.aoe] = item12.aog;
+                schedule.wbsNodeNames.rawArrayUnsafe[item12.aoe] = item12.aog;
                 return;
             }
         }
@@ -244,26 +244,26 @@ namespace Da
     internal static AnnotatedSyntheticEvent annotateConstraintChanged(TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
         ConstraintChangedEvent item = ((SyntheticEvent.ConstraintChanged)@event).item;
         int beforeFloat = floats.activityFloat(item.amv);
-        ref Types.ActivityParameters other = ref schedule.cxt.rawArrayUnsafe[item.amv];
-        bool were_cm = (other.ctl & 7) == 5;
+        ref Types.ActivityParameters other = ref schedule.activities.rawArrayUnsafe[item.amv];
+        bool were_cm = (other.activityConstraint & 7) == 5;
         bool new_cm = item.amy.Equals((object)Primavera.ActivityConstraint.AsLateAsPossible, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
         {
             other.activityConstraint = item.amz;
         }
         {
-            schedule.cxw.rawArrayUnsafe[item.amv] = item.amy;
+            schedule.activityConstraints.rawArrayUnsafe[item.amv] = item.amy;
         }
         if (were_cm && !new_cm) {
-            schedule.cyh.Remove(item.amv);
-        } else if (!were_cm && new_cm) { int structureId = schedule.cyf;
+            schedule.topoSortedAlapActivityIds.Remove(item.amv);
+        } else if (!were_cm && new_cm) { int structureId = schedule.structure;
             TypedIndexArray<int> toposorted_rank = structures.rawArrayUnsafe[structureId].cnj;
             int activityId = item.amv;
             int rank = toposorted_rank.rawArrayUnsafe[activityId];
-            int num = schedule.cyh.FindIndex((int y) => (toposorted_rank.rawArrayUnsafe[y] > rank));
+            int num = schedule.topoSortedAlapActivityIds.FindIndex((int y) => (toposorted_rank.rawArrayUnsafe[y] > rank));
             if (num == -1) {
-                schedule.cyh.Add(item.amv);
+                schedule.topoSortedAlapActivityIds.Add(item.amv);
             } else {
-                schedule.cyh.Insert(num, item.amv);
+                schedule.topoSortedAlapActivityIds.Insert(num, item.amv);
             }
         }
         
@@ -273,19 +273,19 @@ namespace Da
     internal static AnnotatedSyntheticEvent annotateActualStartChanged(TypedIndexArray<Types.ScheduleSnapshot> snapshots, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
         ActualStartImproperlyChangedEvent item = ((SyntheticEvent.ActualStartImproperlyChanged)@event).item;
         int beforeFloat = floats.activityFloat(item.anb);
-        ref Types.ActivityParameters other = ref schedule.cxt.rawArrayUnsafe[item.anb];
+        ref Types.ActivityParameters other = ref schedule.activities.rawArrayUnsafe[item.anb];
         Microsoft.FSharp.Core.FSharpValueOption<int> ane = item.ane;
         if (ane.IsNone) {
             other.actualStart = int.MaxValue;
-            if (other.cto < int.MaxValue) {
+            if (other.actualFinish < int.MaxValue) {
                 other.actualFinish = int.MaxValue;
-                int num = snapshots.rawArrayUnsafe[item.ana].cxj.rawArrayUnsafe[other.ctg];
+                int num = snapshots.rawArrayUnsafe[item.ana].activityRemainingDuration.rawArrayUnsafe[other.id];
                 other.remainingDuration = num;
             }
         } else {
             var newStart = ane.Item;
             other.actualStart = newStart;
-            if (other.cto < newStart || (other.ctj & 7) == 1 || (other.ctj & 7) == 2) {
+            if (other.actualFinish < newStart || (other.predsOffset_activityType & 7) == 1 || (other.predsOffset_activityType & 7) == 2) {
                 other.actualFinish = newStart;
                 other.remainingDuration = 0;
             }
@@ -297,17 +297,17 @@ namespace Da
     internal static AnnotatedSyntheticEvent annotateActualFinishChanged(TypedIndexArray<Types.ScheduleSnapshot> snapshots, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
         ActualFinishImproperlyChangedEvent item = ((SyntheticEvent.ActualFinishImproperlyChanged)@event).item;
         int beforeFloat = floats.activityFloat(item.ang);
-        ref Types.ActivityParameters other = ref schedule.cxt.rawArrayUnsafe[item.ang];
+        ref Types.ActivityParameters other = ref schedule.activities.rawArrayUnsafe[item.ang];
         Microsoft.FSharp.Core.FSharpValueOption<int> ani = item.ani;
         if (ani.IsNone) {
             other.actualFinish = int.MaxValue;
-            int num = snapshots.rawArrayUnsafe[item.anf].cxj.rawArrayUnsafe[other.ctg];
+            int num = snapshots.rawArrayUnsafe[item.anf].activityRemainingDuration.rawArrayUnsafe[other.id];
             other.remainingDuration = num;
         } else {
             var newFinish = ani.Item;
             other.actualFinish = newFinish;
             other.remainingDuration = 0;
-            if (other.ctn > newFinish || (other.ctj & 7) == 1 || (other.ctj & 7) == 2) {
+            if (other.actualStart > newFinish || (other.predsOffset_activityType & 7) == 1 || (other.predsOffset_activityType & 7) == 2) {
                 other.actualStart = newFinish;
             }
         }
@@ -319,15 +319,15 @@ namespace Da
         SuspendResumeChangedEvent item = ((SyntheticEvent.SuspendResumeChanged)@event).item;
         int beforeFloat = floats.activityFloat(item.ano);
         if (item.anr.IsNone && item.ans.IsNone) {
-            schedule.cxx.Remove(item.ano);
-            ref Types.ActivityParameters actParams = ref schedule.cxt.rawArrayUnsafe[item.ano];
+            schedule.activitySuspendResumeDates.Remove(item.ano);
+            ref Types.ActivityParameters actParams = ref schedule.activities.rawArrayUnsafe[item.ano];
             ref Types.ActivityParameters other = ref actParams;
-            other.exists_hasSuspension = (byte)(actParams.cth & 191u);
+            other.exists_hasSuspension = (byte)(actParams.exists_hasSuspension & 191u);
         } else {
-            schedule.cxx[item.ano] = ValueTuple.Create<int, int>(Microsoft.FSharp.Core.ValueOption.GetValue<int>(item.anr), (item.ans.IsNone ? int.MinValue : (item.ans.Item * 1)));
-            ref Types.ActivityParameters actParams2 = ref schedule.cxt.rawArrayUnsafe[item.ano];
+            schedule.activitySuspendResumeDates[item.ano] = ValueTuple.Create<int, int>(Microsoft.FSharp.Core.ValueOption.GetValue<int>(item.anr), (item.ans.IsNone ? int.MinValue : (item.ans.Item * 1)));
+            ref Types.ActivityParameters actParams2 = ref schedule.activities.rawArrayUnsafe[item.ano];
             ref Types.ActivityParameters other2 = ref actParams2;
-            other2.exists_hasSuspension = (byte)(actParams2.cth | 64u);
+            other2.exists_hasSuspension = (byte)(actParams2.exists_hasSuspension | 64u);
         }
         
         return AnnotatedSyntheticEvent.NewAnnotatedSuspendResumeChanged(new ajw<int,int,SuspendResumeChangedEvent>(floats.afterFloat(item.ano), beforeFloat, item));
@@ -337,12 +337,12 @@ namespace Da
         LagChangedEvent item = ((SyntheticEvent.LagChanged)@event).item;
         int beforeFloat = floats.activityFloat(item.aob);
         bool hasLag = item.aod != 0;
-        ref Types.RelationshipParameters other = ref schedule.cya.rawArrayUnsafe[item.anz];
-        other.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? other.ctp | 1 << 29 : other.ctp & ~(1 << 29));
-        ref Types.RelationshipParameters unifiedRel = ref schedule.cyb[unifiedSchedule.cwu.cwl.rawArrayUnsafe[item.anz]];
-        unifiedRel.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? unifiedRel.ctp | 1 << 29 : unifiedRel.ctp & ~(1 << 29));
-        schedule.cyc.rawArrayUnsafe[item.anz] = item.aod;
-        schedule.cyd.rawArrayUnsafe[item.anz] = SchedulingEngine.computeRemainingLag(schedule, schedule.cxt.rawArrayUnsafe[item.aob], other);
+        ref Types.RelationshipParameters other = ref schedule.predecessorRelationships.rawArrayUnsafe[item.anz];
+        other.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? other.exists_ignored_hasLag_unused_isFinal_relType_id | 1 << 29 : other.exists_ignored_hasLag_unused_isFinal_relType_id & ~(1 << 29));
+        ref Types.RelationshipParameters unifiedRel = ref schedule.successorRelationships[unifiedSchedule.cwu.cwl.rawArrayUnsafe[item.anz]];
+        unifiedRel.exists_ignored_hasLag_unused_isFinal_relType_id = (hasLag ? unifiedRel.exists_ignored_hasLag_unused_isFinal_relType_id | 1 << 29 : unifiedRel.exists_ignored_hasLag_unused_isFinal_relType_id & ~(1 << 29));
+        schedule.lags.rawArrayUnsafe[item.anz] = item.aod;
+        schedule.remLags.rawArrayUnsafe[item.anz] = SchedulingEngine.computeRemainingLag(schedule, schedule.activities.rawArrayUnsafe[item.aob], other);
         
         return AnnotatedSyntheticEvent.NewAnnotatedLagChanged(new ajw<int,int,LagChangedEvent>(floats.afterFloat(item.aob), beforeFloat, item));
     }
