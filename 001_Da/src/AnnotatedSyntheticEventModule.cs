@@ -113,11 +113,9 @@ namespace Da
                             var second = ((AnnotatedSyntheticEvent.AnnotatedStructureChanged)event2).item;
                             var first = ((AnnotatedSyntheticEvent.AnnotatedStructureChanged)event1).item;
                             // For structure changes the compared value sits one level deeper, at
-                            // @event.ame.cmt, rather than directly on @event.
-                            var toId = second.@event.ame.cmt;
-                            var fromId = first.@event.ame.cmt;
-
-                            return fromId == toId;
+                            // @event.ame (the batch, which has no id of its own: the same batch object
+                            // is simulated again by every resimulation of the customized dataset).
+                            return object.ReferenceEquals(first.@event.ame, second.@event.ame);
                         }
                         break;
                     case 1:

@@ -335,7 +335,7 @@ namespace Da
         internal static CachedScheduleInputsAndOutputs acquireEventInputsAndOutputs(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr, PartitionedDataset dataset, SchedulingEngine.BackwardPassTarget backwardPassTarget, Unit unit)
         {
             ScheduleInputs<ProcessedCalendar> inputs = _this.checkOutInputs(dataset, ptr);
-            (ScheduleCalculationOutputs, SchedulingEngine.BackwardPassTarget, FSharpValueOption<SimulationPtr>) tuple = _this.outputsCache[ptr.arq];
+            (ScheduleCalculationOutputs, SchedulingEngine.BackwardPassTarget, FSharpValueOption<SimulationPtr>) tuple = _this.outputsCache[ptr.periodId];
 
             var previousTarget = tuple.Item2;
             FSharpValueOption<SimulationPtr> previousSimPtr = tuple.Item3;

@@ -204,7 +204,7 @@ namespace Da
             /// </summary>
             internal ScheduleInputs<ProcessedCalendar> checkOutInputs(PartitionedDataset dataset, TimelineEventPtr ptr)
             {
-                var diffId = ptr.arq;
+                var diffId = ptr.periodId;
                 var customized = dataset.customized;
                 var simPtr = TimelineModule.convertToSimPtr(dataset.simulated.simulations, ptr);
                 if (!inputsCache.ContainsKey(diffId))
@@ -224,9 +224,9 @@ namespace Da
             /// <summary>Checks the event's inputs back in, keeping the point they stand at.</summary>
             internal void checkInEventInputs(TimelineEventPtr ptr)
             {
-                var (inputs, checkedOut, atPtr) = inputsCache[ptr.arq];
+                var (inputs, checkedOut, atPtr) = inputsCache[ptr.periodId];
                 if (!checkedOut) throw new Exception("attempting to check in for an event that is not checked out");
-                inputsCache[ptr.arq] = (inputs, false, atPtr);
+                inputsCache[ptr.periodId] = (inputs, false, atPtr);
             }
         }
 

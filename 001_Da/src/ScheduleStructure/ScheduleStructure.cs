@@ -85,6 +85,12 @@ public static partial class ScheduleStructure
         {
             foreach (var f in cmv) foreach (var r in f.cmq) yield return r;
         }
+
+        /// <summary>The relationships added between existing activities and those of the added fragnets, each once.</summary>
+        public IEnumerable<int> IterateAllAddedRelationships() => System.Linq.Enumerable.Union(addedRelationships, IterateAllAddedFragnetRelationships());
+
+        /// <summary>The relationships removed between remaining activities and those of the removed fragnets, each once.</summary>
+        public IEnumerable<int> IterateAllRemovedRelationships() => System.Linq.Enumerable.Union(removedRelationships, IterateAllRemovedFragnetRelationships());
     }
 
     /// <summary>
