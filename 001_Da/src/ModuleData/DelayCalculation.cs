@@ -27,8 +27,8 @@ namespace Da.ModuleData
 
 namespace Da
 {
-  using Calendars;
-  using Types;
+  using static Da.Calendars;
+  using static Da.Types;
 
   public static partial class DelayCalculation
   {
@@ -348,6 +348,7 @@ namespace Da
       }
     }
 
+#if SIMULATION
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     public partial class CachedScheduleInputs : IDisposable
@@ -362,5 +363,6 @@ namespace Da
       /// </summary>
       internal ScheduleInputs<ProcessedCalendar> inputs;
     }
-  }
+  #endif
+}
 }
