@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.FSharp.Core;
 using Primavera;
 using UtilFs.Collections;
 using Xunit;
@@ -217,6 +218,47 @@ namespace Da.Tests
             Assert.Equal(int.MaxValue, impulse.cqb);
             SchedulingEngine.schedule(SchedulingEngine.BackwardPassTarget.ProjectFinish, net.inputs, o.buffers, o.forwardPass, o.backwardPass);
             Assert.Equal(6 * D, o.forwardPass.projectFinish);
+        }
+
+        [Fact]
+        public void SimulationStepReachingAnActualFinishEmitsAnEarlyActual()
+        {
+            // X in progress (started day 0) with 3 days left at the period start, day 2; the next
+            // snapshot says it finished on day 3, two days before its forecast.
+            var net = Build(new (int, int, RT, int)[0], new[] { Task }, new[] { 3 * D }, new int[1], new[] { 0 }, 2 * D);
+            var inputs = net.inputs;
+            var o = net.outputs;
+            TypedIndexArray<int> ints(int v) => new TypedIndexArray<int>(new[] { v });
+            var after = new ScheduleSnapshot(1, null, 4 * D, FSharpValueOption<int>.ValueNone, null, null, null, null, null, null, null, null,
+                ints(0), ints(0), ints(3 * D), null, null, new Dictionary<int, (int, int)>(), new int[0], null, null);
+            var diff = new Customization.CustomizedDiff(0, null, after, null, new ActivityStartedEvent[0], new[] { new ActivityFinishedEvent(0, 3 * D) },
+                new[] { 0 }, new SyntheticBatch[0], new HashSet<int>());
+            var parameters = new Simulation.SimulationParameters(SchedulingEngine.BackwardPassTarget.ProjectFinish, 0);
+            var getTargetFinish = new Simulation.TargetFinishOfForwardPass(inputs, parameters.target);
+            SchedulingEngine.schedule(parameters.target, inputs, o.buffers, o.forwardPass, o.backwardPass);
+            var events = new List<Simulation.SimulationEvent>();
+            var stall = new Dictionary<int, int> { [0] = 3 * D };
+            var backwardA = new FSharpRef<ScheduleCalculationBackwardPassOutput>(o.backwardPass);
+            var backwardB = new FSharpRef<ScheduleCalculationBackwardPassOutput>(Simulation.createScheduleOutputs(inputs).backwardPass);
+            Simulation.cjq(System.Threading.CancellationToken.None, FSharpFunc<double, Unit>.FromConverter(_ => null), parameters, inputs, diff, events,
+                2 * D, 4 * D, 1.0 / (2 * D), D, o.buffers, o.forwardPass, new Queue<ActivityStartedEvent>(), new Queue<ActivityFinishedEvent>(diff.actualFinishes),
+                stall, new TypedIndexArray<int>(new int[1]), new TypedIndexArray<bool>(new bool[1]), new TypedIndexArray<bool>(new bool[1]), new TypedIndexArray<bool>(new bool[1]),
+                new HashSet<int>(), new SchedulingEngine.ImpulseData(0, 0, 0), getTargetFinish, new int[1], new List<int>(), new List<int>(), new List<int>(), new HashSet<int>(),
+                new List<int>(), new List<int>(), new HashSet<(int, int)>(), new HashSet<(int, int)>(), new List<int>(), new HashSet<int>(), new List<Simulation.StartJump>(),
+                new List<Simulation.FinishJump>(), new List<Simulation.ActivityInterval>(), new List<Simulation.EarlyActual>(), new List<Simulation.DurationConsumptionInterval>(),
+                backwardA, backwardB, new FSharpRef<int>(o.forwardPass.projectFinish), new FSharpRef<int>(getTargetFinish.Invoke(o.forwardPass)),
+                new FSharpRef<int>(int.MaxValue), new FSharpRef<bool>(false), new FSharpRef<int>(0), new FSharpRef<int>(3 * D), 2 * D);
+
+            // X works from day 2 to day 3, then its actual finish pulls the project finish in by two days.
+            Assert.True(events[0].detail.IsInterval);
+            Assert.Equal((2 * D, 3 * D), (events[0].start, events[0].finish));
+            var early = Assert.Single(events, e => e.detail.IsEarlyActuals);
+            Assert.Equal(3 * D, early.start);
+            Assert.Equal(-2 * D, early.targetFinishDelta);
+            var actual = Assert.Single(((Simulation.SimulationEventDetail.EarlyActuals)early.detail).Item);
+            Assert.Equal(0, actual.activityId);
+            Assert.Equal(3 * D, inputs.activities.rawArrayUnsafe[0].actualFinish);
+            Assert.Equal(4 * D, events[events.Count - 1].finish);
         }
     }
 }
