@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 using FSharp.Control.Tasks;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using DelayCalculation;
+using static Da.DelayCalculation;
 
 namespace Da
 {
@@ -97,7 +97,7 @@ namespace Da
 
             public override int Invoke(SnapshotToLoad snap)
             {
-                return snap.bwp;
+                return snap.xerNodeId;
             }
         }
 
@@ -164,11 +164,11 @@ namespace Da
             {
                 SnapshotToLoad snapshot = tupledArg.Item1;
                 LoadFailure failure = tupledArg.Item2;
-                int snapshotId = snapshot.bwq;
+                int snapshotId = snapshot.snapshotNodeId;
                 Tuple<string, string> error;
                 if (failure is LoadFailure.UsesUnsupportedFeatures)
                 {
-                    error = DatasetManagement.bga(failure, null);
+                    error = DatasetManagement.unsupportedFeaturesError(failure, null);
                 }
                 else if (failure is LoadFailure.HasCycle)
                 {
@@ -232,7 +232,7 @@ namespace Da
                     while (index < located.Length)
                     {
                         Tuple<int, SnapshotToLoad[]> group = groups[index];
-                        located[index] = DatasetManagement.bfz(group.Item1, group.Item2);
+                        located[index] = DatasetManagement.xerFileToRefresh(group.Item1, group.Item2);
                         index = index + 1;
                     }
                     replacements = located;
@@ -240,9 +240,9 @@ namespace Da
                 }
                 else
                 {
-                    FSharpMap<int, Tuple<string, string>> errors = ArrayModule.Fold<Tuple<SnapshotToLoad, LoadFailure>, FSharpMap<int, Tuple<string, string>>>(AddLoadError.Instance, projectModel.bhl, snapshotErrors);
-                    NodeStats stats = DatasetManagement.getNodeStats<Tuple<string, string>, Tuple<string, string>>(projectModel.bhh, projectModel.bhi, projectModel.bhk, errors);
-                    return TaskBuilder.Step<OpenProjectModel>.NewReturn(new OpenProjectModel(projectModel.bhh, projectModel.bhi, projectModel.bhj, projectModel.bhk, errors, projectModel.bhm, projectModel.bhn, projectModel.bho, projectModel.bhp, projectModel.bhq, stats, projectModel.bhs, projectModel.bht));
+                    FSharpMap<int, Tuple<string, string>> errors = ArrayModule.Fold<Tuple<SnapshotToLoad, LoadFailure>, FSharpMap<int, Tuple<string, string>>>(AddLoadError.Instance, projectModel.dataErrors, snapshotErrors);
+                    NodeStats stats = DatasetManagement.getNodeStats<Tuple<string, string>, Tuple<string, string>>(projectModel.rootNodes, projectModel.inactiveNodes, projectModel.storageErrors, errors);
+                    return TaskBuilder.Step<OpenProjectModel>.NewReturn(new OpenProjectModel(projectModel.rootNodes, projectModel.inactiveNodes, projectModel.nextNodeId, projectModel.storageErrors, errors, projectModel.hasNameBeenEdited, projectModel.analysisSetName, projectModel.isBusy, projectModel.isQuickLoadRequested, projectModel.processingMessage, stats, projectModel.storedDatasets, projectModel.selectedStoredDatasetIdx));
                 }
             }
         }
@@ -564,7 +564,6 @@ namespace Da
             [Serializable]
             [SpecialName]
             [DebuggerDisplay("{__DebugDisplay(),nq}")]
-            [DebuggerTypeProxy(typeof(tq))]
             internal class _CloseDialog : ExternalMsg
             {
                 [DebuggerNonUserCode]
@@ -574,7 +573,6 @@ namespace Da
             [Serializable]
             [SpecialName]
             [DebuggerDisplay("{__DebugDisplay(),nq}")]
-            [DebuggerTypeProxy(typeof(tr))]
             public partial class DatasetLoaded : ExternalMsg
             {
                 [DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
-using DelayCalculation;
+using static Da.DelayCalculation;
 using Microsoft.FSharp.Core;
 
 namespace Da {

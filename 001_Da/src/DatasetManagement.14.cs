@@ -83,7 +83,7 @@ namespace Da
       }
       public override FSharpAsync<FSharpOption<OpenProjectModel>> Invoke(Unit x)
       {
-        return FSharpAsync.AwaitTask(DatasetManagement.cancelTask(appCtx, x));
+        return FSharpAsync.AwaitTask(DatasetManagement.loadOpenProjectModel(appCtx, x));
       }
     }
 
@@ -130,7 +130,7 @@ namespace Da
       }
       public override FSharpAsync<Unit> Invoke(Unit x)
       {
-        return FSharpAsync.AwaitTask(DatasetManagement.saveTask(saveStoredDatasetProcessing, saveDatasetProcessing, x));
+        return FSharpAsync.AwaitTask(DatasetManagement.waitForPendingSaves(saveStoredDatasetProcessing, saveDatasetProcessing, x));
       }
     }
 
@@ -412,7 +412,7 @@ namespace Da
       }
       public override FSharpAsync<FSharpOption<OpenProjectModel>> Invoke(Unit x)
       {
-        return FSharpAsync.AwaitTask(DatasetManagement.storedDatasetTask(model, idx, x));
+        return FSharpAsync.AwaitTask(DatasetManagement.loadStoredDatasetAt(model, idx, x));
       }
     }
 
@@ -588,7 +588,7 @@ namespace Da
       }
       public override FSharpAsync<Tuple<string, DelayCalculation.LoadedDataset>> Invoke(Unit x)
       {
-        return FSharpAsync.AwaitTask(DatasetManagement.loadedDatasetTask(appCtx, model, loadedDataset, x));
+        return FSharpAsync.AwaitTask(DatasetManagement.promoteCurrentDatasetAfterSave(appCtx, model, loadedDataset, x));
       }
     }
 

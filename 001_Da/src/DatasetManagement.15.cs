@@ -54,7 +54,7 @@ public static partial class DatasetManagement
 
         public override FSharpAsync<OpenProjectModel> Invoke(Unit x)
         {
-            return FSharpAsync.AwaitTask(mergeDataErrors(loadFailureInfo.bws, model));
+            return FSharpAsync.AwaitTask(mergeDataErrors(loadFailureInfo.problemsByProject, model));
         }
     }
 
@@ -165,7 +165,7 @@ public static partial class DatasetManagement
         {
             Task a = saveDatasetProcessing;
             awt.GetResult();
-            return bgh(a, null);
+            return waitForSaveDataset(a, null);
         }
     }
 
@@ -190,7 +190,7 @@ public static partial class DatasetManagement
             {
                 Task c = saveDatasetProcessing;
                 b.GetResult();
-                return bgh(c, null);
+                return waitForSaveDataset(c, null);
             }
 
             return Step<Unit>.NewAwait(b, new SaveDatasetAwaitContinuation(saveDatasetProcessing, b));
@@ -220,7 +220,7 @@ public static partial class DatasetManagement
             int b = idx;
             CancellationToken c = ct;
             awt.GetResult();
-            return bgi(a, b, c, null);
+            return loadStoredDatasetUnlessCancelled(a, b, c, null);
         }
     }
 
@@ -241,7 +241,7 @@ public static partial class DatasetManagement
 
         public override Step<OpenProjectModel> Invoke(Unit unitVar)
         {
-            Task a = saveDatasetDebouncer.ProcessingForKey(model.bhs[idx].bhc);
+            Task a = saveDatasetDebouncer.ProcessingForKey(model.storedDatasets[idx].id);
             IComparable b = BindS.Priority1;
             System.Runtime.CompilerServices.TaskAwaiter c = a.GetAwaiter();
             if (c.IsCompleted)
@@ -250,7 +250,7 @@ public static partial class DatasetManagement
                 int e = idx;
                 CancellationToken f = ct;
                 c.GetResult();
-                return bgi(d, e, f, null);
+                return loadStoredDatasetUnlessCancelled(d, e, f, null);
             }
 
             return Step<OpenProjectModel>.NewAwait(c, new OpenStoredDatasetAwaitContinuation(model, idx, ct, c));
@@ -365,7 +365,7 @@ public static partial class DatasetManagement
             OpenProjectModel b = model;
             DelayCalculation.LoadedDataset c = loadedDataset;
             awt.GetResult();
-            return bgj(a, b, c, null);
+            return waitForSaveDatasetThenPromote(a, b, c, null);
         }
     }
 
@@ -395,7 +395,7 @@ public static partial class DatasetManagement
                 OpenProjectModel e = model;
                 DelayCalculation.LoadedDataset f = loadedDataset;
                 c.GetResult();
-                return bgj(d, e, f, null);
+                return waitForSaveDatasetThenPromote(d, e, f, null);
             }
 
             return Step<System.Tuple<string, DelayCalculation.LoadedDataset>>.NewAwait(c, new LoadDatasetAwaitContinuation(appCtx, model, loadedDataset, c));
@@ -443,7 +443,7 @@ public static partial class DatasetManagement
             OpenProjectModel b = model;
             DelayCalculation.LoadedDataset c = loadedDataset;
             awt.GetResult();
-            return bgk(a, b, c, null);
+            return promoteCurrentDataset(a, b, c, null);
         }
     }
 

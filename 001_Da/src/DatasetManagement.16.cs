@@ -12,7 +12,7 @@
 using System;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using Microsoft.Experimental.Collections;
+using Microsoft.Collections.Extensions;
 using Elmish.WPF;
 using Da.Shared;
 
@@ -39,7 +39,7 @@ namespace Da {
     /// </summary>
     [Serializable] internal sealed class SnapshotSignature<TParent> : FSharpFunc<Tuple<Tuple<TParent,OpenProjectModel>,OpenedSnapshot>,int> { public override int Invoke (Tuple<Tuple<TParent,OpenProjectModel>,OpenedSnapshot> tupledArg) {
       var snapshot = tupledArg.Item2;
-      return snapshot.signature;
+      return snapshot.id;
     }
       internal static readonly SnapshotSignature<TParent> Instance = new SnapshotSignature<TParent>(); }
 
@@ -80,26 +80,26 @@ namespace Da {
 
     [Serializable] internal sealed class StoredDatasetLastModified<TParent> : FSharpFunc<Tuple<TParent,StoredDataset>,DateTime> { public override DateTime Invoke (Tuple<TParent,StoredDataset> tupledArg) {
       var sd = tupledArg.Item2;
-      return sd.providerLastModified;
+      return sd.lastLoad;
     }
       internal static readonly StoredDatasetLastModified<TParent> Instance = new StoredDatasetLastModified<TParent>(); }
 
     /// <summary>
-    /// model.error is an FSharpOption&lt;string&gt;, and F# represents None as null, so a non-null
+    /// model.processingMessage is an FSharpOption&lt;string&gt;, and F# represents None as null, so a non-null
     /// reference means an error message is present.
     /// </summary>
     [Serializable] internal sealed class HasError<TParent> : FSharpFunc<Tuple<TParent,OpenProjectModel>,bool> { public override bool Invoke (Tuple<TParent,OpenProjectModel> tupledArg) {
       var model = tupledArg.Item2;
-      return model.error != null;
+      return model.processingMessage != null;
     }
       internal static readonly HasError<TParent> Instance = new HasError<TParent>(); }
 
     /// <summary>
-    /// Returns the model's editingMeasurementModel flag as stored; no other field affects it.
+    /// Returns the model's isBusy flag as stored; no other field affects it.
     /// </summary>
     [Serializable] internal sealed class IsEditingMeasurementModel<TParent> : FSharpFunc<Tuple<TParent,OpenProjectModel>,bool> { public override bool Invoke (Tuple<TParent,OpenProjectModel> tupledArg) {
       var model = tupledArg.Item2;
-      return model.editingMeasurementModel;
+      return model.isBusy;
     }
       internal static readonly IsEditingMeasurementModel<TParent> Instance = new IsEditingMeasurementModel<TParent>(); }
 
@@ -110,19 +110,19 @@ namespace Da {
     /// </summary>
     [Serializable] internal sealed class HasNoError<TParent> : FSharpFunc<Tuple<TParent,OpenProjectModel>,bool> { public override bool Invoke (Tuple<TParent,OpenProjectModel> tupledArg) {
       var model = tupledArg.Item2;
-      return model.error == null;
+      return model.processingMessage == null;
     }
       internal static readonly HasNoError<TParent> Instance = new HasNoError<TParent>(); }
 
     [Serializable] internal sealed class CanAddDataset<TParent> : FSharpFunc<Tuple<TParent,OpenProjectModel>,bool> { public override bool Invoke (Tuple<TParent,OpenProjectModel> tupledArg) {
       var model = tupledArg.Item2;
-      return model.error == null;
+      return model.processingMessage == null;
     }
       internal static readonly CanAddDataset<TParent> Instance = new CanAddDataset<TParent>(); }
 
     [Serializable] internal sealed class CanQuickLoad<TParent> : FSharpFunc<Tuple<TParent,OpenProjectModel>,bool> { public override bool Invoke (Tuple<TParent,OpenProjectModel> tupledArg) {
       var model = tupledArg.Item2;
-      return model.error == null;
+      return model.processingMessage == null;
     }
       internal static readonly CanQuickLoad<TParent> Instance = new CanQuickLoad<TParent>(); }
 
@@ -137,7 +137,7 @@ namespace Da {
       var fileDropList = param as string[];
       // Both conditions must hold: a non-string-array drop gives ValueNone, and so does a valid
       // file list while an error is set.
-      if (fileDropList != null && model.error == null) {
+      if (fileDropList != null && model.processingMessage == null) {
         return FSharpValueOption<Msg>.NewValueSome(Msg.NewDropFiles(fileDropList));
       }
       return FSharpValueOption<Msg>.ValueNone;
@@ -149,7 +149,7 @@ namespace Da {
     /// </summary>
     [Serializable] internal sealed class OpenedDatasetNodes<TParent> : FSharpFunc<Tuple<TParent,OpenProjectModel>,IOpenedDatasetNode[]> { public override IOpenedDatasetNode[] Invoke (Tuple<TParent,OpenProjectModel> tupledArg) {
       var model = tupledArg.Item2;
-      return model.openedDatasetNodes;
+      return model.rootNodes;
     }
       internal static readonly OpenedDatasetNodes<TParent> Instance = new OpenedDatasetNodes<TParent>(); }
 
@@ -172,7 +172,7 @@ namespace Da {
       var model = tupledArg.Item2;
       // An empty array gives false. The Length read expects openedDatasetNodes to be a non-null
       // array.
-      return model.openedDatasetNodes.Length > 0;
+      return model.rootNodes.Length > 0;
     }
       internal static readonly HasOpenedDatasetNodes<TParent> Instance = new HasOpenedDatasetNodes<TParent>(); }
 
@@ -183,7 +183,7 @@ namespace Da {
         var ID = (int) param;
         // Unlike RemoveStoredDatasetCommand, this does not check the sign of the id, so a negative
         // id still produces RemoveNode as long as no error is set.
-        if (model.error == null) {
+        if (model.processingMessage == null) {
           return FSharpValueOption<Msg>.NewValueSome(Msg.NewRemoveNode(ID));
         }
       }
@@ -206,32 +206,32 @@ namespace Da {
     /// </summary>
     [Serializable] internal sealed class ErrorText<TParent> : FSharpFunc<Tuple<TParent,OpenProjectModel>,FSharpOption<string>> { public override FSharpOption<string> Invoke (Tuple<TParent,OpenProjectModel> tupledArg) {
       var model = tupledArg.Item2;
-      return model.error;
+      return model.processingMessage;
     }
       internal static readonly ErrorText<TParent> Instance = new ErrorText<TParent>(); }
 
     [Serializable] internal sealed class FilesCompleted<TParent> : FSharpFunc<Tuple<TParent,OpenProjectModel>,int> { public override int Invoke (Tuple<TParent,OpenProjectModel> tupledArg) {
       var model = tupledArg.Item2;
-      return model.progress.filesCompleted;
+      return model.nodeStats.numActiveSnapshots;
     }
       internal static readonly FilesCompleted<TParent> Instance = new FilesCompleted<TParent>(); }
 
     [Serializable] internal sealed class LogOutputCount<TParent> : FSharpFunc<Tuple<TParent,OpenProjectModel>,int> { public override int Invoke (Tuple<TParent,OpenProjectModel> tupledArg) {
       var model = tupledArg.Item2;
-      // Gives the number of entries currently in logOutput, not any text from it.
-      return model.progress.logOutput.Count;
+      // Gives the number of active snapshots sharing a data date.
+      return model.nodeStats.snapshotsWithDuplicateDataDates.Count;
     }
       internal static readonly LogOutputCount<TParent> Instance = new LogOutputCount<TParent>(); }
 
     [Serializable] internal sealed class FilesTotal<TParent> : FSharpFunc<Tuple<TParent,OpenProjectModel>,int> { public override int Invoke (Tuple<TParent,OpenProjectModel> tupledArg) {
       var model = tupledArg.Item2;
-      return model.progress.filesTotal;
+      return model.nodeStats.numActiveNodesWithStorageErrors;
     }
       internal static readonly FilesTotal<TParent> Instance = new FilesTotal<TParent>(); }
 
     [Serializable] internal sealed class SnapshotsCompleted<TParent> : FSharpFunc<Tuple<TParent,OpenProjectModel>,int> { public override int Invoke (Tuple<TParent,OpenProjectModel> tupledArg) {
       var model = tupledArg.Item2;
-      return model.progress.snapshotsCompleted;
+      return model.nodeStats.numActiveSnapshotsWithDataErrors;
     }
       internal static readonly SnapshotsCompleted<TParent> Instance = new SnapshotsCompleted<TParent>(); }
 
@@ -241,22 +241,22 @@ namespace Da {
     /// </summary>
     [Serializable] internal sealed class Caption<TParent> : FSharpFunc<Tuple<TParent,OpenProjectModel>,OpenProjectCaption> { public override OpenProjectCaption Invoke (Tuple<TParent,OpenProjectModel> tupledArg) {
       var model = tupledArg.Item2;
-      if (model.error != null) {
+      if (model.processingMessage != null) {
         return OpenProjectCaption.ErrorLabel;
       }
-      else if (model.progress.filesTotal > 0) {
+      else if (model.nodeStats.numActiveNodesWithStorageErrors > 0) {
         return OpenProjectCaption.PreparingLabel;
       }
-      else if (model.progress.filesCompleted < 2 && model.openedDatasetNodes.Length > 0) {
+      else if (model.nodeStats.numActiveSnapshots < 2 && model.rootNodes.Length > 0) {
         return OpenProjectCaption.ParsingLabel;
       }
-      else if (model.progress.logOutput.Count > 0) {
+      else if (model.nodeStats.snapshotsWithDuplicateDataDates.Count > 0) {
         return OpenProjectCaption.LogLabel;
       }
-      else if (model.progress.snapshotsCompleted > 0) {
+      else if (model.nodeStats.numActiveSnapshotsWithDataErrors > 0) {
         return OpenProjectCaption.CreatingSnapshotsLabel;
       }
-      else if (model.progress.filesCompleted >= 2) {
+      else if (model.nodeStats.numActiveSnapshots >= 2) {
         return OpenProjectCaption.ReadingFilesLabel;
       }
       else {
@@ -299,7 +299,7 @@ namespace Da {
       if (param is int) {
         var ID = (int) param;
         // Refuses negative ids, and refuses any id while an error is set; 0 is accepted.
-        if (ID >= 0 && model.error == null) {
+        if (ID >= 0 && model.processingMessage == null) {
           return FSharpValueOption<Msg>.NewValueSome(Msg.NewRemoveStoredDataset(ID));
         }
       }
@@ -315,9 +315,9 @@ namespace Da {
 
     [Serializable] internal sealed class NoOpenJobInProgress<TParent> : FSharpFunc<Tuple<TParent,OpenProjectModel>,bool> { public override bool Invoke (Tuple<TParent,OpenProjectModel> tupledArg) {
       var model = tupledArg.Item2;
-      // isOpenAnalysisSetJobInProgress is an option, null when None. The result is true only when
+      // selectedStoredDatasetIdx is an option, null when None. The result is true only when
       // no open job is recorded.
-      return model.isOpenAnalysisSetJobInProgress == null;
+      return model.selectedStoredDatasetIdx == null;
     }
       internal static readonly NoOpenJobInProgress<TParent> Instance = new NoOpenJobInProgress<TParent>(); }
 
@@ -336,7 +336,7 @@ namespace Da {
       var model = tupledArg.Item2;
       // None yields -1, and Some 4 yields 4. OpenDatasetMsg reads -1 back as a request for a new
       // dataset.
-      return UtilFs.Option.getOrElse<int>(-(1),model.isOpenAnalysisSetJobInProgress);
+      return UtilFs.Option.getOrElse<int>(-(1),model.selectedStoredDatasetIdx);
     }
       internal static readonly OpenJobIndex<TParent> Instance = new OpenJobIndex<TParent>(); }
 

@@ -29,8 +29,8 @@ namespace Da
                 public override FSharp.Control.Tasks.TaskBuilder.Step<OpenProjectModel> Invoke(Unit unitVar)
                 {
                     FSharpSet<int> fSharpSet = new FSharpSet<int>(inactiveIds);
-                    NodeStats nodeStats = getNodeStats<Tuple<string, string>, Tuple<string, string>>(_arg3.openedDatasetNodes, fSharpSet, _arg3.paths, _arg3.nodeLookup);
-                    return FSharp.Control.Tasks.TaskBuilder.Step<OpenProjectModel>.NewReturn(new OpenProjectModel(_arg3.openedDatasetNodes, new FSharpSet<int>(inactiveIds), _arg3.lastId, _arg3.paths, _arg3.nodeLookup, true, storedDataset.name, _arg3.loadProjectRunning, _arg3.loadWarehouseRunning, _arg3.loadPortfolioRunning, nodeStats, _arg3.storedDatasets, FSharpOption<int>.Some(storedDatasetIdx)));
+                    NodeStats nodeStats = getNodeStats<Tuple<string, string>, Tuple<string, string>>(_arg3.rootNodes, fSharpSet, _arg3.storageErrors, _arg3.dataErrors);
+                    return FSharp.Control.Tasks.TaskBuilder.Step<OpenProjectModel>.NewReturn(new OpenProjectModel(_arg3.rootNodes, new FSharpSet<int>(inactiveIds), _arg3.nextNodeId, _arg3.storageErrors, _arg3.dataErrors, true, storedDataset.name, _arg3.isBusy, _arg3.isQuickLoadRequested, _arg3.processingMessage, nodeStats, _arg3.storedDatasets, FSharpOption<int>.Some(storedDatasetIdx)));
                 }
             }
 
@@ -55,7 +55,7 @@ namespace Da
 
                 public override FSharp.Control.Tasks.TaskBuilder.Step<OpenProjectModel> Invoke(OpenProjectModel _arg3)
                 {
-                    return FSharp.Control.Tasks.TaskBuilder.combine(FSharp.Control.Tasks.TaskBuilder.forLoop<IOpenedDatasetNode>(_arg3.openedDatasetNodes, new ApplyInactiveNode(serializedInactiveFolderPaths, serializedXerFilesLookup, inactiveIds)), new LoadStoredDatasetFinish(storedDatasetIdx, storedDataset, inactiveIds, _arg3));
+                    return FSharp.Control.Tasks.TaskBuilder.combine(FSharp.Control.Tasks.TaskBuilder.forLoop<IOpenedDatasetNode>(_arg3.rootNodes, new ApplyInactiveNode(serializedInactiveFolderPaths, serializedXerFilesLookup, inactiveIds)), new LoadStoredDatasetFinish(storedDatasetIdx, storedDataset, inactiveIds, _arg3));
                 }
             }
 
@@ -77,7 +77,7 @@ namespace Da
 
                 public override FSharp.Control.Tasks.TaskBuilder.Step<OpenProjectModel> Invoke(OpenProjectModel _arg2)
                 {
-                    FSharpRef<int> fSharpRef = new FSharpRef<int>(_arg2.lastId);
+                    FSharpRef<int> fSharpRef = new FSharpRef<int>(_arg2.nextNodeId);
                     var serializedInactiveFolderPaths = new HashSet<string>(SeqModule.Map((FSharpFunc<string, string>)MapInactiveFolderPath.Instance, _arg1.inactiveNestedFolders));
                     var serializedXerFilesLookup = new Dictionary<string, (bool, SerializedSnapshot[])>();
 
@@ -97,7 +97,7 @@ namespace Da
                     var inactiveIds = new HashSet<int>();
                     var openedSnapshots = new List<OpenedSnapshot>();
 
-                    IOpenedDatasetNode[] array = _arg2.openedDatasetNodes;
+                    IOpenedDatasetNode[] array = _arg2.rootNodes;
                     if (array == null)
                     {
                         throw new ArgumentNullException("array");
@@ -111,7 +111,7 @@ namespace Da
 
                     IOpenedDatasetNode[] directories = array2;
 
-                    OpenProjectModel restoredModel = new OpenProjectModel(directories, new FSharpSet<int>(inactiveIds), fSharpRef.contents, SeqModule.Fold((FSharpFunc<FSharpMap<int, Tuple<string, string>>, FSharpFunc<int, FSharpMap<int, Tuple<string, string>>>>)FoldPathId.Instance, _arg2.paths, processedIds), _arg2.nodeLookup, _arg2.isStartFinish, _arg2.datasetName, _arg2.loadProjectRunning, _arg2.loadWarehouseRunning, _arg2.loadPortfolioRunning, _arg2.nodeStats, _arg2.storedDatasets, _arg2.selectedStoredDataset);
+                    OpenProjectModel restoredModel = new OpenProjectModel(directories, new FSharpSet<int>(inactiveIds), fSharpRef.contents, SeqModule.Fold((FSharpFunc<FSharpMap<int, Tuple<string, string>>, FSharpFunc<int, FSharpMap<int, Tuple<string, string>>>>)FoldPathId.Instance, _arg2.storageErrors, processedIds), _arg2.dataErrors, _arg2.hasNameBeenEdited, _arg2.analysisSetName, _arg2.isBusy, _arg2.isQuickLoadRequested, _arg2.processingMessage, _arg2.nodeStats, _arg2.storedDatasets, _arg2.selectedStoredDatasetIdx);
 
                     (string, PathType)[] filesToAdd = SeqModule.ToArray(SeqModule.Map((FSharpFunc<KeyValuePair<string, (bool, SerializedSnapshot[])>, (string, PathType)>)LookupXerFileEntry.Instance, SeqModule.Filter((FSharpFunc<KeyValuePair<string, (bool, SerializedSnapshot[])>, bool>)LookupXerFileFilter.Instance, serializedXerFilesLookup)));
 
@@ -247,7 +247,7 @@ namespace Da
 
                 public override FSharp.Control.Tasks.TaskBuilder.Step<Unit> Invoke(Unit unitVar)
                 {
-                    SerializedDatasetInfo serializedDatasetInfo = new SerializedDatasetInfo(new Guid?(dataset.globalId), dataset.name, new DateTime?(dataset.creationTime), new DateTime?(dataset.lastWriteTime));
+                    SerializedDatasetInfo serializedDatasetInfo = new SerializedDatasetInfo(new Guid?(dataset.id), dataset.name, new DateTime?(dataset.firstLoad), new DateTime?(dataset.lastLoad));
                     Task cur;
                     cur = Task.Run(new Action(new WriteDatasetInfo(dataset, serializedDatasetInfo).Invoke));
                     TaskAwaiter awaiter = cur.GetAwaiter();
@@ -358,7 +358,7 @@ namespace Da
 
                 public override FSharp.Control.Tasks.TaskBuilder.Step<Unit> Invoke(Unit unitVar)
                 {
-                    SerializedDataset serializedDataset = new SerializedDataset(new Guid?(storedDataset.globalId), rootFolders.ToArray(), rootXerFiles.ToArray(), nestedXerFiles.ToArray(), inactiveNestedFolders.ToArray());
+                    SerializedDataset serializedDataset = new SerializedDataset(new Guid?(storedDataset.id), rootFolders.ToArray(), rootXerFiles.ToArray(), nestedXerFiles.ToArray(), inactiveNestedFolders.ToArray());
                     Task cur;
                     cur = Task.Run(new Action(new WriteDatasetFiles(storedDataset, serializedDataset).Invoke));
                     TaskAwaiter awaiter = cur.GetAwaiter();

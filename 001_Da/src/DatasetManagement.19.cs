@@ -47,8 +47,8 @@ namespace Da
           List<(string, bool?, Persistence.SerializedSnapshot[])> RefOpenedVstsRef = RefOpenedVsts;
           List<string> RefMissingFilesRef = RefMissingFiles;
 
-          return TaskBuilder.combine(TaskBuilder.forLoop<IOpenedDatasetNode>(openProjectModel.bhh, new  Persistence.aad(openProjectModel, RefOpenedFilesRef, RefOpenedFoldersRef, RefOpenedVstsRef, RefMissingFilesRef)),
-new  Persistence.aag(storedDataset, RefOpenedFiles, RefOpenedFolders, RefOpenedVsts, RefMissingFiles));
+          return FSharp.Control.Tasks.TaskBuilder.combine(FSharp.Control.Tasks.TaskBuilder.forLoop<IOpenedDatasetNode>(openProjectModel.rootNodes, new  Persistence.CollectNodeStep(openProjectModel, RefOpenedFilesRef, RefOpenedFoldersRef, RefOpenedVstsRef, RefMissingFilesRef)),
+new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFolders, RefOpenedVsts, RefMissingFiles));
         }
       }
 
@@ -90,26 +90,26 @@ new  Persistence.aag(storedDataset, RefOpenedFiles, RefOpenedFolders, RefOpenedV
           StoredDataset[] _members0;
       
           {
-            FSharpOption<int> _sw0 = openProjectModel.bht;
+            FSharpOption<int> _sw0 = openProjectModel.selectedStoredDatasetIdx;
 
             StoredDataset[] _vr2;
       
             {
               if (_sw0 == null)
-                _vr2 = insertAt(0, storedDataset, openProjectModel.bhs);
+                _vr2 = insertAt(0, storedDataset, openProjectModel.storedDatasets);
               else
               {
                 FSharpOption<int> _swTempVarAssignAlias0 = _sw0;
                 int i = _swTempVarAssignAlias0.Value;
-                _vr2 = insertAt(0, storedDataset, removeAt(i, openProjectModel.bhs));
+                _vr2 = insertAt(0, storedDataset, removeAt(i, openProjectModel.storedDatasets));
               }
 
               _members0 = _vr2;
             }
           }
-          return Step<OpenProjectModel>.NewReturn(new OpenProjectModel(openProjectModel.bhh,
-            openProjectModel.bhi, openProjectModel.bhj, openProjectModel.bhk, openProjectModel.bhl, openProjectModel.bhm, openProjectModel.bhn,
-            openProjectModel.bho, openProjectModel.bhp, openProjectModel.bhq, openProjectModel.bhr, _members0, FSharpOption<int>.Some(0)));
+          return Step<OpenProjectModel>.NewReturn(new OpenProjectModel(openProjectModel.rootNodes,
+            openProjectModel.inactiveNodes, openProjectModel.nextNodeId, openProjectModel.storageErrors, openProjectModel.dataErrors, openProjectModel.hasNameBeenEdited, openProjectModel.analysisSetName,
+            openProjectModel.isBusy, openProjectModel.isQuickLoadRequested, openProjectModel.processingMessage, openProjectModel.nodeStats, _members0, FSharpOption<int>.Some(0)));
         }
       }
 
@@ -157,7 +157,7 @@ new  Persistence.aag(storedDataset, RefOpenedFiles, RefOpenedFolders, RefOpenedV
           
           {
             DateTime now = DateTime.Now;
-            FSharpOption<int> _sw0 = openProjectModel.bht;
+            FSharpOption<int> _sw0 = openProjectModel.selectedStoredDatasetIdx;
 
             StoredDataset _sw1;
             
@@ -165,7 +165,7 @@ new  Persistence.aag(storedDataset, RefOpenedFiles, RefOpenedFolders, RefOpenedV
               if (_sw0 == null)
               {
                 Guid id = Guid.NewGuid();
-                _sw1 = new StoredDataset(id, Path.Combine(persistenceRoot, "dataset_" + id), openProjectModel.bhn, now, now);
+                _sw1 = new StoredDataset(id, Path.Combine(persistenceRoot, "dataset_" + id), openProjectModel.analysisSetName, now, now);
               }
               else
               {
@@ -178,15 +178,15 @@ new  Persistence.aag(storedDataset, RefOpenedFiles, RefOpenedFolders, RefOpenedV
                   StoredDataset _sw3;
                   
                   {
-                    StoredDataset _sw4 = openProjectModel.bhs[i];
+                    StoredDataset _sw4 = openProjectModel.storedDatasets[i];
 
                     StoredDataset _sw5;
 
                     {
-                      Guid _srt5m = _sw4.bhc;
-                      string _srt5s = _sw4.bhd;
-                      string _srt5n = _sw4.bhe;
-                      DateTime _srt5o = _sw4.bhf;
+                      Guid _srt5m = _sw4.id;
+                      string _srt5s = _sw4.path;
+                      string _srt5n = _sw4.name;
+                      DateTime _srt5o = _sw4.firstLoad;
 
                       {
                         Guid _swTempVarAssignAlias1 = _srt5m;
@@ -211,7 +211,7 @@ new  Persistence.aag(storedDataset, RefOpenedFiles, RefOpenedFolders, RefOpenedV
           Step<Unit> _vr0;
           
           {
-            if (openProjectModel.bht == null)
+            if (openProjectModel.selectedStoredDatasetIdx == null)
             {
               Task<Unit> _arg2 = saveDataset(storedDataset, openProjectModel);
               FSharpFunc<Unit, Step<Unit>> continuation9 = Persistence.aai.bnq;
@@ -225,7 +225,7 @@ new  Persistence.aag(storedDataset, RefOpenedFiles, RefOpenedFolders, RefOpenedV
 
           FSharpFunc<Unit, Step<OpenProjectModel>> continuation11 = new aak(openProjectModel, storedDataset);
 
-          return TaskBuilder.combine(_vr0, continuation11);
+          return FSharp.Control.Tasks.TaskBuilder.combine(_vr0, continuation11);
         }
       }
 
@@ -246,7 +246,7 @@ new  Persistence.aag(storedDataset, RefOpenedFiles, RefOpenedFolders, RefOpenedV
 
         internal void Invoke()
         {
-          Directory.Move(storedDataset.bhd, archivedPath);
+          Directory.Move(storedDataset.path, archivedPath);
         }
       }
 
@@ -296,8 +296,8 @@ new  Persistence.aag(storedDataset, RefOpenedFiles, RefOpenedFolders, RefOpenedV
 
         public override Step<OpenProjectModel> Invoke(Unit unitVar)
         {
-          StoredDataset x = openProjectModel.bhs[idx];
-          string archivedPath = Path.Combine(persistenceRoot, "archive_" + x.bhc);
+          StoredDataset x = openProjectModel.storedDatasets[idx];
+          string archivedPath = Path.Combine(persistenceRoot, "archive_" + x.id);
 
           Task _arg0 = Task.Run(new aam(x, archivedPath).Invoke);
           IComparable _arg1 = BindS.Priority1;

@@ -1,14 +1,14 @@
 namespace Da {
     using Da.Cs;
     using Da.Shared;
-    using DelayCalculation;
+    using static Da.DelayCalculation;
     using Elmish;
     using FSharp.Control.Tasks;
     using Microsoft.FSharp.Collections;
     using Microsoft.FSharp.Control;
     using Microsoft.FSharp.Core;
     using Primavera;
-    using Primavera.XerParser;
+    using static Primavera.XerParser;
     using Serilog;
     using System;
     using System.Linq;
@@ -63,7 +63,7 @@ namespace Da {
       
         return
           TaskBuilder.run<DatasetManagement.OpenProjectModel>(
-            new DatasetManagement.tp(snapshotErrors, projectModel)
+            new DatasetManagement.HandleLoadErrors(snapshotErrors, projectModel)
           );
       }
       
@@ -74,13 +74,13 @@ namespace Da {
           0, 
           MapModule.Empty<int, Tuple<string, string>>(), 
           MapModule.Empty<int, Tuple<string, string>>(), 
-          projectModel.bhm, 
-          projectModel.bhn, 
-          projectModel.bho, 
-          projectModel.bhp, 
-          projectModel.bhq, 
+          projectModel.hasNameBeenEdited, 
+          projectModel.analysisSetName, 
+          projectModel.isBusy, 
+          projectModel.isQuickLoadRequested, 
+          projectModel.processingMessage, 
           DatasetManagement.emptySnapshotInfo, 
-          projectModel.bhs, 
+          projectModel.storedDatasets, 
           null);
       }
 
@@ -131,17 +131,17 @@ namespace Da {
       public static void saveDatasetIfNeeded(DatasetManagement.OpenProjectModel newModel)
       {
 
-        FSharpOption<int> selection = newModel.bht;
+        FSharpOption<int> selection = newModel.selectedStoredDatasetIdx;
         if (selection == null) 
         {
           return;
         }
         int selectedIndex = selection.Value;
-        DatasetManagement.StoredDataset selectedDataset = newModel.bhs[selectedIndex];
+        DatasetManagement.StoredDataset selectedDataset = newModel.storedDatasets[selectedIndex];
         saveDatasetDebouncer.TryExecute(
           new Func<CancellationToken, Task<Unit>>(
-            new DatasetManagement.ui(newModel, selectedDataset).Invoke)
-          , selectedDataset.bhc
+            new DatasetManagement.SaveStoredDatasetClosure(newModel, selectedDataset).Invoke)
+          , selectedDataset.id
         );
       }
       

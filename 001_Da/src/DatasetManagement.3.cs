@@ -11,14 +11,14 @@ namespace Da
 {
     public static partial class DatasetManagement
     {
-        internal static Tuple<OpenProjectModel, MsgCmd> update(Types.ApplicationContext appCtx, Msg msg, OpenProjectModel model, Microsoft.FSharp.Core.Unit unitVar)
+        internal static Tuple<OpenProjectModel, MsgCmd> update(Types.ApplicationContext appCtx, Msg msg, OpenProjectModel model, Microsoft.FSharp.Core.Unit unitVar = null)
         {
             static OpenProjectModel withStatus(OpenProjectModel source, bool isBusy, bool loadPending, FSharpOption<string> progressMessage) =>
-                new OpenProjectModel(source.Rpt, source.Dwd, source.Lhs, source.Dr, source.Dp, source.BsIsActive, source.DatasetName, isBusy, loadPending, progressMessage, source.Alm, source.StoredDatasets, source.SelectedDatasetIndex);
+                new OpenProjectModel(source.rootNodes, source.inactiveNodes, source.nextNodeId, source.storageErrors, source.dataErrors, source.hasNameBeenEdited, source.analysisSetName, isBusy, loadPending, progressMessage, source.nodeStats, source.storedDatasets, source.selectedStoredDatasetIdx);
 
             switch (msg.Tag)
             {
-                case Msg.Tags.CancelOpenNewDataset:
+                case Msg.Tags.CancelDialog:
                 {
                     loadDatasetsDebouncer.Cancel();
                     openStoredDatasetDebouncer.Cancel();
@@ -29,15 +29,15 @@ namespace Da
                         return Tuple.Create(model, Elmish.Cmd.OfFunc.result<Msg>(Msg.NewExternal(ExternalMsg.CloseDialog)));
                     }
                     return Tuple.Create(
-                        withStatus(model, true, model.LoadPending, FSharpOption<string>.Some("Saving analysis sets...")),
-                        Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit, Msg>(waitForPendingSaves(saveStoredDatasetTask, saveDatasetTask), null, pendingSavesCompleted, pendingSavesFailed));
+                        withStatus(model, true, model.isQuickLoadRequested, FSharpOption<string>.Some("Saving analysis sets...")),
+                        Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit, Msg>(new SaveAsync(saveStoredDatasetTask, saveDatasetTask), null, ToCloseDialog.Instance, SaveFailed.Instance));
                 }
 
                 case Msg.Tags.BrowseForFiles:
-                    return Tuple.Create(model, Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, FSharpOption<string[]>, Msg>(browseForFiles, null, filesBrowsed, browseForFilesFailed));
+                    return Tuple.Create(model, Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, FSharpOption<string[]>, Msg>(BrowseForFilesAsync.Instance, null, ToBrowseForFilesCompleted.Instance, BrowseForFilesFailed.Instance));
 
                 case Msg.Tags.BrowseForFolder:
-                    return Tuple.Create(model, Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, FSharpOption<string>, Msg>(browseForFolder, null, folderBrowsed, browseForFolderFailed));
+                    return Tuple.Create(model, Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, FSharpOption<string>, Msg>(BrowseForFolderAsync.Instance, null, ToBrowseForFolderCompleted.Instance, BrowseForFolderFailed.Instance));
 
                 case Msg.Tags.BrowseForFilesCompleted:
                 {
@@ -47,9 +47,9 @@ namespace Da
                         return Tuple.Create(model, MsgCmd.Empty);
                     }
                     var paths = Array.ConvertAll(files.Value, file => (file, PathType.Unknown));
-                    var cmd = Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, OpenProjectModel, Msg>(addBrowsedFiles(model, paths), null, browsedFilesAdded, addBrowsedFilesFailed);
+                    var cmd = Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, OpenProjectModel, Msg>(new AddFilesAndFoldersAsync(model, paths), null, ToOperationCompleted.Instance, AddFilesAndFoldersFailed.Instance);
                     var message = $"Processing {paths.Length} file(s)/folder(s)...";
-                    return Tuple.Create(withStatus(model, model.IsBusy, model.LoadPending, FSharpOption<string>.Some(message)), cmd);
+                    return Tuple.Create(withStatus(model, model.isBusy, model.isQuickLoadRequested, FSharpOption<string>.Some(message)), cmd);
                 }
 
                 case Msg.Tags.BrowseForFolderCompleted:
@@ -61,16 +61,16 @@ namespace Da
                     }
                     var paths = new[] { (folder.Value, PathType.Unknown) };
                     return Tuple.Create(
-                        withStatus(model, model.IsBusy, model.LoadPending, FSharpOption<string>.Some("Processing folder...")),
-                        Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, OpenProjectModel, Msg>(addBrowsedFolder(model, paths), null, browsedFolderAdded, addBrowsedFolderFailed));
+                        withStatus(model, model.isBusy, model.isQuickLoadRequested, FSharpOption<string>.Some("Processing folder...")),
+                        Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, OpenProjectModel, Msg>(new AddFilesAndFoldersAsync2(model, paths), null, ToOperationCompleted2.Instance, AddFilesAndFoldersFailed2.Instance));
                 }
 
                 case Msg.Tags.DropFiles:
                 {
                     var paths = Array.ConvertAll(((Msg.DropFiles)msg).Item, file => (file, PathType.Unknown));
-                    var cmd = Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, OpenProjectModel, Msg>(addDroppedFiles(model, paths), null, droppedFilesAdded, addDroppedFilesFailed);
+                    var cmd = Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, OpenProjectModel, Msg>(new AddFilesAndFoldersAsync3(model, paths), null, ToOperationCompleted3.Instance, AddFilesAndFoldersFailed3.Instance);
                     var message = $"Processing {paths.Length} file(s)/folder(s)...";
-                    return Tuple.Create(withStatus(model, model.IsBusy, model.LoadPending, FSharpOption<string>.Some(message)), cmd);
+                    return Tuple.Create(withStatus(model, model.isBusy, model.isQuickLoadRequested, FSharpOption<string>.Some(message)), cmd);
                 }
 
                 case Msg.Tags.RemoveNode:
@@ -99,24 +99,24 @@ namespace Da
                 case Msg.Tags.OpenNewDataset:
                     openStoredDatasetDebouncer.Cancel();
                     return Tuple.Create(
-                        clearDataset(new OpenProjectModel(model.Rpt, model.Dwd, model.Lhs, model.Dr, model.Dp, false, "", model.IsBusy, model.LoadPending, null, model.Alm, model.StoredDatasets, model.SelectedDatasetIndex)),
+                        clearDataset(new OpenProjectModel(model.rootNodes, model.inactiveNodes, model.nextNodeId, model.storageErrors, model.dataErrors, false, "", model.isBusy, model.isQuickLoadRequested, null, model.nodeStats, model.storedDatasets, model.selectedStoredDatasetIdx)),
                         MsgCmd.Empty);
 
                 case Msg.Tags.OpenStoredDataset:
                 {
                     int index = ((Msg.OpenStoredDataset)msg).Item;
-                    var cmd = Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, FSharpOption<OpenProjectModel>, Msg>(openStoredDataset(model, index), null, storedDatasetOpened, openStoredDatasetFailed);
+                    var cmd = Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, FSharpOption<OpenProjectModel>, Msg>(new StoredDatasetAsync(model, index), null, ToOperationCompletedOrCanceled2.Instance, StoredDatasetFailed.Instance);
                     return Tuple.Create(
-                        new OpenProjectModel(model.Rpt, model.Dwd, model.Lhs, model.Dr, model.Dp, model.BsIsActive, model.StoredDatasets[index].Name, model.IsBusy, false, FSharpOption<string>.Some("Opening dataset..."), model.Alm, model.StoredDatasets, FSharpOption<int>.Some(index)),
+                        new OpenProjectModel(model.rootNodes, model.inactiveNodes, model.nextNodeId, model.storageErrors, model.dataErrors, model.hasNameBeenEdited, model.storedDatasets[index].name, model.isBusy, false, FSharpOption<string>.Some("Opening dataset..."), model.nodeStats, model.storedDatasets, FSharpOption<int>.Some(index)),
                         cmd);
                 }
 
-                case Msg.Tags.RequestLoadDataset:
-                    if (model.SelectedDatasetIndex != null)
+                case Msg.Tags.RequestQuickLoad:
+                    if (model.selectedStoredDatasetIdx != null)
                     {
-                        if (model.ProgressMessage != null)
+                        if (model.processingMessage != null)
                         {
-                            return Tuple.Create(withStatus(model, model.IsBusy, true, model.ProgressMessage), MsgCmd.Empty);
+                            return Tuple.Create(withStatus(model, model.isBusy, true, model.processingMessage), MsgCmd.Empty);
                         }
                         return Tuple.Create(model, Elmish.Cmd.OfFunc.result<Msg>(Msg.LoadDataset));
                     }
@@ -125,14 +125,12 @@ namespace Da
                 case Msg.Tags.RemoveStoredDataset:
                 {
                     int index = ((Msg.RemoveStoredDataset)msg).Item;
-                    var storedDataset = model.StoredDatasets[index];
-                    var question = $"Are you sure you want to remove the '{storedDataset.Name}' analysis set, including all settings and customizations?";
-                    var answer = System.Windows.MessageBox.Show(question, "Remove Analysis Set", System.Windows.MessageBoxButton.OKCancel, System.Windows.MessageBoxImage.Warning);
-                    if (answer == System.Windows.MessageBoxResult.OK)
+                    var storedDataset = model.storedDatasets[index];
+                    if (confirmRemoveStoredDataset(storedDataset))
                     {
                         return Tuple.Create(
-                            withStatus(model, true, model.LoadPending, FSharpOption<string>.Some("Removing dataset...")),
-                            Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, OpenProjectModel, Msg>(removeStoredDataset(appCtx, model, index), null, storedDatasetRemoved, removeStoredDatasetFailed));
+                            withStatus(model, true, model.isQuickLoadRequested, FSharpOption<string>.Some("Removing dataset...")),
+                            Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, OpenProjectModel, Msg>(new ArchiveStoredDatasetAsync(appCtx, model, index), null, ToRemoveStoredDatasetCompleted.Instance, ArchiveStoredDatasetFailed.Instance));
                     }
                     return Tuple.Create(model, MsgCmd.Empty);
                 }
@@ -140,44 +138,44 @@ namespace Da
                 case Msg.Tags.RemoveStoredDatasetCompleted:
                 {
                     var updated = ((Msg.RemoveStoredDatasetCompleted)msg).Item;
-                    Msg next = updated.SelectedDatasetIndex == null
+                    Msg next = updated.selectedStoredDatasetIdx == null
                         ? Msg.OpenNewDataset
-                        : Msg.NewOpenStoredDataset(updated.SelectedDatasetIndex.Value);
-                    return Tuple.Create(withStatus(updated, false, updated.LoadPending, null), Elmish.Cmd.OfFunc.result<Msg>(next));
+                        : Msg.NewOpenStoredDataset(updated.selectedStoredDatasetIdx.Value);
+                    return Tuple.Create(withStatus(updated, false, updated.isQuickLoadRequested, null), Elmish.Cmd.OfFunc.result<Msg>(next));
                 }
 
-                case Msg.Tags.DatasetMsg:
-                    return updateDataset(msg, model, null);
+                case Msg.Tags.UpdateAnalysisSetName:
+                    return updateAnalysisSetName(msg, model, null);
 
                 case Msg.Tags.LoadDataset:
                 {
                     DelayCalculation.SnapshotToLoad[] snapshotsToLoad = getSnapshotsToLoad(model);
-                    var cmd = Helpers.Cmd.OfTaskResult<DelayCalculation.LoadedDataset, DelayCalculation.LoadFailureInfo, Msg>(loadSnapshots(snapshotsToLoad), snapshotsLoaded, snapshotsLoadFailed, snapshotsLoadException);
+                    var cmd = Helpers.Cmd.OfTaskResult<DelayCalculation.LoadedDataset, DelayCalculation.LoadFailureInfo, Msg>(new LoadDatasetTask(snapshotsToLoad), ToLoadDatasetSucceeded.Instance, ToLoadDatasetFailed.Instance, LoadDatasetErrorOccurred.Instance);
                     var message = $"Loading {snapshotsToLoad.Length} snapshot(s)...";
-                    return Tuple.Create(withStatus(model, true, model.LoadPending, FSharpOption<string>.Some(message)), cmd);
+                    return Tuple.Create(withStatus(model, true, model.isQuickLoadRequested, FSharpOption<string>.Some(message)), cmd);
                 }
 
                 case Msg.Tags.LoadDatasetSucceeded:
                 {
                     DelayCalculation.LoadedDataset loadedDataset = ((Msg.LoadDatasetSucceeded)msg).Item;
-                    return Tuple.Create(model, Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, Tuple<string, DelayCalculation.LoadedDataset>, Msg>(prepareLoadedDataset(appCtx, model, loadedDataset), null, loadedDatasetPrepared, prepareLoadedDatasetFailed));
+                    return Tuple.Create(model, Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, Tuple<string, DelayCalculation.LoadedDataset>, Msg>(new LoadedDatasetAsync(appCtx, model, loadedDataset), null, ToLoadedDatasetMsg.Instance, ErrorToMsg.Instance));
                 }
 
                 case Msg.Tags.LoadDatasetFailed:
                 {
                     DelayCalculation.LoadFailureInfo failure = ((Msg.LoadDatasetFailed)msg).Item;
                     return Tuple.Create(
-                        withStatus(model, false, model.LoadPending, model.ProgressMessage),
-                        Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, OpenProjectModel, Msg>(handleLoadFailure(model, failure), null, loadFailureHandled, handleLoadFailureFailed));
+                        withStatus(model, false, model.isQuickLoadRequested, model.processingMessage),
+                        Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, OpenProjectModel, Msg>(new MergeDataErrorsAsync(model, failure), null, OperationCompletedToMsg.Instance, OperationErrorToMsg.Instance));
                 }
 
                 case Msg.Tags.OperationCompleted:
                 {
                     var updated = ((Msg.OperationCompleted)msg).Item;
                     saveDatasetIfNeeded(updated);
-                    if (updated.ProgressMessage != null)
+                    if (updated.processingMessage != null)
                     {
-                        return Tuple.Create(withStatus(updated, false, updated.LoadPending, null), MsgCmd.Empty);
+                        return Tuple.Create(withStatus(updated, false, updated.isQuickLoadRequested, null), MsgCmd.Empty);
                     }
                     return Tuple.Create(updated, MsgCmd.Empty);
                 }
@@ -190,10 +188,10 @@ namespace Da
                         return Tuple.Create(model, MsgCmd.Empty);
                     }
                     var updated = result.Value;
-                    if (updated.ProgressMessage != null)
+                    if (model.processingMessage != null)
                     {
                         var idle = withStatus(updated, false, false, null);
-                        var cmd = updated.LoadPending ? Elmish.Cmd.OfFunc.result<Msg>(Msg.LoadDataset) : MsgCmd.Empty;
+                        var cmd = model.isQuickLoadRequested ? Elmish.Cmd.OfFunc.result<Msg>(Msg.LoadDataset) : MsgCmd.Empty;
                         return Tuple.Create(idle, cmd);
                     }
                     return Tuple.Create(updated, MsgCmd.Empty);
@@ -205,13 +203,13 @@ namespace Da
                 case Msg.Tags.NoOp:
                     return Tuple.Create(model, MsgCmd.Empty);
 
-                case Msg.Tags.LoadStoredDatasets:
+                case Msg.Tags.LoadDialog:
                 default:
                     saveStoredDatasetDebouncer.ClearIdle();
                     saveDatasetDebouncer.ClearIdle();
                     return Tuple.Create(
-                        withStatus(model, model.IsBusy, model.LoadPending, FSharpOption<string>.Some("Loading analysis sets...")),
-                        Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, FSharpOption<OpenProjectModel>, Msg>(loadStoredDatasets(appCtx), null, storedDatasetsLoaded, storedDatasetsLoadFailed));
+                        withStatus(model, model.isBusy, model.isQuickLoadRequested, FSharpOption<string>.Some("Loading analysis sets...")),
+                        Elmish.Cmd.OfAsync.either<Microsoft.FSharp.Core.Unit, FSharpOption<OpenProjectModel>, Msg>(new CancelAsync(appCtx), null, ToOperationCompletedOrCanceled.Instance, CancelFailed.Instance));
             }
         }
     }

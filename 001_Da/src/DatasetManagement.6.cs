@@ -23,8 +23,8 @@ namespace Da
         public sealed partial class OpenProjectModel : IEquatable<OpenProjectModel>, IStructuralEquatable
         {
             /// <summary>
-            /// Folds the fields in reverse declaration order, bht first and bhh last, through
-            /// combine. Booleans contribute 1 or 0, and a null bhn contributes 0. bhn is hashed
+            /// Folds the fields in reverse declaration order, selectedStoredDatasetIdx first and rootNodes last, through
+            /// combine. Booleans contribute 1 or 0, and a null analysisSetName contributes 0. analysisSetName is hashed
             /// without the comparer, matching the plain string.Equals used for it in both Equals
             /// methods.
             /// </summary>
@@ -37,19 +37,19 @@ namespace Da
                     -1640531527 + (value + ((hash << 6) + (hash >> 2)));
 
                 var hash = 0;
-                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, bht));
-                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, bhs));
-                hash = combine(hash, bhr.GetHashCode(comp));
-                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, bhq));
-                hash = combine(hash, bhp ? 1 : 0);
-                hash = combine(hash, bho ? 1 : 0);
-                hash = combine(hash, bhn != null ? bhn.GetHashCode() : 0);
-                hash = combine(hash, bhm ? 1 : 0);
-                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, bhl));
-                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, bhk));
-                hash = combine(hash, bhj);
-                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, bhi));
-                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, bhh));
+                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, selectedStoredDatasetIdx));
+                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, storedDatasets));
+                hash = combine(hash, nodeStats.GetHashCode(comp));
+                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, processingMessage));
+                hash = combine(hash, isQuickLoadRequested ? 1 : 0);
+                hash = combine(hash, isBusy ? 1 : 0);
+                hash = combine(hash, analysisSetName != null ? analysisSetName.GetHashCode() : 0);
+                hash = combine(hash, hasNameBeenEdited ? 1 : 0);
+                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, dataErrors));
+                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, storageErrors));
+                hash = combine(hash, nextNodeId);
+                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, inactiveNodes));
+                hash = combine(hash, LanguagePrimitives.GenericHashWithComparer(comp, rootNodes));
                 return hash;
             }
 
@@ -62,24 +62,24 @@ namespace Da
 
             /// <summary>
             /// Compares fields in declaration order, stopping at the first mismatch. A null or
-            /// non-OpenProjectModel argument yields false. bhr delegates to its own comparer-aware
+            /// non-OpenProjectModel argument yields false. nodeStats delegates to its own comparer-aware
             /// Equals.
             /// </summary>
             public bool Equals(object? obj, IEqualityComparer comp) =>
                 obj is OpenProjectModel other &&
-                LanguagePrimitives.GenericEqualityWithComparer(comp, this.bhh, other.bhh) &&
-                LanguagePrimitives.GenericEqualityWithComparer(comp, this.bhi, other.bhi) &&
-                this.bhj == other.bhj &&
-                LanguagePrimitives.GenericEqualityWithComparer(comp, this.bhk, other.bhk) &&
-                LanguagePrimitives.GenericEqualityWithComparer(comp, this.bhl, other.bhl) &&
-                this.bhm == other.bhm &&
-                string.Equals(this.bhn, other.bhn) &&
-                this.bho == other.bho &&
-                this.bhp == other.bhp &&
-                LanguagePrimitives.GenericEqualityWithComparer(comp, this.bhq, other.bhq) &&
-                this.bhr.Equals((object)other.bhr, comp) &&
-                LanguagePrimitives.GenericEqualityWithComparer(comp, this.bhs, other.bhs) &&
-                LanguagePrimitives.GenericEqualityWithComparer(comp, this.bht, other.bht);
+                LanguagePrimitives.GenericEqualityWithComparer(comp, this.rootNodes, other.rootNodes) &&
+                LanguagePrimitives.GenericEqualityWithComparer(comp, this.inactiveNodes, other.inactiveNodes) &&
+                this.nextNodeId == other.nextNodeId &&
+                LanguagePrimitives.GenericEqualityWithComparer(comp, this.storageErrors, other.storageErrors) &&
+                LanguagePrimitives.GenericEqualityWithComparer(comp, this.dataErrors, other.dataErrors) &&
+                this.hasNameBeenEdited == other.hasNameBeenEdited &&
+                string.Equals(this.analysisSetName, other.analysisSetName) &&
+                this.isBusy == other.isBusy &&
+                this.isQuickLoadRequested == other.isQuickLoadRequested &&
+                LanguagePrimitives.GenericEqualityWithComparer(comp, this.processingMessage, other.processingMessage) &&
+                this.nodeStats.Equals((object)other.nodeStats, comp) &&
+                LanguagePrimitives.GenericEqualityWithComparer(comp, this.storedDatasets, other.storedDatasets) &&
+                LanguagePrimitives.GenericEqualityWithComparer(comp, this.selectedStoredDatasetIdx, other.selectedStoredDatasetIdx);
 
             /// <summary>
             /// Uses the equivalence-relation form of F# generic equality, under which NaN equals
@@ -92,19 +92,19 @@ namespace Da
                     return false;
                 else
                     return
-                        LanguagePrimitives.GenericEqualityER(this.bhh, obj.bhh) &&
-                        LanguagePrimitives.GenericEqualityER(this.bhi, obj.bhi) &&
-                        this.bhj == obj.bhj &&
-                        LanguagePrimitives.GenericEqualityER(this.bhk, obj.bhk) &&
-                        LanguagePrimitives.GenericEqualityER(this.bhl, obj.bhl) &&
-                        this.bhm == obj.bhm &&
-                        string.Equals(this.bhn, obj.bhn) &&
-                        this.bho == obj.bho &&
-                        this.bhp == obj.bhp &&
-                        LanguagePrimitives.GenericEqualityER(this.bhq, obj.bhq) &&
-                        this.bhr.Equals(obj.bhr) &&
-                        LanguagePrimitives.GenericEqualityER(this.bhs, obj.bhs) &&
-                        LanguagePrimitives.GenericEqualityER(this.bht, obj.bht);
+                        LanguagePrimitives.GenericEqualityER(this.rootNodes, obj.rootNodes) &&
+                        LanguagePrimitives.GenericEqualityER(this.inactiveNodes, obj.inactiveNodes) &&
+                        this.nextNodeId == obj.nextNodeId &&
+                        LanguagePrimitives.GenericEqualityER(this.storageErrors, obj.storageErrors) &&
+                        LanguagePrimitives.GenericEqualityER(this.dataErrors, obj.dataErrors) &&
+                        this.hasNameBeenEdited == obj.hasNameBeenEdited &&
+                        string.Equals(this.analysisSetName, obj.analysisSetName) &&
+                        this.isBusy == obj.isBusy &&
+                        this.isQuickLoadRequested == obj.isQuickLoadRequested &&
+                        LanguagePrimitives.GenericEqualityER(this.processingMessage, obj.processingMessage) &&
+                        this.nodeStats.Equals(obj.nodeStats) &&
+                        LanguagePrimitives.GenericEqualityER(this.storedDatasets, obj.storedDatasets) &&
+                        LanguagePrimitives.GenericEqualityER(this.selectedStoredDatasetIdx, obj.selectedStoredDatasetIdx);
             }
             public override bool Equals(object? obj) =>
                 (obj is OpenProjectModel p) ? this.Equals(p) : false;
@@ -118,7 +118,7 @@ namespace Da
         static FSharpValueOption<OpenedSnapshot> tryFindSnapshot(int id, IOpenedDatasetNode node)
         {
             if (node is OpenedFolder folder)
-                return folder.children
+                return folder.subNodes
                     .Select(child => tryFindSnapshot(id, child))
                     .FirstOrDefault(found => found.IsSome);
 
@@ -170,7 +170,7 @@ namespace Da
             FSharpRef<int> numActiveNodesWithStorageErrors,
             FSharpRef<int> numActiveSnapshotsWithDataErrors
         ) =>
-            (isRoot, node) => toAppliedForestRev(
+            (isRoot, node) => initInfo(
                 inactiveIds, storageErrors, dataErrors, activeIdsByDataDate,
                 snapshotNames, removableNodes, numActiveSnapshots,
                 numActiveNodesWithStorageErrors, numActiveSnapshotsWithDataErrors,

@@ -19,7 +19,7 @@ namespace Da
             OpenProjectModel projectModel
         )
         {
-            var projectInfos = await Task.Run(() => readXerProjectInfos(xerFiles));
+            var projectInfos = await Task.Run(() => parseXerFiles(xerFiles));
 
             var nextNodeId = new FSharpRef<int>(projectModel.nextNodeId);
             var droppedNodeIds = new List<int>();
@@ -29,17 +29,17 @@ namespace Da
             var nodeStack = new Stack<IOpenedDatasetNode>();
 
             IOpenedDatasetNode[] rootNodes = projectModel.rootNodes
-                .Select(node => refreshNode(
+                .Select(node => removeMissingFiles(
                     projectModel, projectInfos, droppedNodeIds, refreshedNodeIds,
                     storageErrorsToAdd, openedSnapshots, nodeStack, nextNodeId, node))
                 .ToArray();
             FSharpSet<int> enabledNodeIds =
-                SetModule.Filter(enabledNodeIdFilter(droppedNodeIds), projectModel.enabledNodeIds);
+                SetModule.Filter(FuncConvert.FromFunc<int, bool>(id => isKept(droppedNodeIds, id)), projectModel.inactiveNodes);
             FSharpMap<int, Tuple<string, string>> storageErrors = storageErrorsToAdd.Aggregate(
-                MapModule.Filter(storageErrorFilter(droppedNodeIds, refreshedNodeIds), projectModel.storageErrors),
+                MapModule.Filter(FuncConvert.FromFunc<int, Tuple<string, string>, bool>((id, _) => isErrorKept(droppedNodeIds, refreshedNodeIds, id)), projectModel.storageErrors),
                 addError);
             FSharpMap<int, Tuple<string, string>> dateErrors =
-                MapModule.Filter(dateErrorFilter(droppedNodeIds, refreshedNodeIds), projectModel.dateErrors);
+                MapModule.Filter(FuncConvert.FromFunc<int, Tuple<string, string>, bool>((id, _) => isErrorKept(droppedNodeIds, refreshedNodeIds, id)), projectModel.dataErrors);
             NodeStats nodeStats = getNodeStats(rootNodes, enabledNodeIds, storageErrors, dateErrors);
 
             return new OpenProjectModel(
@@ -48,22 +48,16 @@ namespace Da
                 nextNodeId.contents,
                 storageErrors,
                 dateErrors,
-                projectModel.fromImportOnClipboard,
-                projectModel.fromImportOnClipboard ? projectModel.projectName : nodeStats.defaultProjectName,
-                projectModel.settingsToImportMask,
-                projectModel.snapshotName,
-                projectModel.snapshotTag,
+                projectModel.hasNameBeenEdited,
+                projectModel.hasNameBeenEdited ? projectModel.analysisSetName : nodeStats.nameSuggestion,
+                projectModel.isBusy,
+                projectModel.isQuickLoadRequested,
+                projectModel.processingMessage,
                 nodeStats,
-                projectModel.notes,
-                projectModel.initialTab
+                projectModel.storedDatasets,
+                projectModel.selectedStoredDatasetIdx
             );
         }
-
-        private static FSharpMap<int, Tuple<string, string>> addError(
-            FSharpMap<int, Tuple<string, string>> map,
-            Tuple<int, Tuple<string, string>> error
-        ) =>
-            map.Add(error.Item1, error.Item2);
 
         private static async Task addPathToRootNodesAndUpdateStats(
             FSharpRef<int> nextNodeId,
@@ -89,7 +83,7 @@ namespace Da
             }
             void checkErrorsInSubFilesAndAddRootNode(string filePath)
             {
-                var addRootNodeResult = buildChildNodesAndSetExpansion(sepIndicesBuffer, nextNodeId, filePath)
+                var addRootNodeResult = removeFile(sepIndicesBuffer, nextNodeId, filePath)
                     .Invoke(rootNodes.contents);
                 int nextId = addRootNodeResult.Item1;
                 IOpenedDatasetNode[] rootNodes_ = addRootNodeResult.Item2;
@@ -107,9 +101,9 @@ namespace Da
                     bool isKnownAsFile = pathType.Equals(PathType.KnownAsFile,
                         LanguagePrimitives.GenericEqualityComparer);
                     var tuple = isKnownAsFile
-                        ? buildChildNodesAndSetExpansion(sepIndicesBuffer, nextNodeId, path)
+                        ? removeFile(sepIndicesBuffer, nextNodeId, path)
                             .Invoke(rootNodes.contents)
-                        : addFolderNodeAndSetExpansion(movedNodeIds, sepIndicesBuffer, nextNodeId, path)
+                        : moveFile(movedNodeIds, sepIndicesBuffer, nextNodeId, path)
                             .Invoke(rootNodes.contents);
                     int nextId = tuple.Item1;
                     var rootNodes_ = tuple.Item2;
@@ -117,8 +111,8 @@ namespace Da
                     rootNodes.contents = rootNodes_;
                     break;
                 case true:
-                    string[] subPaths = await getFileSubPaths(path);
-                    rootNodes.contents = addFolderNodeAndSetExpansion(movedNodeIds, sepIndicesBuffer, nextNodeId, path)
+                    string[] subPaths = await mkCollectFiles(path);
+                    rootNodes.contents = moveFile(movedNodeIds, sepIndicesBuffer, nextNodeId, path)
                         .Invoke(rootNodes.contents).Item2;
                     foreach (string subpath in subPaths)
                     {

@@ -21,18 +21,11 @@ namespace Da
     public static partial class DatasetManagement
     {
         /// <summary>
-        /// Zero counts, empty id sets and an empty name; the stats used before anything is opened.
+        /// Zero counts, empty id sets and the default name; the stats used before anything is opened.
         /// </summary>
-        public static NodeStats emptySnapshotInfo { get; } =
-            new NodeStats(0, 0, 0, new FSharpSet<int>(Array.Empty<int>()), new FSharpSet<int>(Array.Empty<int>()), "");
+        public static NodeStats emptySnapshotInfo => h.o.DatasetManagement.bnr;
 
-        /// <summary>
-        /// Reads emptySnapshotInfo, so it must stay declared after it in this file; static
-        /// initializers run in textual order, and moving it above would pass null.
-        /// </summary>
-        public static OpenProjectModel emptyOpenProjectModel { get; } =
-            new OpenProjectModel(0, Array.Empty<IOpenedDatasetNode>(), new FSharpSet<int>(Array.Empty<int>()),
-                new FSharpSet<int>(Array.Empty<int>()), null, null, null, null, null, null, null, emptySnapshotInfo);
+        public static OpenProjectModel emptyOpenProjectModel => h.o.DatasetManagement.bns;
 
         /// <summary>
         /// Builds a new array one longer and puts the element last; the input array is left
@@ -112,7 +105,7 @@ namespace Da
             while (i < nodes.Length && res == -1)
             {
                 if (nodes[i] is OpenedFolder folder
-                    && folder.DisplayPath.AsSpan().Equals(displayPath, StringComparison.OrdinalIgnoreCase))
+                    && folder.displayPath.AsSpan().Equals(displayPath, StringComparison.OrdinalIgnoreCase))
                 {
                     res = i;
                 }
@@ -142,7 +135,7 @@ namespace Da
             while (i < nodes.Length && res == null)
             {
                 if (nodes[i] is OpenedFolder folder
-                        && folder.DisplayPath.AsSpan().Equals(displayPath, StringComparison.OrdinalIgnoreCase))
+                        && folder.displayPath.AsSpan().Equals(displayPath, StringComparison.OrdinalIgnoreCase))
                 {
                     res = FSharpOption<OpenedFolder>.Some(folder);
                 }
@@ -165,7 +158,7 @@ namespace Da
             while (i < nodes.Length && res == null)
             {
                 if (nodes[i] is OpenedXerFile xerFile
-                    && xerFile.DisplayPath.AsSpan().Equals(displayPath, StringComparison.OrdinalIgnoreCase))
+                    && xerFile.displayPath.AsSpan().Equals(displayPath, StringComparison.OrdinalIgnoreCase))
                 {
                     res = FSharpOption<OpenedXerFile>.Some(xerFile);
                 }
@@ -192,7 +185,7 @@ namespace Da
                         case OpenedXerFile:
                             return 1;
                         case OpenedFolder folder2:
-                            return folder1.DisplayPath.CompareTo(folder2.DisplayPath);
+                            return folder1.displayPath.CompareTo(folder2.displayPath);
                     }
 
                     break;
@@ -204,7 +197,7 @@ namespace Da
                         case OpenedFolder:
                             return -1;
                         case OpenedXerFile xerFile2:
-                            return xerFile1.DisplayPath.CompareTo(xerFile2.DisplayPath);
+                            return xerFile1.displayPath.CompareTo(xerFile2.displayPath);
                     }
 
                     break;
@@ -215,24 +208,28 @@ namespace Da
         }
 
         /// <summary>
-        /// Each root is asked for the id through its own TryGetSnapshot; the identity chooser given
+        /// Each root is searched for the id through tryFindSnapshot; the identity chooser given
         /// to tryPickv makes each root's result the candidate, so the first root that yields a
         /// snapshot decides.
         /// </summary>
         private static FSharpValueOption<OpenedSnapshot> tryGetSnapshot(int id, IOpenedDatasetNode[] rootNodes)
         {
-            var snapshots = rootNodes.Select(node => node.TryGetSnapshot(id));
+            var snapshots = rootNodes.Select(node => tryFindSnapshot(id, node));
             return UtilFs.Collections.Seq.tryPickv(
                 FuncConvert.FromFunc<FSharpValueOption<OpenedSnapshot>, FSharpValueOption<OpenedSnapshot>>(x => x),
                 snapshots);
         }
 
         /// <summary>
-        /// strs must be non-empty, because strs[0] is read before any check. Only the first
-        /// minLength characters are compared.
+        /// No strings give "". Only the first minLength characters are compared.
         /// </summary>
         private static string findCommonPrefix(IReadOnlyList<string> strs)
         {
+            if (strs.Count == 0)
+            {
+                return "";
+            }
+
             var minLength = strs[0].Length;
             for (var i = 1; i < strs.Count; i++)
             {
@@ -275,11 +272,11 @@ namespace Da
             if (node is OpenedFolder folder)
             {
                 // An inactive root is still removable; an inactive child is not.
-                if (inactiveIds.Contains(folder.Id))
+                if (inactiveIds.Contains(folder.id))
                 {
                     v = isRoot;
                 }
-                else if (storageErrors.ContainsKey(folder.Id))
+                else if (storageErrors.ContainsKey(folder.id))
                 {
                     // A folder with a storage error counts once and is removable, and its children
                     // are not visited.
@@ -291,7 +288,7 @@ namespace Da
                     // Count enumerates every child, so each child's side effects always run; a
                     // short-circuiting Any would leave counters incomplete.
                     var removableChildren =
-                        folder.Contents
+                        folder.subNodes
                               .Select(child => initInfo(inactiveIds, storageErrors, dataErrors, activeIdsByDataDate,
                                   snapshotNames, removableNodes, numActiveSnapshots, numActiveNodesWithStorageErrors,
                                   numActiveSnapshotsWithDataErrors, false, child))
@@ -301,17 +298,17 @@ namespace Da
                     // one child and every child is removable. A folder with exactly one removable
                     // child is kept.
                     v = isRoot
-                        || folder.Contents.Length == 0
-                        || (folder.Contents.Length > 1 && removableChildren == folder.Contents.Length);
+                        || folder.subNodes.Length == 0
+                        || (folder.subNodes.Length > 1 && removableChildren == folder.subNodes.Length);
                 }
             }
             else if (node is OpenedXerFile xerFile)
             {
-                if (inactiveIds.Contains(xerFile.Id))
+                if (inactiveIds.Contains(xerFile.id))
                 {
                     v = isRoot;
                 }
-                else if (storageErrors.ContainsKey(xerFile.Id))
+                else if (storageErrors.ContainsKey(xerFile.id))
                 {
                     numActiveNodesWithStorageErrors.contents += 1;
                     v = true;
@@ -320,25 +317,25 @@ namespace Da
                 {
                     // Only active snapshots of a healthy file add their name, data-date entry and
                     // count.
-                    foreach (var snapshot in xerFile.Snapshots)
+                    foreach (var snapshot in xerFile.snapshots)
                     {
-                        if (inactiveIds.Contains(snapshot.Id))
+                        if (inactiveIds.Contains(snapshot.id))
                         {
                             continue;
                         }
 
-                        snapshotNames.Add(snapshot.Info.ProjectName);
-                        activeIdsByDataDate.Add(snapshot.Info.DataDate, snapshot.Id);
+                        snapshotNames.Add(snapshot.info.ProjectName);
+                        activeIdsByDataDate.Add(snapshot.info.DataDate, snapshot.id);
                         numActiveSnapshots.contents += 1;
                         // A snapshot with a storage error is removable and counted as such. Its
                         // data error, if any, is then not counted, so each snapshot adds to at
                         // most one error total.
-                        if (storageErrors.ContainsKey(snapshot.Id))
+                        if (storageErrors.ContainsKey(snapshot.id))
                         {
-                            removableNodes.Add(snapshot.Id);
+                            removableNodes.Add(snapshot.id);
                             numActiveNodesWithStorageErrors.contents += 1;
                         }
-                        else if (dataErrors.ContainsKey(snapshot.Id))
+                        else if (dataErrors.ContainsKey(snapshot.id))
                         {
                             numActiveSnapshotsWithDataErrors.contents += 1;
                         }
@@ -392,30 +389,21 @@ namespace Da
                     numActiveSnapshotsWithDataErrors, isRoot, node);
             }
 
-            // Flattens the date-keyed dictionary into the set of active snapshot ids; the dates
-            // themselves are dropped.
-            var dataDate = new FSharpSet<int>(idsByDataDate.Values.SelectMany(x => x));
-            var commonPrefix = getCommonPrefix(snapshotNames);
+            // The ids of active snapshots that share their data date with another active snapshot.
+            var dataDate = new FSharpSet<int>(idsByDataDate.SelectMany(idsSharingDataDate));
+            var commonPrefix = findCommonPrefix(snapshotNames);
             string newAnalysisSetName;
             var trimmedPrefix = "";
-            // A prefix ending in a letter is kept as is. One ending in whitespace or a separator
-            // is cut back to just after its last '_', '-' or '/': "Proj_ " becomes "Proj_". "Proj
-            // " has no separator and becomes "", which leads to the fallback.
-            if (commonPrefix.Length > 0)
+            // The prefix is cut back to its last allowed character (not whitespace, '_', '-' or '/'):
+            // "Proj_ " becomes "Proj"; a prefix with no allowed character becomes "", which leads to
+            // the fallback.
+            if (isNonEmptyName(commonPrefix))
             {
-                var lastChar = commonPrefix[commonPrefix.Length - 1];
-                if (char.IsWhiteSpace(lastChar) || lastChar == '_' || lastChar == '-' || lastChar == '/')
+                var lastAllowedIndex = SeqModule.TryFindIndexBack(
+                    FuncConvert.FromFunc<char, bool>(isAllowedNameChar), commonPrefix);
+                if (lastAllowedIndex != null)
                 {
-                    var separatorIndex = SeqModule.TryFindIndexBack(
-                        FuncConvert.FromFunc<char, bool>(c => c == '_' || c == '-' || c == '/'), commonPrefix);
-                    if (separatorIndex != null)
-                    {
-                        trimmedPrefix = commonPrefix.Substring(0, separatorIndex.Value + 1);
-                    }
-                }
-                else
-                {
-                    trimmedPrefix = commonPrefix;
+                    trimmedPrefix = commonPrefix.Substring(0, lastAllowedIndex.Value + 1);
                 }
             }
 
@@ -445,14 +433,11 @@ namespace Da
         /// Short title and longer description attached as a storage error to a stored snapshot that
         /// has no matching fresh project.
         /// </summary>
-        public static Tuple<string, string> snapshotNotFoundMsgs { get; } =
-            new Tuple<string, string>("Missing database", "Project database could not be found");
+        public static Tuple<string, string> snapshotNotFoundMsgs => h.o.DatasetManagement.bnt;
 
-        public static Tuple<string, string> fileNotFoundMsgs { get; } =
-            new Tuple<string, string>("Missing file", "File could not be found");
+        public static Tuple<string, string> fileNotFoundMsgs => h.o.DatasetManagement.bnu;
 
-        public static Tuple<string, string> folderNotFoundMsgs { get; } =
-            new Tuple<string, string>("Missing folder", "Folder could not be found");
+        public static Tuple<string, string> folderNotFoundMsgs => h.o.DatasetManagement.bnv;
 
         /// <summary>
         /// Both arrays must be sorted by compareProjectInfos, since this is a single two-pointer
@@ -487,7 +472,7 @@ namespace Da
                     for (var i = iExisting; i < existing.Length; i++)
                     {
                         mergeBuffer.Add(existing[i]);
-                        storageErrorsToAdd.Add(new Tuple<int, Tuple<string, string>>(existing[i].Id, snapshotNotFoundMsgs));
+                        storageErrorsToAdd.Add(new Tuple<int, Tuple<string, string>>(existing[i].id, snapshotNotFoundMsgs));
                     }
 
                     iExisting = existing.Length;
@@ -496,13 +481,13 @@ namespace Da
                 {
                     var existingNode = existing[iExisting];
                     var freshNode = fresh[iFresh];
-                    var res = compareProjectInfos(existingNode.Info, freshNode);
+                    var res = compareProjectInfos(existingNode.info, freshNode);
                     // A stored snapshot ranks before the current fresh one, so it has no fresh
                     // match and is kept with its old info and an error.
                     if (res < 0)
                     {
                         mergeBuffer.Add(existingNode);
-                        storageErrorsToAdd.Add(new Tuple<int, Tuple<string, string>>(existingNode.Id,
+                        storageErrorsToAdd.Add(new Tuple<int, Tuple<string, string>>(existingNode.id,
                             snapshotNotFoundMsgs));
                         iExisting = iExisting + 1;
                     }
@@ -510,11 +495,11 @@ namespace Da
                     {
                         // A match keeps the stored id but takes the fresh info. Any earlier
                         // storage or data error on that id is queued for removal.
-                        mergeBuffer.Add(new OpenedSnapshot(existingNode.Id, freshNode));
-                        if (projectModel.StorageErrors.ContainsKey(existingNode.Id)
-                            || projectModel.DataErrors.ContainsKey(existingNode.Id))
+                        mergeBuffer.Add(new OpenedSnapshot(existingNode.id, freshNode));
+                        if (projectModel.storageErrors.ContainsKey(existingNode.id)
+                            || projectModel.dataErrors.ContainsKey(existingNode.id))
                         {
-                            errorsToRemove.Add(existingNode.Id);
+                            errorsToRemove.Add(existingNode.id);
                         }
 
                         iExisting = iExisting + 1;

@@ -39,7 +39,7 @@ namespace Da
                 {
                     return new OpenedFolder(folder.id, folder.path, folder.displayPath, popNodes(tempNodeStack, folder.subNodes.Length));
                 }
-                dropNodes(tempNodeStack, folder.subNodes.Length);
+                discardNodes(tempNodeStack, folder.subNodes.Length);
                 return node;
             }
             if (!(node is OpenedXerFile xerFile))
@@ -89,12 +89,12 @@ namespace Da
                 return new OpenedXerFile(xerFile.id, xerFile.path, xerFile.displayPath, new OpenedSnapshot[0]);
             }
             ProjectInfo[] value2 = value.ResultValue;
-            if (projectModel.knownErrorsInFiles.ContainsKey(xerFile.id) || projectModel.activeErrorsInFiles.ContainsKey(xerFile.id))
+            if (projectModel.storageErrors.ContainsKey(xerFile.id) || projectModel.dataErrors.ContainsKey(xerFile.id))
             {
                 errorsToRemove.Add(xerFile.id);
             }
             ArrayModule.SortInPlaceWith<ProjectInfo>(ProjectInfoComparison.Instance, value2);
-            return new OpenedXerFile(xerFile.id, xerFile.path, xerFile.displayPath, mergeSnapshots(projectModel, errorsToRemove, storageErrorsToAdd, mergeBuffer, nextNodeId, xerFile.snapshots, value2));
+            return new OpenedXerFile(xerFile.id, xerFile.path, xerFile.displayPath, mergeNodes(projectModel, errorsToRemove, storageErrorsToAdd, mergeBuffer, nextNodeId, xerFile.snapshots, value2));
         }
 
         [CompilationArgumentCounts(new int[] { 1, 1 })]
@@ -108,7 +108,7 @@ namespace Da
         {
             get
             {
-                return Startup.DatasetManagement.directorySeparatorString;
+                return h.o.DatasetManagement.bnw;
             }
         }
 
@@ -117,7 +117,7 @@ namespace Da
         {
             get
             {
-                return Startup.DatasetManagement.directorySeparatorChar;
+                return h.o.DatasetManagement.bnx;
             }
         }
 
@@ -126,11 +126,11 @@ namespace Da
         {
             get
             {
-                return Startup.DatasetManagement.altDirectorySeparatorChar;
+                return h.o.DatasetManagement.bny;
             }
             set
             {
-                Startup.DatasetManagement.altDirectorySeparatorChar = value;
+                h.o.DatasetManagement.bny = value;
             }
         }
 
@@ -139,7 +139,7 @@ namespace Da
         {
             get
             {
-                return Startup.DatasetManagement.pathSepChars;
+                return h.o.DatasetManagement.bnz;
             }
         }
 
@@ -286,7 +286,7 @@ namespace Da
                     int key = sepIndices[sepIndices.Count - 1];
                     int key2 = nextNodeId.contents;
                     nextNodeId.contents = nextNodeId.contents + 1;
-                    OpenedFolder openedFolder = new OpenedFolder(key2, normalizedPath, normalizedPath.Substring(key + 1, normalizedPath.Length - key - 1), new IOpenedDatasetNode[0]);
+                    OpenedFolder openedFolder = new OpenedFolder(key2, normalizedPath, normalizedPath.Substring(key + 1, normalizedPath.Length - key - 2), new IOpenedDatasetNode[0]);
                     folderNodeId.contents = openedFolder.id;
                     IOpenedDatasetNode openedDatasetNode = FSharpFunc<string, IReadOnlyList<int>>.InvokeFast<int, IOpenedDatasetNode, IOpenedDatasetNode>((FSharpFunc<string, FSharpFunc<IReadOnlyList<int>, FSharpFunc<int, FSharpFunc<IOpenedDatasetNode, IOpenedDatasetNode>>>>)new DatasetManagement.WrapFolderInFolders(nextNodeId), normalizedPath, sepIndices, startSepNum, (IOpenedDatasetNode)openedFolder);
                     return new OpenedFolder(folder.id, folder.path, folder.displayPath, insertIntoOrderedArray<IOpenedDatasetNode>(DatasetManagement.FolderSubNodeOrder.Instance, openedDatasetNode, folder.subNodes));
@@ -374,39 +374,39 @@ namespace Da
             HashSet<int> hashSet = new HashSet<int>();
             HashSet<int> removedIds = hashSet;
             IOpenedDatasetNode[] openProject;
-            FSharpOption<int> fSharpOption = ArrayModule.TryFindIndex<IOpenedDatasetNode>((FSharpFunc<IOpenedDatasetNode, bool>)new DatasetManagement.HasId(id), projectModel.openProject);
+            FSharpOption<int> fSharpOption = ArrayModule.TryFindIndex<IOpenedDatasetNode>((FSharpFunc<IOpenedDatasetNode, bool>)new DatasetManagement.HasId(id), projectModel.rootNodes);
             if (fSharpOption == null)
             {
                 FSharpFunc<IOpenedDatasetNode, FSharpValueOption<IOpenedDatasetNode>> fSharpFunc = new DatasetManagement.RemoveNestedNode(id, hashSet);
-                openProject = UtilFs.Collections.Array.choosev<IOpenedDatasetNode, IOpenedDatasetNode>(fSharpFunc, projectModel.openProject);
+                openProject = UtilFs.Collections.Array.choosev<IOpenedDatasetNode, IOpenedDatasetNode>(fSharpFunc, projectModel.rootNodes);
             }
             else
             {
                 FSharpOption<int> fSharpOption2 = fSharpOption;
                 int value = fSharpOption2.Value;
-                removeIds(removedIds, projectModel.openProject[value]);
-                openProject = removeAt<IOpenedDatasetNode>(value, projectModel.openProject);
+                removeIds(removedIds, projectModel.rootNodes[value]);
+                openProject = removeAt<IOpenedDatasetNode>(value, projectModel.rootNodes);
             }
-            FSharpSet<int> hashSetToEvaluate = SetModule.Filter<int>((FSharpFunc<int, bool>)new DatasetManagement.IsNotRemovedSnapshot(removedIds), projectModel.datasetSnapshots);
-            FSharpMap<int, Tuple<string, string>> knownErrorsInFilesToEvaluate = MapModule.Filter<int, Tuple<string, string>>((FSharpFunc<int, FSharpFunc<Tuple<string, string>, bool>>)new DatasetManagement.IsNotRemovedKnownError(removedIds), projectModel.knownErrorsInFiles);
-            FSharpMap<int, Tuple<string, string>> activeErrorsInFilesToEvaluate = MapModule.Filter<int, Tuple<string, string>>((FSharpFunc<int, FSharpFunc<Tuple<string, string>, bool>>)new DatasetManagement.IsNotRemovedActiveError(removedIds), projectModel.activeErrorsInFiles);
+            FSharpSet<int> hashSetToEvaluate = SetModule.Filter<int>((FSharpFunc<int, bool>)new DatasetManagement.IsNotRemovedSnapshot(removedIds), projectModel.inactiveNodes);
+            FSharpMap<int, Tuple<string, string>> knownErrorsInFilesToEvaluate = MapModule.Filter<int, Tuple<string, string>>((FSharpFunc<int, FSharpFunc<Tuple<string, string>, bool>>)new DatasetManagement.tg(removedIds), projectModel.storageErrors);
+            FSharpMap<int, Tuple<string, string>> activeErrorsInFilesToEvaluate = MapModule.Filter<int, Tuple<string, string>>((FSharpFunc<int, FSharpFunc<Tuple<string, string>, bool>>)new DatasetManagement.KeepUnremoved(removedIds), projectModel.dataErrors);
             NodeStats nodeStats = getNodeStats<Tuple<string, string>, Tuple<string, string>>(openProject, hashSetToEvaluate, knownErrorsInFilesToEvaluate, activeErrorsInFilesToEvaluate);
             IOpenedDatasetNode[] openProject3 = openProject;
             FSharpSet<int> datasetSnapshots = hashSetToEvaluate;
             int nextNodeId = projectModel.nextNodeId;
             FSharpMap<int, Tuple<string, string>> knownErrorsInFiles = knownErrorsInFilesToEvaluate;
             FSharpMap<int, Tuple<string, string>> activeErrorsInFiles = activeErrorsInFilesToEvaluate;
-            bool logoUpdated = projectModel.logoUpdated;
+            bool logoUpdated = projectModel.hasNameBeenEdited;
             string text;
-            if (projectModel.logoUpdated)
+            if (projectModel.hasNameBeenEdited)
             {
-                text = projectModel.logoToValue;
+                text = projectModel.analysisSetName;
             }
             else
             {
-                text = nodeStats.logoToValue;
+                text = nodeStats.nameSuggestion;
             }
-            return new OpenProjectModel(openProject3, datasetSnapshots, nextNodeId, knownErrorsInFiles, activeErrorsInFiles, logoUpdated, text, projectModel.ribbonUpdated, projectModel.ribbonToValue, projectModel.ganttChart, nodeStats, projectModel.barCodeUpdated, projectModel.barCodeToValue);
+            return new OpenProjectModel(openProject3, datasetSnapshots, nextNodeId, knownErrorsInFiles, activeErrorsInFiles, logoUpdated, text, projectModel.isBusy, projectModel.isQuickLoadRequested, projectModel.processingMessage, nodeStats, projectModel.storedDatasets, projectModel.selectedStoredDatasetIdx);
         }
 
         internal static void getXerPaths(List<Tuple<int, string>> xersToRefresh, IOpenedDatasetNode node)
@@ -439,7 +439,7 @@ namespace Da
         {
             if (node is OpenedFolder folder)
             {
-                if (projectModel.datasetSnapshots.Contains(folder.id))
+                if (projectModel.inactiveNodes.Contains(folder.id))
                 {
                     return;
                 }
@@ -455,7 +455,7 @@ namespace Da
             {
                 throw new Exception("impossible");
             }
-            if (projectModel.datasetSnapshots.Contains(xerFile.id))
+            if (projectModel.inactiveNodes.Contains(xerFile.id))
             {
                 return;
             }
@@ -463,11 +463,11 @@ namespace Da
             for (int i = 0; i < snapshots.Length; i++)
             {
                 OpenedSnapshot snapshot = snapshots[i];
-                if (projectModel.datasetSnapshots.Contains(snapshot.id))
+                if (projectModel.inactiveNodes.Contains(snapshot.id))
                 {
                     continue;
                 }
-                output.Add(new DelayCalculation.SnapshotToLoad(xerFile.id, snapshot.id, snapshot.date));
+                output.Add(new DelayCalculation.SnapshotToLoad(xerFile.id, snapshot.id, snapshot.info));
             }
             return;
         }
@@ -475,7 +475,7 @@ namespace Da
         public static DelayCalculation.SnapshotToLoad[] getSnapshotsToLoad(OpenProjectModel projectModel)
         {
             List<DelayCalculation.SnapshotToLoad> list = new List<DelayCalculation.SnapshotToLoad>();
-            IOpenedDatasetNode[] openProject = projectModel.openProject;
+            IOpenedDatasetNode[] openProject = projectModel.rootNodes;
             for (int i = 0; i < openProject.Length; i++)
             {
                 IOpenedDatasetNode node = openProject[i];

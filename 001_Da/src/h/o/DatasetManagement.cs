@@ -61,8 +61,8 @@ namespace h.o
       bnu = new Tuple<string, string>("File not found (or inaccessible)", "This file has been removed since it was first imported. If this is acceptable, remove it by clicking the [remove] link.");
       bnv = new Tuple<string, string>("Folder not found (or inaccessible)", "This folder has been removed since it was first imported. If this is acceptable, remove it by clicking the [remove] link.");
       bnx = Path.DirectorySeparatorChar;
-      bny = global::Da.DatasetManagement.cyy;
-      bnw = bny.ToString();
+      bny = Path.AltDirectorySeparatorChar;
+      bnw = bnx.ToString();
       bnz = new char[2]
       {
         Path.DirectorySeparatorChar,
