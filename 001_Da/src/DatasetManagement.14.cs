@@ -463,7 +463,7 @@ namespace Da
       }
       public override FSharpAsync<OpenProjectModel> Invoke(Unit x)
       {
-        return FSharpAsync.AwaitTask(Persistence.archiveStoredDataset(appCtx.ctf, idx, model));
+        return FSharpAsync.AwaitTask(Persistence.archiveStoredDataset(appCtx.dataDir, idx, model));
       }
     }
 

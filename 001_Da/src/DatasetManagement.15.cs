@@ -101,7 +101,7 @@ public static partial class DatasetManagement
 
         internal Task<OpenProjectModel> Invoke(CancellationToken _arg1)
         {
-            return Persistence.loadOpenProjectModel(appCtx.ctf);
+            return Persistence.loadOpenProjectModel(appCtx.dataDir);
         }
     }
 

@@ -142,7 +142,7 @@ namespace Da
 		{
 			// Promotion starts from the model passed in, not from any model the earlier save
 			// produced.
-			Task<OpenProjectModel> promotion = Persistence.createOrPromoteCurrentDataset(appCtx.ctf, model);
+			Task<OpenProjectModel> promotion = Persistence.createOrPromoteCurrentDataset(appCtx.dataDir, model);
 			// The continuation receives the model returned by Persistence. It also keeps the
 			// original model and loadedDataset, so both versions are available when the result
 			// pair is built.

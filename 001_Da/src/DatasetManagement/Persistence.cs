@@ -293,7 +293,7 @@ namespace Da
 
             /// <summary>A ProjectInfo standing for a stored snapshot whose project is gone from its file.</summary>
             internal static ProjectInfo missingProjectInfo(string xerFilePath, SerializedSnapshot snapshot) =>
-                ProjectInfo.Placeholder(xerFilePath, snapshot.bmr, snapshot.bms, snapshot.bmt.Value);
+                new ProjectInfo(xerFilePath, snapshot.bmr, snapshot.bms, snapshot.bmt.Value, default, FSharpValueOption<DateTime>.ValueNone);
 
             internal sealed partial class LoadStoredDatasetFinish
             {

@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using Da;
+using Da.Shared;
+using Microsoft.FSharp.Core;
+using Xunit;
+using static Da.DatasetManagement;
+
+namespace Da.Tests
+{
+    /// <summary>The open-project dialog, driven through its update with XER files and a data folder made in a temporary folder.</summary>
+    public sealed class OpenProjectTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "dm-tests-" + Guid.NewGuid().ToString("N"));
+        private readonly Types.ApplicationContext appCtx;
+
+        public OpenProjectTests()
+        {
+            Directory.CreateDirectory(Path.Combine(root, "data"));
+            appCtx = new Types.ApplicationContext(null, null, Path.Combine(root, "data"));
+        }
+
+        public void Dispose() => Directory.Delete(root, true);
+
+        /// <summary>An XER file holding one project per (id, data date): one task on a 5-day calendar.</summary>
+        private string Xer(string relativePath, params (string id, string dataDate)[] projects)
+        {
+            string path = Path.Combine(root, relativePath);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            var lines = new System.Collections.Generic.List<string>
+            {
+                "ERMHDR\t19.12\t2024-01-09\tProject\tADMIN\tadmin\tdb\tProject Management\tUSD",
+                "%T\tPROJECT",
+                "%F\tproj_id\tproj_short_name\tclndr_id\tplan_start_date\tscd_end_date\tlast_recalc_date\texport_flag",
+            };
+            for (int i = 0; i < projects.Length; i++)
+                lines.Add($"%R\t{i + 1}\t{projects[i].id}\t1\t2024-01-01 08:00\t\t{projects[i].dataDate} 08:00\tY");
+            lines.Add("%T\tCALENDAR");
+            lines.Add("%F\tclndr_id\tdefault_flag\tclndr_name\tproj_id\tbase_clndr_id\tclndr_type\tday_hr_cnt\tclndr_data");
+            lines.Add("%R\t1\tY\tStandard\t\t\tCA_Base\t8\t(0||CalendarData()((0||DaysOfWeek()((0||1()())(0||2()((0||0(s|08:00|f|16:00)())))(0||3()((0||0(s|08:00|f|16:00)())))(0||4()((0||0(s|08:00|f|16:00)())))(0||5()((0||0(s|08:00|f|16:00)())))(0||6()((0||0(s|08:00|f|16:00)())))(0||7()())))))");
+            lines.Add("%T\tPROJWBS");
+            lines.Add("%F\twbs_id\tproj_id\tseq_num\tproj_node_flag\twbs_short_name\twbs_name\tparent_wbs_id");
+            for (int i = 0; i < projects.Length; i++)
+                lines.Add($"%R\t{100 + i}\t{i + 1}\t0\tY\t{projects[i].id}\t{projects[i].id}\t");
+            lines.Add("%T\tTASK");
+            lines.Add("%F\ttask_id\tproj_id\twbs_id\tclndr_id\ttask_type\tstatus_code\ttask_code\ttask_name\tremain_drtn_hr_cnt");
+            for (int i = 0; i < projects.Length; i++)
+                lines.Add($"%R\t{1000 + i}\t{i + 1}\t{100 + i}\t1\tTT_Task\tTK_NotStart\tA1000\tWork\t16");
+            lines.Add("%E");
+            File.WriteAllLines(path, lines);
+            return path;
+        }
+
+        /// <summary>Runs msg through update, then every message its commands send, until none is pending; External messages are collected, not updated.</summary>
+        private (OpenProjectModel model, ExternalMsg[] externals) Run(OpenProjectModel model, params Msg[] msgs)
+        {
+            var queue = new BlockingCollection<Msg>();
+            var externals = new System.Collections.Generic.List<ExternalMsg>();
+            int pending = 0;
+            foreach (Msg msg in msgs)
+            {
+                queue.Add(msg);
+                pending++;
+                while (pending > 0)
+                {
+                    Assert.True(queue.TryTake(out Msg next, TimeSpan.FromSeconds(30)), "a command sent no message");
+                    pending--;
+                    if (next is Msg.External external)
+                    {
+                        externals.Add(external.Item);
+                        continue;
+                    }
+                    var (updated, cmd) = update(appCtx, next, model, null);
+                    model = updated;
+                    foreach (var sub in cmd)
+                    {
+                        pending++;
+                        sub.Invoke(FuncConvert.FromAction<Msg>(queue.Add));
+                    }
+                }
+            }
+            return (model, externals.ToArray());
+        }
+
+        private static OpenedSnapshot[] Snapshots(OpenProjectModel model) =>
+            model.rootNodes.SelectMany(AllSnapshots).ToArray();
+
+        private static System.Collections.Generic.IEnumerable<OpenedSnapshot> AllSnapshots(IOpenedDatasetNode node) =>
+            node is OpenedFolder folder ? folder.subNodes.SelectMany(AllSnapshots) : ((OpenedXerFile)node).snapshots;
+
+        [Fact]
+        public void AddingAFolderListsItsSnapshotsByDataDate_AndAnExcludedSnapshotIsNotLoaded()
+        {
+            Xer("updates/a.xer", ("FEB", "2024-02-01"), ("JAN", "2024-01-01"));
+            Xer("updates/later/b.xer", ("MAR", "2024-03-01"));
+
+            var (model, externals) = Run(emptyOpenProjectModel, Msg.NewDropFiles(new[] { Path.Combine(root, "updates") }));
+
+            Assert.Empty(externals);
+            var folder = Assert.IsType<OpenedFolder>(Assert.Single(model.rootNodes));
+            Assert.Equal(new[] { "a.xer", "later" }, folder.subNodes.Select(nodeLabel));
+            Assert.Equal(new[] { "JAN", "FEB", "MAR" }, Snapshots(model).Select(s => s.info.ProjectId));
+            Assert.Equal(3, getSnapshotsToLoad(model).Length);
+
+            OpenedSnapshot feb = Snapshots(model)[1];
+            (model, _) = Run(model, Msg.NewSetSnapshotIsActive(feb.id, false));
+
+            Assert.Equal(new[] { "JAN", "MAR" }, getSnapshotsToLoad(model).Select(s => s.projectInfo.ProjectId));
+            Assert.Equal(2, model.nodeStats.numActiveSnapshots);
+        }
+
+        [Fact]
+        public void NodeStatsFlagOnlySharedDataDates_TrimTheNameSuggestion_AndSurviveAnEmptyTree()
+        {
+            Xer("plant_a.xer", ("Plant_A", "2024-01-01"), ("Plant_B", "2024-02-01"));
+            string c = Xer("plant_c.xer", ("Plant_C", "2024-02-01"));
+
+            var (model, _) = Run(emptyOpenProjectModel, Msg.NewDropFiles(new[] { Path.Combine(root, "plant_a.xer"), c }));
+
+            var byId = Snapshots(model).ToDictionary(s => s.info.ProjectId, s => s.id);
+            Assert.Equal(new[] { byId["Plant_B"], byId["Plant_C"] }.OrderBy(i => i), model.nodeStats.snapshotsWithDuplicateDataDates.OrderBy(i => i));
+            Assert.Equal("Plant", model.analysisSetName);
+
+            foreach (IOpenedDatasetNode rootNode in model.rootNodes)
+                (model, _) = Run(model, Msg.NewRemoveNode(rootNode.Id));
+
+            Assert.Empty(model.rootNodes);
+            Assert.Equal(0, model.nodeStats.numActiveSnapshots);
+            Assert.Equal("[New Analysis Set]", model.analysisSetName);
+        }
+    }
+}
