@@ -130,5 +130,58 @@ namespace Da.Tests
             Assert.Equal(0, model.nodeStats.numActiveSnapshots);
             Assert.Equal("[New Analysis Set]", model.analysisSetName);
         }
+        [Fact]
+        public void LoadingTwoSnapshotsGivesDatasetLoaded_AndLoadingOneGivesTheError()
+        {
+            Xer("updates/u1.xer", ("JOB", "2024-01-01"));
+            Xer("updates/u2.xer", ("JOB", "2024-02-01"));
+            var (model, _) = Run(emptyOpenProjectModel, Msg.NewDropFiles(new[] { Path.Combine(root, "updates") }));
+
+            var (_, externals) = Run(model, Msg.LoadDataset);
+
+            var loaded = Assert.IsType<ExternalMsg.DatasetLoaded>(Assert.Single(externals));
+            Assert.Equal("JOB", loaded.datasetName);
+            Assert.NotNull(loaded.Item2);
+
+            (_, externals) = Run(model, Msg.NewSetSnapshotIsActive(Snapshots(model)[0].id, false), Msg.LoadDataset);
+
+            Assert.IsType<ExternalMsg.ErrorOccurred>(Assert.Single(externals));
+        }
+
+        [Fact]
+        public void ALoadedSetIsStored_ListedOnReopening_Renamed_ReopenedWithItsFiles_AndArchived()
+        {
+            Xer("updates/u1.xer", ("JOB", "2024-01-01"));
+            Xer("updates/u2.xer", ("JOB", "2024-02-01"));
+            Xer("updates/u3.xer", ("JOB", "2024-03-01"));
+            var (model, _) = Run(emptyOpenProjectModel, Msg.NewDropFiles(new[] { Path.Combine(root, "updates") }));
+            int excluded = Snapshots(model)[1].id;
+            (model, _) = Run(model, Msg.NewSetSnapshotIsActive(excluded, false), Msg.LoadDataset);
+
+            string stored = Assert.Single(Directory.GetDirectories(Path.Combine(root, "data"), "dataset_*"));
+            Assert.True(File.Exists(Path.Combine(stored, "info")) && File.Exists(Path.Combine(stored, "files")));
+
+            var (reopened, _) = Run(emptyOpenProjectModel, Msg.LoadDialog);
+
+            Assert.Equal("JOB", Assert.Single(reopened.storedDatasets).name);
+            Assert.Equal(0, reopened.selectedStoredDatasetIdx.Value);
+            Assert.Equal(new[] { "2024-01-01", "2024-03-01" }, getSnapshotsToLoad(reopened).Select(s => s.projectInfo.DataDate.ToString("yyyy-MM-dd")));
+            Assert.Equal(3, Snapshots(reopened).Length);
+
+            var (_, closing) = Run(reopened, Msg.NewUpdateAnalysisSetName("Renamed"), Msg.CancelDialog);
+            Assert.True(Assert.Single(closing).IsCloseDialog);
+            (reopened, _) = Run(emptyOpenProjectModel, Msg.LoadDialog);
+            Assert.Equal("Renamed", reopened.analysisSetName);
+            Assert.Equal("Renamed", Assert.Single(reopened.storedDatasets).name);
+
+            OpenProjectModel archived = Persistence.archiveStoredDataset(appCtx.dataDir, 0, reopened).Result;
+            (model, _) = Run(reopened, Msg.NewRemoveStoredDatasetCompleted(archived));
+
+            Assert.Empty(model.storedDatasets);
+            Assert.Null(model.selectedStoredDatasetIdx);
+            Assert.Empty(Directory.GetDirectories(Path.Combine(root, "data"), "dataset_*"));
+            Assert.Single(Directory.GetDirectories(Path.Combine(root, "data"), "archive_*"));
+            Assert.Empty(Run(emptyOpenProjectModel, Msg.LoadDialog).model.storedDatasets);
+        }
     }
 }
