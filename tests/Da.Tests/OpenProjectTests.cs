@@ -19,7 +19,10 @@ namespace Da.Tests
         public OpenProjectTests()
         {
             Directory.CreateDirectory(Path.Combine(root, "data"));
-            appCtx = new Types.ApplicationContext(null, null, Path.Combine(root, "data"));
+            // The context's other fields (app manager, main window) are WPF-side and unused by the dialog's jobs.
+            appCtx = (Types.ApplicationContext)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(Types.ApplicationContext));
+            typeof(Types.ApplicationContext).GetField("_dataDir", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(appCtx, Path.Combine(root, "data"));
         }
 
         public void Dispose() => Directory.Delete(root, true);
