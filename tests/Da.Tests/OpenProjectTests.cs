@@ -27,7 +27,7 @@ namespace Da.Tests
 
         public void Dispose() => Directory.Delete(root, true);
 
-        /// <summary>An XER file holding one project per (id, data date): one task on a 5-day calendar.</summary>
+        /// <summary>An XER file holding one project per (id, data date): two tasks, finish to start, on a 5-day calendar.</summary>
         private string Xer(string relativePath, params (string id, string dataDate)[] projects)
         {
             string path = Path.Combine(root, relativePath);
@@ -40,6 +40,10 @@ namespace Da.Tests
             };
             for (int i = 0; i < projects.Length; i++)
                 lines.Add($"%R\t{i + 1}\t{projects[i].id}\t1\t2024-01-01 08:00\t\t{projects[i].dataDate} 08:00\tY");
+            lines.Add("%T\tSCHEDOPTIONS");
+            lines.Add("%F\tschedoptions_id\tproj_id\tsched_outer_depend_type\tsched_lag_early_start_flag\tsched_retained_logic\tsched_progress_override\tsched_calendar_on_relationship_lag");
+            for (int i = 0; i < projects.Length; i++)
+                lines.Add($"%R\t{i + 1}\t{i + 1}\tSD_Both\tY\tY\tN\trcal_Predecessor");
             lines.Add("%T\tCALENDAR");
             lines.Add("%F\tclndr_id\tdefault_flag\tclndr_name\tproj_id\tbase_clndr_id\tclndr_type\tday_hr_cnt\tclndr_data");
             lines.Add("%R\t1\tY\tStandard\t\t\tCA_Base\t8\t(0||CalendarData()((0||DaysOfWeek()((0||1()())(0||2()((0||0(s|08:00|f|16:00)())))(0||3()((0||0(s|08:00|f|16:00)())))(0||4()((0||0(s|08:00|f|16:00)())))(0||5()((0||0(s|08:00|f|16:00)())))(0||6()((0||0(s|08:00|f|16:00)())))(0||7()())))))");
@@ -50,7 +54,14 @@ namespace Da.Tests
             lines.Add("%T\tTASK");
             lines.Add("%F\ttask_id\tproj_id\twbs_id\tclndr_id\ttask_type\tstatus_code\ttask_code\ttask_name\tremain_drtn_hr_cnt");
             for (int i = 0; i < projects.Length; i++)
-                lines.Add($"%R\t{1000 + i}\t{i + 1}\t{100 + i}\t1\tTT_Task\tTK_NotStart\tA1000\tWork\t16");
+            {
+                lines.Add($"%R\t{1000 + 10 * i}\t{i + 1}\t{100 + i}\t1\tTT_Task\tTK_NotStart\tA1000\tDesign\t16");
+                lines.Add($"%R\t{1001 + 10 * i}\t{i + 1}\t{100 + i}\t1\tTT_Task\tTK_NotStart\tA1010\tBuild\t24");
+            }
+            lines.Add("%T\tTASKPRED");
+            lines.Add("%F\ttask_pred_id\ttask_id\tpred_task_id\tproj_id\tpred_proj_id\tpred_type\tlag_hr_cnt");
+            for (int i = 0; i < projects.Length; i++)
+                lines.Add($"%R\t{i + 1}\t{1001 + 10 * i}\t{1000 + 10 * i}\t{i + 1}\t{i + 1}\tPR_FS\t0");
             lines.Add("%E");
             File.WriteAllLines(path, lines);
             return path;
