@@ -14,7 +14,7 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Da.Shared;
 using Da.Views;
-using TimelineModule;
+using static Da.TimelineModule;
 using Elmish.WPF;
 using Timer = System.Timers.Timer;
 using TwoTuple = System.Tuple<object, object>;

@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Da.Shared;
-using TimelineSelection = Microsoft.FSharp.Core.FSharpValueOption<ValueTuple<Microsoft.FSharp.Core.FSharpValueOption<int>, int, Controls.SuperListBoxSelectionOffsetMode>>;
+using TimelineSelection = Microsoft.FSharp.Core.FSharpValueOption<System.ValueTuple<Microsoft.FSharp.Core.FSharpValueOption<int>, int, Controls.SuperListBoxSelectionOffsetMode>>;
 using Cmd = Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Da.Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>;
 
 namespace Da {

@@ -11,19 +11,19 @@ namespace Da
 
   using Primavera;
    
-  using Types;
-  using DelayCalculation;
-  using Trees;
-  using Annotations;
+  using static Types;
+  using static DelayCalculation;
+  using static Trees;
+  using static Annotations;
   using WbsTrees;
-  using Helpers;
-  using ScheduleStructure;
+  using static Da.Shared.Helpers;
+  using static ScheduleStructure;
 
 
 
   using Da.Shared;
   using SuperListBoxController = Controls.SuperListBoxController;
-  using Simulation;
+  using static Simulation;
 
 
   public static partial class Program
