@@ -24,7 +24,7 @@ namespace Da
   public static partial class Report
   {
     [CompilationMapping(SourceConstructFlags.Value)]
-    public static TimescaleRange emptyRange => emptyRangeValue;
+    public static TimescaleRange emptyRange => global::h.o.Report.domain;
 
     internal static int hashActivitySummary(IEqualityComparer comp, Report.ActivitySummary _this, Unit unitVar)
     {
@@ -138,8 +138,8 @@ namespace Da
 
     internal static TextFragment[] buildRangeFragments(DateTime baseDate, int idx, Customization.CustomizedDiff diff)
     {
-      DateTime periodStart = baseDate.AddMinutes(diff.before.dataDate);
-      DateTime periodFinish = baseDate.AddMinutes(diff.after.dataDate);
+      DateTime periodStart = baseDate.AddMinutes(diff.before.cwz);
+      DateTime periodFinish = baseDate.AddMinutes(diff.after.cwz);
       return new TextFragment[]
       {
         new TextFragment(periodStart.ToString("MMM d "), TextFragmentEmphasis.Normal),
@@ -155,7 +155,7 @@ namespace Da
       StringBuilder builder = new StringBuilder();
       if (!(startMatchesPrevFinish))
       {
-        int item = partitioned.simulationResults.diffSimulations.rawArrayUnsafe[(idx - 1)].targetFinishAtEnd;
+        int item = partitioned.simulated.simulations.rawArrayUnsafe[(idx - 1)].finalTargetFinish;
         StringBuilder stringBuilder = builder;
         string format = "The calculated target finish date at the end of the previous period (%P()) does not match the calculated target finish date at the start of the current period (%P()).";
         object[] objArray = new object[2];
@@ -186,7 +186,7 @@ namespace Da
         StringBuilder stringBuilder4 = stringBuilder3.Append(PrintfModule.PrintFormatToStringThen<string>(new PrintfFormat<string, Unit, string, string, Tuple<string, string>>(format2, objArray4, null)));
         StringBuilder stringBuilder5;
         string format3 = "Please verify that the .xer file (%P()) has up-to-date dates (i.e. the schedule was recalculated before exporting).";
-        object[] objArray7 = new object[] { sim.diff.before.source.ContainingFile };
+        object[] objArray7 = new object[] { sim.diff.before.cwy.ContainingFile };
         stringBuilder5 = stringBuilder4.AppendLine(PrintfModule.PrintFormatToStringThen<string>(new PrintfFormat<string, Unit, string, string, string>(format3, objArray7, null)));
         stringBuilder5.AppendLine();
       }
@@ -206,7 +206,7 @@ namespace Da
         StringBuilder stringBuilder7 = stringBuilder6.Append(PrintfModule.PrintFormatToStringThen<string>(new PrintfFormat<string, Unit, string, string, Tuple<string, string>>(format4, objArray8, null)));
         StringBuilder stringBuilder8;
         string format5 = "Please verify that the .xer file (%P()) has up-to-date dates (i.e. the schedule was recalculated before exporting).";
-        object[] objArray11 = new object[] { sim.diff.after.source.ContainingFile };
+        object[] objArray11 = new object[] { sim.diff.after.cwy.ContainingFile };
         stringBuilder8 = stringBuilder7.AppendLine(PrintfModule.PrintFormatToStringThen<string>(new PrintfFormat<string, Unit, string, string, string>(format5, objArray11, null)));
         stringBuilder8.AppendLine();
       }
@@ -241,35 +241,35 @@ namespace Da
 
     internal static PeriodData buildPeriodData(DelayCalculation.PartitionedDataset partitioned, DateTime baseDate, FSharpValueOption<string> targetActivityId, FSharpValueOption<string> nearCriticalThreshold, TypedIndexArray<TextFragment[]> periodFragments, TypedIndexArray<string> codes, TypedIndexArray<string> names, ReportDataVM vm, int idx, Customization.CustomizedDiff diff)
     {
-      Simulation.DiffSimulation diffSimulation = partitioned.simulationResults.diffSimulations.rawArrayUnsafe[diff.periodIndex];
-      int periodStartTime = diff.before.dataDate; int periodFinishTime = diff.after.dataDate;
+      Simulation.DiffSimulation diffSimulation = partitioned.simulated.simulations.rawArrayUnsafe[diff.id];
+      int periodStartTime = diff.before.cwz; int periodFinishTime = diff.after.cwz;
       SimulationEventPartition partition = new SimulationEventPartition(periodStartTime, periodFinishTime, 0, diffSimulation.events.rawArrayUnsafe.Length - 1);
       List<ValueTuple<int, TimelineAggregation.ActivityProgressStats>> activityStats = TimelineAggregation.computeProgressStats(Simulation.Criticality.NearCritical, diffSimulation, partition);
-      TypedIndexArray<int> beforeNameIds = diff.before.nameIds;
-      TypedIndexArray<int> afterActualStarts = diff.after.actualStarts;
-      TypedIndexArray<int> afterActualFinishes = diff.after.actualFinishes;
+      TypedIndexArray<int> beforeNameIds = diff.before.cxn;
+      TypedIndexArray<int> afterActualStarts = diff.after.cxk;
+      TypedIndexArray<int> afterActualFinishes = diff.after.cxl;
       Report.ActivitySummary[] activitySummaries = activityStats.Select(m =>
       {
         int id = m.Item1;
-        int calendarId = diff.before.calendarIds.rawArrayUnsafe[id];
+        int calendarId = diff.before.cxf.rawArrayUnsafe[id];
         ActivityTimelineData timelineData = new ActivityTimelineData(
           id,
           baseDate,
           partition.startTime,
           partition.finishTime,
           TimelineAggregation.windowCalendarWorkingIntervals(partition.startTime, partition.finishTime, partitioned.calendarWorkingIntervals.rawArrayUnsafe[calendarId]),
-          TimelineAggregation.windowActivityTimelineIntervals(partition.startTime, partition.finishTime, partitioned.activityTimelines.intervals.rawArrayUnsafe[id]),
-          TimelineAggregation.windowActivityTimelineInstants(partition.startTime, partition.finishTime, partitioned.activityTimelines.instants.rawArrayUnsafe[id]),
+          TimelineAggregation.windowActivityTimelineIntervals(partition.startTime, partition.finishTime, partitioned.activityTimelineIntervalsAndInstants.intervals.rawArrayUnsafe[id]),
+          TimelineAggregation.windowActivityTimelineInstants(partition.startTime, partition.finishTime, partitioned.activityTimelineIntervalsAndInstants.instants.rawArrayUnsafe[id]),
           afterActualStarts.rawArrayUnsafe[id],
           afterActualFinishes.rawArrayUnsafe[id]);
         return new Report.ActivitySummary(id, codes.rawArrayUnsafe[id], names.rawArrayUnsafe[beforeNameIds.rawArrayUnsafe[id]], m.Item2, timelineData, nearCriticalThreshold, vm);
       }).ToArray();
-      return new Report.PeriodData(diff.periodIndex, ((idx + 1) * 1), ((idx + 1) * 1), baseDate.AddMinutes(diff.before.dataDate), baseDate.AddMinutes(diff.after.dataDate), periodFragments.rawArrayUnsafe[diff.periodIndex], targetActivityId, nearCriticalThreshold, activitySummaries, vm);
+      return new Report.PeriodData(diff.id, ((idx + 1) * 1), ((idx + 1) * 1), baseDate.AddMinutes(diff.before.cwz), baseDate.AddMinutes(diff.after.cwz), periodFragments.rawArrayUnsafe[diff.id], targetActivityId, nearCriticalThreshold, activitySummaries, vm);
     }
 
     internal static CurCumIntervalValues buildIntervalValues(DelayCalculation.PartitionedDataset partitioned, DateTime baseDate, FSharpValueOption<string> targetActivityId, TypedIndexArray<TextFragment[]> periodFragments, int baseTargetFinish, int idx, Simulation.DiffSimulation sim)
     {
-      TimelineNodeType nodeType = partitioned.timeline.periodRoots.rawArrayUnsafe[sim.diff.periodIndex].nodeType;
+      TimelineNodeType nodeType = partitioned.timeline.periodRoots.rawArrayUnsafe[sim.diff.id].nodeType;
       TargetFinishStats targetFinishStats;
       if (nodeType is TimelineNodeType.TimelinePeriod timelinePeriod)
       {
@@ -279,11 +279,11 @@ namespace Da
       {
         throw new Exception("impossible");
       }
-      int cumStart = sim.targetFinishAtStart;
-      int cumFinish = sim.targetFinishAtEnd;
-      FSharpValueOption<int> xerCumStart = targetActivityId.IsNone ? sim.diff.before.xerTargetFinish : FSharpValueOption<int>.ValueNone;
-      FSharpValueOption<int> xerCumFinish = targetActivityId.IsNone ? sim.diff.after.xerTargetFinish : FSharpValueOption<int>.ValueNone;
-      bool startMatchesPrevFinish = idx == 0 || partitioned.simulationResults.diffSimulations.rawArrayUnsafe[idx - 1].targetFinishAtEnd == sim.targetFinishAtStart;
+      int cumStart = sim.initialTargetFinish;
+      int cumFinish = sim.finalTargetFinish;
+      FSharpValueOption<int> xerCumStart = targetActivityId.IsNone ? sim.diff.before.cxa : FSharpValueOption<int>.ValueNone;
+      FSharpValueOption<int> xerCumFinish = targetActivityId.IsNone ? sim.diff.after.cxa : FSharpValueOption<int>.ValueNone;
+      bool startMatchesPrevFinish = idx == 0 || partitioned.simulated.simulations.rawArrayUnsafe[idx - 1].finalTargetFinish == sim.initialTargetFinish;
       bool startDatesMatch = xerCumStart.IsNone || xerCumStart.Value == cumStart;
       bool finishDatesMatch = xerCumFinish.IsNone || xerCumFinish.Value == cumFinish;
       bool netAgreesWithDates = cumFinish - cumStart == targetFinishStats.netImpact;
@@ -299,10 +299,10 @@ namespace Da
       int? xerStartDelta = xerCumStart.IsSome ? xerCumStart.Value - baseTargetFinish : (int?) null;
       int? xerFinishDelta = xerCumFinish.IsSome ? xerCumFinish.Value - baseTargetFinish : (int?) null;
       return new CurCumIntervalValues(
-        periodFragments.rawArrayUnsafe[sim.diff.periodIndex],
+        periodFragments.rawArrayUnsafe[sim.diff.id],
         idx + 1,
-        sim.diff.before.dataDate,
-        sim.diff.after.dataDate,
+        sim.diff.before.cwz,
+        sim.diff.after.cwz,
         cumStart - baseTargetFinish,
         cumFinish - baseTargetFinish,
         xerStartDelta,
