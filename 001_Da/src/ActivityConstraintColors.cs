@@ -6,11 +6,11 @@ namespace Da
     {
         public static partial class ActivityConstraintColors
         {
-            public static Color asap { get; }
+            public static Color asap => StartupCode.Annotations.gray;
 
-            public static Color startOn { get; }
+            public static Color startOn => StartupCode.Annotations.green;
 
-            public static Color finishOn { get; }
+            public static Color finishOn => StartupCode.Annotations.lime;
         }
     }
 }

@@ -33,11 +33,11 @@ namespace Da
             {
                 if (this != null)
                     return obj is AnnotationState other
-                        && bqh == other.bqh
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, bqi, other.bqi)
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, bqj, other.bqj)
-                        && bqk == other.bqk
-                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, bql, other.bql);
+                        && showField == other.showField
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, setIdField, other.setIdField)
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, pagesField, other.pagesField)
+                        && selectedPageIdxField == other.selectedPageIdxField
+                        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cachedSelectedPageByTimelineNodeField, other.cachedSelectedPageByTimelineNodeField);
 
                 return null == obj;
             }
@@ -51,11 +51,11 @@ namespace Da
             {
                 if (this != null)
                     return null != (object)obj 
-                        && bqh == obj.bqh 
-                        && bqi == obj.bqi
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(bqj, obj.bqj)
-                        && bqk == obj.bqk 
-                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(bql, obj.bql);
+                        && showField == obj.showField 
+                        && setIdField == obj.setIdField
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(pagesField, obj.pagesField)
+                        && selectedPageIdxField == obj.selectedPageIdxField 
+                        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cachedSelectedPageByTimelineNodeField, obj.cachedSelectedPageByTimelineNodeField);
 
                 return null == (object)obj;
             }
@@ -387,7 +387,7 @@ namespace Da
             internal TextFragment[] _title;
 
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            internal TimelineNodeType _nodeType;
+            internal TimelineNodeKind _nodeType;
 
             /// <summary>
             /// Interface-typed fields compare through F# generic equality, which dispatches to the
@@ -409,7 +409,7 @@ namespace Da
             public TextFragment[] title => _title;
 
             [CompilationMapping(SourceConstructFlags.Field, 1)]
-            public TimelineNodeType nodeType => _nodeType;
+            public TimelineNodeKind nodeType => _nodeType;
 
             [CompilationMapping(SourceConstructFlags.Field, 2)]
             public ITimelineEventDescription description => _description;
@@ -423,7 +423,7 @@ namespace Da
             [CompilationMapping(SourceConstructFlags.Field, 5)]
             public PushPullSummary summary => _summary;
 
-            public TimelineNodeDetails(TextFragment[] title, TimelineNodeType nodeType, ITimelineEventDescription description, ITimelineEventLineItems lineItems, GeometryCalloutData geometryCalloutData, PushPullSummary summary) 
+            public TimelineNodeDetails(TextFragment[] title, TimelineNodeKind nodeType, ITimelineEventDescription description, ITimelineEventLineItems lineItems, GeometryCalloutData geometryCalloutData, PushPullSummary summary) 
             {
                 // The title array is stored without copying. Mutating the caller's array later
                 // changes this record's equality and hash.

@@ -20,8 +20,8 @@ namespace Da
         public sealed partial class ActivityConstraintView : IEquatable<ActivityConstraintView>, IStructuralEquatable, IComparable<ActivityConstraintView>, IComparable, IStructuralComparable
         {
             /// <summary>
-            /// Orders first by brf with an ordinal (char-code) comparison, then by brg with
-            /// FSharp.Core's generic comparer; brg only decides the result when the two brf values
+            /// Orders first by _actConstraint with an ordinal (char-code) comparison, then by _color with
+            /// FSharp.Core's generic comparer; _color only decides the result when the two _actConstraint values
             /// are equal.
             /// </summary>
             public int CompareTo(ActivityConstraintView obj)
@@ -31,11 +31,11 @@ namespace Da
                 if (obj == null)
                     return 1;
                 // The ordinal comparison ignores culture, so "B" sorts before "a" because its code
-                // is lower; a null brf sorts before any non-null one.
-                int res = string.CompareOrdinal(brf, obj.brf);
+                // is lower; a null _actConstraint sorts before any non-null one.
+                int res = string.CompareOrdinal(_actConstraint, obj._actConstraint);
                 if (res != 0)
                     return res;
-                return brg.CompareTo((object)obj.brg, LanguagePrimitives.GenericComparer);
+                return _color.CompareTo((object)obj._color, LanguagePrimitives.GenericComparer);
             }
 
             /// <summary>
@@ -49,21 +49,21 @@ namespace Da
 
             /// <summary>
             /// Matches the typed CompareTo except that the caller's comparer, not the generic one,
-            /// is used for brg, so nested values follow the caller's comparison rules.
+            /// is used for _color, so nested values follow the caller's comparison rules.
             /// </summary>
             public int CompareTo(object obj, IComparer comp)
             {
                 var other = (ActivityConstraintView)obj;
                 if (other == null)
                     return 1;
-                int res = string.CompareOrdinal(brf, other.brf);
+                int res = string.CompareOrdinal(_actConstraint, other._actConstraint);
                 if (res != 0)
                     return res;
-                return brg.CompareTo((object)other.brg, comp);
+                return _color.CompareTo((object)other._color, comp);
             }
 
             /// <summary>
-            /// Folds brg first and then brf into the running value; each step adds the field hash
+            /// Folds _color first and then _actConstraint into the running value; each step adds the field hash
             /// and (hash &lt;&lt; 6) + (hash &gt;&gt; 2) to the constant, so swapping the two lines
             /// changes every hash value but not equality.
             /// </summary>
@@ -71,12 +71,12 @@ namespace Da
             {
                 int hash = 0;
                 // With hash starting at 0 the shift terms are 0, so this step yields the constant
-                // plus brg's hash; brf's step then mixes in that result shifted left by 6 and
+                // plus _color's hash; _actConstraint's step then mixes in that result shifted left by 6 and
                 // right by 2.
-                hash = -1640531527 + (brg.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
-                // A null brf contributes 0, which keeps the hash defined for every value that
+                hash = -1640531527 + (_color.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
+                // A null _actConstraint contributes 0, which keeps the hash defined for every value that
                 // Equals can compare.
-                hash = -1640531527 + ((brf != null ? brf.GetHashCode() : 0) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + ((_actConstraint != null ? _actConstraint.GetHashCode() : 0) + ((hash << 6) + (hash >> 2)));
                 return hash;
             }
 
@@ -99,22 +99,22 @@ namespace Da
                     return false;
                 // string.Equals is ordinal and treats two nulls as equal, matching the ordinal
                 // ordering used in CompareTo.
-                if (!string.Equals(brf, col.brf))
+                if (!string.Equals(_actConstraint, col._actConstraint))
                     return false;
-                return brg.Equals((object)col.brg, comp);
+                return _color.Equals((object)col._color, comp);
             }
 
             /// <summary>
-            /// Uses brg's own Equals with no comparer, so its default equality applies rather than
+            /// Uses _color's own Equals with no comparer, so its default equality applies rather than
             /// the caller's.
             /// </summary>
             public bool Equals(ActivityConstraintView obj)
             {
                 if (obj == null)
                     return false;
-                if (!string.Equals(brf, obj.brf))
+                if (!string.Equals(_actConstraint, obj._actConstraint))
                     return false;
-                return brg.Equals(obj.brg);
+                return _color.Equals(obj._color);
             }
 
             /// <summary>

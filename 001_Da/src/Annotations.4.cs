@@ -67,7 +67,7 @@ namespace Da
                 {
                     if ((ActivityFindState)obj != null)
                     {
-                        int num = this.bry.CompareTo(another.bry);
+                        int num = this.isActive.CompareTo(another.isActive);
                         if (num < 0)
                         {
                             return num;
@@ -76,7 +76,7 @@ namespace Da
                         {
                             return num;
                         }
-                        int num2 = this.brz.CompareTo(another.brz);
+                        int num2 = this.openFindSearchAutomatically.CompareTo(another.openFindSearchAutomatically);
                         if (num2 < 0)
                         {
                             return num2;
@@ -85,7 +85,7 @@ namespace Da
                         {
                             return num2;
                         }
-                        return this.bsa.CompareTo((object)((ActivityFindState)obj).bsa, comp);
+                        return this.activity.CompareTo((object)((ActivityFindState)obj).activity, comp);
                     }
                     return 1;
                 }
@@ -102,10 +102,10 @@ namespace Da
                 {
                     int num = 0;
                     int num2 = -1640531527;
-                    FSharpValueOption<ActivityToFind> fsharpValueOption = this.bsa;
+                    FSharpValueOption<ActivityToFind> fsharpValueOption = this.activity;
                     num = num2 + (fsharpValueOption.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-                    num = -1640531527 + ((this.brz ? 1 : 0) + ((num << 6) + (num >> 2)));
-                    num = -1640531527 + ((this.bry ? 1 : 0) + ((num << 6) + (num >> 2)));
+                    num = -1640531527 + ((this.openFindSearchAutomatically ? 1 : 0) + ((num << 6) + (num >> 2)));
+                    num = -1640531527 + ((this.isActive ? 1 : 0) + ((num << 6) + (num >> 2)));
                     return num;
                 }
                 return 0;
@@ -123,12 +123,12 @@ namespace Da
                     ActivityFindState activityFindState;
                     if ((activityFindState = (obj as ActivityFindState)) != null)
                     {
-                        if (this.bry == activityFindState.bry)
+                        if (this.isActive == activityFindState.isActive)
                         {
-                            if (this.brz == activityFindState.brz)
+                            if (this.openFindSearchAutomatically == activityFindState.openFindSearchAutomatically)
                             {
-                                FSharpValueOption<ActivityToFind> fsharpValueOption = this.bsa;
-                                return fsharpValueOption.Equals((object)activityFindState.bsa, comp);
+                                FSharpValueOption<ActivityToFind> fsharpValueOption = this.activity;
+                                return fsharpValueOption.Equals((object)activityFindState.activity, comp);
                             }
                             else
                             {
@@ -154,11 +154,11 @@ namespace Da
                 {
                     if (obj != null)
                     {
-                        if (this.bry == obj.bry)
+                        if (this.isActive == obj.isActive)
                         {
-                            if (this.brz == obj.brz)
+                            if (this.openFindSearchAutomatically == obj.openFindSearchAutomatically)
                             {
-                                return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpValueOption<ActivityToFind>>(this.bsa, obj.bsa);
+                                return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpValueOption<ActivityToFind>>(this.activity, obj.activity);
                             }
                             else
                             {
@@ -616,7 +616,7 @@ namespace Da
             {
                 get
                 {
-                    return global::h.o.Annotations.btv;
+                    return global::Da.StartupCode.Annotations.emptyNodeDetails;
                 }
             }
             
@@ -625,14 +625,14 @@ namespace Da
             {
                 get
                 {
-                    return global::h.o.Annotations.btw;
+                    return global::Da.StartupCode.Annotations.emptyTimelineNodeDetails;
                 }
             }
             
             [CompilationArgumentCounts(new int[] { 1, 1 })]
             internal static IListSource getFlatListSource<a>(Guid id, a[] elements)
             {
-                return new global::Da.Annotations.TimelineNodeDetailsModule.abj<a>(id, elements);
+                return new global::Da.Annotations.TimelineNodeDetailsModule.SingleSectionListSource<a>(id, elements);
             }
             
             internal static GeometryAnnotation[] captionAnnotForVertex(GlobalActivityView globalActivityView, Point position, string label, int contribution)
@@ -677,7 +677,7 @@ namespace Da
             
             internal static FSharpFunc<int, Unit> getHoverDataForEdge(Dictionary<int, RelationshipGeometry> relationshipGeometryLookup, MultiValueDictionary<(GeometryType, FSharpValueOption<int>), (UnifiedRel, int, bool)> relGrouper, UnifiedNetwork network, bool isFragnetEdge)
             {
-                return new global::Da.Annotations.TimelineNodeDetailsModule.adf(relationshipGeometryLookup, relGrouper, network, isFragnetEdge);
+                return FuncConvert.FromFunc(global::Da.Annotations.TimelineNodeDetailsModule.addToGroupBox(relationshipGeometryLookup, relGrouper, network, isFragnetEdge));
             }
         }
     }

@@ -16,7 +16,7 @@ namespace Da {
       [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
       internal static global::System.Collections.Generic.HashSet<int> selectedPageIds {
         get {
-            return global::Startup.Annotations.selectedPageIds;
+            return global::Da.StartupCode.Annotations.emptyIdSet;
         }
       }
       
@@ -237,6 +237,11 @@ namespace Da {
         
         public T[] elements;
         
+        internal SingleSectionListSource(global::System.Guid id, T[] elements) {
+          this.id = id;
+          this.elements = elements;
+        }
+        
         global::System.Guid global::Da.Shared.IListSource.Id {
           get {
             return this.id;
@@ -260,13 +265,13 @@ namespace Da {
       }
       
       [global::System.Serializable()]
-      internal sealed class SubEventTotalFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<double, global::TimelineSubEvent, double> {
+      internal sealed class SubEventTotalFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<double, global::Da.TimelineSubEvent, double> {
         
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         internal SubEventTotalFolder() {
         }
         
-        public override double Invoke(double total, global::TimelineSubEvent subEvent) {
+        public override double Invoke(double total, global::Da.TimelineSubEvent subEvent) {
           return total + subEvent.shift.push + subEvent.shift.pull;
         }
         
@@ -274,7 +279,7 @@ namespace Da {
       }
       
       [global::System.Serializable()]
-      internal sealed class ActivitySortKey : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Generic.KeyValuePair<int, global::System.Collections.Generic.IReadOnlyCollection<global::TimelineSubEvent>>, global::System.ValueTuple<double, double, double, int>> {
+      internal sealed class ActivitySortKey : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Generic.KeyValuePair<int, global::System.Collections.Generic.IReadOnlyCollection<global::Da.TimelineSubEvent>>, global::System.ValueTuple<double, double, double, int>> {
         
         public global::Da.Shared.NetworkRenderInputs rendering;
         
@@ -286,11 +291,11 @@ namespace Da {
           this.activityGeometryLookup = activityGeometryLookup;
         }
         
-        public override global::System.ValueTuple<double, double, double, int> Invoke(global::System.Collections.Generic.KeyValuePair<int, global::System.Collections.Generic.IReadOnlyCollection<global::TimelineSubEvent>> kvp) {
+        public override global::System.ValueTuple<double, double, double, int> Invoke(global::System.Collections.Generic.KeyValuePair<int, global::System.Collections.Generic.IReadOnlyCollection<global::Da.TimelineSubEvent>> kvp) {
           double total;
-          {global::System.Collections.Generic.IReadOnlyCollection<global::TimelineSubEvent> subEvents;
+          {global::System.Collections.Generic.IReadOnlyCollection<global::Da.TimelineSubEvent> subEvents;
               subEvents = kvp.Value;
-              {total = global::Microsoft.FSharp.Collections.SeqModule.Fold<global::TimelineSubEvent, double>(((global::Microsoft.FSharp.Core.FSharpFunc<double, global::Microsoft.FSharp.Core.FSharpFunc<global::TimelineSubEvent, double>>)(global::Da.Annotations.TimelineNodeDetailsModule.SubEventTotalFolder.Instance)), 0.0, ((global::System.Collections.Generic.IEnumerable<global::TimelineSubEvent>)(subEvents)));}}
+              {total = global::Microsoft.FSharp.Collections.SeqModule.Fold<global::Da.TimelineSubEvent, double>(((global::Microsoft.FSharp.Core.FSharpFunc<double, global::Microsoft.FSharp.Core.FSharpFunc<global::Da.TimelineSubEvent, double>>)(global::Da.Annotations.TimelineNodeDetailsModule.SubEventTotalFolder.Instance)), 0.0, ((global::System.Collections.Generic.IEnumerable<global::Da.TimelineSubEvent>)(subEvents)));}}
           global::Trees.ActivityGeometry geometry = this.activityGeometryLookup[kvp.Key];
           global::System.Windows.Point pos = this.rendering.VertexData[geometry.vertexIndex].center;
           return new global::System.ValueTuple<double, double, double, int>(-total, -pos.Y, pos.X, geometry.order);
@@ -298,21 +303,21 @@ namespace Da {
       }
       
       [global::System.Serializable()]
-      internal sealed class SubEventTypeOrder : global::Microsoft.FSharp.Core.FSharpFunc<global::TimelineSubEvent, int> {
+      internal sealed class SubEventTypeOrder : global::Microsoft.FSharp.Core.FSharpFunc<global::Da.TimelineSubEvent, int> {
         
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         internal SubEventTypeOrder() {
         }
         
-        public override int Invoke(global::TimelineSubEvent subEvent) {
+        public override int Invoke(global::Da.TimelineSubEvent subEvent) {
           switch (subEvent.eventType) {
-              case global::TimelineSubEventType.Postponement:
+              case global::Da.TimelineSubEventType.Postponement:
                   return 0;
-              case global::TimelineSubEventType.EarlyStart:
+              case global::Da.TimelineSubEventType.EarlyStart:
                   return 1;
-              case global::TimelineSubEventType.Stall:
+              case global::Da.TimelineSubEventType.Stall:
                   return 2;
-              case global::TimelineSubEventType.EarlyFinish:
+              case global::Da.TimelineSubEventType.EarlyFinish:
                   return 3;
               default:
                   throw new Exception("impossible");
@@ -338,7 +343,7 @@ namespace Da {
               get = kvp.Key;
               {if (((get.Item1).Tag == 1)&&((get.Item2).Tag == 1)) {
                       int edgeGeomIdx = get.Item2.Item;
-                      {pos = global::Da.Annotations.TimelineNodeDetailsModule.edgeCenter(this.rendering.EdgeStaticData[edgeGeomIdx]);
+                      {pos = global::Da.Annotations.TimelineNodeDetailsModule.getEdgePosition(this.rendering.EdgeStaticData[edgeGeomIdx]);
                       }} else if ((get.Item2).Tag == 1) {
                       int vertexIdx = get.Item2.Item;
                       {pos = this.rendering.VertexData[vertexIdx].center;
@@ -491,7 +496,7 @@ namespace Da {
               get = kvp.Key;
               {if (((get.Item1).Tag == 1)&&((get.Item2).Tag == 1)) {
                       int edgeGeomIdx = get.Item2.Item;
-                      {pos = global::Da.Annotations.TimelineNodeDetailsModule.edgeCenter(this.rendering.EdgeStaticData[edgeGeomIdx]);
+                      {pos = global::Da.Annotations.TimelineNodeDetailsModule.getEdgePosition(this.rendering.EdgeStaticData[edgeGeomIdx]);
                       }} else if ((get.Item2).Tag == 1) {
                       int vertexIdx = get.Item2.Item;
                       {pos = this.rendering.VertexData[vertexIdx].center;

@@ -7,7 +7,6 @@
 using Microsoft.FSharp.Core;
 using System.Collections.Generic;
 using Da.Shared;
-using Da.Helpers;
 
 namespace Da
 {
@@ -32,7 +31,6 @@ namespace Da
 
 namespace Da.StartupCode
 {
-    using Da.Helpers;
     using Da.Shared;
     using Microsoft.FSharp.Core;
     using System.Collections.Generic;
@@ -43,7 +41,7 @@ namespace Da.StartupCode
         /// Five hues in a fixed order, so any index into this array must stay within 0 to 4.
         /// </summary>
         internal static readonly double[] paletteHues =          new double[] { 234, 88, 188, 46, 287 };
-        internal static readonly Color gray =             Colors.gray;
+        internal static readonly Color gray =             Da.Shared.Helpers.Colors.gray;
         /// <summary>
         /// Each colour is built from three channel values, all within 0 to 255.
         /// </summary>
@@ -65,21 +63,21 @@ namespace Da.StartupCode
         /// The seventeen positional arguments must match the constructor order: no id, empty
         /// strings, gray, false flags and default values elsewhere.
         /// </summary>
-        internal static readonly ActivityViewModel emptyActivityViewModel =   new ActivityViewModel(FSharpValueOption<int>.ValueNone, "", "", Da.Helpers.Colors.gray, "", "", "", "", default, default, false, false, default, default, default, default, false);
+        internal static readonly ActivityViewModel emptyActivityViewModel =   new ActivityViewModel(FSharpValueOption<int>.ValueNone, "", "", Da.Shared.Helpers.Colors.gray, "", "", "", "", default, default, false, false, default, default, default, default, false);
         /// <summary>
         /// Both lists are new and empty, and this one instance is shared, so adding to them would
         /// change the default for every user.
         /// </summary>
-        internal static readonly VertexHoverData emptyVertexHoverData =      new VertexHoverData(VertexViewModel.NewActivityViewModel(Da.Annotations.VertexHoverData.emptyActivityViewModel), new List<VertexEdgeIdPair>(), new List<VertexEdgeIdPair>());
+        internal static readonly VertexHoverData emptyVertexHoverData =      new VertexHoverData(VertexViewModel.NewActivityViewModel(emptyActivityViewModel), new List<VertexEdgeIdPair>(), new List<VertexEdgeIdPair>());
 
-        internal static readonly ITimelineNodeDetails emptyNodeDetails =           new Da.Annotations.TimelineNodeDetailsModule.abf();
+        internal static readonly ITimelineNodeDetails emptyNodeDetails =           new Da.Annotations.TimelineNodeDetailsModule.EmptyTimelineNodeDetails();
         /// <summary>
         /// Combines no text fragments, node type Hard and the empty geometry and push-pull
         /// summaries.
         /// </summary>
-        internal static readonly Da.Annotations.TimelineNodeDetails emptyTimelineNodeDetails =           new Da.Annotations.TimelineNodeDetails(new TextFragment[0], TimelineNodeType.Hard, 
-                                                                                             new Da.Annotations.TimelineNodeDetailsModule.abg(),
-                                                                                             new Da.Annotations.TimelineNodeDetailsModule.abh(),
+        internal static readonly Da.Annotations.TimelineNodeDetails emptyTimelineNodeDetails =           new Da.Annotations.TimelineNodeDetails(new TextFragment[0], TimelineNodeKind.Hard, 
+                                                                                             new Da.Annotations.TimelineNodeDetailsModule.EmptyTimelineEventDescription(),
+                                                                                             new Da.Annotations.TimelineNodeDetailsModule.EmptyTimelineEventLineItems(),
                                                                                              GeometryCalloutDataModule.empty, PushPullSummaryModule.empty);
         /// <summary>
         /// This set is shared, so anything added to it is seen everywhere the empty set is used.

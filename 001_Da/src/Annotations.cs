@@ -149,7 +149,7 @@ namespace Da
         }
 
 #pragma warning disable IDE1006 // Naming Styles
-        internal static double[] hues => Annotations.hueValues;
+        internal static double[] hues => global::Da.StartupCode.Annotations.paletteHues;
 #pragma warning restore IDE1006 // Naming Styles
 
         public static string getActivityTypeLabel(ActivityType activityType) => activityType switch

@@ -9,9 +9,9 @@ namespace Da
     {
         public static class VertexHoverData
         {
-            internal static ActivityViewModel emptyActivityViewModel { get; } = default;
+            internal static ActivityViewModel emptyActivityViewModel => StartupCode.Annotations.emptyActivityViewModel;
 
-            public static Shared.VertexHoverData empty { get; } = default;
+            public static Shared.VertexHoverData empty => StartupCode.Annotations.emptyVertexHoverData;
 
             internal static void addPositivePredecessorIdPairs(UtilFs.Collections.TypedIndexArray<Types.RelationshipParameters> predRelationships, NetworkRenderInputs networkRendering, Trees.TreeNode treeNode, List<VertexEdgeIdPair> predecessorIdPairs)
             {

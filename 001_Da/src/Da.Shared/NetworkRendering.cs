@@ -1,0 +1,231 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using Microsoft.FSharp.Core;
+
+// The data the network and Gantt renderers read (the renderers themselves are view controls): the
+// vertices and edges of the laid-out network with their colour sets and labels, the Gantt bars, and
+// what the network shows when the mouse is over a vertex.
+namespace Da.Shared
+{
+    public enum VertexStyle
+    {
+        Normal,
+        Aggregating
+    }
+
+    /// <summary>A vertex of the laid-out network: its centre, style, label and colour set.</summary>
+    [Serializable]
+    public sealed class VertexData
+    {
+        public Point center;
+        public VertexStyle style;
+        public string label;
+        public int colorSetId;
+
+        public VertexData(Point center, VertexStyle style)
+        {
+            this.center = center;
+            this.style = style;
+            this.label = "";
+            this.colorSetId = 0;
+        }
+    }
+
+    /// <summary>An edge of the laid-out network: its two end centres, and the midpoint it bends at if any.</summary>
+    [Serializable]
+    public sealed class EdgeStaticData
+    {
+        public readonly Point center1;
+        public readonly Point center2;
+        public readonly Point midpoint;
+        public readonly bool useMidpoint;
+
+        public EdgeStaticData(Point center1, Point center2, Point midpoint, bool useMidpoint)
+        {
+            this.center1 = center1;
+            this.center2 = center2;
+            this.midpoint = midpoint;
+            this.useMidpoint = useMidpoint;
+        }
+    }
+
+    /// <summary>
+    /// What the network renderer draws: vertices, edges, and the colour sets the vertices refer to
+    /// (one colour, or the colours of a chain's first, middle and last activities).
+    /// </summary>
+    [Serializable]
+    public sealed class NetworkRenderInputs
+    {
+        public Guid Id { get; }
+        public VertexData[] VertexData { get; }
+        public EdgeStaticData[] EdgeStaticData { get; }
+        public List<Color[]> ColorSets { get; } = new List<Color[]>();
+
+        public NetworkRenderInputs(Guid id, VertexData[] vertexData, EdgeStaticData[] edgeStaticData)
+        {
+            Id = id;
+            VertexData = vertexData;
+            EdgeStaticData = edgeStaticData;
+        }
+
+        public void ClearRegisteredColors() => ColorSets.Clear();
+
+        public int RegisterColor(Color color) => RegisterColorSet(new[] { color });
+
+        public int RegisterColorSet(Color first, Color last) => RegisterColorSet(new[] { first, last });
+
+        public int RegisterColorSet(Color first, Color middle, Color last) => RegisterColorSet(new[] { first, middle, last });
+
+        private int RegisterColorSet(Color[] colors)
+        {
+            for (int i = 0; i < ColorSets.Count; i++)
+            {
+                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(ColorSets[i], colors))
+                    return i;
+            }
+            ColorSets.Add(colors);
+            return ColorSets.Count - 1;
+        }
+    }
+
+    /// <summary>What the Gantt renderer draws: one bar a row, the activity of each row, and its start and finish (minutes from baseDate).</summary>
+    [Serializable]
+    public sealed class GanttRenderInputs
+    {
+        public Guid Id { get; }
+        public DateTime BaseDate { get; }
+        public int[] ActivityIds { get; }
+        public int[] Starts { get; }
+        public int[] Finishes { get; }
+
+        public GanttRenderInputs(Guid id, DateTime baseDate, int[] activityIds, int[] starts, int[] finishes)
+        {
+            Id = id;
+            BaseDate = baseDate;
+            ActivityIds = activityIds;
+            Starts = starts;
+            Finishes = finishes;
+        }
+    }
+
+    public enum OverlayNodeGlowStyle
+    {
+        NoGlow,
+        ShowBiasedMinimum,
+        ShowCriticalTotalGlow
+    }
+
+    public enum OverlayEdgeStyle
+    {
+        NoOverlay,
+        Overlay,
+        OverlayMaxSizeTotalFloat,
+        BiasedMinimumOverlay,
+        RedOverlay,
+        RedOverlayMaxSizeTotalFloat
+    }
+
+    /// <summary>A neighbour shown with a hovered vertex: the neighbour vertex and the edge to it (none for a chain's own next link).</summary>
+    [Serializable]
+    public sealed class VertexEdgeIdPair
+    {
+        public readonly int vertexId;
+        public readonly int? edgeId;
+
+        public VertexEdgeIdPair(int vertexId, int? edgeId)
+        {
+            this.vertexId = vertexId;
+            this.edgeId = edgeId;
+        }
+    }
+
+    /// <summary>What the hover card of an activity shows.</summary>
+    [Serializable]
+    public sealed class ActivityViewModel
+    {
+        public readonly FSharpValueOption<int> id;
+        public readonly string code;
+        public readonly string wbsCode;
+        public readonly Color color;
+        public readonly string colorLabel;
+        public readonly string colorToolTip;
+        public readonly string calendarLabel;
+        public readonly string dateLabel;
+        public readonly DateTime start;
+        public readonly DateTime finish;
+        public readonly bool isActualStart;
+        public readonly bool isActualFinish;
+        public readonly int totalFloat;
+        public readonly int remainingDuration;
+        public readonly OverlayNodeGlowStyle glowStyle;
+        public readonly OverlayEdgeStyle predecessorEdgeStyle;
+        public readonly bool isHighlighted;
+
+        public ActivityViewModel(FSharpValueOption<int> id, string code, string wbsCode, Color color, string colorLabel, string colorToolTip,
+            string calendarLabel, string dateLabel, DateTime start, DateTime finish, bool isActualStart, bool isActualFinish,
+            int totalFloat, int remainingDuration, OverlayNodeGlowStyle glowStyle, OverlayEdgeStyle predecessorEdgeStyle, bool isHighlighted)
+        {
+            this.id = id;
+            this.code = code;
+            this.wbsCode = wbsCode;
+            this.color = color;
+            this.colorLabel = colorLabel;
+            this.colorToolTip = colorToolTip;
+            this.calendarLabel = calendarLabel;
+            this.dateLabel = dateLabel;
+            this.start = start;
+            this.finish = finish;
+            this.isActualStart = isActualStart;
+            this.isActualFinish = isActualFinish;
+            this.totalFloat = totalFloat;
+            this.remainingDuration = remainingDuration;
+            this.glowStyle = glowStyle;
+            this.predecessorEdgeStyle = predecessorEdgeStyle;
+            this.isHighlighted = isHighlighted;
+        }
+    }
+
+    /// <summary>The hovered vertex: an activity (the only kind the network hovers).</summary>
+    [Serializable]
+    [CompilationMapping(SourceConstructFlags.SumType)]
+    public abstract class VertexViewModel
+    {
+        public abstract int Tag { get; }
+
+        public static VertexViewModel NewActivityViewModel(Shared.ActivityViewModel item) => new ActivityViewModel(item);
+
+        [Serializable]
+        public sealed class ActivityViewModel : VertexViewModel
+        {
+            internal readonly Shared.ActivityViewModel item;
+
+            internal ActivityViewModel(Shared.ActivityViewModel item) { this.item = item; }
+
+            public override int Tag => 0;
+
+            public Shared.ActivityViewModel Item => item;
+        }
+    }
+
+    /// <summary>What the network shows over a hovered vertex: the vertex, and its predecessors and successors.</summary>
+    [Serializable]
+    public sealed class VertexHoverData
+    {
+        public readonly VertexViewModel vertex;
+        public readonly List<VertexEdgeIdPair> predecessors;
+        public readonly List<VertexEdgeIdPair> successors;
+
+        public VertexHoverData(VertexViewModel vertex, List<VertexEdgeIdPair> predecessors, List<VertexEdgeIdPair> successors)
+        {
+            this.vertex = vertex;
+            this.predecessors = predecessors;
+            this.successors = successors;
+        }
+    }
+
+    public interface IVertexHoverDataLookup
+    {
+        VertexHoverData Query(int vertexId);
+    }
+}
