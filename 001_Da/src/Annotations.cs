@@ -154,12 +154,12 @@ namespace Da
 
         public static string getActivityTypeLabel(ActivityType activityType) => activityType switch
         {
-            ActivityType.TaskDependentType => "Task Dependent",
-            ActivityType.StartMilestoneType => "Start Milestone",
-            ActivityType.FinishMilestoneType => "Finish Milestone",
-            ActivityType.LevelOfEffortType => "Level of Effort",
-            ActivityType.WBSSummaryType => "WBS Summary",
-            ActivityType.ResourceDependentType => "Resource Dependent",
+            ActivityType.TaskDependent => "Task Dependent",
+            ActivityType.StartMilestone => "Start Milestone",
+            ActivityType.FinishMilestone => "Finish Milestone",
+            ActivityType.LevelOfEffort => "Level of Effort",
+            ActivityType.SummaryWBS => "WBS Summary",
+            ActivityType.ResourceDependent => "Resource Dependent",
             _ => "Unknown"
         };
 

@@ -64,28 +64,61 @@ namespace Da
                 });
             }
 
-            internal static ActivityViewModel getActivityViewModel(Model model, DateTime baseDate, Types.UnifiedNetwork globalNetwork, Types.ScheduleInputs<Calendars.ProcessedCalendar> inputs, UtilFs.Collections.TypedIndexArray<int> totalStarts, UtilFs.Collections.TypedIndexArray<int> totalFinishes, UtilFs.Collections.TypedIndexArray<int> actRemStarts, UtilFs.Collections.TypedIndexArray<int> actRemFinishes, OverlayNodeGlowStyle glowStyle, OverlayEdgeStyle predEdgeStyle, int actId)
+            /// <summary>
+            /// The hover data of a network vertex at the selected timeline instant: the activity of the
+            /// vertex (a chain's first activity) with its dates, float and the label of the current colouring.
+            /// </summary>
+            public static Shared.VertexHoverData forNode(SimulationModel m, int vertexId)
             {
-                var actP = inputs.ActivityParametersIndexed.rawArrayUnsafe[actId];
+                var selected = m.timelineState.selectedNode;
+                if (selected.IsNone)
+                    return empty;
+                var eventPtr = TimelineModule.convertToEventPtr(selected.Item);
+                var structure = m.partitioned.customized.diffs.rawArrayUnsafe[eventPtr.arq].beforeStructure;
+                var data = structure.cng.cpe[vertexId].com;
+                int actId;
+                if (data is NodeType.Activity activity)
+                    actId = activity.item;
+                else if (data is NodeType.SimpleChain chain)
+                    actId = chain.item[0].cof;
+                else
+                    return empty;
+                using (var inputsOutputs = DelayCalculation.acquireEventInputsAndOutputs(m.scheduleCache, eventPtr, m.partitioned, m.simulationSettings.target, null))
+                {
+                    var outputs = inputsOutputs.outputs;
+                    var vm = getHighlightData(m, inputsOutputs.inputs, outputs, outputs.criticalSet.criticalSetRelIds, actId, FSharpValueOption<int>.ValueNone);
+                    return new Shared.VertexHoverData(VertexViewModel.NewActivityViewModel(vm), new List<VertexEdgeIdPair>(), new List<VertexEdgeIdPair>());
+                }
+            }
+
+            internal static ActivityViewModel getActivityViewModel(SimulationModel model, Types.ScheduleInputs<Calendars.ProcessedCalendar> inputs, Types.ScheduleCalculationOutputs outputs, OverlayNodeGlowStyle glowStyle, OverlayEdgeStyle predEdgeStyle, int actId)
+            {
+                DateTime baseDate = model.unifiedSchedule.cwt;
+                var views = model.scheduleElementViews;
+                var actP = inputs.activities.rawArrayUnsafe[actId];
+                var actRemStarts = outputs.forwardPass.actRemStarts;
+                var actRemFinishes = outputs.forwardPass.actRemFinishes;
+                var totalStarts = outputs.backwardPass.actStartTotalFloats;
+                var totalFinishes = outputs.backwardPass.actFinishTotalFloats;
 
                 DateTime totalStart;
-                if ((actP.ActivityType & 7) == 2)
+                if (actP.ActivityType == Primavera.ActivityType.FinishMilestone)
                     totalStart = DateTime.MaxValue;
-                else if (actP.ActualStart < int.MaxValue)
-                    totalStart = baseDate.AddMinutes(actP.ActualStart);
+                else if (actP.actualStart < int.MaxValue)
+                    totalStart = baseDate.AddMinutes(actP.actualStart);
                 else
                     totalStart = baseDate.AddMinutes(actRemStarts.rawArrayUnsafe[actId]);
 
                 DateTime totalFinish;
-                if ((actP.ActivityType & 7) == 1)
+                if (actP.ActivityType == Primavera.ActivityType.StartMilestone)
                     totalFinish = DateTime.MaxValue;
-                else if (actP.ActualFinish < int.MaxValue)
-                    totalFinish = baseDate.AddMinutes(actP.ActualFinish);
+                else if (actP.actualFinish < int.MaxValue)
+                    totalFinish = baseDate.AddMinutes(actP.actualFinish);
                 else
                     totalFinish = baseDate.AddMinutes(actRemFinishes.rawArrayUnsafe[actId]);
 
                 int minimumTotalFloat;
-                if (actP.ActualStart < int.MaxValue) // if actual start exists
+                if (actP.actualStart < int.MaxValue) // if actual start exists
                 {
                     minimumTotalFloat = totalFinishes.rawArrayUnsafe[actId];
                 }
@@ -96,54 +129,50 @@ namespace Da
                     minimumTotalFloat = totalStartRem < totalFinishRem ? totalStartRem : totalFinishRem;
                 }
 
-                bool isActualStart = actP.ActualStart < int.MaxValue;
-                bool isActualFinish = actP.ActualFinish < int.MaxValue;
+                bool isActualStart = actP.actualStart < int.MaxValue;
+                bool isActualFinish = actP.actualFinish < int.MaxValue;
 
                 (Color, string, string, string, string, string) activityColorAndLabels;
-                switch (model.Options.vertexColorModeRun.Tag)
+                switch (model.networkView.colorsMode.Tag)
                 {
-                    case VertexColorMode.Tags.f_wbsSubSequences:
+                    case ColorsMode.Tags.WbsColors:
                     {
-                        int wbsId = inputs.ActivityWbsIds.rawArrayUnsafe[actId];
-                        var wbsNode = model.CalcElements.WbsNodeViews.rawArrayUnsafe[wbsId];
-                        int pa = wbsNode.Wbs.ParentId;
-                        var wbsParent = model.CalcElements.WbsNodeViews.rawArrayUnsafe[pa];
-                        activityColorAndLabels = (wbsParent.Wbs.color, wbsParent.ShortLabel, wbsParent.Wbs.name, "", "", "");
+                        var wbsNode = views.wbsNodeViews.rawArrayUnsafe[inputs.activityWbsNodes.rawArrayUnsafe[actId]];
+                        activityColorAndLabels = (wbsNode.Style.color, wbsNode.Data.Code, wbsNode.Data.Name, "", "", "");
                         break;
                     }
-                    case VertexColorMode.Tags.f_calendars:
+                    case ColorsMode.Tags.CalendarColors:
                     {
-                        var calVersion = inputs.CalendarVersionDatasIndexed.rawArrayUnsafe[actP.CalendarVersionId];
-                        var calView = model.CalcElements.CalendarViews.rawArrayUnsafe[calVersion.CalendarIndex];
-                        activityColorAndLabels = (calView.Color, "", "", calView.Calendar.Name, "", "");
+                        var calView = views.calendarViews.rawArrayUnsafe[inputs.calendarVersions.rawArrayUnsafe[actP.calendarId].id];
+                        activityColorAndLabels = (calView.color, "", "", calView.calendar.calName, "", "");
                         break;
                     }
-                    case VertexColorMode.Tags.f_constraints:
+                    case ColorsMode.Tags.ConstraintColors:
                         activityColorAndLabels = getConstraintColorAndLabel(inputs, actId);
                         break;
-                    case VertexColorMode.Tags.f_floatPathOrder:
-                        activityColorAndLabels = (model.CalcElements.DateRanking.GetColor(totalStart), "", "", "", model.CalcElements.DateRanking.GetLabel(totalStart), "");
+                    case ColorsMode.Tags.StartDateColors:
+                        activityColorAndLabels = (views.timeColorer.GetColor(totalStart), "", "", "", views.timeColorer.GetLabel(totalStart), "");
                         break;
-                    case VertexColorMode.Tags.f_redLineRank:
-                        activityColorAndLabels = (model.CalcElements.DateRanking.GetColor(totalFinish), "", "", "", model.CalcElements.DateRanking.GetLabel(totalFinish), "");
+                    case ColorsMode.Tags.FinishDateColors:
+                        activityColorAndLabels = (views.timeColorer.GetColor(totalFinish), "", "", "", views.timeColorer.GetLabel(totalFinish), "");
                         break;
                     default:
                         activityColorAndLabels = (Helpers.Colors.gray, "", "", "", "", "");
                         break;
                 }
 
-                var (labelTblockColor, actLabel, actTooltip, txtCalTxt, _, totalFloatLabel) = activityColorAndLabels;
+                var (labelTblockColor, actLabel, actTooltip, txtCalTxt, dateRankLabel, totalFloatLabel) = activityColorAndLabels;
 
-                var activityToFind = model.ActHighlightSearchText.ActivityToFind;
+                var activityToFind = model.activityFind.activity;
                 bool isHighlighted =
                     activityToFind.IsSome
-                    && activityToFind.Value.ActivityToDisplay.IsSome
-                    && model.ActHighlightSearchText.ActivityHighlightSearchEnabled
-                    && actId == activityToFind.Value.ActivityToDisplay.Value;
+                    && activityToFind.Value.activityId.IsSome
+                    && model.activityFind.isActive
+                    && actId == activityToFind.Value.activityId.Value;
 
                 var displayID = FSharpValueOption<int>.NewValueSome(actId);
-                string actDisplayID = globalNetwork.ActivityIds.rawArrayUnsafe[actId];
-                string wbsCode = globalNetwork.WbsCodes.rawArrayUnsafe[inputs.ActivityWbsCodeIds.rawArrayUnsafe[actId]];
+                string actDisplayID = model.unifiedSchedule.cwu.cwo.rawArrayUnsafe[actId];
+                string wbsCode = model.unifiedSchedule.cww.nodes.rawArrayUnsafe[inputs.activityWbsNodes.rawArrayUnsafe[actId]].fullCode;
 
                 var vm =
                     new ActivityViewModel(
@@ -154,13 +183,13 @@ namespace Da
                         actLabel,
                         actTooltip,
                         txtCalTxt,
-                        totalFloatLabel,
+                        string.IsNullOrEmpty(totalFloatLabel) ? dateRankLabel : totalFloatLabel,
                         totalStart,
                         totalFinish,
                         isActualStart && totalStart != DateTime.MaxValue,
                         isActualFinish && totalFinish != DateTime.MaxValue,
                         minimumTotalFloat,
-                        actP.Duration,
+                        actP.remainingDuration,
                         glowStyle,
                         predEdgeStyle,
                         isHighlighted
@@ -168,13 +197,14 @@ namespace Da
                 return vm;
             }
 
-            internal static ActivityViewModel getHighlightData(Model model, DateTime baseDate, Types.UnifiedNetwork globalNetwork, UtilFs.Collections.TypedIndexArray<Types.UnifiedRel> globalRels, Types.ScheduleInputs<Calendars.ProcessedCalendar> inputs, UtilFs.Collections.TypedIndexArray<int> scheduleTotalStarts, UtilFs.Collections.TypedIndexArray<int> scheduleTotalFinishes, UtilFs.Collections.TypedIndexArray<int> relSuccBiasedFloats, UtilFs.Collections.TypedIndexArray<bool> relDrivingDateIsActive, UtilFs.Collections.TypedIndexArray<Types.ActivityStatus> actStatuses, HashSet<int> criticalSetRelIds, UtilFs.Collections.TypedIndexArray<int> actRemStarts, UtilFs.Collections.TypedIndexArray<int> actRemFinishes, Trees.ChainLink chainLink)
+            internal static ActivityViewModel getHighlightData(SimulationModel model, Types.ScheduleInputs<Calendars.ProcessedCalendar> inputs, Types.ScheduleCalculationOutputs outputs, HashSet<int> criticalSetRelIds, int chainActId, FSharpValueOption<int> chainEdge)
             {
-                int chainActId = chainLink.ActivityId;
-                var actP = inputs.ActivityParametersIndexed.rawArrayUnsafe[chainActId];
+                var actP = inputs.activities.rawArrayUnsafe[chainActId];
+                var scheduleTotalStarts = outputs.backwardPass.actStartTotalFloats;
+                var scheduleTotalFinishes = outputs.backwardPass.actFinishTotalFloats;
 
                 int minimumTotalFloat;
-                if (actP.ActualStart < int.MaxValue)
+                if (actP.actualStart < int.MaxValue)
                 {
                     minimumTotalFloat = scheduleTotalFinishes.rawArrayUnsafe[chainActId];
                 }
@@ -184,23 +214,24 @@ namespace Da
                     int totalFinishRem = scheduleTotalFinishes.rawArrayUnsafe[chainActId];
                     minimumTotalFloat = totalStartRem < totalFinishRem ? totalStartRem : totalFinishRem;
                 }
-                int totalFloat = actP.ActualFinish < int.MaxValue ? int.MaxValue : minimumTotalFloat;
+                int totalFloat = actP.actualFinish < int.MaxValue ? int.MaxValue : minimumTotalFloat;
+                int nearCriticalMax = model.partitioned.simulated.simulationParameters.ckt;
 
                 OverlayNodeGlowStyle glowStyle;
                 if (totalFloat <= 0)
                     glowStyle = OverlayNodeGlowStyle.ShowBiasedMinimum;
-                else if (model.Options.totalGlowToggle && totalFloat <= model.Options.totalGlowThreshhold_Days)
+                else if (model.networkView.showNearCritical && totalFloat <= nearCriticalMax)
                     glowStyle = OverlayNodeGlowStyle.ShowCriticalTotalGlow;
                 else
                     glowStyle = OverlayNodeGlowStyle.NoGlow;
 
                 OverlayEdgeStyle predRelationshipEdgeStyle;
-                if (chainLink.Edge.IsNone)
+                if (chainEdge.IsNone)
                     predRelationshipEdgeStyle = OverlayEdgeStyle.NoOverlay;
                 else
-                    predRelationshipEdgeStyle = getEdgeStyle(model, globalRels, relSuccBiasedFloats, relDrivingDateIsActive, actStatuses, criticalSetRelIds, chainLink.Edge);
+                    predRelationshipEdgeStyle = getEdgeStyle(model, outputs.backwardPass.relSuccBiasedFloat, outputs.forwardPass.relDrivingDateIsActive, criticalSetRelIds, chainEdge);
 
-                return getActivityViewModel(model, baseDate, globalNetwork, inputs, scheduleTotalStarts, scheduleTotalFinishes, actRemStarts, actRemFinishes, glowStyle, predRelationshipEdgeStyle, chainLink.ActivityId);
+                return getActivityViewModel(model, inputs, outputs, glowStyle, predRelationshipEdgeStyle, chainActId);
             }
 
             internal static (Color, string, string, string, string, string) getConstraintColorAndLabel(Types.ScheduleInputs<Calendars.ProcessedCalendar> inputs, int actId)
@@ -222,7 +253,7 @@ namespace Da
                     return (ActivityConstraintColors.startOnOrAfter, $"Start On Or After {Shared.Helpers.getNiceDateTimeStringWithYear(startOnOrAfter.Item)}{andLate}");
                 }
 
-                var cons = inputs.ActivityConstraints.rawArrayUnsafe[actId];
+                var cons = inputs.activityConstraints.rawArrayUnsafe[actId];
                 (Color, string) colorAndLabel;
                 switch (cons)
                 {
@@ -264,22 +295,23 @@ namespace Da
                 return (colorAndLabel.Item1, "", "", "", "", colorAndLabel.Item2);
             }
 
-            internal static OverlayEdgeStyle getEdgeStyle(Model model, UtilFs.Collections.TypedIndexArray<Types.UnifiedRel> globalRels, UtilFs.Collections.TypedIndexArray<int> relSuccBiasedFloats, UtilFs.Collections.TypedIndexArray<bool> relDrivingDateIsActive, UtilFs.Collections.TypedIndexArray<Types.ActivityStatus> actStatuses, HashSet<int> criticalSetRelIds, FSharpValueOption<int> maybeEdge)
+            internal static OverlayEdgeStyle getEdgeStyle(SimulationModel model, UtilFs.Collections.TypedIndexArray<int> relSuccBiasedFloats, UtilFs.Collections.TypedIndexArray<bool> relDrivingDateIsActive, HashSet<int> criticalSetRelIds, FSharpValueOption<int> maybeEdge)
             {
                 int edge = maybeEdge.Value;
                 int totalFloat =
                     relDrivingDateIsActive.rawArrayUnsafe[edge]
                         ? relSuccBiasedFloats.rawArrayUnsafe[edge]
                         : int.MaxValue;
+                int nearCriticalMax = model.partitioned.simulated.simulationParameters.ckt;
                 if (totalFloat > 0 && criticalSetRelIds.Contains(edge))
                 {
-                    if (model.Options.totalGlowToggle && totalFloat <= model.Options.totalGlowThreshhold_Days)
+                    if (model.networkView.showNearCritical && totalFloat <= nearCriticalMax)
                         return OverlayEdgeStyle.RedOverlayMaxSizeTotalFloat;
                     return OverlayEdgeStyle.RedOverlay;
                 }
                 if (totalFloat <= 0)
                     return OverlayEdgeStyle.BiasedMinimumOverlay;
-                if (model.Options.totalGlowToggle && totalFloat <= model.Options.totalGlowThreshhold_Days)
+                if (model.networkView.showNearCritical && totalFloat <= nearCriticalMax)
                     return OverlayEdgeStyle.OverlayMaxSizeTotalFloat;
                 return OverlayEdgeStyle.Overlay;
             }

@@ -66,7 +66,7 @@ namespace Da
                     code = codes.rawArrayUnsafe[id],
                     name = names.rawArrayUnsafe[snapshot.cxn.rawArrayUnsafe[id]],
                     exists = snapshot.cxe.rawArrayUnsafe[id],
-                    isMilestone = snapshot.cxg.rawArrayUnsafe[id] == Primavera.ActivityType.StartMilestoneType || snapshot.cxg.rawArrayUnsafe[id] == Primavera.ActivityType.FinishMilestoneType,
+                    isMilestone = snapshot.cxg.rawArrayUnsafe[id] == Primavera.ActivityType.StartMilestone || snapshot.cxg.rawArrayUnsafe[id] == Primavera.ActivityType.FinishMilestone,
                     color = Helpers.Colors.gray
                 };
                 views[id + 1] = view;
