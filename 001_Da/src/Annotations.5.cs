@@ -22,9 +22,9 @@ namespace Da
               var fragnet = partitioned.analysis.customized.structure.fragnets[inputs.fragnetId];
               var activityGeometries = fragnet.geometry.activities;
               var relationshipGeometries = fragnet.geometry.relationships;
-              var unifiedSchedule = partitioned.analysis.customized.structure.merged.source.unifiedSchedule;
+              var unifiedSchedule = partitioned.unified.schedule;
 
-              var maxDate = unifiedSchedule.baseDate;
+              var maxDate = unifiedSchedule.cwt;
 
               var barScalar = nodePtr.timeline.maxPushPullSize == 0
                               ? 1.0
@@ -41,7 +41,7 @@ namespace Da
                     var kk = (TimelineNodeType.ProgressInterval)nodety;
                     var props = kk.item;
                     var periodId = TimelineModule.getPeriodId(node);
-                    var diff = partitioned.analysis.diffs[periodId];
+                    var diff = partitioned.simulated.simulations.rawArrayUnsafe[periodId];
                     var annotations = new List<Shared.GeometryAnnotation>();
                     var subeventGroups = TimelineModule.getSubEvents(inputs, diff, props.interval);
                     var subeventGroupMultiDic =
@@ -53,7 +53,7 @@ namespace Da
                     sortByResultsLen_1.AddRange(subeventGroupMultiDic);
                     UtilFs.Collections.ResizeArray.sortBy((Microsoft.FSharp.Core.FSharpFunc<
                                                              KeyValuePair<int, IReadOnlyCollection<TimelineSubEvent>>, ValueTuple<double, double, double, int>>)
-                                                          (new TimelineNodeDetailsModule.SubeventGroupSortKey(rendering, activityGeometries)), sortByResultsLen_1);
+                                                          (new TimelineNodeDetailsModule.ActivitySortKey(rendering, activityGeometries)), sortByResultsLen_1);
 
                     foreach (var cd in sortByResultsLen_1)
                     {
@@ -62,7 +62,7 @@ namespace Da
                       var tlEvents = new List<TimelineSubEvent>();
                       tlEvents.AddRange(cd.Value);
 
-                      UtilFs.Collections.ResizeArray.sortBy((Microsoft.FSharp.Core.FSharpFunc<TimelineSubEvent, int>)TimelineNodeDetailsModule.SubeventSortKey.Instance, tlEvents);
+                      UtilFs.Collections.ResizeArray.sortBy((Microsoft.FSharp.Core.FSharpFunc<TimelineSubEvent, int>)TimelineNodeDetailsModule.SubEventTypeOrder.Instance, tlEvents);
 
                       var measgs = new List<Shared.GeometrySubannotationItem>();
 
@@ -83,10 +83,12 @@ namespace Da
                         measgs.Reverse();
                         Shared.GeometrySubannotation subanno = new(view.code, view.name, Shared.GeometrySubannotationIcon.Activity, measgs.ToArray());
 
+                        if (!activityGeometries.TryGetValue(cd.Key, out var subeventGeometry))
+                          continue;
                         var tlAnno = new Shared.GeometryAnnotation(
                                   cd.Key,
                                   Shared.GeometryType.Node,
-                                  rendering.VertexData[activityGeometries[cd.Key].vertexId].center,
+                                  rendering.VertexData[subeventGeometry.vertexIndex].center,
                                    new Shared.GeometrySubannotation[] { subanno });
 
                         annotations.Add(tlAnno);
@@ -95,31 +97,22 @@ namespace Da
 
                     return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annotations.ToArray());
                   }
-                case TimelineNodeType.Tags.NodeSlack:
-                  return emptyCalloutData(rendering);
-
-                case TimelineNodeType.Tags.ProjectStart:
-                  return emptyCalloutData(rendering);
-                case TimelineNodeType.Tags.ProjectFinish:
-                  return emptyCalloutData(rendering);
-                case TimelineNodeType.Tags.AnchorPoint:
-                  return emptyCalloutData(rendering);
-
                 case TimelineNodeType.Tags.ScheduleRevision:
 
                   var kl = (TimelineNodeType.ScheduleRevision)nodety;
                   var item = kl.item;
-                  var tse = item.syntheticEvent;
+                  var tse = item.revision;
 
                   switch (tse.Tag)
                   {
                     default:
+                      return emptyCalloutData(rendering);
                     case AnnotatedSyntheticEvent.Tags.AnnotatedStructureChanged:
                     case AnnotatedSyntheticEvent.Tags.AnnotatedStructureInverted:
                       {
                         var relationshipOffset = fragnet.geometry.nodeCount + 1;
                         var idBlockSize = (int)Math.Pow(10.0, Math.Ceiling(Math.Log10(fragnet.geometry.nodeCount + fragnet.geometry.edgeCount + 1)));
-                        var network = unifiedSchedule.network;
+                        var network = unifiedSchedule.cwu;
 
                         var relationshipGroups = new Microsoft.Collections.Extensions.MultiValueDictionary<(Shared.GeometryType, FSharpValueOption<int>), (Types.UnifiedRel, int, bool)>();
                         var activityGroups = new Microsoft.Collections.Extensions.MultiValueDictionary<FSharpValueOption<int>, (int, int)>();
@@ -130,10 +123,10 @@ namespace Da
                           switch (tse)
                           {
                             case AnnotatedSyntheticEvent.AnnotatedStructureChanged changed:
-                              action(changed.item.@event.changes);
+                              action(changed.item.@event.ame);
                               break;
                             case AnnotatedSyntheticEvent.AnnotatedStructureInverted inverted:
-                              foreach (var changeBatch in inverted.item.@event.batches)
+                              foreach (var changeBatch in inverted.item.@event.amg)
                                 action(changeBatch);
                               break;
                             default:
@@ -146,12 +139,12 @@ namespace Da
                           var fragnetRelationships = added
                                                      ? changeBatch.IterateAllAddedFragnetRelationships()
                                                      : changeBatch.IterateAllRemovedFragnetRelationships();
-                          Microsoft.FSharp.Collections.SeqModule.Iterate(addRelationshipCallout(relationshipGeometries, relationshipGroups, network, true), fragnetRelationships);
+                          Microsoft.FSharp.Collections.SeqModule.Iterate(getHoverDataForEdge(relationshipGeometries, relationshipGroups, network, true), fragnetRelationships);
 
                           var otherRelationships = added
                                                    ? changeBatch.addedRelationships
                                                    : changeBatch.removedRelationships;
-                          Microsoft.FSharp.Collections.SeqModule.Iterate(addRelationshipCallout(relationshipGeometries, relationshipGroups, network, false), otherRelationships);
+                          Microsoft.FSharp.Collections.SeqModule.Iterate(getHoverDataForEdge(relationshipGeometries, relationshipGroups, network, false), otherRelationships);
                         }
 
                         void annotateRelationships(
@@ -178,7 +171,7 @@ namespace Da
                             else if (geometryType.Tag == Shared.GeometryType.Tags.Edge)
                             {
                               calloutId = FSharpValueOption<int>.NewValueSome(idBase + geometryId.Item + relationshipOffset);
-                              center = edgeCenter(rendering.EdgeStaticData[geometryId.Item]);
+                              center = getEdgePosition(rendering.EdgeStaticData[geometryId.Item]);
                             }
                             else
                             {
@@ -193,14 +186,14 @@ namespace Da
                             var subannos = new List<Shared.GeometrySubannotation>();
                             foreach (var (rel, _, isFragnetRelationship) in relationships)
                             {
-                              var pred = views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(rel.predecessor));
-                              var succ = views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(rel.successor));
+                              var pred = views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(rel.cwd));
+                              var succ = views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(rel.cwe));
 
                               if (!isFragnetRelationship && calloutId.IsSome)
                               {
                                 var label = string.Format("{0} ⮞ {1} ⮞ {2}",
                                   pred.code,
-                                  Helpers.printRelTypeAbbrev(rel.relType),
+                                  Helpers.printRelTypeAbbrev(rel.cwf),
                                   succ.code);
 
                                 subannos.Add(new Shared.GeometrySubannotation(label, pred.name + " ⮞ " + succ.name, icon, new Shared.GeometrySubannotationItem[0]));
@@ -263,46 +256,43 @@ namespace Da
                           }
                         }
 
-                        FSharpFunc<int, Unit> addActivity = new TimelineNodeDetailsModule.AddActivityToGroup(activityGeometries, activityGroups);
+                        FSharpFunc<int, Unit> addActivity = new TimelineNodeDetailsModule.ActivityGrouper(activityGeometries, activityGroups);
 
                         relationshipGroups.Clear();
                         forEachBatch(changeBatch => collectRelationships(changeBatch, added: false));
-                        annotateRelationships(new TimelineNodeDetailsModule.RemovedRelationshipGroupSortKey(rendering), TimelineNodeDetailsModule.RemovedRelationshipSortKey.Instance, 0, Shared.GeometrySubannotationIcon.Removed);
+                        annotateRelationships(new TimelineNodeDetailsModule.RelationshipGroupSortKey(rendering), TimelineNodeDetailsModule.RelationshipOrder.Instance, 0, Shared.GeometrySubannotationIcon.Removed);
 
                         activityGroups.Clear();
                         forEachBatch(changeBatch => Microsoft.FSharp.Collections.SeqModule.Iterate(addActivity, changeBatch.IterateAllRemovedActivities()));
-                        annotateActivities(new TimelineNodeDetailsModule.RemovedActivityGroupSortKey(rendering), TimelineNodeDetailsModule.RemovedActivitySortKey.Instance, idBlockSize, Shared.GeometrySubannotationIcon.Removed);
+                        annotateActivities(new TimelineNodeDetailsModule.ActivityGroupSortKey(rendering), TimelineNodeDetailsModule.ActivityOrder.Instance, idBlockSize, Shared.GeometrySubannotationIcon.Removed);
 
                         relationshipGroups.Clear();
                         forEachBatch(changeBatch => collectRelationships(changeBatch, added: true));
-                        annotateRelationships(new TimelineNodeDetailsModule.AddedRelationshipGroupSortKey(rendering), TimelineNodeDetailsModule.AddedRelationshipSortKey.Instance, 2 * idBlockSize, Shared.GeometrySubannotationIcon.Added);
+                        annotateRelationships(new TimelineNodeDetailsModule.SecondRelationshipGroupSortKey(rendering), TimelineNodeDetailsModule.SecondRelationshipOrder.Instance, 2 * idBlockSize, Shared.GeometrySubannotationIcon.Added);
 
                         activityGroups.Clear();
                         forEachBatch(changeBatch => Microsoft.FSharp.Collections.SeqModule.Iterate(addActivity, changeBatch.IterateAllAddedActivities()));
-                        annotateActivities(new TimelineNodeDetailsModule.AddedActivityGroupSortKey(rendering), TimelineNodeDetailsModule.AddedActivitySortKey.Instance, 3 * idBlockSize, Shared.GeometrySubannotationIcon.Added);
+                        annotateActivities(new TimelineNodeDetailsModule.ActivityGroupSortKey(rendering), TimelineNodeDetailsModule.ActivityOrder.Instance, 3 * idBlockSize, Shared.GeometrySubannotationIcon.Added);
 
                         return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, structureAnnotations.ToArray());
                       }
-
-                    case AnnotatedSyntheticEvent.Tags.AnnotatedInitial:
-                    case AnnotatedSyntheticEvent.Tags.AnnotatedStatusDateChanged:
-                      return emptyCalloutData(rendering);
 
                     case AnnotatedSyntheticEvent.Tags.AnnotatedCalendarReassigned:
                       {
                         var x = (AnnotatedSyntheticEvent.AnnotatedCalendarReassigned)tse;
                         var ann = x.item;
 
-                        var geo = activityGeometries[ann.@event.activityId];
+                        if (!activityGeometries.TryGetValue(ann.@event.amo, out var geo))
+                          return emptyCalloutData(rendering);
 
-                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.activityId));
+                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.amo));
 
-                        var fromCal = inputs.calendarVersions.rawArrayUnsafe[ann.@event.fromCalendar].name;
-                        var toCal = inputs.calendarVersions.rawArrayUnsafe[ann.@event.toCalendar].name;
+                        var fromCal = inputs.calendarVersions.rawArrayUnsafe[ann.@event.amp].calName;
+                        var toCal = inputs.calendarVersions.rawArrayUnsafe[ann.@event.amq].calName;
 
                         var detail = $"Assigned Calendar: {fromCal} → {toCal}";
 
-                        var annos = barReorderingAnnotations(view, rendering.VertexData[geo.vertexId].center, detail, renderingLineOrder: 0);
+                        var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
                         return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
                       }
@@ -311,16 +301,17 @@ namespace Da
                         var x = (AnnotatedSyntheticEvent.AnnotatedActivityTypeChanged)tse;
                         var ann = x.item;
 
-                        var geo = activityGeometries[ann.@event.activityId];
+                        if (!activityGeometries.TryGetValue(ann.@event.ams, out var geo))
+                          return emptyCalloutData(rendering);
 
-                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.activityId));
+                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.ams));
 
-                        var fromType = getActivityTypeLabel(ann.@event.fromType);
-                        var toType = getActivityTypeLabel(ann.@event.toType);
+                        var fromType = getActivityTypeLabel(ann.@event.amt);
+                        var toType = getActivityTypeLabel(ann.@event.amu);
 
                         var detail = $"Activity Type: {fromType} → {toType}";
 
-                        var annos = barReorderingAnnotations(view, rendering.VertexData[geo.vertexId].center, detail, renderingLineOrder: 0);
+                        var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
                         return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
                       }
@@ -330,16 +321,17 @@ namespace Da
                         var x = (AnnotatedSyntheticEvent.AnnotatedConstraintChanged)tse;
                         var ann = x.item;
 
-                        var geo = activityGeometries[ann.@event.activityId];
+                        if (!activityGeometries.TryGetValue(ann.@event.amv, out var geo))
+                          return emptyCalloutData(rendering);
 
-                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.activityId));
+                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.amv));
 
-                        var fromCons = Helpers.printConstraintAbbrev(ann.@event.fromConstraint);
-                        var toCons = Helpers.printConstraintAbbrev(ann.@event.toConstraint);
+                        var fromCons = Helpers.printConstraintAbbrev(ann.@event.amw);
+                        var toCons = Helpers.printConstraintAbbrev(ann.@event.amy);
 
                         var detail = $"Constraint: {fromCons} → {toCons}";
 
-                        var annos = barReorderingAnnotations(view, rendering.VertexData[geo.vertexId].center, detail, renderingLineOrder: 0);
+                        var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
                         return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
                       }
@@ -348,21 +340,22 @@ namespace Da
                         var x = (AnnotatedSyntheticEvent.AnnotatedSuspendResumeChanged)tse;
                         var ann = x.item;
 
-                        var geo = activityGeometries[ann.@event.activityId];
+                        if (!activityGeometries.TryGetValue(ann.@event.ano, out var geo))
+                          return emptyCalloutData(rendering);
 
-                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.activityId));
+                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.ano));
 
                         FSharpValueOption<string> suspendDetail;
                         {
-                          var isNone = ann.@event.fromSuspend.Equals(ann.@event.toSuspend, LanguagePrimitives.GenericEqualityComparer);
+                          var isNone = ann.@event.anp.Equals(ann.@event.anr, LanguagePrimitives.GenericEqualityComparer);
                           if (isNone)
                           {
                             suspendDetail = FSharpValueOption<string>.ValueNone;
                           }
                           else
                           {
-                            var fromSuspend = UtilFs.ValueOption.getOrElse("N/A", Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, string>)(new TimelineNodeDetailsModule.SuspendFromText(maxDate)), ann.@event.fromSuspend));
-                            var toSuspend = UtilFs.ValueOption.getOrElse("N/A", Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, string>)(new TimelineNodeDetailsModule.SuspendToText(maxDate)), ann.@event.toSuspend));
+                            var fromSuspend = UtilFs.ValueOption.getOrElse("N/A", Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, string>)(new TimelineNodeDetailsModule.SuspendFromText(maxDate)), ann.@event.anp));
+                            var toSuspend = UtilFs.ValueOption.getOrElse("N/A", Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, string>)(new TimelineNodeDetailsModule.SuspendToText(maxDate)), ann.@event.anr));
 
                             var prefixedSuspend = $"Suspend: {fromSuspend} → {toSuspend}";
 
@@ -372,15 +365,15 @@ namespace Da
 
                         FSharpValueOption<string> resumeDetail;
                         {
-                          var isNone = ann.@event.fromResume.Equals(ann.@event.toResume, LanguagePrimitives.GenericEqualityComparer);
+                          var isNone = ann.@event.anq.Equals(ann.@event.ans, LanguagePrimitives.GenericEqualityComparer);
                           if (isNone)
                           {
                             resumeDetail = FSharpValueOption<string>.ValueNone;
                           }
                           else
                           {
-                            var fromResume = UtilFs.ValueOption.getOrElse("N/A", Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, string>)(new TimelineNodeDetailsModule.ResumeFromText(maxDate)), ann.@event.fromResume));
-                            var toResume = UtilFs.ValueOption.getOrElse("N/A", Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, string>)(new TimelineNodeDetailsModule.ResumeToText(maxDate)), ann.@event.toResume));
+                            var fromResume = UtilFs.ValueOption.getOrElse("N/A", Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, string>)(new TimelineNodeDetailsModule.ResumeFromText(maxDate)), ann.@event.anq));
+                            var toResume = UtilFs.ValueOption.getOrElse("N/A", Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, string>)(new TimelineNodeDetailsModule.ResumeToText(maxDate)), ann.@event.ans));
 
                             var prefixedResume = $"Resume: {fromResume} → {toResume}";
 
@@ -405,7 +398,7 @@ namespace Da
                           throw new Exception("impossible");
                         }
 
-                        var annos = barReorderingAnnotations(view, rendering.VertexData[geo.vertexId].center, detail, renderingLineOrder: 0);
+                        var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
                         return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
                       }
@@ -414,19 +407,20 @@ namespace Da
                         var x = (AnnotatedSyntheticEvent.AnnotatedActualStartImproperlyChanged)tse;
                         var ann = x.item;
 
-                        var geo = activityGeometries[ann.@event.activityId];
+                        if (!activityGeometries.TryGetValue(ann.@event.anb, out var geo))
+                          return emptyCalloutData(rendering);
 
-                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.activityId));
+                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.anb));
 
-                        Microsoft.FSharp.Core.FSharpValueOption<DateTime> olda = Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, DateTime>)(new TimelineNodeDetailsModule.ActualStartFromDate(maxDate)), ann.@event.fromActualStart);
-                        Microsoft.FSharp.Core.FSharpValueOption<DateTime> newa = Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, DateTime>)(new TimelineNodeDetailsModule.ActualStartToDate(maxDate)), ann.@event.toActualStart);
+                        Microsoft.FSharp.Core.FSharpValueOption<DateTime> olda = Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, DateTime>)(new TimelineNodeDetailsModule.ActualStartFromDate(maxDate)), ann.@event.anc);
+                        Microsoft.FSharp.Core.FSharpValueOption<DateTime> newa = Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, DateTime>)(new TimelineNodeDetailsModule.ActualStartToDate(maxDate)), ann.@event.ane);
 
                         string fromActual = olda.IsNone ? "N/A" : olda.Item.ToString();
                         string toActual = newa.IsNone ? "N/A" : newa.Item.ToString();
 
                         var detail = $"Actual Start: {fromActual} → {toActual}";
 
-                        var annos = barReorderingAnnotations(view, rendering.VertexData[geo.vertexId].center, detail, renderingLineOrder: 0);
+                        var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
                         return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
                       }
@@ -435,19 +429,20 @@ namespace Da
                         var x = (AnnotatedSyntheticEvent.AnnotatedActualFinishImproperlyChanged)tse;
                         var ann = x.item;
 
-                        var geo = activityGeometries[ann.@event.activityId];
+                        if (!activityGeometries.TryGetValue(ann.@event.ang, out var geo))
+                          return emptyCalloutData(rendering);
 
-                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.activityId));
+                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.ang));
 
-                        Microsoft.FSharp.Core.FSharpValueOption<DateTime> olda = Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, DateTime>)(new TimelineNodeDetailsModule.ActualFinishFromDate(maxDate)), ann.@event.fromActualFinish);
-                        Microsoft.FSharp.Core.FSharpValueOption<DateTime> newa = Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, DateTime>)(new TimelineNodeDetailsModule.ActualFinishToDate(maxDate)), ann.@event.toActualFinish);
+                        Microsoft.FSharp.Core.FSharpValueOption<DateTime> olda = Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, DateTime>)(new TimelineNodeDetailsModule.ActualFinishFromDate(maxDate)), ann.@event.anh);
+                        Microsoft.FSharp.Core.FSharpValueOption<DateTime> newa = Microsoft.FSharp.Core.ValueOption.Map((Microsoft.FSharp.Core.FSharpFunc<int, DateTime>)(new TimelineNodeDetailsModule.ActualFinishToDate(maxDate)), ann.@event.ani);
 
                         string fromActual = olda.IsNone ? "N/A" : olda.Item.ToString();
                         string toActual = newa.IsNone ? "N/A" : newa.Item.ToString();
 
                         var detail = $"Actual Finish: {fromActual} → {toActual}";
 
-                        var annos = barReorderingAnnotations(view, rendering.VertexData[geo.vertexId].center, detail, renderingLineOrder: 0);
+                        var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
                         return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
                       }
@@ -456,20 +451,21 @@ namespace Da
                         var x = (AnnotatedSyntheticEvent.AnnotatedForecastDurationChanged)tse;
                         var ann = x.item;
 
-                        var geo = activityGeometries[ann.@event.activityId];
+                        if (!activityGeometries.TryGetValue(ann.@event.anj, out var geo))
+                          return emptyCalloutData(rendering);
 
-                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.activityId));
+                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.anj));
 
-                        var actualParam = inputs.activityParameters.rawArrayUnsafe[ann.@event.activityId].calendarVersion;
+                        var actualParam = inputs.activities.rawArrayUnsafe[ann.@event.anj].calendarId;
 
                         var conv = inputs.calendarVersions.rawArrayUnsafe[actualParam].conversionFactors;
 
-                        var fromDis = Helpers.getWorkingDurationString(conv, ann.@event.fromDuration);
-                        var toDis = Helpers.getWorkingDurationString(conv, ann.@event.toDuration);
+                        var fromDis = Helpers.getWorkingDurationString(conv, partitioned.customized.diffs.rawArrayUnsafe[TimelineModule.getPeriodId(node)].before.cxj.rawArrayUnsafe[ann.@event.anj]);
+                        var toDis = Helpers.getWorkingDurationString(conv, ann.@event.anm);
 
                         var detail = $"Rem. Duration: {fromDis} → {toDis}";
 
-                        var annos = barReorderingAnnotations(view, rendering.VertexData[geo.vertexId].center, detail, renderingLineOrder: 0);
+                        var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
                         return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
                       }
@@ -478,16 +474,17 @@ namespace Da
                         var x = (AnnotatedSyntheticEvent.AnnotatedActivityWbsNodeChanged)tse;
                         var item2 = x.item;
 
-                        var geo = activityGeometries[item2.@event.activityId];
+                        if (!activityGeometries.TryGetValue(item2.@event.ant, out var geo))
+                          return emptyCalloutData(rendering);
 
-                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(item2.@event.activityId));
+                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(item2.@event.ant));
 
-                        var fromWBS = unifiedSchedule.wbs.names[inputs.wbsNodeIds.rawArrayUnsafe[item2.@event.fromWbsNode]];
-                        var toWBS = unifiedSchedule.wbs.names[inputs.wbsNodeIds.rawArrayUnsafe[item2.@event.toWbsNode]];
+                        var fromWBS = unifiedSchedule.cww.nodeNames.rawArrayUnsafe[inputs.wbsNodeNames.rawArrayUnsafe[item2.@event.anu]];
+                        var toWBS = unifiedSchedule.cww.nodeNames.rawArrayUnsafe[inputs.wbsNodeNames.rawArrayUnsafe[item2.@event.anv]];
 
                         var detail = $"WBS: {fromWBS} → {toWBS}";
 
-                        var annos = barReorderingAnnotations(view, rendering.VertexData[geo.vertexId].center, detail, renderingLineOrder: 0);
+                        var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
                         return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
                       }
@@ -496,16 +493,17 @@ namespace Da
                         var x = (AnnotatedSyntheticEvent.AnnotatedActivityNameChanged)tse;
                         var ann = x.item;
 
-                        var geo = activityGeometries[ann.@event.activityId];
+                        if (!activityGeometries.TryGetValue(ann.@event.anw, out var geo))
+                          return emptyCalloutData(rendering);
 
-                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.activityId));
+                        var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.anw));
 
-                        var fromName = unifiedSchedule.network.activityNames[ann.@event.fromName];
-                        var toName = unifiedSchedule.network.activityNames[ann.@event.toName];
+                        var fromName = unifiedSchedule.cwu.cwq.rawArrayUnsafe[ann.@event.anx];
+                        var toName = unifiedSchedule.cwu.cwq.rawArrayUnsafe[ann.@event.any];
 
                         var detail = $"Name: {fromName} → {toName}";
 
-                        var annos = barReorderingAnnotations(view, rendering.VertexData[geo.vertexId].center, detail, renderingLineOrder: 0);
+                        var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
                         return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
                       }
@@ -514,30 +512,30 @@ namespace Da
                         var x = (AnnotatedSyntheticEvent.AnnotatedLagChanged)tse;
                         var ann = x.item;
 
-                        var pred = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.predecessorId));
-                        var succ = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.successorId));
+                        var pred = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.aoa));
+                        var succ = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.aob));
 
-                        var actualParam = inputs.activityParameters.rawArrayUnsafe[ann.@event.predecessorId].calendarVersion;
+                        var actualParam = inputs.activities.rawArrayUnsafe[ann.@event.aoa].calendarId;
 
                         var toHoursPerDay = Microsoft.FSharp.Core.FSharpValueOption<double>.NewValueSome(inputs.calendarVersions.rawArrayUnsafe[actualParam].conversionFactors.HoursPerDay);
 
-                        var fromDur = Da.Shared.Helpers.getDurationString(toHoursPerDay, ann.@event.fromLag);
-                        var toDur = Da.Shared.Helpers.getDurationString(toHoursPerDay, ann.@event.toLag);
+                        var fromDur = Da.Shared.Helpers.getDurationString(toHoursPerDay, ann.@event.aoc);
+                        var toDur = Da.Shared.Helpers.getDurationString(toHoursPerDay, ann.@event.aod);
 
                         var detail = $"Lag: {fromDur} → {toDur}";
 
-                        var position = relationshipGeometries[ann.@event.relationshipId] switch
+                        var position = relationshipGeometries[ann.@event.anz] switch
                         {
                           Trees.RelationshipGeometry.TreeEdge k1x1 => (
                             _treeEdgeId: k1x1._treeEdgeId,
                             graphElementType: Shared.GeometryType.Edge,
-                            center: edgeCenter(rendering.EdgeStaticData[k1x1._treeEdgeId])
+                            center: getEdgePosition(rendering.EdgeStaticData[k1x1._treeEdgeId])
                           ),
 
                           Trees.RelationshipGeometry.NonTreeEdge k2x1 => (
                             _treeEdgeId: k2x1._nonTreeEdgeId,
                             graphElementType: Shared.GeometryType.Edge,
-                            center: edgeCenter(rendering.EdgeStaticData[k2x1._nonTreeEdgeId])
+                            center: getEdgePosition(rendering.EdgeStaticData[k2x1._nonTreeEdgeId])
                           ),
 
                           Trees.RelationshipGeometry.Collapsed k3x1 => (
@@ -547,9 +545,9 @@ namespace Da
                           )
                         };
 
-                        var uRel = unifiedSchedule.network.relationships.rawArrayUnsafe[ann.@event.relationshipId];
+                        var uRel = unifiedSchedule.cwu.cwi.rawArrayUnsafe[ann.@event.anz];
 
-                        var relAbbrev = Helpers.printRelTypeAbbrev(uRel.relType);
+                        var relAbbrev = Helpers.printRelTypeAbbrev(uRel.cwf);
 
                         var item2 = new Shared.GeometrySubannotationItem(detail, Shared.GeometrySubannotationMeasurement.NewContribution(0));
 
