@@ -131,14 +131,14 @@ namespace Da
         }
 
         [Serializable]
-        internal sealed class GetAnnotations : FSharpFunc<Model, FSharpValueOption<Annotations.abd>>
+        internal sealed class GetAnnotations : FSharpFunc<Model, FSharpValueOption<Annotations.SimulationModel>>
         {
             [DebuggerNonUserCode]
             internal GetAnnotations()
             {
             }
 
-            public override FSharpValueOption<Annotations.abd> Invoke(Model m)
+            public override FSharpValueOption<Annotations.SimulationModel> Invoke(Model m)
             {
                 return m.atr;
             }
@@ -147,14 +147,14 @@ namespace Da
         }
 
         [Serializable]
-        internal sealed class DatasetBindingsFactory : FSharpFunc<Unit, FSharpList<Binding<Tuple<Model, Annotations.abd>, Msg>>>
+        internal sealed class DatasetBindingsFactory : FSharpFunc<Unit, FSharpList<Binding<Tuple<Model, Annotations.SimulationModel>, Msg>>>
         {
             [DebuggerNonUserCode]
             internal DatasetBindingsFactory()
             {
             }
 
-            public override FSharpList<Binding<Tuple<Model, Annotations.abd>, Msg>> Invoke(Unit a)
+            public override FSharpList<Binding<Tuple<Model, Annotations.SimulationModel>, Msg>> Invoke(Unit a)
             {
                 return datasetBindings();
             }

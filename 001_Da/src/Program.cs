@@ -183,27 +183,27 @@ namespace Da
       var dataDate = unifiedSchedule.cwt;
       var rendering = structure.cnh;
       var treeNodesLookup = structure.cng.cpe;
-      var activityViews = views.brh;
-      var colorMode = networkState.bqn;
-      if (colorMode.IsWbs) {
+      var activityViews = views.activityViews;
+      var colorMode = networkState.colorsMode;
+      if (colorMode.IsWbsColors) {
           var calData1 = inputsOutputs.inputs.cxv;
-          var wbsViews1 = views.brl;
+          var wbsViews1 = views.wbsNodeViews;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new cx(calData1, wbsViews1));
-      } else if (colorMode.IsCalendars) {
+      } else if (colorMode.IsCalendarColors) {
           var activityParameters2 = inputsOutputs.inputs.cxt;
           var activityCalendars2 = inputsOutputs.inputs.cxz;
-          var calendarViews2 = views.bri;
+          var calendarViews2 = views.calendarViews;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new cy(activityParameters2, activityCalendars2, calendarViews2));
-      } else if (colorMode.IsConstraints) {
+      } else if (colorMode.IsConstraintColors) {
           var constraints2 = inputsOutputs.inputs.cxw;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new cz(constraints2));
-      } else if (colorMode.IsStartDates) {
-          var colorer3 = views.brn;
+      } else if (colorMode.IsStartDateColors) {
+          var colorer3 = views.timeColorer;
           var calData3 = inputsOutputs.outputs.cvb.cuf;
           var activityParameters3 = inputsOutputs.inputs.cxt;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new da(dataDate, colorer3, calData3, activityParameters3));
-      } else if (colorMode.IsFinishDates) {
-          var colorer4 = views.brn;
+      } else if (colorMode.IsFinishDateColors) {
+          var colorer4 = views.timeColorer;
           var calData4 = inputsOutputs.outputs.cvb.cug;
           var activityParameters4 = inputsOutputs.inputs.cxt;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new db(dataDate, colorer4, calData4, activityParameters4));
@@ -217,13 +217,13 @@ namespace Da
       var rendering = structure.cnh;
       var treeNodesLookup = structure.cng.cpe;
       var ms = rendering.VertexData;
-      var data0 = networkState.bqo;
+      var data0 = networkState.labelsMode;
       var activities = unifiedSchedule.cwu.cwo;
       var calendars = unifiedSchedule.cwu.cwq;
       var activityCalendars = inputsOutputs.inputs.cxu;
-      var memoCalendarNamesByI = networkState.bqu;
-      var memoFirstAndLast = networkState.bqv;
-      var memoFirstAndLastCalendars = networkState.bqw;
+      var memoCalendarNamesByI = networkState.singleActCodeAndNameLabels;
+      var memoFirstAndLast = networkState.chainCodeOnlyLabelCache;
+      var memoFirstAndLastCalendars = networkState.chainCodeAndNameLabelCache;
       for (var i = 0; i < ms.Length; i++)
       {
         var m = ms[i];
@@ -234,9 +234,9 @@ namespace Da
           if (data is NodeType.Activity)
           {
             var i_ = ((NodeType.Activity)data).item;
-            if (data0.IsActivities) {
+            if (data0.IsActCodeOnly) {
               label = activities[i_];
-            } else if (data0.IsActivitiesAndCalendars) {
+            } else if (data0.IsActCodeAndName) {
               var calIndex = activityCalendars[i_];
               var calKey = memoCalendarNamesByI[calIndex];
               label = calKey;
@@ -248,7 +248,7 @@ namespace Da
             var ins = ((NodeType.SimpleChain)data).item;
             var i1 = ins[0].cof;
             var iN = ins[ins.Length - 1].cof;
-            if (data0.IsActivities) {
+            if (data0.IsActCodeOnly) {
               var keyFirstLast = new ValueTuple<int, int>(i1, iN);
               var match = Util.tryGetv(memoFirstAndLast, keyFirstLast);
               if (match.IsNone) {
@@ -258,7 +258,7 @@ namespace Da
               } else {
                 label = match.Item;
               }
-            } else if (data0.IsActivitiesAndCalendars) {
+            } else if (data0.IsActCodeAndName) {
               var ical1 = activityCalendars[i1];
               var icalN = activityCalendars[iN];
               var keyFirstLastCalendars = new ValueTuple<int, int, int>(ical1, ins.Length, icalN);
@@ -275,18 +275,18 @@ namespace Da
             }
           } else if (data.IsSourceVertex)
           {
-            if (data0.IsActivities) {
+            if (data0.IsActCodeOnly) {
               label = "FIN";
-            } else if (data0.IsActivitiesAndCalendars) {
+            } else if (data0.IsActCodeAndName) {
               label = "FIN: [Project Finish]";
             } else {
               label = "";
             }
           } else
           {
-            if (data0.IsActivities) {
+            if (data0.IsActCodeOnly) {
               label = "STA";
-            } else if (data0.IsActivitiesAndCalendars) {
+            } else if (data0.IsActCodeAndName) {
               label = "STA: [Project Start]";
             } else {
               label = "";
@@ -339,9 +339,9 @@ namespace Da
       }
     }
     
-    public static FSharpValueOption<TimelineNodePtr> getCorrespondingNodeInNewTimeline(DatasetModel prevDatasetModel, PartitionedDataset nextPartitionedDataset)
+    public static FSharpValueOption<TimelineNodePtr> getCorrespondingNodeInNewTimeline(SimulationModel prevDatasetModel, PartitionedDataset nextPartitionedDataset)
     {
-      var matchValue = prevDatasetModel.bsj.bro;
+      var matchValue = prevDatasetModel.timelineState.selectedNode;
       if (matchValue.IsNone)
       {
         return FSharpValueOption<TimelineNodePtr>.ValueNone;
@@ -351,7 +351,7 @@ namespace Da
       }
     }
     
-    internal static FSharpValueOption<TimelineNodePtr> findCorrespondingNode(DatasetModel prevDatasetModel, PartitionedDataset nextPartitionedDataset, FSharpValueOption<TimelineNodePtr> matchValue, Unit unitVar)
+    internal static FSharpValueOption<TimelineNodePtr> findCorrespondingNode(SimulationModel prevDatasetModel, PartitionedDataset nextPartitionedDataset, FSharpValueOption<TimelineNodePtr> matchValue, Unit unitVar)
     {
       var ptr = matchValue.Item;
       var pn = ptr.Node;
@@ -385,7 +385,7 @@ namespace Da
       else if (data is TimelineNodeType.EngineEvent)
       {
         var data5 = ((TimelineNodeType.EngineEvent)data).item;
-        var detail = prevDatasetModel.bsi.bxx.bxv.rawArrayUnsafe[periodId].ckh.rawArrayUnsafe[data5.aqt.ape].ckc;
+        var detail = prevDatasetModel.partitioned.bxx.bxv.rawArrayUnsafe[periodId].ckh.rawArrayUnsafe[data5.aqt.ape].ckc;
         if (!(detail is SimulationEventDetail.ReleaseMilestone milestone))
         {
           throw new System.Exception("impossible");
@@ -425,11 +425,11 @@ namespace Da
       }
     }
     
-    public static TimelineNode getNodeFromCurrentInstant(DatasetModel datasetModel, int instant)
+    public static TimelineNode getNodeFromCurrentInstant(SimulationModel datasetModel, int instant)
     {
       FSharpValueOption<TimelineNode> match1;
       {
-        var matchValue = datasetModel.bsj.bro;
+        var matchValue = datasetModel.timelineState.selectedNode;
         if (matchValue.IsSome)
         {
           var ptr = matchValue.Item;
@@ -446,12 +446,12 @@ namespace Da
         }
       }
       var match = match1;
-      var pt = datasetModel.bsi.byc;
+      var pt = datasetModel.partitioned.byc;
       var pt2 = pt;
       TimelineNode nd;
       if (match.IsNone)
       {
-        if (instant == datasetModel.bsi.byb.bwz.rawArrayUnsafe[0].cwz)
+        if (instant == datasetModel.partitioned.byb.bwz.rawArrayUnsafe[0].cwz)
         {
           nd = pt.timelineEventNodesByPeriod.rawArrayUnsafe[0].arh.rawArrayUnsafe[0];
         } else {
@@ -471,7 +471,7 @@ namespace Da
 
     public static AnnotationPage emptyPage => global::h.o.Program.bdu;
     
-    public static Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>> ifDatasetExists<a>(FSharpFunc<DatasetModel, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>>> f, Model model)
+    public static Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>> ifDatasetExists<a>(FSharpFunc<SimulationModel, Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<a, Unit>, Unit>>>> f, Model model)
     {
       var matchValue = model.atr;
       if (matchValue.IsNone)

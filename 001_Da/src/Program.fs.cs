@@ -13,37 +13,37 @@ namespace Da
       Program.RestorationStep.RestoreBackwardPassTarget fsharpAlternative = (Program.RestorationStep.RestoreBackwardPassTarget) restorationStep;
       SchedulingEngine.BackwardPassTarget item1 = fsharpAlternative.item1;
       Da.Shared.ElementHandle item2 = fsharpAlternative.item2;
-      Microsoft.FSharp.Core.FSharpValueOption<Annotations.abd> atr = model.atr;
+      Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel> atr = model.atr;
       if (atr.Tag == (sbyte) 0)
         return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, Program.ProcessingDisplay.NoProcessing, model.atr, model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
-      Annotations.abd dataset = atr.Item;
-      Annotations.SimulationSettings bsg = dataset.bsg;
-      Annotations.SimulationSettings simulationSettings = new Annotations.SimulationSettings(item1, item2, bsg.bsd, bsg.bse);
-      Annotations.abd dataset1 = new Annotations.abd(dataset.bsf, simulationSettings, dataset.bsh, dataset.bsi, dataset.bsj, dataset.bsk, dataset.bsl, dataset.bsm, dataset.bsn, dataset.bso, dataset.bsp);
-      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, Program.ProcessingDisplay.NoProcessing, Microsoft.FSharp.Core.FSharpValueOption<Annotations.abd>.NewValueSome(dataset1), model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+      Annotations.SimulationModel dataset = atr.Item;
+      Annotations.SimulationSettings bsg = dataset.simulationSettings;
+      Annotations.SimulationSettings simulationSettings = new Annotations.SimulationSettings(item1, item2, bsg.isEditingNearCritical, bsg.nearCriticalMaxDays);
+      Annotations.SimulationModel dataset1 = new Annotations.SimulationModel(dataset.name, simulationSettings, dataset.unifiedSchedule, dataset.partitioned, dataset.timelineState, dataset.scheduleCache, dataset.reportView, dataset.networkView, dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
+      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, Program.ProcessingDisplay.NoProcessing, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset1), model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
     internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> asr(
       Program.Model model,
       Microsoft.FSharp.Core.Unit unitVar)
     {
-      Microsoft.FSharp.Core.FSharpValueOption<Annotations.abd> atr = model.atr;
+      Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel> atr = model.atr;
       if (atr.Tag == (sbyte) 0)
         return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, Program.ProcessingDisplay.NoProcessing, model.atr, model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
-      Annotations.abd item = atr.Item;
-      int ckt = item.bsi.bxx.bxu.ckt;
+      Annotations.SimulationModel item = atr.Item;
+      int ckt = item.partitioned.bxx.bxu.ckt;
       double num = (double) ckt / 1440.0;
-      string bsf = item.bsf;
-      Annotations.SimulationSettings bsg = item.bsg;
-      Annotations.SimulationSettings simulationSettings = new Annotations.SimulationSettings(bsg.bsb, bsg.bsc, bsg.bsd, num);
-      Annotations.abd dataset = new Annotations.abd(bsf, simulationSettings, item.bsh, item.bsi, item.bsj, item.bsk, item.bsl, item.bsm, item.bsn, item.bso, item.bsp);
-      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, Program.ProcessingDisplay.NoProcessing, Microsoft.FSharp.Core.FSharpValueOption<Annotations.abd>.NewValueSome(dataset), model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+      string bsf = item.name;
+      Annotations.SimulationSettings bsg = item.simulationSettings;
+      Annotations.SimulationSettings simulationSettings = new Annotations.SimulationSettings(bsg.target, bsg.targetHandle, bsg.isEditingNearCritical, num);
+      Annotations.SimulationModel dataset = new Annotations.SimulationModel(bsf, simulationSettings, item.unifiedSchedule, item.partitioned, item.timelineState, item.scheduleCache, item.reportView, item.networkView, item.ganttView, item.scheduleElementViews, item.activityFind);
+      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, Program.ProcessingDisplay.NoProcessing, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset), model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
     internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>> asu(
       Types.ApplicationContext appCtx,
       Program.Model model,
-      Annotations.abd dataset,
+      Annotations.SimulationModel dataset,
       SchedulingEngine.BackwardPassTarget newTarget,
       Microsoft.FSharp.Core.Unit unitVar0)
     {
@@ -54,7 +54,7 @@ namespace Da
     internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>> asv(
       Types.ApplicationContext appCtx,
       Program.Model model,
-      Annotations.abd dataset,
+      Annotations.SimulationModel dataset,
       int nearCriticalMaxMinutes,
       Microsoft.FSharp.Core.Unit unitVar0)
     {
@@ -64,52 +64,52 @@ namespace Da
 
     internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> asx(
       Program.Model model,
-      Annotations.abd dataset,
+      Annotations.SimulationModel dataset,
       Microsoft.FSharp.Core.FSharpValueOption<TimelineNodePtr> matchValue,
       Microsoft.FSharp.Core.Unit unitVar)
     {
       TimelineNodePtr item = matchValue.Item;
-      Annotations.AnnotationState bqs = dataset.bsm.bqs;
-      int num = bqs.bqk - 1 >= 0 ? bqs.bqk - 1 : bqs.bqj.Length - 1;
-      Annotations.AnnotationState annotationState = new Annotations.AnnotationState(bqs.bqh, bqs.bqi, bqs.bqj, num, bqs.bql);
+      Annotations.AnnotationState bqs = dataset.networkView.annotations;
+      int num = bqs.selectedPageIdx - 1 >= 0 ? bqs.selectedPageIdx - 1 : bqs.pages.Length - 1;
+      Annotations.AnnotationState annotationState = new Annotations.AnnotationState(bqs.show, bqs.setId, bqs.pages, num, bqs.cachedSelectedPageByTimelineNode);
       if (num != 0)
       {
-        annotationState.bql[item.arn] = num;
+        annotationState.cachedSelectedPageByTimelineNode[item.arn] = num;
       }
       else
       {
-        bool flag = annotationState.bql.ContainsKey(item.arn);
+        bool flag = annotationState.cachedSelectedPageByTimelineNode.ContainsKey(item.arn);
         if (flag)
-          annotationState.bql.Remove(item.arn);
+          annotationState.cachedSelectedPageByTimelineNode.Remove(item.arn);
       }
-      Annotations.NetworkViewState bsm = dataset.bsm;
-      Annotations.abd dataset1 = new Annotations.abd(dataset.bsf, dataset.bsg, dataset.bsh, dataset.bsi, dataset.bsj, dataset.bsk, dataset.bsl, new Annotations.NetworkViewState(bsm.bqm, bsm.bqn, bsm.bqo, bsm.bqp, bsm.bqq, bsm.bqr, annotationState, bsm.bqt, bsm.bqu, bsm.bqv, bsm.bqw), dataset.bsn, dataset.bso, dataset.bsp);
-      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, model.atq, Microsoft.FSharp.Core.FSharpValueOption<Annotations.abd>.NewValueSome(dataset1), model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+      Annotations.NetworkViewState bsm = dataset.networkView;
+      Annotations.SimulationModel dataset1 = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule, dataset.partitioned, dataset.timelineState, dataset.scheduleCache, dataset.reportView, new Annotations.NetworkViewState(bsm.isLegendPaneExpanded, bsm.colorsMode, bsm.labelsMode, bsm.showNearCritical, bsm.nearCriticalThreshold, bsm.nearCriticalThresholdMax, annotationState, bsm.renderInputs, bsm.singleActCodeAndNameLabels, bsm.chainCodeOnlyLabelCache, bsm.chainCodeAndNameLabelCache), dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
+      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, model.atq, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset1), model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
     internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> asy(
       Program.Model model,
-      Annotations.abd dataset,
+      Annotations.SimulationModel dataset,
       Microsoft.FSharp.Core.FSharpValueOption<TimelineNodePtr> matchValue,
       Microsoft.FSharp.Core.Unit unitVar)
     {
       TimelineNodePtr item = matchValue.Item;
-      Annotations.AnnotationState bqs = dataset.bsm.bqs;
-      int num = (bqs.bqk + 1) % bqs.bqj.Length;
-      Annotations.AnnotationState annotationState = new Annotations.AnnotationState(bqs.bqh, bqs.bqi, bqs.bqj, num, bqs.bql);
+      Annotations.AnnotationState bqs = dataset.networkView.annotations;
+      int num = (bqs.selectedPageIdx + 1) % bqs.pages.Length;
+      Annotations.AnnotationState annotationState = new Annotations.AnnotationState(bqs.show, bqs.setId, bqs.pages, num, bqs.cachedSelectedPageByTimelineNode);
       if (num != 0)
       {
-        annotationState.bql[item.arn] = num;
+        annotationState.cachedSelectedPageByTimelineNode[item.arn] = num;
       }
       else
       {
-        bool flag = annotationState.bql.ContainsKey(item.arn);
+        bool flag = annotationState.cachedSelectedPageByTimelineNode.ContainsKey(item.arn);
         if (flag)
-          annotationState.bql.Remove(item.arn);
+          annotationState.cachedSelectedPageByTimelineNode.Remove(item.arn);
       }
-      Annotations.NetworkViewState bsm = dataset.bsm;
-      Annotations.abd dataset1 = new Annotations.abd(dataset.bsf, dataset.bsg, dataset.bsh, dataset.bsi, dataset.bsj, dataset.bsk, dataset.bsl, new Annotations.NetworkViewState(bsm.bqm, bsm.bqn, bsm.bqo, bsm.bqp, bsm.bqq, bsm.bqr, annotationState, bsm.bqt, bsm.bqu, bsm.bqv, bsm.bqw), dataset.bsn, dataset.bso, dataset.bsp);
-      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, model.atq, Microsoft.FSharp.Core.FSharpValueOption<Annotations.abd>.NewValueSome(dataset1), model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
+      Annotations.NetworkViewState bsm = dataset.networkView;
+      Annotations.SimulationModel dataset1 = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule, dataset.partitioned, dataset.timelineState, dataset.scheduleCache, dataset.reportView, new Annotations.NetworkViewState(bsm.isLegendPaneExpanded, bsm.colorsMode, bsm.labelsMode, bsm.showNearCritical, bsm.nearCriticalThreshold, bsm.nearCriticalThresholdMax, annotationState, bsm.renderInputs, bsm.singleActCodeAndNameLabels, bsm.chainCodeOnlyLabelCache, bsm.chainCodeAndNameLabelCache), dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
+      return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.atp, model.atq, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset1), model.ats, model.att, model.atu, model.atv, model.atw, model.atx, model.aty, model.atz), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
     internal static Task<int> asz(Types.ApplicationContext appCtx, Microsoft.FSharp.Core.Unit unitVar0)
