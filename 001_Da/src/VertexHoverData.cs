@@ -215,7 +215,7 @@ namespace Da
                     minimumTotalFloat = totalStartRem < totalFinishRem ? totalStartRem : totalFinishRem;
                 }
                 int totalFloat = actP.actualFinish < int.MaxValue ? int.MaxValue : minimumTotalFloat;
-                int nearCriticalMax = model.partitioned.simulated.simulationParameters.ckt;
+                int nearCriticalMax = model.partitioned.simulated.simulationParameters.nearCriticalMax;
 
                 OverlayNodeGlowStyle glowStyle;
                 if (totalFloat <= 0)
@@ -302,7 +302,7 @@ namespace Da
                     relDrivingDateIsActive.rawArrayUnsafe[edge]
                         ? relSuccBiasedFloats.rawArrayUnsafe[edge]
                         : int.MaxValue;
-                int nearCriticalMax = model.partitioned.simulated.simulationParameters.ckt;
+                int nearCriticalMax = model.partitioned.simulated.simulationParameters.nearCriticalMax;
                 if (totalFloat > 0 && criticalSetRelIds.Contains(edge))
                 {
                     if (model.networkView.showNearCritical && totalFloat <= nearCriticalMax)

@@ -225,10 +225,10 @@ namespace Da
             var lastSnapshot = snapshots[snapshots.Length - 1];
             var views = createScheduleElementViews(partitioned);
             var targetHandle = views.activityViews.GetActivityElementHandle(
-                parameters.cks is SchedulingEngine.BackwardPassTarget.Activity target
+                parameters.target is SchedulingEngine.BackwardPassTarget.Activity target
                     ? FSharpValueOption<int>.NewValueSome(target.Item)
                     : FSharpValueOption<int>.ValueNone);
-            var settings = new SimulationSettings(parameters.cks, targetHandle, false, parameters.ckt / 1440.0);
+            var settings = new SimulationSettings(parameters.target, targetHandle, false, parameters.nearCriticalMax / 1440.0);
             var timelineState = new TimelineState(FSharpValueOption<TimelineNodePtr>.ValueNone,
                 baseDate.AddMinutes(diffs[0].before.cwz),
                 baseDate.AddMinutes(simulations[0].initialTargetFinish),
@@ -243,11 +243,11 @@ namespace Da
             var labels = createActCodeAndNameLabels(unifiedSchedule.cwu.cwo, unifiedSchedule.cwu.cwq, lastSnapshot);
             var rendering = diffs[diffs.Length - 1].beforeStructure.cnh;
             var networkView = new NetworkViewState(false, ColorsMode.NoColors, LabelsMode.ActCodeOnly, false,
-                parameters.ckt / 1440, Math.Max(1, maxFloat / 1440), annotations, rendering, labels,
+                parameters.nearCriticalMax / 1440, Math.Max(1, maxFloat / 1440), annotations, rendering, labels,
                 new Dictionary<ValueTuple<int, int>, string>(), new Dictionary<ValueTuple<int, int, int>, string>());
             var lastDiff = diffs[diffs.Length - 1];
             var lastPtr = new TimelineEventPtr(partitioned.timeline, lastDiff.id, simulations[simulations.Length - 1].events.count - 1, lastDiff.after.cwz);
-            var inputsOutputs = DelayCalculation.acquireEventInputsAndOutputs(scheduleCache, lastPtr, partitioned, parameters.cks, null);
+            var inputsOutputs = DelayCalculation.acquireEventInputsAndOutputs(scheduleCache, lastPtr, partitioned, parameters.target, null);
             var ganttView = new GanttViewState(createGanttRenderInputs(partitioned, lastSnapshot, inputsOutputs), labels);
             var find = new ActivityFindState(false, false, FSharpValueOption<ActivityToFind>.ValueNone);
             return new SimulationModel(name, settings, unifiedSchedule, partitioned, timelineState, scheduleCache, report, networkView, ganttView, views, find);

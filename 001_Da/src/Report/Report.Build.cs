@@ -59,12 +59,12 @@ namespace Da
             TypedIndexArray<string> names = unifiedSchedule.cwu.cwq;
             var parameters = partitioned.simulated.simulationParameters;
             FSharpValueOption<string> targetActivityId =
-                parameters.cks is SchedulingEngine.BackwardPassTarget.Activity target
+                parameters.target is SchedulingEngine.BackwardPassTarget.Activity target
                     ? FSharpValueOption<string>.NewValueSome(codes.rawArrayUnsafe[target.Item])
                     : FSharpValueOption<string>.ValueNone;
             FSharpValueOption<string> nearCriticalThreshold =
-                parameters.ckt > 0
-                    ? FSharpValueOption<string>.NewValueSome((parameters.ckt / 1440d).ToString("0.#") + "d")
+                parameters.nearCriticalMax > 0
+                    ? FSharpValueOption<string>.NewValueSome((parameters.nearCriticalMax / 1440d).ToString("0.#") + "d")
                     : FSharpValueOption<string>.ValueNone;
             var diffs = partitioned.customized.diffs.rawArrayUnsafe;
             var simulations = partitioned.simulated.simulations.rawArrayUnsafe;
