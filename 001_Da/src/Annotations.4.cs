@@ -1,56 +1,21 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
-using System.Numerics;
 using System.Windows;
+using Microsoft.Collections.Extensions;
+using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using SchedulingEngine;
-using Calendars;
-using Types;
-using Report;
-using Priority;
 using Da.Shared;
 using Trees;
-using Primavera;
-using Views;
-using Graphs;
-using Microsoft.FSharp.Collections;
-using Microsoft.FSharp.Control;
 using static Microsoft.FSharp.Core.ExtraTopLevelOperators;
-using DelayCalculation;
-using UtilFs;
-using System.Windows.Media.Media3D;
-
 namespace Da
 {
-    using global::System;
-    using global::System.Collections;
-    using global::System.Collections.Generic;
-    using global::System.Diagnostics;
-    using global::System.Linq;
-    using global::System.Numerics;
-    using global::System.Text;
-    using global::System.Windows;
-    using global::System.Windows.Input;
-    using global::System.Windows.Media.Media3D;
-    using global::Calendars;
-    using global::DelayCalculation;
-    using global::Da.Shared;
-    using global::Graphs;
-    using global::Microsoft.Collections.Extensions;
-    using global::Microsoft.FSharp.Collections;
-    using global::Microsoft.FSharp.Control;
-    using global::Microsoft.FSharp.Core;
-    using LanguagePrimitives = global::Microsoft.FSharp.Core.LanguagePrimitives;
-    using global::Primavera;
-    using global::Priority;
-    using global::Report;
-    using global::SchedulingEngine;
-    using global::Trees;
-    using global::Types;
-    using global::UtilFs;
-    using global::Views;
-    using static global::Microsoft.FSharp.Core.ExtraTopLevelOperators;
-    
+    using static global::Da.Types;
+    using static global::Da.Calendars;
+    using static global::Da.DelayCalculation;
+    using static global::Da.Report;
+    using static global::SchedulingEngine;
+
     /// <summary>
     /// Contains types and functions used for the annotations of elements in network and Gantt chart views, etc.
     ///
