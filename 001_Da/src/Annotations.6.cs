@@ -6,9 +6,9 @@ namespace Da {
   using Microsoft.Collections.Extensions;
   using Microsoft.FSharp.Collections;
   using Microsoft.FSharp.Core;
-  using Simulation;
+  using static Da.Simulation;
   using Trees;
-  using Types;
+  using static Da.Types;
   using UtilFs;
   
   public static partial class Annotations {
@@ -24,7 +24,7 @@ namespace Da {
             1, 
             1, 
             1})]
-      public static global::Microsoft.FSharp.Core.FSharpValueOption<int> getLineItemActivityId(global::Da.Annotations.TimelineNodeDetails details, global::Simulation.DiffSimulation simulation, global::Da.Shared.ElementHandle handle) {
+      public static global::Microsoft.FSharp.Core.FSharpValueOption<int> getLineItemActivityId(global::Da.Annotations.TimelineNodeDetails details, global::Da.Simulation.DiffSimulation simulation, global::Da.Shared.ElementHandle handle) {
         global::Da.Shared.ITimelineEventLineItems lineItems = details.lineItems;
         global::Da.Shared.EmptyLineItems emptyItems = lineItems as global::Da.Shared.EmptyLineItems;
         if ((object)emptyItems != null) {

@@ -157,7 +157,7 @@ namespace Da
                         activityColorAndLabels = (views.timeColorer.GetColor(totalFinish), "", "", "", views.timeColorer.GetLabel(totalFinish), "");
                         break;
                     default:
-                        activityColorAndLabels = (Helpers.Colors.gray, "", "", "", "", "");
+                        activityColorAndLabels = (Shared.Helpers.Colors.gray, "", "", "", "", "");
                         break;
                 }
 

@@ -144,7 +144,7 @@ namespace Da
 
                 internal SuspendFromText(DateTime maxDate) { this.maxDate = maxDate; }
 
-                public override string Invoke(int x) => Helpers.getNiceDateTimeStringWithYear(maxDate.AddMinutes(x));
+                public override string Invoke(int x) => Shared.Helpers.getNiceDateTimeStringWithYear(maxDate.AddMinutes(x));
             }
 
             [Serializable]
@@ -154,7 +154,7 @@ namespace Da
 
                 internal SuspendToText(DateTime maxDate) { this.maxDate = maxDate; }
 
-                public override string Invoke(int x) => Helpers.getNiceDateTimeStringWithYear(maxDate.AddMinutes(x));
+                public override string Invoke(int x) => Shared.Helpers.getNiceDateTimeStringWithYear(maxDate.AddMinutes(x));
             }
 
             [Serializable]
@@ -164,7 +164,7 @@ namespace Da
 
                 internal ResumeFromText(DateTime maxDate) { this.maxDate = maxDate; }
 
-                public override string Invoke(int x) => Helpers.getNiceDateTimeStringWithYear(maxDate.AddMinutes(x));
+                public override string Invoke(int x) => Shared.Helpers.getNiceDateTimeStringWithYear(maxDate.AddMinutes(x));
             }
 
             [Serializable]
@@ -174,7 +174,7 @@ namespace Da
 
                 internal ResumeToText(DateTime maxDate) { this.maxDate = maxDate; }
 
-                public override string Invoke(int x) => Helpers.getNiceDateTimeStringWithYear(maxDate.AddMinutes(x));
+                public override string Invoke(int x) => Shared.Helpers.getNiceDateTimeStringWithYear(maxDate.AddMinutes(x));
             }
         }
     }
