@@ -296,7 +296,10 @@ namespace Da {
           {global::System.Collections.Generic.IReadOnlyCollection<global::Da.TimelineSubEvent> subEvents;
               subEvents = kvp.Value;
               {total = global::Microsoft.FSharp.Collections.SeqModule.Fold<global::Da.TimelineSubEvent, double>(((global::Microsoft.FSharp.Core.FSharpFunc<double, global::Microsoft.FSharp.Core.FSharpFunc<global::Da.TimelineSubEvent, double>>)(global::Da.Annotations.TimelineNodeDetailsModule.SubEventTotalFolder.Instance)), 0.0, ((global::System.Collections.Generic.IEnumerable<global::Da.TimelineSubEvent>)(subEvents)));}}
-          global::Trees.ActivityGeometry geometry = this.activityGeometryLookup[kvp.Key];
+          global::Trees.ActivityGeometry geometry;
+          if (!this.activityGeometryLookup.TryGetValue(kvp.Key, out geometry)) {
+              return new global::System.ValueTuple<double, double, double, int>(-total, global::System.Double.MinValue, global::System.Double.MinValue, -1);
+          }
           global::System.Windows.Point pos = this.rendering.VertexData[geometry.vertexIndex].center;
           return new global::System.ValueTuple<double, double, double, int>(-total, -pos.Y, pos.X, geometry.order);
         }
