@@ -43,7 +43,7 @@ namespace Da
                     var periodId = TimelineModule.getPeriodId(node);
                     var diff = partitioned.simulated.simulations.rawArrayUnsafe[periodId];
                     var annotations = new List<Shared.GeometryAnnotation>();
-                    var subeventGroups = TimelineModule.getSubEvents(inputs, diff, props.interval);
+                    var subeventGroups = TimelineModule.getSubEvents(inputs, diff, props.partition);
                     var subeventGroupMultiDic =
                       new Microsoft.Collections.Extensions.MultiValueDictionary<int, TimelineSubEvent>();
                     foreach (var ee in subeventGroups)
@@ -95,7 +95,7 @@ namespace Da
                       }
                     }
 
-                    return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annotations.ToArray());
+                    return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.key, barScalar, annotations.ToArray());
                   }
                 case TimelineNodeType.Tags.ScheduleRevision:
 
@@ -274,7 +274,7 @@ namespace Da
                         forEachBatch(changeBatch => Microsoft.FSharp.Collections.SeqModule.Iterate(addActivity, changeBatch.IterateAllAddedActivities()));
                         annotateActivities(new TimelineNodeDetailsModule.ActivityGroupSortKey(rendering), TimelineNodeDetailsModule.ActivityOrder.Instance, 3 * idBlockSize, Shared.GeometrySubannotationIcon.Added);
 
-                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, structureAnnotations.ToArray());
+                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.key, barScalar, structureAnnotations.ToArray());
                       }
 
                     case AnnotatedSyntheticEvent.Tags.AnnotatedCalendarReassigned:
@@ -294,7 +294,7 @@ namespace Da
 
                         var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
-                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
+                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.key, barScalar, annos);
                       }
                     case AnnotatedSyntheticEvent.Tags.AnnotatedActivityTypeChanged:
                       {
@@ -313,7 +313,7 @@ namespace Da
 
                         var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
-                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
+                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.key, barScalar, annos);
                       }
 
                     case AnnotatedSyntheticEvent.Tags.AnnotatedConstraintChanged:
@@ -333,7 +333,7 @@ namespace Da
 
                         var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
-                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
+                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.key, barScalar, annos);
                       }
                     case AnnotatedSyntheticEvent.Tags.AnnotatedSuspendResumeChanged:
                       {
@@ -400,7 +400,7 @@ namespace Da
 
                         var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
-                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
+                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.key, barScalar, annos);
                       }
                     case AnnotatedSyntheticEvent.Tags.AnnotatedActualStartImproperlyChanged:
                       {
@@ -422,7 +422,7 @@ namespace Da
 
                         var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
-                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
+                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.key, barScalar, annos);
                       }
                     case AnnotatedSyntheticEvent.Tags.AnnotatedActualFinishImproperlyChanged:
                       {
@@ -444,7 +444,7 @@ namespace Da
 
                         var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
-                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
+                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.key, barScalar, annos);
                       }
                     case AnnotatedSyntheticEvent.Tags.AnnotatedForecastDurationChanged:
                       {
@@ -460,14 +460,14 @@ namespace Da
 
                         var conv = inputs.calendarVersions.rawArrayUnsafe[actualParam].conversionFactors;
 
-                        var fromDis = Shared.Helpers.getWorkingDurationString(conv, partitioned.customized.diffs.rawArrayUnsafe[TimelineModule.getPeriodId(node)].before.cxj.rawArrayUnsafe[ann.@event.anj]);
-                        var toDis = Shared.Helpers.getWorkingDurationString(conv, ann.@event.anm);
+                        var fromDis = Shared.Helpers.getWorkingDurationString(conv, ann.@event.anm);
+                        var toDis = Shared.Helpers.getWorkingDurationString(conv, ann.@event.ann);
 
                         var detail = $"Rem. Duration: {fromDis} → {toDis}";
 
                         var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
-                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
+                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.key, barScalar, annos);
                       }
                     case AnnotatedSyntheticEvent.Tags.AnnotatedActivityWbsNodeChanged:
                       {
@@ -486,7 +486,7 @@ namespace Da
 
                         var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
-                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
+                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.key, barScalar, annos);
                       }
                     case AnnotatedSyntheticEvent.Tags.AnnotatedActivityNameChanged:
                       {
@@ -505,7 +505,7 @@ namespace Da
 
                         var annos = captionAnnotForVertex(view, rendering.VertexData[geo.vertexIndex].center, detail, 0);
 
-                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
+                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.key, barScalar, annos);
                       }
                     case AnnotatedSyntheticEvent.Tags.AnnotatedLagChanged:
                       {
@@ -564,7 +564,7 @@ namespace Da
 
                         var annos = new Shared.GeometryAnnotation[] { new Shared.GeometryAnnotation(position._treeEdgeId, position.graphElementType, position.center, new Shared.GeometrySubannotation[] { subanno }) };
 
-                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.calloutId, barScalar, annos);
+                        return new Shared.GeometryCalloutData(rendering.Id, annotationSetId, node.key, barScalar, annos);
                       }
                   }
               }

@@ -272,7 +272,7 @@ namespace Da {
         }
         
         public override double Invoke(double total, global::Da.TimelineSubEvent subEvent) {
-          return total + subEvent.shift.push + subEvent.shift.pull;
+          return total + subEvent.pushPull.push + subEvent.pushPull.pull;
         }
         
         internal static readonly global::Da.Annotations.TimelineNodeDetailsModule.SubEventTotalFolder Instance = new global::Da.Annotations.TimelineNodeDetailsModule.SubEventTotalFolder();

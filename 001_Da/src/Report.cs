@@ -255,11 +255,11 @@ namespace Da
         ActivityTimelineData timelineData = new ActivityTimelineData(
           id,
           baseDate,
-          partition.startTime,
-          partition.finishTime,
-          TimelineAggregation.windowCalendarWorkingIntervals(partition.startTime, partition.finishTime, partitioned.calendarWorkingIntervals.rawArrayUnsafe[calendarId]),
-          TimelineAggregation.windowActivityTimelineIntervals(partition.startTime, partition.finishTime, partitioned.activityTimelineIntervalsAndInstants.intervals.rawArrayUnsafe[id]),
-          TimelineAggregation.windowActivityTimelineInstants(partition.startTime, partition.finishTime, partitioned.activityTimelineIntervalsAndInstants.instants.rawArrayUnsafe[id]),
+          partition.startInstant,
+          partition.finishInstant,
+          TimelineAggregation.windowCalendarWorkingIntervals(partition.startInstant, partition.finishInstant, partitioned.calendarWorkingIntervals.rawArrayUnsafe[calendarId]),
+          TimelineAggregation.windowActivityTimelineIntervals(partition.startInstant, partition.finishInstant, partitioned.activityTimelineIntervalsAndInstants.intervals.rawArrayUnsafe[id]),
+          TimelineAggregation.windowActivityTimelineInstants(partition.startInstant, partition.finishInstant, partitioned.activityTimelineIntervalsAndInstants.instants.rawArrayUnsafe[id]),
           afterActualStarts.rawArrayUnsafe[id],
           afterActualFinishes.rawArrayUnsafe[id]);
         return new Report.ActivitySummary(id, codes.rawArrayUnsafe[id], names.rawArrayUnsafe[beforeNameIds.rawArrayUnsafe[id]], m.Item2, timelineData, nearCriticalThreshold, vm);

@@ -74,7 +74,7 @@ namespace Da
                 if (selected.IsNone)
                     return empty;
                 var eventPtr = TimelineModule.convertToEventPtr(selected.Item);
-                var structure = m.partitioned.customized.diffs.rawArrayUnsafe[eventPtr.arq].beforeStructure;
+                var structure = m.partitioned.customized.diffs.rawArrayUnsafe[eventPtr.periodId].beforeStructure;
                 var data = structure.cng.cpe[vertexId].com;
                 int actId;
                 if (data is NodeType.Activity activity)

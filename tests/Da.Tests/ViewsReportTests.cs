@@ -31,8 +31,8 @@ public class ViewsReportTests
         {
             var sim = partitioned.simulated.simulations.rawArrayUnsafe[i];
             var root = partitioned.timeline.periodRoots.rawArrayUnsafe[sim.diff.id];
-            var stats = ((TimelineNodeType.TimelinePeriod)root.nodeType).item.apx;
-            Assert.Equal(stats.apl, intervals[i].net);
+            var stats = ((TimelineNodeType.TimelinePeriod)root.nodeType).Item.targetFinishStats;
+            Assert.Equal(stats.netImpact, intervals[i].net);
             Assert.Equal(sim.finalTargetFinish - sim.initialTargetFinish, intervals[i].cumFinish - intervals[i].cumStart);
             Assert.Equal(partitioned.unified.schedule.cwt.AddMinutes(sim.diff.after.cwz), report.periods.rawArrayUnsafe[i].periodFinish);
         }
@@ -59,7 +59,7 @@ public class ViewsReportTests
     static Annotations.SimulationModel WithSelectionAndColors(Annotations.SimulationModel model, DelayCalculation.PartitionedDataset partitioned, ColorsMode colors)
     {
         var lastPeriod = partitioned.timeline.periodRoots.rawArrayUnsafe[partitioned.timeline.periodRoots.count - 1];
-        var selected = new TimelineNodePtr(partitioned.timeline, lastPeriod.arc, partitioned.simulated.simulations.rawArrayUnsafe[0].diff.after.cwz);
+        var selected = new TimelineNodePtr(partitioned.timeline, lastPeriod.key, partitioned.simulated.simulations.rawArrayUnsafe[0].diff.after.cwz);
         var t = model.timelineState;
         var n = model.networkView;
         return new Annotations.SimulationModel(model.name, model.simulationSettings, model.unifiedSchedule, model.partitioned,

@@ -4,7 +4,7 @@ using Microsoft.FSharp.Collections;
 
 // The WBS tree the views show beside the network (the legend of the WBS colouring): one view per
 // unified WBS node, with its colour, its children and whether it is expanded.
-namespace WbsTrees
+public static partial class WbsTrees
 {
     /// <summary>How a WBS node is drawn: its colour (the colour of its top-level branch).</summary>
     [Serializable]
