@@ -6,7 +6,7 @@ using Microsoft.Collections.Extensions;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Da.Shared;
-using Trees;
+using static Trees;
 using static Microsoft.FSharp.Core.ExtraTopLevelOperators;
 namespace Da
 {

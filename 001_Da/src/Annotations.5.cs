@@ -19,9 +19,9 @@ namespace Da
             {
               var node = nodePtr.Node;
               var inputs = inputsOutputs.inputs;
-              var fragnet = partitioned.analysis.customized.structure.fragnets[inputs.fragnetId];
-              var activityGeometries = fragnet.geometry.activities;
-              var relationshipGeometries = fragnet.geometry.relationships;
+              var geometry = Trees.layoutPeriod(rendering.Id, partitioned, TimelineModule.getPeriodId(node));
+              var activityGeometries = geometry.activities;
+              var relationshipGeometries = geometry.relationships;
               var unifiedSchedule = partitioned.unified.schedule;
 
               var maxDate = unifiedSchedule.cwt;
@@ -110,8 +110,8 @@ namespace Da
                     case AnnotatedSyntheticEvent.Tags.AnnotatedStructureChanged:
                     case AnnotatedSyntheticEvent.Tags.AnnotatedStructureInverted:
                       {
-                        var relationshipOffset = fragnet.geometry.nodeCount + 1;
-                        var idBlockSize = (int)Math.Pow(10.0, Math.Ceiling(Math.Log10(fragnet.geometry.nodeCount + fragnet.geometry.edgeCount + 1)));
+                        var relationshipOffset = geometry.nodeCount + 1;
+                        var idBlockSize = (int)Math.Pow(10.0, Math.Ceiling(Math.Log10(geometry.nodeCount + geometry.edgeCount + 1)));
                         var network = unifiedSchedule.cwu;
 
                         var relationshipGroups = new Microsoft.Collections.Extensions.MultiValueDictionary<(Shared.GeometryType, FSharpValueOption<int>), (Types.UnifiedRel, int, bool)>();

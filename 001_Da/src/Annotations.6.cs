@@ -7,7 +7,7 @@ namespace Da {
   using Microsoft.FSharp.Collections;
   using Microsoft.FSharp.Core;
   using static Da.Simulation;
-  using Trees;
+  using static Trees;
   using static Da.Types;
   using UtilFs;
   

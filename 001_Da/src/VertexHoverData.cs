@@ -13,55 +13,44 @@ namespace Da
 
             public static Shared.VertexHoverData empty => StartupCode.Annotations.emptyVertexHoverData;
 
-            internal static void addPositivePredecessorIdPairs(UtilFs.Collections.TypedIndexArray<Types.RelationshipParameters> predRelationships, NetworkRenderInputs networkRendering, Trees.TreeNode treeNode, List<VertexEdgeIdPair> predecessorIdPairs)
+            /// <summary>The drawn predecessors of an activity with the edge of each existing predecessor relationship.</summary>
+            internal static void addPositivePredecessorIdPairs(Types.UnifiedNetwork network, Trees.NetworkGeometry geometry, UtilFs.Collections.TypedIndexArray<bool> links, int actId, List<VertexEdgeIdPair> predecessorIdPairs)
             {
-                foreach (var parentEdge in treeNode.ParEdges) // positive
+                var handle = network.cwm.rawArrayUnsafe[actId];
+                for (int i = 0; i < handle.cwb; i++)
                 {
-                    int parentVertId = parentEdge.ParentActId.col;
-                    int edgeInd = parentEdge.parRelInd;
-                    var relP = predRelationships.rawArrayUnsafe[edgeInd];
-                    if (relP.TypeFlags < 0 && networkRendering.VertexData[parentVertId].style != VertexStyle.Aggregating)
+                    var rel = network.cwj.rawArrayUnsafe[handle.cwa + i];
+                    if (links.rawArrayUnsafe[rel.cwc] && geometry.activities.TryGetValue(rel.cwd, out var pred)
+                        && geometry.rendering.VertexData[pred.vertexIndex].style != VertexStyle.Aggregating)
                     {
-                        predecessorIdPairs.Add(new VertexEdgeIdPair(parentVertId, parentEdge.parPathId));
-                    }
-                }
-                foreach (var parentEdge in treeNode.ParEdgesNeg)
-                {
-                    int parentVertId = parentEdge.ParentActId.col;
-                    int edgeInd = parentEdge.parRelInd;
-                    var relP = predRelationships.rawArrayUnsafe[edgeInd];
-                    if (relP.TypeFlags < 0 && networkRendering.VertexData[parentVertId].style != VertexStyle.Aggregating)
-                    {
-                        predecessorIdPairs.Add(new VertexEdgeIdPair(parentVertId, parentEdge.parPathId));
+                        predecessorIdPairs.Add(new VertexEdgeIdPair(pred.vertexIndex, edgeIdOf(geometry, rel.cwc)));
                     }
                 }
             }
 
-            internal static FSharpFunc<Trees.TreeEdge, Unit> positiveSuccessorIdPairsFold(
-                UtilFs.Collections.TypedIndexArray<Types.RelationshipParameters> predRelationships,
-                ScheduleStructure.UnifiedActivity_ScheduleStructure structure, NetworkRenderInputs networkRendering,
-                List<VertexEdgeIdPair> successorIdPairs)
+            /// <summary>Adds the drawn successor across a relationship (by id) that exists.</summary>
+            internal static FSharpFunc<int, Unit> positiveSuccessorIdPairsFold(Types.UnifiedNetwork network, Trees.NetworkGeometry geometry, UtilFs.Collections.TypedIndexArray<bool> links, List<VertexEdgeIdPair> successorIdPairs)
             {
-                return FuncConvert.FromAction<Trees.TreeEdge>(parentEdge =>
+                return FuncConvert.FromAction<int>(relId =>
                 {
-                    int edgeInd = parentEdge.parRelInd;
-                    if (edgeInd >= 0 && predRelationships.rawArrayUnsafe[edgeInd].TypeFlags >= 0)
+                    var rel = network.cwi.rawArrayUnsafe[relId];
+                    if (links.rawArrayUnsafe[relId] && geometry.activities.TryGetValue(rel.cwe, out var succ)
+                        && geometry.rendering.VertexData[succ.vertexIndex].style != VertexStyle.Aggregating)
                     {
-                        return;
-                    }
-                    if (parentEdge.parPathId >= 0) // this case means we are actually getting the next parent
-                    {
-                        int parentVertId = parentEdge.ChildActId.col;
-                        if (networkRendering.VertexData[parentVertId].style != VertexStyle.Aggregating) // only display the visible vertex forward
-                        {
-                            successorIdPairs.Add(new VertexEdgeIdPair(parentVertId, parentEdge.parPathId));
-                        }
-                    }
-                    else
-                    {
-                        successorIdPairs.Add(new VertexEdgeIdPair(structure.Chain.Head.col, null));
+                        successorIdPairs.Add(new VertexEdgeIdPair(succ.vertexIndex, edgeIdOf(geometry, relId)));
                     }
                 });
+            }
+
+            internal static int? edgeIdOf(Trees.NetworkGeometry geometry, int relId)
+            {
+                if (!geometry.relationships.TryGetValue(relId, out var relGeometry))
+                    return null;
+                if (relGeometry is Trees.RelationshipGeometry.TreeEdge treeEdge)
+                    return treeEdge._treeEdgeId;
+                if (relGeometry is Trees.RelationshipGeometry.NonTreeEdge nonTreeEdge)
+                    return nonTreeEdge._nonTreeEdgeId;
+                return null;
             }
 
             /// <summary>
@@ -74,20 +63,24 @@ namespace Da
                 if (selected.IsNone)
                     return empty;
                 var eventPtr = TimelineModule.convertToEventPtr(selected.Item);
-                var structure = m.partitioned.customized.diffs.rawArrayUnsafe[eventPtr.periodId].beforeStructure;
-                var data = structure.cng.cpe[vertexId].com;
-                int actId;
-                if (data is NodeType.Activity activity)
-                    actId = activity.item;
-                else if (data is NodeType.SimpleChain chain)
-                    actId = chain.item[0].cof;
-                else
+                var geometry = Trees.layoutPeriod(m.networkView.renderInputs.Id, m.partitioned, eventPtr.periodId);
+                if (vertexId < 0 || vertexId >= geometry.vertexActivities.Length)
                     return empty;
+                int actId = geometry.vertexActivities[vertexId];
                 using (var inputsOutputs = DelayCalculation.acquireEventInputsAndOutputs(m.scheduleCache, eventPtr, m.partitioned, m.simulationSettings.target, null))
                 {
                     var outputs = inputsOutputs.outputs;
                     var vm = getHighlightData(m, inputsOutputs.inputs, outputs, outputs.criticalSet.criticalSetRelIds, actId, FSharpValueOption<int>.ValueNone);
-                    return new Shared.VertexHoverData(VertexViewModel.NewActivityViewModel(vm), new List<VertexEdgeIdPair>(), new List<VertexEdgeIdPair>());
+                    var network = m.unifiedSchedule.cwu;
+                    var links = m.partitioned.customized.diffs.rawArrayUnsafe[eventPtr.periodId].before.cxq;
+                    var predecessors = new List<VertexEdgeIdPair>();
+                    addPositivePredecessorIdPairs(network, geometry, links, actId, predecessors);
+                    var successors = new List<VertexEdgeIdPair>();
+                    var addSuccessor = positiveSuccessorIdPairsFold(network, geometry, links, successors);
+                    var handle = network.cwn.rawArrayUnsafe[actId];
+                    for (int i = 0; i < handle.cwb; i++)
+                        addSuccessor.Invoke(network.cwk[handle.cwa + i].cwc);
+                    return new Shared.VertexHoverData(VertexViewModel.NewActivityViewModel(vm), predecessors, successors);
                 }
             }
 

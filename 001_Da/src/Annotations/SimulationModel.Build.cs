@@ -243,7 +243,7 @@ namespace Da
             }
             var annotations = new AnnotationState(true, Guid.NewGuid(), new[] { new AnnotationPage(new int[0]) }, 0, new Dictionary<int, int>());
             var labels = createActCodeAndNameLabels(unifiedSchedule.cwu.cwo, unifiedSchedule.cwu.cwq, lastSnapshot);
-            var rendering = diffs[diffs.Length - 1].beforeStructure.cnh;
+            var rendering = Trees.layoutPeriod(Guid.NewGuid(), partitioned, diffs[diffs.Length - 1].id).rendering;
             var networkView = new NetworkViewState(false, ColorsMode.NoColors, LabelsMode.ActCodeOnly, false,
                 parameters.nearCriticalMax / 1440, Math.Max(1, maxFloat / 1440), annotations, rendering, labels,
                 new Dictionary<ValueTuple<int, int>, string>(), new Dictionary<ValueTuple<int, int, int>, string>());
