@@ -93,7 +93,7 @@ namespace Da
             WbsTrees.WbsNodeView createView(Types.UnifiedWbsNode node, Color color)
             {
                 var view = new WbsTrees.WbsNodeView(node.id, node.fullCode, node.depth,
-                    new WbsTrees.WbsNodeViewModel(node.fullCode, wbs.nodeNames.rawArrayUnsafe[node.id]),
+                    new WbsTrees.WbsNodeViewModel(node.fullCode, node.initialName),
                     new WbsTrees.WbsNodeStyle(color), FSharpList<WbsTrees.WbsNodeView>.Empty, node.depth == 0);
                 nodeViews[node.id] = view;
                 var children = new List<WbsTrees.WbsNodeView>();
@@ -196,8 +196,8 @@ namespace Da
             var ids = new List<int>();
             var starts = new List<int>();
             var finishes = new List<int>();
-            var earlyStarts = inputsOutputs.outputs.cvb.cuf.rawArrayUnsafe;
-            var earlyFinishes = inputsOutputs.outputs.cvb.cug.rawArrayUnsafe;
+            var earlyStarts = inputsOutputs.outputs.forwardPass.actRemStarts.rawArrayUnsafe;
+            var earlyFinishes = inputsOutputs.outputs.forwardPass.actRemFinishes.rawArrayUnsafe;
             for (int id = 0; id < snapshot.cxe.count; id++)
             {
                 if (!snapshot.cxe.rawArrayUnsafe[id])
@@ -249,8 +249,11 @@ namespace Da
                 new Dictionary<ValueTuple<int, int>, string>(), new Dictionary<ValueTuple<int, int, int>, string>());
             var lastDiff = diffs[diffs.Length - 1];
             var lastPtr = new TimelineEventPtr(partitioned.timeline, lastDiff.id, simulations[simulations.Length - 1].events.count - 1, lastDiff.after.cwz);
-            var inputsOutputs = DelayCalculation.acquireEventInputsAndOutputs(scheduleCache, lastPtr, partitioned, parameters.target, null);
-            var ganttView = new GanttViewState(createGanttRenderInputs(partitioned, lastSnapshot, inputsOutputs), labels);
+            GanttViewState ganttView;
+            using (var inputsOutputs = DelayCalculation.acquireEventInputsAndOutputs(scheduleCache, lastPtr, partitioned, parameters.target, null))
+            {
+                ganttView = new GanttViewState(createGanttRenderInputs(partitioned, lastSnapshot, inputsOutputs), labels);
+            }
             var find = new ActivityFindState(false, false, FSharpValueOption<ActivityToFind>.ValueNone);
             return new SimulationModel(name, settings, unifiedSchedule, partitioned, timelineState, scheduleCache, report, networkView, ganttView, views, find);
         }
