@@ -186,14 +186,14 @@ namespace Da
                             var subannos = new List<Shared.GeometrySubannotation>();
                             foreach (var (rel, _, isFragnetRelationship) in relationships)
                             {
-                              var pred = views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(rel.cwd));
-                              var succ = views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(rel.cwe));
+                              var pred = views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(rel.predActId));
+                              var succ = views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(rel.succActId));
 
                               if (!isFragnetRelationship && calloutId.IsSome)
                               {
                                 var label = string.Format("{0} ⮞ {1} ⮞ {2}",
                                   pred.code,
-                                  Shared.Helpers.printRelTypeAbbrev(rel.cwf),
+                                  Shared.Helpers.printRelTypeAbbrev(rel.relType),
                                   succ.code);
 
                                 subannos.Add(new Shared.GeometrySubannotation(label, pred.name + " ⮞ " + succ.name, icon, new Shared.GeometrySubannotationItem[0]));
@@ -547,7 +547,7 @@ namespace Da
 
                         var uRel = unifiedSchedule.cwu.cwi.rawArrayUnsafe[ann.@event.anz];
 
-                        var relAbbrev = Shared.Helpers.printRelTypeAbbrev(uRel.cwf);
+                        var relAbbrev = Shared.Helpers.printRelTypeAbbrev(uRel.relType);
 
                         var item2 = new Shared.GeometrySubannotationItem(detail, Shared.GeometrySubannotationMeasurement.NewContribution(0));
 

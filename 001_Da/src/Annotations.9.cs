@@ -41,7 +41,7 @@ namespace Da.StartupCode
         /// Five hues in a fixed order, so any index into this array must stay within 0 to 4.
         /// </summary>
         internal static readonly double[] paletteHues =          new double[] { 234, 88, 188, 46, 287 };
-        internal static readonly Color gray =             Da.Shared.Helpers.Colors.gray;
+        internal static readonly Color gray =             Da.Helpers.Colors.gray;
         /// <summary>
         /// Each colour is built from three channel values, all within 0 to 255.
         /// </summary>
@@ -63,7 +63,7 @@ namespace Da.StartupCode
         /// The seventeen positional arguments must match the constructor order: no id, empty
         /// strings, gray, false flags and default values elsewhere.
         /// </summary>
-        internal static readonly ActivityViewModel emptyActivityViewModel =   new ActivityViewModel(FSharpValueOption<int>.ValueNone, "", "", Da.Shared.Helpers.Colors.gray, "", "", "", "", default, default, false, false, default, default, default, default, false);
+        internal static readonly ActivityViewModel emptyActivityViewModel =   new ActivityViewModel(FSharpValueOption<int>.ValueNone, "", "", Da.Helpers.Colors.gray, "", "", "", "", default, default, false, false, default, default, default, default, false);
         /// <summary>
         /// Both lists are new and empty, and this one instance is shared, so adding to them would
         /// change the default for every user.

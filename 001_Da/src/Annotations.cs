@@ -277,7 +277,7 @@ namespace Da
                 (12 * (dt.Year - startYear) + dt.Month - 1) switch
                 {
                     var monthIdx when monthIdx >= 0 && monthIdx < this.monthColors.Length => this.monthColors[monthIdx],
-                    _ => Shared.Helpers.Colors.gray
+                    _ => Helpers.Colors.gray
                 };
 
             public string GetLabel(DateTime dt) =>

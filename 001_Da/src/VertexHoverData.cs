@@ -17,13 +17,13 @@ namespace Da
             internal static void addPositivePredecessorIdPairs(Types.UnifiedNetwork network, Trees.NetworkGeometry geometry, UtilFs.Collections.TypedIndexArray<bool> links, int actId, List<VertexEdgeIdPair> predecessorIdPairs)
             {
                 var handle = network.cwm.rawArrayUnsafe[actId];
-                for (int i = 0; i < handle.cwb; i++)
+                for (int i = 0; i < handle.count; i++)
                 {
-                    var rel = network.cwj.rawArrayUnsafe[handle.cwa + i];
-                    if (links.rawArrayUnsafe[rel.cwc] && geometry.activities.TryGetValue(rel.cwd, out var pred)
+                    var rel = network.cwj.rawArrayUnsafe[handle.offset + i];
+                    if (links.rawArrayUnsafe[rel.id] && geometry.activities.TryGetValue(rel.predActId, out var pred)
                         && geometry.rendering.VertexData[pred.vertexIndex].style != VertexStyle.Aggregating)
                     {
-                        predecessorIdPairs.Add(new VertexEdgeIdPair(pred.vertexIndex, edgeIdOf(geometry, rel.cwc)));
+                        predecessorIdPairs.Add(new VertexEdgeIdPair(pred.vertexIndex, edgeIdOf(geometry, rel.id)));
                     }
                 }
             }
@@ -34,7 +34,7 @@ namespace Da
                 return FuncConvert.FromAction<int>(relId =>
                 {
                     var rel = network.cwi.rawArrayUnsafe[relId];
-                    if (links.rawArrayUnsafe[relId] && geometry.activities.TryGetValue(rel.cwe, out var succ)
+                    if (links.rawArrayUnsafe[relId] && geometry.activities.TryGetValue(rel.succActId, out var succ)
                         && geometry.rendering.VertexData[succ.vertexIndex].style != VertexStyle.Aggregating)
                     {
                         successorIdPairs.Add(new VertexEdgeIdPair(succ.vertexIndex, edgeIdOf(geometry, relId)));
@@ -78,8 +78,8 @@ namespace Da
                     var successors = new List<VertexEdgeIdPair>();
                     var addSuccessor = positiveSuccessorIdPairsFold(network, geometry, links, successors);
                     var handle = network.cwn.rawArrayUnsafe[actId];
-                    for (int i = 0; i < handle.cwb; i++)
-                        addSuccessor.Invoke(network.cwk[handle.cwa + i].cwc);
+                    for (int i = 0; i < handle.count; i++)
+                        addSuccessor.Invoke(network.cwk[handle.offset + i].id);
                     return new Shared.VertexHoverData(VertexViewModel.NewActivityViewModel(vm), predecessors, successors);
                 }
             }
@@ -150,7 +150,7 @@ namespace Da
                         activityColorAndLabels = (views.timeColorer.GetColor(totalFinish), "", "", "", views.timeColorer.GetLabel(totalFinish), "");
                         break;
                     default:
-                        activityColorAndLabels = (Shared.Helpers.Colors.gray, "", "", "", "", "");
+                        activityColorAndLabels = (Helpers.Colors.gray, "", "", "", "", "");
                         break;
                 }
 

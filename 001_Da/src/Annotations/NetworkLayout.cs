@@ -97,7 +97,7 @@ public static partial class Trees
                 if (k > 0)
                     column = columns[chain[k - 1].ActivityId] + 1;
                 else if (chain[k].Edge >= 0)
-                    column = columns[network.cwi.rawArrayUnsafe[chain[k].Edge].cwd] + 1;
+                    column = columns[network.cwi.rawArrayUnsafe[chain[k].Edge].predActId] + 1;
                 columns[act] = column;
                 activities[act] = new ActivityGeometry(vertexData.Count, k);
                 vertexData.Add(new VertexData(new Point(column * columnWidth, row * rowHeight), VertexStyle.Normal));
@@ -118,16 +118,16 @@ public static partial class Trees
             if (relId >= 0 && activities.ContainsKey(act))
             {
                 relationships[relId] = new RelationshipGeometry.TreeEdge(edges.Count);
-                edges.Add(edgeBetween(network.cwi.rawArrayUnsafe[relId].cwd, act));
+                edges.Add(edgeBetween(network.cwi.rawArrayUnsafe[relId].predActId, act));
             }
         }
         for (int relId = 0; relId < network.cwi.count; relId++)
         {
             var rel = network.cwi.rawArrayUnsafe[relId];
-            if (links.rawArrayUnsafe[relId] && !relationships.ContainsKey(relId) && activities.ContainsKey(rel.cwd) && activities.ContainsKey(rel.cwe))
+            if (links.rawArrayUnsafe[relId] && !relationships.ContainsKey(relId) && activities.ContainsKey(rel.predActId) && activities.ContainsKey(rel.succActId))
             {
                 relationships[relId] = new RelationshipGeometry.NonTreeEdge(edges.Count);
-                edges.Add(edgeBetween(rel.cwd, rel.cwe));
+                edges.Add(edgeBetween(rel.predActId, rel.succActId));
             }
         }
         var rendering = new NetworkRenderInputs(renderingId, vertexData.ToArray(), edges.ToArray());

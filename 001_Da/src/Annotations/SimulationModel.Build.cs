@@ -54,7 +54,7 @@ namespace Da
         internal static GlobalActivityViews createGlobalActivityViews(TypedIndexArray<string> codes, TypedIndexArray<string> names, Types.ScheduleSnapshot snapshot)
         {
             int numActivities = codes.count;
-            var none = new Types.GlobalActivityView { ev = new FSharpEvent<System.ComponentModel.PropertyChangedEventHandler, System.ComponentModel.PropertyChangedEventArgs>(), id = FSharpValueOption<int>.ValueNone, code = "", name = "(none)", exists = true, color = Shared.Helpers.Colors.gray };
+            var none = new Types.GlobalActivityView { ev = new FSharpEvent<System.ComponentModel.PropertyChangedEventHandler, System.ComponentModel.PropertyChangedEventArgs>(), id = FSharpValueOption<int>.ValueNone, code = "", name = "(none)", exists = true, color = Helpers.Colors.gray };
             var views = new Types.GlobalActivityView[numActivities + 1];
             var lookupById = new Types.GlobalActivityView[numActivities + 1];
             views[0] = none;
@@ -69,7 +69,7 @@ namespace Da
                     name = names.rawArrayUnsafe[snapshot.cxn.rawArrayUnsafe[id]],
                     exists = snapshot.cxe.rawArrayUnsafe[id],
                     isMilestone = snapshot.cxg.rawArrayUnsafe[id] == Primavera.ActivityType.StartMilestone || snapshot.cxg.rawArrayUnsafe[id] == Primavera.ActivityType.FinishMilestone,
-                    color = Shared.Helpers.Colors.gray
+                    color = Helpers.Colors.gray
                 };
                 views[id + 1] = view;
                 lookupById[id] = view;
@@ -104,7 +104,7 @@ namespace Da
                 view.Children = ListModule.OfSeq(children);
                 return view;
             }
-            var root = createView(wbs.rootNode, Shared.Helpers.Colors.gray);
+            var root = createView(wbs.rootNode, Helpers.Colors.gray);
             return (new TypedIndexArray<WbsTrees.WbsNodeView>(nodeViews), root);
         }
 
