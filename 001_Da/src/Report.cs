@@ -138,8 +138,8 @@ namespace Da
 
     internal static TextFragment[] buildRangeFragments(DateTime baseDate, int idx, Customization.CustomizedDiff diff)
     {
-      DateTime periodStart = baseDate.AddMinutes(diff.before.cwz);
-      DateTime periodFinish = baseDate.AddMinutes(diff.after.cwz);
+      DateTime periodStart = baseDate.AddMinutes(diff.before.dataDate);
+      DateTime periodFinish = baseDate.AddMinutes(diff.after.dataDate);
       return new TextFragment[]
       {
         new TextFragment(periodStart.ToString("MMM d "), TextFragmentEmphasis.Normal),
@@ -186,7 +186,7 @@ namespace Da
         StringBuilder stringBuilder4 = stringBuilder3.Append(PrintfModule.PrintFormatToStringThen<string>(new PrintfFormat<string, Unit, string, string, Tuple<string, string>>(format2, objArray4, null)));
         StringBuilder stringBuilder5;
         string format3 = "Please verify that the .xer file (%P()) has up-to-date dates (i.e. the schedule was recalculated before exporting).";
-        object[] objArray7 = new object[] { sim.diff.before.cwy.ContainingFile };
+        object[] objArray7 = new object[] { sim.diff.before.xerProject.ContainingFile };
         stringBuilder5 = stringBuilder4.AppendLine(PrintfModule.PrintFormatToStringThen<string>(new PrintfFormat<string, Unit, string, string, string>(format3, objArray7, null)));
         stringBuilder5.AppendLine();
       }
@@ -206,7 +206,7 @@ namespace Da
         StringBuilder stringBuilder7 = stringBuilder6.Append(PrintfModule.PrintFormatToStringThen<string>(new PrintfFormat<string, Unit, string, string, Tuple<string, string>>(format4, objArray8, null)));
         StringBuilder stringBuilder8;
         string format5 = "Please verify that the .xer file (%P()) has up-to-date dates (i.e. the schedule was recalculated before exporting).";
-        object[] objArray11 = new object[] { sim.diff.after.cwy.ContainingFile };
+        object[] objArray11 = new object[] { sim.diff.after.xerProject.ContainingFile };
         stringBuilder8 = stringBuilder7.AppendLine(PrintfModule.PrintFormatToStringThen<string>(new PrintfFormat<string, Unit, string, string, string>(format5, objArray11, null)));
         stringBuilder8.AppendLine();
       }
@@ -242,16 +242,16 @@ namespace Da
     internal static PeriodData buildPeriodData(DelayCalculation.PartitionedDataset partitioned, DateTime baseDate, FSharpValueOption<string> targetActivityId, FSharpValueOption<string> nearCriticalThreshold, TypedIndexArray<TextFragment[]> periodFragments, TypedIndexArray<string> codes, TypedIndexArray<string> names, ReportDataVM vm, int idx, Customization.CustomizedDiff diff)
     {
       Simulation.DiffSimulation diffSimulation = partitioned.simulated.simulations.rawArrayUnsafe[diff.id];
-      int periodStartTime = diff.before.cwz; int periodFinishTime = diff.after.cwz;
+      int periodStartTime = diff.before.dataDate; int periodFinishTime = diff.after.dataDate;
       SimulationEventPartition partition = new SimulationEventPartition(periodStartTime, periodFinishTime, 0, diffSimulation.events.rawArrayUnsafe.Length - 1);
       List<ValueTuple<int, TimelineAggregation.ActivityProgressStats>> activityStats = TimelineAggregation.computeProgressStats(Simulation.Criticality.NearCritical, diffSimulation, partition);
-      TypedIndexArray<int> beforeNameIds = diff.before.cxn;
-      TypedIndexArray<int> afterActualStarts = diff.after.cxk;
-      TypedIndexArray<int> afterActualFinishes = diff.after.cxl;
+      TypedIndexArray<int> beforeNameIds = diff.before.activityName;
+      TypedIndexArray<int> afterActualStarts = diff.after.activityActualStart;
+      TypedIndexArray<int> afterActualFinishes = diff.after.activityActualFinish;
       Report.ActivitySummary[] activitySummaries = activityStats.Select(m =>
       {
         int id = m.Item1;
-        int calendarId = diff.before.cxf.rawArrayUnsafe[id];
+        int calendarId = diff.before.activityCalendarId.rawArrayUnsafe[id];
         ActivityTimelineData timelineData = new ActivityTimelineData(
           id,
           baseDate,
@@ -264,7 +264,7 @@ namespace Da
           afterActualFinishes.rawArrayUnsafe[id]);
         return new Report.ActivitySummary(id, codes.rawArrayUnsafe[id], names.rawArrayUnsafe[beforeNameIds.rawArrayUnsafe[id]], m.Item2, timelineData, nearCriticalThreshold, vm);
       }).ToArray();
-      return new Report.PeriodData(diff.id, ((idx + 1) * 1), ((idx + 1) * 1), baseDate.AddMinutes(diff.before.cwz), baseDate.AddMinutes(diff.after.cwz), periodFragments.rawArrayUnsafe[diff.id], targetActivityId, nearCriticalThreshold, activitySummaries, vm);
+      return new Report.PeriodData(diff.id, ((idx + 1) * 1), ((idx + 1) * 1), baseDate.AddMinutes(diff.before.dataDate), baseDate.AddMinutes(diff.after.dataDate), periodFragments.rawArrayUnsafe[diff.id], targetActivityId, nearCriticalThreshold, activitySummaries, vm);
     }
 
     internal static CurCumIntervalValues buildIntervalValues(DelayCalculation.PartitionedDataset partitioned, DateTime baseDate, FSharpValueOption<string> targetActivityId, TypedIndexArray<TextFragment[]> periodFragments, int baseTargetFinish, int idx, Simulation.DiffSimulation sim)
@@ -281,8 +281,8 @@ namespace Da
       }
       int cumStart = sim.initialTargetFinish;
       int cumFinish = sim.finalTargetFinish;
-      FSharpValueOption<int> xerCumStart = targetActivityId.IsNone ? sim.diff.before.cxa : FSharpValueOption<int>.ValueNone;
-      FSharpValueOption<int> xerCumFinish = targetActivityId.IsNone ? sim.diff.after.cxa : FSharpValueOption<int>.ValueNone;
+      FSharpValueOption<int> xerCumStart = targetActivityId.IsNone ? sim.diff.before.xerProjectFinish : FSharpValueOption<int>.ValueNone;
+      FSharpValueOption<int> xerCumFinish = targetActivityId.IsNone ? sim.diff.after.xerProjectFinish : FSharpValueOption<int>.ValueNone;
       bool startMatchesPrevFinish = idx == 0 || partitioned.simulated.simulations.rawArrayUnsafe[idx - 1].finalTargetFinish == sim.initialTargetFinish;
       bool startDatesMatch = xerCumStart.IsNone || xerCumStart.Value == cumStart;
       bool finishDatesMatch = xerCumFinish.IsNone || xerCumFinish.Value == cumFinish;
@@ -301,8 +301,8 @@ namespace Da
       return new CurCumIntervalValues(
         periodFragments.rawArrayUnsafe[sim.diff.id],
         idx + 1,
-        sim.diff.before.cwz,
-        sim.diff.after.cwz,
+        sim.diff.before.dataDate,
+        sim.diff.after.dataDate,
         cumStart - baseTargetFinish,
         cumFinish - baseTargetFinish,
         xerStartDelta,

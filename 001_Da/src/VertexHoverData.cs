@@ -72,7 +72,7 @@ namespace Da
                     var outputs = inputsOutputs.outputs;
                     var vm = getHighlightData(m, inputsOutputs.inputs, outputs, outputs.criticalSet.criticalSetRelIds, actId, FSharpValueOption<int>.ValueNone);
                     var network = m.unifiedSchedule.cwu;
-                    var links = m.partitioned.customized.diffs.rawArrayUnsafe[eventPtr.periodId].before.cxq;
+                    var links = m.partitioned.customized.diffs.rawArrayUnsafe[eventPtr.periodId].before.relationshipExists;
                     var predecessors = new List<VertexEdgeIdPair>();
                     addPositivePredecessorIdPairs(network, geometry, links, actId, predecessors);
                     var successors = new List<VertexEdgeIdPair>();

@@ -21,11 +21,11 @@ public class ViewsReportTests
     {
         var partitioned = Analysed();
         var report = Report.buildReportData(new SuperListBoxController(), "test", partitioned);
-        int numPeriods = partitioned.simulated.simulations.count;
+        int numPeriods = partitioned.simulated.simulations.rawArrayUnsafe.Length;
 
-        Assert.Equal(numPeriods + 1, report.sections.count);
+        Assert.Equal(numPeriods + 1, report.sections.rawArrayUnsafe.Length);
         Assert.True(report.sections.rawArrayUnsafe[0].Equals(Report.LoadedReportSection.ProjectOverview));
-        Assert.Equal(numPeriods, report.periods.count);
+        Assert.Equal(numPeriods, report.periods.rawArrayUnsafe.Length);
         var intervals = report.overview.overallCurCumChartData.intervals;
         for (int i = 0; i < numPeriods; i++)
         {
@@ -34,7 +34,7 @@ public class ViewsReportTests
             var stats = ((TimelineNodeType.TimelinePeriod)root.nodeType).Item.targetFinishStats;
             Assert.Equal(stats.netImpact, intervals[i].net);
             Assert.Equal(sim.finalTargetFinish - sim.initialTargetFinish, intervals[i].cumFinish - intervals[i].cumStart);
-            Assert.Equal(partitioned.unified.schedule.cwt.AddMinutes(sim.diff.after.cwz), report.periods.rawArrayUnsafe[i].periodFinish);
+            Assert.Equal(partitioned.unified.schedule.cwt.AddMinutes(sim.diff.after.dataDate), report.periods.rawArrayUnsafe[i].periodFinish);
         }
     }
 
@@ -58,8 +58,8 @@ public class ViewsReportTests
 
     static Annotations.SimulationModel WithSelectionAndColors(Annotations.SimulationModel model, DelayCalculation.PartitionedDataset partitioned, ColorsMode colors)
     {
-        var lastPeriod = partitioned.timeline.periodRoots.rawArrayUnsafe[partitioned.timeline.periodRoots.count - 1];
-        var selected = new TimelineNodePtr(partitioned.timeline, lastPeriod.key, partitioned.simulated.simulations.rawArrayUnsafe[0].diff.after.cwz);
+        var lastPeriod = partitioned.timeline.periodRoots.rawArrayUnsafe[partitioned.timeline.periodRoots.rawArrayUnsafe.Length - 1];
+        var selected = new TimelineNodePtr(partitioned.timeline, lastPeriod.key, partitioned.simulated.simulations.rawArrayUnsafe[0].diff.after.dataDate);
         var t = model.timelineState;
         var n = model.networkView;
         return new Annotations.SimulationModel(model.name, model.simulationSettings, model.unifiedSchedule, model.partitioned,
@@ -78,13 +78,13 @@ public class ViewsReportTests
     {
         var partitioned = Analysed();
         var model = Model(partitioned);
-        var snapshot = partitioned.unified.snapshots.rawArrayUnsafe[partitioned.unified.snapshots.count - 1];
+        var snapshot = partitioned.unified.snapshots.rawArrayUnsafe[partitioned.unified.snapshots.rawArrayUnsafe.Length - 1];
         var byConstraint = WithSelectionAndColors(model, partitioned, ColorsMode.ConstraintColors);
         var byWbs = WithSelectionAndColors(model, partitioned, ColorsMode.WbsColors);
         for (int vertexId = 0; vertexId < model.networkView.renderInputs.VertexData.Length; vertexId++)
         {
             var activity = Hover(byConstraint, vertexId);
-            var constraint = snapshot.cxh.rawArrayUnsafe[activity.id.Value];
+            var constraint = snapshot.activityConstraint.rawArrayUnsafe[activity.id.Value];
             var expected = constraint.IsALAP ? Annotations.ActivityConstraintColors.alap
                 : constraint is Primavera.ActivityConstraint.StartOn ? Annotations.ActivityConstraintColors.startOn
                 : constraint is Primavera.ActivityConstraint.FinishOn ? Annotations.ActivityConstraintColors.finishOn
@@ -94,7 +94,7 @@ public class ViewsReportTests
                 : activity.color;
             Assert.Equal(expected, activity.color);
 
-            var wbsNodeView = model.scheduleElementViews.wbsNodeViews.rawArrayUnsafe[snapshot.cxm.rawArrayUnsafe[activity.id.Value]];
+            var wbsNodeView = model.scheduleElementViews.wbsNodeViews.rawArrayUnsafe[snapshot.activityWbsNode.rawArrayUnsafe[activity.id.Value]];
             Assert.Equal(wbsNodeView.Style.color, Hover(byWbs, vertexId).color);
             Assert.Equal(wbsNodeView.Data.Code, Hover(byWbs, vertexId).colorLabel);
         }

@@ -112,7 +112,7 @@ public static partial class Trees
             var to = vertexData[activities[succ].vertexIndex].center;
             return new EdgeStaticData(from, to, new Point(from.X, to.Y), from.Y != to.Y);
         }
-        for (int act = 0; act < tree.parentRelIds.count; act++)
+        for (int act = 0; act < tree.parentRelIds.rawArrayUnsafe.Length; act++)
         {
             int relId = tree.parentRelIds.rawArrayUnsafe[act];
             if (relId >= 0 && activities.ContainsKey(act))
@@ -121,7 +121,7 @@ public static partial class Trees
                 edges.Add(edgeBetween(network.cwi.rawArrayUnsafe[relId].predActId, act));
             }
         }
-        for (int relId = 0; relId < network.cwi.count; relId++)
+        for (int relId = 0; relId < network.cwi.rawArrayUnsafe.Length; relId++)
         {
             var rel = network.cwi.rawArrayUnsafe[relId];
             if (links.rawArrayUnsafe[relId] && !relationships.ContainsKey(relId) && activities.ContainsKey(rel.predActId) && activities.ContainsKey(rel.succActId))
@@ -138,6 +138,6 @@ public static partial class Trees
     public static NetworkGeometry layoutPeriod(Guid renderingId, DelayCalculation.PartitionedDataset partitioned, int periodId)
     {
         var diff = partitioned.customized.diffs.rawArrayUnsafe[periodId];
-        return layoutNetwork(renderingId, partitioned.unified.schedule.cwu, diff.beforeStructure.cng, diff.before.cxq);
+        return layoutNetwork(renderingId, partitioned.unified.schedule.cwu, diff.beforeStructure.cng, diff.before.relationshipExists);
     }
 }

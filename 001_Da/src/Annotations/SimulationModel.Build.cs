@@ -53,7 +53,7 @@ namespace Da
 
         internal static GlobalActivityViews createGlobalActivityViews(TypedIndexArray<string> codes, TypedIndexArray<string> names, Types.ScheduleSnapshot snapshot)
         {
-            int numActivities = codes.count;
+            int numActivities = codes.rawArrayUnsafe.Length;
             var none = new Types.GlobalActivityView { ev = new FSharpEvent<System.ComponentModel.PropertyChangedEventHandler, System.ComponentModel.PropertyChangedEventArgs>(), id = FSharpValueOption<int>.ValueNone, code = "", name = "(none)", exists = true, color = Helpers.Colors.gray };
             var views = new Types.GlobalActivityView[numActivities + 1];
             var lookupById = new Types.GlobalActivityView[numActivities + 1];
@@ -66,9 +66,9 @@ namespace Da
                     ev = new FSharpEvent<System.ComponentModel.PropertyChangedEventHandler, System.ComponentModel.PropertyChangedEventArgs>(),
                     id = FSharpValueOption<int>.NewValueSome(id),
                     code = codes.rawArrayUnsafe[id],
-                    name = names.rawArrayUnsafe[snapshot.cxn.rawArrayUnsafe[id]],
-                    exists = snapshot.cxe.rawArrayUnsafe[id],
-                    isMilestone = snapshot.cxg.rawArrayUnsafe[id] == Primavera.ActivityType.StartMilestone || snapshot.cxg.rawArrayUnsafe[id] == Primavera.ActivityType.FinishMilestone,
+                    name = names.rawArrayUnsafe[snapshot.activityName.rawArrayUnsafe[id]],
+                    exists = snapshot.activityExists.rawArrayUnsafe[id],
+                    isMilestone = snapshot.activityType.rawArrayUnsafe[id] == Primavera.ActivityType.StartMilestone || snapshot.activityType.rawArrayUnsafe[id] == Primavera.ActivityType.FinishMilestone,
                     color = Helpers.Colors.gray
                 };
                 views[id + 1] = view;
@@ -89,7 +89,7 @@ namespace Da
         /// <summary>One view per unified WBS node, coloured by its top-level branch (the root stays gray).</summary>
         internal static (TypedIndexArray<WbsTrees.WbsNodeView>, WbsTrees.WbsNodeView) createWbsNodeViews(Types.UnifiedWbs wbs)
         {
-            var nodeViews = new WbsTrees.WbsNodeView[wbs.nodes.count];
+            var nodeViews = new WbsTrees.WbsNodeView[wbs.nodes.rawArrayUnsafe.Length];
             WbsTrees.WbsNodeView createView(Types.UnifiedWbsNode node, Color color)
             {
                 var view = new WbsTrees.WbsNodeView(node.id, node.fullCode, node.depth,
@@ -111,7 +111,7 @@ namespace Da
         /// <summary>One view per unified calendar version, coloured by its calendar.</summary>
         internal static TypedIndexArray<Types.CalendarView> createCalendarViews(TypedIndexArray<Types.UnifiedCalendarVersion> versions)
         {
-            var views = new Types.CalendarView[versions.count];
+            var views = new Types.CalendarView[versions.rawArrayUnsafe.Length];
             for (int i = 0; i < views.Length; i++)
             {
                 var version = versions.rawArrayUnsafe[i];
@@ -164,28 +164,28 @@ namespace Da
             var snapshots = partitioned.unified.snapshots.rawArrayUnsafe;
             var lastSnapshot = snapshots[snapshots.Length - 1];
             var activityViews = createGlobalActivityViews(unifiedSchedule.cwu.cwo, unifiedSchedule.cwu.cwq, lastSnapshot);
-            var calendarViews = createCalendarViews(unifiedSchedule.cwv.cvp);
+            var calendarViews = createCalendarViews(unifiedSchedule.cwv.versions);
             var sortedCalendarViews = (Types.CalendarView[])calendarViews.rawArrayUnsafe.Clone();
             Array.Sort(sortedCalendarViews, (x, y) => string.Compare(x.calendar.calName, y.calendar.calName, StringComparison.CurrentCultureIgnoreCase));
             var (wbsNodeViews, rootWbsNodeView) = createWbsNodeViews(unifiedSchedule.cww);
             var baseDate = unifiedSchedule.cwt;
             var simulations = partitioned.simulated.simulations.rawArrayUnsafe;
-            int lastFinish = lastSnapshot.cwz;
+            int lastFinish = lastSnapshot.dataDate;
             for (int i = 0; i < simulations.Length; i++)
             {
                 lastFinish = Math.Max(lastFinish, simulations[i].maxProjectFinish);
             }
-            var timeColorer = createTimeColorer(baseDate.AddMinutes(snapshots[0].cwz), baseDate.AddMinutes(lastFinish));
+            var timeColorer = createTimeColorer(baseDate.AddMinutes(snapshots[0].dataDate), baseDate.AddMinutes(lastFinish));
             return new ScheduleElementViews(activityViews, calendarViews, createConstraintViews(), sortedCalendarViews, wbsNodeViews, rootWbsNodeView, timeColorer);
         }
 
         /// <summary>Each activity's "code name" label.</summary>
         internal static TypedIndexArray<string> createActCodeAndNameLabels(TypedIndexArray<string> codes, TypedIndexArray<string> names, Types.ScheduleSnapshot snapshot)
         {
-            var labels = new string[codes.count];
+            var labels = new string[codes.rawArrayUnsafe.Length];
             for (int id = 0; id < labels.Length; id++)
             {
-                labels[id] = codes.rawArrayUnsafe[id] + " " + names.rawArrayUnsafe[snapshot.cxn.rawArrayUnsafe[id]];
+                labels[id] = codes.rawArrayUnsafe[id] + " " + names.rawArrayUnsafe[snapshot.activityName.rawArrayUnsafe[id]];
             }
             return new TypedIndexArray<string>(labels);
         }
@@ -198,15 +198,15 @@ namespace Da
             var finishes = new List<int>();
             var earlyStarts = inputsOutputs.outputs.forwardPass.actRemStarts.rawArrayUnsafe;
             var earlyFinishes = inputsOutputs.outputs.forwardPass.actRemFinishes.rawArrayUnsafe;
-            for (int id = 0; id < snapshot.cxe.count; id++)
+            for (int id = 0; id < snapshot.activityExists.rawArrayUnsafe.Length; id++)
             {
-                if (!snapshot.cxe.rawArrayUnsafe[id])
+                if (!snapshot.activityExists.rawArrayUnsafe[id])
                 {
                     continue;
                 }
                 ids.Add(id);
-                starts.Add(snapshot.cxk.rawArrayUnsafe[id] != int.MaxValue ? snapshot.cxk.rawArrayUnsafe[id] : earlyStarts[id]);
-                finishes.Add(snapshot.cxl.rawArrayUnsafe[id] != int.MaxValue ? snapshot.cxl.rawArrayUnsafe[id] : earlyFinishes[id]);
+                starts.Add(snapshot.activityActualStart.rawArrayUnsafe[id] != int.MaxValue ? snapshot.activityActualStart.rawArrayUnsafe[id] : earlyStarts[id]);
+                finishes.Add(snapshot.activityActualFinish.rawArrayUnsafe[id] != int.MaxValue ? snapshot.activityActualFinish.rawArrayUnsafe[id] : earlyFinishes[id]);
             }
             return new GanttRenderInputs(Guid.NewGuid(), partitioned.unified.schedule.cwt, ids.ToArray(), starts.ToArray(), finishes.ToArray());
         }
@@ -232,7 +232,7 @@ namespace Da
                     : FSharpValueOption<int>.ValueNone);
             var settings = new SimulationSettings(parameters.target, targetHandle, false, parameters.nearCriticalMax / 1440.0);
             var timelineState = new TimelineState(FSharpValueOption<TimelineNodePtr>.ValueNone,
-                baseDate.AddMinutes(diffs[0].before.cwz),
+                baseDate.AddMinutes(diffs[0].before.dataDate),
                 baseDate.AddMinutes(simulations[0].initialTargetFinish),
                 defaultRevisionSortKeys, TimelineNodeDetailsModule.defaultValue);
             var report = Report.buildReportData(reportController, name, partitioned);
@@ -248,7 +248,7 @@ namespace Da
                 parameters.nearCriticalMax / 1440, Math.Max(1, maxFloat / 1440), annotations, rendering, labels,
                 new Dictionary<ValueTuple<int, int>, string>(), new Dictionary<ValueTuple<int, int, int>, string>());
             var lastDiff = diffs[diffs.Length - 1];
-            var lastPtr = new TimelineEventPtr(partitioned.timeline, lastDiff.id, simulations[simulations.Length - 1].events.count - 1, lastDiff.after.cwz);
+            var lastPtr = new TimelineEventPtr(partitioned.timeline, lastDiff.id, simulations[simulations.Length - 1].events.rawArrayUnsafe.Length - 1, lastDiff.after.dataDate);
             GanttViewState ganttView;
             using (var inputsOutputs = DelayCalculation.acquireEventInputsAndOutputs(scheduleCache, lastPtr, partitioned, parameters.target, null))
             {
