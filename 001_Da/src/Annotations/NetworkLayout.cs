@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Windows;
 using Da;
 using Da.Shared;
 using Microsoft.FSharp.Core;
 using UtilFs.Collections;
 
 // Where the network view draws a structure's tree: each chain a row, each activity a vertex one
-// column right of its tree parent; tree edges join parent and child, the other existing
+// column right of its tree parent; an existing tree relationship joins parent and child, the other existing
 // relationships between drawn activities are non-tree edges. The geometries say which vertex an
 // activity is and which edge a relationship is, for the callouts and the hover data.
 public static partial class Trees
@@ -100,7 +99,7 @@ public static partial class Trees
                     column = columns[network.cwi.rawArrayUnsafe[chain[k].Edge].predActId] + 1;
                 columns[act] = column;
                 activities[act] = new ActivityGeometry(vertexData.Count, k);
-                vertexData.Add(new VertexData(new Point(column * columnWidth, row * rowHeight), VertexStyle.Normal));
+                vertexData.Add(new VertexData(column * columnWidth, row * rowHeight, VertexStyle.Normal));
                 vertexActivities.Add(act);
             }
         }
@@ -108,14 +107,14 @@ public static partial class Trees
         var edges = new List<EdgeStaticData>();
         EdgeStaticData edgeBetween(int pred, int succ)
         {
-            var from = vertexData[activities[pred].vertexIndex].center;
-            var to = vertexData[activities[succ].vertexIndex].center;
-            return new EdgeStaticData(from, to, new Point(from.X, to.Y), from.Y != to.Y);
+            var from = vertexData[activities[pred].vertexIndex];
+            var to = vertexData[activities[succ].vertexIndex];
+            return new EdgeStaticData(from.x, from.y, to.x, to.y, from.x, to.y, from.y != to.y);
         }
         for (int act = 0; act < tree.parentRelIds.rawArrayUnsafe.Length; act++)
         {
             int relId = tree.parentRelIds.rawArrayUnsafe[act];
-            if (relId >= 0 && activities.ContainsKey(act))
+            if (relId >= 0 && links.rawArrayUnsafe[relId] && activities.ContainsKey(act))
             {
                 relationships[relId] = new RelationshipGeometry.TreeEdge(edges.Count);
                 edges.Add(edgeBetween(network.cwi.rawArrayUnsafe[relId].predActId, act));
@@ -132,12 +131,5 @@ public static partial class Trees
         }
         var rendering = new NetworkRenderInputs(renderingId, vertexData.ToArray(), edges.ToArray());
         return new NetworkGeometry(rendering, activities, relationships, vertexActivities.ToArray());
-    }
-
-    /// <summary>The drawing of the network at the start of a period (the structure and relationships before it).</summary>
-    public static NetworkGeometry layoutPeriod(Guid renderingId, DelayCalculation.PartitionedDataset partitioned, int periodId)
-    {
-        var diff = partitioned.customized.diffs.rawArrayUnsafe[periodId];
-        return layoutNetwork(renderingId, partitioned.unified.schedule.cwu, diff.beforeStructure.cng, diff.before.relationshipExists);
     }
 }

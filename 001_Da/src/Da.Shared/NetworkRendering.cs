@@ -14,40 +14,57 @@ namespace Da.Shared
         Aggregating
     }
 
-    /// <summary>A vertex of the laid-out network: its centre, style, label and colour set.</summary>
+    /// <summary>
+    /// A vertex of the laid-out network: its centre (kept as two numbers, so that code which only
+    /// lays out or reads the layout touches no WPF type), style, label and colour set.
+    /// </summary>
     [Serializable]
     public sealed class VertexData
     {
-        public Point center;
+        public readonly double x;
+        public readonly double y;
         public VertexStyle style;
         public string label;
         public int colorSetId;
 
-        public VertexData(Point center, VertexStyle style)
+        public VertexData(double x, double y, VertexStyle style)
         {
-            this.center = center;
+            this.x = x;
+            this.y = y;
             this.style = style;
             this.label = "";
             this.colorSetId = 0;
         }
+
+        public Point center => new Point(x, y);
     }
 
-    /// <summary>An edge of the laid-out network: its two end centres, and the midpoint it bends at if any.</summary>
+    /// <summary>An edge of the laid-out network: its two end centres, and the point it bends at if useMidpoint.</summary>
     [Serializable]
     public sealed class EdgeStaticData
     {
-        public readonly Point center1;
-        public readonly Point center2;
-        public readonly Point midpoint;
+        public readonly double x1;
+        public readonly double y1;
+        public readonly double x2;
+        public readonly double y2;
+        public readonly double midX;
+        public readonly double midY;
         public readonly bool useMidpoint;
 
-        public EdgeStaticData(Point center1, Point center2, Point midpoint, bool useMidpoint)
+        public EdgeStaticData(double x1, double y1, double x2, double y2, double midX, double midY, bool useMidpoint)
         {
-            this.center1 = center1;
-            this.center2 = center2;
-            this.midpoint = midpoint;
+            this.x1 = x1;
+            this.y1 = y1;
+            this.x2 = x2;
+            this.y2 = y2;
+            this.midX = midX;
+            this.midY = midY;
             this.useMidpoint = useMidpoint;
         }
+
+        public Point center1 => new Point(x1, y1);
+        public Point center2 => new Point(x2, y2);
+        public Point midpoint => new Point(midX, midY);
     }
 
     /// <summary>
