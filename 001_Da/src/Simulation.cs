@@ -9,17 +9,19 @@ namespace Da
 {
     public static partial class Simulation
     {
-        internal static AnnotatedSyntheticEvent applyAndAnnotateSyntheticEvent(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, Random rand, SyntheticEvent event_)
+        internal static AnnotatedSyntheticEvent applyAndAnnotateSyntheticEvent(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent event_)
         {
             if (event_ is SyntheticEvent.StructureChanged structureChanged)
             {
                 var eventArgs = structureChanged.item;
                 int revision = eventArgs.amd;
+                var before = floats.copyFloats();
                 applyStructureChangeBatch(unifiedSchedule, schedule, snapshots.rawArrayUnsafe[revision], eventArgs.ame);
-                
-                int backwardPassType = rand.Next(5);
+                var after = floats.rescheduledFloats();
 
-                return AnnotatedSyntheticEvent.NewAnnotatedStructureChanged(new ajw<int, int, StructureChangedEvent>(rand.Next(5), backwardPassType, eventArgs));
+                int beforeFloat = ScheduleStructure.getBatchMinBeforeActivityFloat(unifiedSchedule.cwu, before.Item1, before.Item2, eventArgs.ame);
+
+                return AnnotatedSyntheticEvent.NewAnnotatedStructureChanged(new ajw<int, int, StructureChangedEvent>(ScheduleStructure.getBatchMinAfterActivityFloat(unifiedSchedule.cwu, after.Item1, after.Item2, eventArgs.ame), beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.StructureInverted structureInverted)
             {
@@ -27,100 +29,103 @@ namespace Da
                 int revision = eventArgs.amf;
                 var snapshot = snapshots.rawArrayUnsafe[revision];
                 var batches = eventArgs.amg;
+                var before = floats.copyFloats();
                 for (int batchIndex = 0; batchIndex < batches.Length; batchIndex++)
                     applyStructureChangeBatch(unifiedSchedule, schedule, snapshot, batches[batchIndex]);
                 int newStructureIndex = eventArgs.ami;
                 var structure = structures.rawArrayUnsafe[newStructureIndex];
                 schedule.structure = eventArgs.ami;
                 schedule.topoSortedActivityIds = structure.cni;
-                ResizeArray.sortBy<int, int>(new aiy(structure), schedule.cyh);
+                ResizeArray.sortBy<int, int>(FSharpFunc<int, int>.FromConverter(actId => structure.cnj.rawArrayUnsafe[actId]), schedule.topoSortedAlapActivityIds);
+                var after = floats.rescheduledFloats();
 
-                int backwardPassType = rand.Next(5);
+                int beforeFloat = int.MaxValue, afterFloat = int.MaxValue;
+                foreach (var batch in batches)
+                {
+                    beforeFloat = Math.Min(beforeFloat, ScheduleStructure.getBatchMinBeforeActivityFloat(unifiedSchedule.cwu, before.Item1, before.Item2, batch));
+                    afterFloat = Math.Min(afterFloat, ScheduleStructure.getBatchMinAfterActivityFloat(unifiedSchedule.cwu, after.Item1, after.Item2, batch));
+                }
 
-                return AnnotatedSyntheticEvent.NewAnnotatedStructureInverted(new ajw<int, int, StructureInvertedEvent>(rand.Next(5), backwardPassType, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedStructureInverted(new ajw<int, int, StructureInvertedEvent>(afterFloat, beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.CalendarEdited calendarEdited)
             {
                 var eventArgs = calendarEdited.item;
-                schedule.cxy.rawArrayUnsafe[eventArgs.amj] = unifiedSchedule.cwv.cvq.rawArrayUnsafe[eventArgs.amn];
-                schedule.cxz.rawArrayUnsafe[eventArgs.amj] = unifiedSchedule.cwv.cvp.rawArrayUnsafe[eventArgs.amm];
+                schedule.calendars.rawArrayUnsafe[eventArgs.amj] = unifiedSchedule.cwv.processedCalendars.rawArrayUnsafe[eventArgs.amn];
+                schedule.calendarVersions.rawArrayUnsafe[eventArgs.amj] = unifiedSchedule.cwv.versions.rawArrayUnsafe[eventArgs.amm];
+                floats.rescheduledFloats();
                 return AnnotatedSyntheticEvent.NewAnnotatedCalendarEdited(new ajx<CalendarEditedEvent, int>(eventArgs, 0));
             }
             else if (event_ is SyntheticEvent.CalendarReassigned calendarReassigned)
             {
                 var eventArgs = calendarReassigned.item;
-                schedule.cxt.rawArrayUnsafe[eventArgs.amo].calendarId = eventArgs.amq;
+                int beforeFloat = floats.activityFloat(eventArgs.amo);
+                schedule.activities.rawArrayUnsafe[eventArgs.amo].calendarId = eventArgs.amq;
 
-                int backwardPassType = rand.Next(5);
-
-                return AnnotatedSyntheticEvent.NewAnnotatedCalendarReassigned(new ajw<int, int, ActivityCalendarReassignedEvent>(rand.Next(5), backwardPassType, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedCalendarReassigned(new ajw<int, int, ActivityCalendarReassignedEvent>(floats.afterFloat(eventArgs.amo), beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.ActivityTypeChanged activityTypeChanged)
             {
                 var eventArgs = activityTypeChanged.item;
-                var activityParameters = schedule.cxt.rawArrayUnsafe[eventArgs.ams];
+                int beforeFloat = floats.activityFloat(eventArgs.ams);
+                var activityParameters = schedule.activities.rawArrayUnsafe[eventArgs.ams];
                 Primavera.ActivityType actType = eventArgs.amu;
-                activityParameters.predsOffset_activityType = (activityParameters.ctj & ~7) + (int)actType;
-                activityParameters.remainingDuration = (activityParameters.cto < int.MaxValue ? 0 : snapshots.rawArrayUnsafe[eventArgs.amr].cxj.rawArrayUnsafe[activityParameters.ctg]);
+                activityParameters.predsOffset_activityType = (activityParameters.predsOffset_activityType & ~7) + (int)actType;
+                activityParameters.remainingDuration = (activityParameters.actualFinish < int.MaxValue ? 0 : snapshots.rawArrayUnsafe[eventArgs.amr].activityRemainingDuration.rawArrayUnsafe[activityParameters.id]);
 
-                int backwardPassType = rand.Next(5);
-
-                return AnnotatedSyntheticEvent.NewAnnotatedActivityTypeChanged(new ajw<int, int, ActivityTypeChangedEvent>(rand.Next(5), backwardPassType, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedActivityTypeChanged(new ajw<int, int, ActivityTypeChangedEvent>(floats.afterFloat(eventArgs.ams), beforeFloat, eventArgs));
             }
-            else if (event_ is SyntheticEvent.ActivityFreeFloatChanged)
+            else if (event_ is SyntheticEvent.ConstraintChanged)
             {
-                return applyAndAnnotateFreeFloatChanged(structures, schedule, rand, event_, null);
+                return annotateConstraintChanged(structures, schedule, floats, event_, null);
             }
-            else if (event_ is SyntheticEvent.ActivityTotalFloatChanged)
+            else if (event_ is SyntheticEvent.ActualStartImproperlyChanged)
             {
-                return applyAndAnnotateTotalFloatChanged(snapshots, schedule, rand, event_, null);
+                return annotateActualStartChanged(snapshots, schedule, floats, event_, null);
             }
-            else if (event_ is SyntheticEvent.ActivityDurationChanged)
+            else if (event_ is SyntheticEvent.ActualFinishImproperlyChanged)
             {
-                return applyAndAnnotateDurationChanged(snapshots, schedule, rand, event_, null);
+                return annotateActualFinishChanged(snapshots, schedule, floats, event_, null);
             }
             else if (event_ is SyntheticEvent.ForecastDurationChanged forecastDurationChanged)
             {
                 var eventArgs = forecastDurationChanged.item;
-                var activityParameters = schedule.cxt.rawArrayUnsafe[eventArgs.anj];
-                activityParameters.remainingDuration = (activityParameters.cto == int.MaxValue ? eventArgs.ann : 0);
+                int beforeFloat = floats.activityFloat(eventArgs.anj);
+                var activityParameters = schedule.activities.rawArrayUnsafe[eventArgs.anj];
+                activityParameters.remainingDuration = (activityParameters.actualFinish == int.MaxValue ? eventArgs.ann : 0);
 
-                int forwardPassType = rand.Next(5);
-
-                return AnnotatedSyntheticEvent.NewAnnotatedForecastDurationChanged(new ajy<int, int, ForecastDurationChangedEvent>(rand.Next(5), forwardPassType, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedForecastDurationChanged(new ajy<int, int, ForecastDurationChangedEvent>(floats.afterFloat(eventArgs.anj), beforeFloat, eventArgs));
             }
-            else if (event_ is SyntheticEvent.ActivityDependencyAdded)
+            else if (event_ is SyntheticEvent.SuspendResumeChanged)
             {
-                return applyAndAnnotateDependencyAdded(schedule, rand, event_, null);
+                return annotateSuspendResumeChanged(schedule, floats, event_, null);
             }
             else if (event_ is SyntheticEvent.ActivityWbsNodeChanged activityWbsNodeChanged)
             {
                 var eventArgs = activityWbsNodeChanged.item;
-                schedule.cxv.rawArrayUnsafe[eventArgs.ant] = eventArgs.anv;
+                int beforeFloat = floats.activityFloat(eventArgs.ant);
+                schedule.activityWbsNodes.rawArrayUnsafe[eventArgs.ant] = eventArgs.anv;
 
-                int backwardPassType = rand.Next(5);
-
-                return AnnotatedSyntheticEvent.NewAnnotatedActivityWbsNodeChanged(new ajw<int, int, ActivityWbsNodeChangedEvent>(rand.Next(5), backwardPassType, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedActivityWbsNodeChanged(new ajw<int, int, ActivityWbsNodeChangedEvent>(beforeFloat, beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.ActivityNameChanged activityNameChanged)
             {
                 var eventArgs = activityNameChanged.item;
-                schedule.cxu.rawArrayUnsafe[eventArgs.anw] = eventArgs.any;
+                int beforeFloat = floats.activityFloat(eventArgs.anw);
+                schedule.activityNames.rawArrayUnsafe[eventArgs.anw] = eventArgs.any;
 
-                int backwardPassType = rand.Next(5);
-
-                return AnnotatedSyntheticEvent.NewAnnotatedActivityNameChanged(new ajy<int, int, ActivityNameChangedEvent>(rand.Next(5), backwardPassType, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedActivityNameChanged(new ajy<int, int, ActivityNameChangedEvent>(beforeFloat, beforeFloat, eventArgs));
+            }
+            else if (event_ is SyntheticEvent.LagChanged)
+            {
+                return annotateLagChanged(unifiedSchedule, schedule, floats, event_, null);
             }
             else if (event_ is SyntheticEvent.WbsNodeNameChanged wbsNodeNameChanged)
             {
                 var eventArgs = wbsNodeNameChanged.item;
-                schedule.cye.rawArrayUnsafe[eventArgs.aoe] = eventArgs.aog;
+                schedule.wbsNodeNames.rawArrayUnsafe[eventArgs.aoe] = eventArgs.aog;
 
                 return AnnotatedSyntheticEvent.NewAnnotatedWbsNodeNameChanged(eventArgs);
-            }
-            else if (event_ is SyntheticEvent.ActivityDependencyRemoved)
-            {
-                return applyAndAnnotateDependencyRemoved(unifiedSchedule, schedule, rand, event_, null);
             }
             else throw new MatchFailureException();
         }
@@ -132,8 +137,8 @@ namespace Da
                 var actId = actTarget.item;
                 switch (forwardPass.ctz.rawArrayUnsafe[actId])
                 {
-                    case Types.ActivityStatus.Completed:
-                        return scheduleInputs.cxt.rawArrayUnsafe[actId].cto;
+                    case Types.ActivityStatus.Complete:
+                        return scheduleInputs.activities.rawArrayUnsafe[actId].actualFinish;
                     default:
                         return forwardPass.cug.rawArrayUnsafe[actId];
                 }
@@ -163,15 +168,15 @@ namespace Da
             var activityStats = new Dictionary<int, (int, int, bool, bool, bool)>();
 
             return ArrayModule.ForAll<Tuple<SimulationEvent, SimulationEvent>>(
-                new ajl(actRemainingIntervals, actStartFinishStabilities, actStartFinishMilestones, activityStats),
+                new EventsEqual(actRemainingIntervals, actStartFinishStabilities, actStartFinishMilestones, activityStats),
                 ArrayModule.Zip<SimulationEvent, SimulationEvent>(simEvents1, simEvents2));
         }
 
         public static SimulationEvent[] normalizeSimEvents(SimulationEvent[] simEvents)
         {
             var activityStatusesBeforeFinish = new Dictionary<int, (IntervalStatus, Criticality)>();
-            return ArrayModule.MapIndexed<SimulationEvent[], SimulationEvent>(ajm.ckv,
-                UtilFs.Collections.Array.chunk<SimulationEvent>(new ajo(activityStatusesBeforeFinish), simEvents));
+            return ArrayModule.MapIndexed<SimulationEvent[], SimulationEvent>(MergeEventGroup.Instance,
+                UtilFs.Collections.Array.chunk<SimulationEvent>(new IntervalEventsEqual(activityStatusesBeforeFinish), simEvents));
         }
 
         internal static void applyActualsAtIntervalFinish(SimulationParameters parameters, Types.ScheduleInputs<Calendars.ProcessedCalendar> scheduleInputs, Customization.CustomizedDiff diff, List<SimulationEvent> events,
@@ -197,37 +202,37 @@ namespace Da
                         finishingEarlyActivities_.Add((activityId1, activityFinish));
                 }
                 foreach (int startingActivityId in startingActivities)
-                    scheduleInputs.cxt.rawArrayUnsafe[startingActivityId].actualStart = intervalFinish;
+                    scheduleInputs.activities.rawArrayUnsafe[startingActivityId].actualStart = intervalFinish;
                 foreach (int finishingActivityId in finishingActivities)
                 {
-                    var activityParams = scheduleInputs.cxt.rawArrayUnsafe[finishingActivityId];
-                    if (!(activityParams.ctn < int.MaxValue))
+                    var activityParams = scheduleInputs.activities.rawArrayUnsafe[finishingActivityId];
+                    if (!(activityParams.actualStart < int.MaxValue))
                         activityParams.actualStart = intervalFinish;
                     activityParams.actualFinish = intervalFinish;
                     activityParams.remainingDuration = 0;
                 }
-                SchedulingEngine.schedule(parameters.cks, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
+                SchedulingEngine.schedule(parameters.target, scheduleInputs, engineBuffers, forwardPassOutput, backwardPassOutputB.contents);
                 updateMaxProjectFinish(maxProjectFinish, forwardPassOutput);
                 int targetFinish = getTargetFinish.Invoke(forwardPassOutput);
                 earlyActuals_.Clear();
                 foreach ((int finishingActivityId, int actualFinish) in startingEarlyActivities_)
                 {
-                    var act = scheduleInputs.cxt.rawArrayUnsafe[finishingActivityId];
-                    if ((act.ctj & 7) != 2)
+                    var act = scheduleInputs.activities.rawArrayUnsafe[finishingActivityId];
+                    if ((act.predsOffset_activityType & 7) != 2)
                     {
                         bool isTodoFinishOfAct = targetFinish < currTargetFinish.contents && backwardPassOutputA.contents.cut.rawArrayUnsafe[finishingActivityId];
-                        var calendar = scheduleInputs.cxy.rawArrayUnsafe[act.cti];
+                        var calendar = scheduleInputs.calendars.rawArrayUnsafe[act.calendarId];
                         int quickestStart = calendar.GetWorkingMinutesBetweenUnsafe(intervalFinish, actualFinish);
                         earlyActuals_.Add(new EarlyActual(finishingActivityId, actualFinish, quickestStart, true, false, isTodoFinishOfAct));
                     }
                 }
                 foreach ((int startingActivityId, int actualStart) in finishingEarlyActivities_)
                 {
-                    var act = scheduleInputs.cxt.rawArrayUnsafe[startingActivityId];
-                    if ((act.ctj & 7) != 1)
+                    var act = scheduleInputs.activities.rawArrayUnsafe[startingActivityId];
+                    if ((act.predsOffset_activityType & 7) != 1)
                     {
                         bool isQuickestFinish = targetFinish < currTargetFinish.contents && backwardPassOutputA.contents.cuu.rawArrayUnsafe[startingActivityId];
-                        var calendar = scheduleInputs.cxy.rawArrayUnsafe[act.cti];
+                        var calendar = scheduleInputs.calendars.rawArrayUnsafe[act.calendarId];
                         int quickestStart = calendar.GetWorkingMinutesBetweenUnsafe(intervalFinish, actualStart);
                         bool isNew = !actMinRemainingBeforeStall.ContainsKey(startingActivityId);
                         earlyActuals_.Add(new EarlyActual(startingActivityId, actualStart, quickestStart, false, isNew, isQuickestFinish));
@@ -243,11 +248,11 @@ namespace Da
                 currTargetFinish.contents = targetFinish;
                 foreach (int startingActivity in startingActivities)
                 {
-                    int minRemaining = diff.clc.cxj.rawArrayUnsafe[startingActivity];
-                    actMinRemainingBeforeStall.Add(startingActivity, Math.Max(0, scheduleInputs.cxt.rawArrayUnsafe[startingActivity].ctm - minRemaining));
+                    int minRemaining = diff.after.activityRemainingDuration.rawArrayUnsafe[startingActivity];
+                    actMinRemainingBeforeStall.Add(startingActivity, Math.Max(0, scheduleInputs.activities.rawArrayUnsafe[startingActivity].remainingDuration - minRemaining));
                 }
                 foreach (int finishingActivity in finishingActivities)
-                    if (!actMinRemainingBeforeStall.Remove(finishingActivity) && !diff.cli.Contains(finishingActivity))
+                    if (!actMinRemainingBeforeStall.Remove(finishingActivity) && !diff.actsWithImproperStarts.Contains(finishingActivity))
                         throw new Exception("finishing act wasn't in actMinRemainingBeforeStall");
             }
         }
