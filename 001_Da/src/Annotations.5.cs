@@ -193,7 +193,7 @@ namespace Da
                               {
                                 var label = string.Format("{0} ⮞ {1} ⮞ {2}",
                                   pred.code,
-                                  Shared.Helpers.printRelTypeAbbrev(rel.relType),
+                                  Helpers.printRelTypeAbbrev(rel.relType),
                                   succ.code);
 
                                 subannos.Add(new Shared.GeometrySubannotation(label, pred.name + " ⮞ " + succ.name, icon, new Shared.GeometrySubannotationItem[0]));
@@ -326,8 +326,8 @@ namespace Da
 
                         var view = views.activityViews.GetActivityView(Microsoft.FSharp.Core.FSharpValueOption<int>.NewValueSome(ann.@event.amv));
 
-                        var fromCons = Shared.Helpers.printConstraintAbbrev(ann.@event.amw);
-                        var toCons = Shared.Helpers.printConstraintAbbrev(ann.@event.amy);
+                        var fromCons = Helpers.printConstraintAbbrev(ann.@event.amw);
+                        var toCons = Helpers.printConstraintAbbrev(ann.@event.amy);
 
                         var detail = $"Constraint: {fromCons} → {toCons}";
 
@@ -460,8 +460,8 @@ namespace Da
 
                         var conv = inputs.calendarVersions.rawArrayUnsafe[actualParam].conversionFactors;
 
-                        var fromDis = Shared.Helpers.getWorkingDurationString(conv, ann.@event.anm);
-                        var toDis = Shared.Helpers.getWorkingDurationString(conv, ann.@event.ann);
+                        var fromDis = Helpers.getWorkingDurationString(conv, ann.@event.anm);
+                        var toDis = Helpers.getWorkingDurationString(conv, ann.@event.ann);
 
                         var detail = $"Rem. Duration: {fromDis} → {toDis}";
 
@@ -547,7 +547,7 @@ namespace Da
 
                         var uRel = unifiedSchedule.cwu.cwi.rawArrayUnsafe[ann.@event.anz];
 
-                        var relAbbrev = Shared.Helpers.printRelTypeAbbrev(uRel.relType);
+                        var relAbbrev = Helpers.printRelTypeAbbrev(uRel.relType);
 
                         var item2 = new Shared.GeometrySubannotationItem(detail, Shared.GeometrySubannotationMeasurement.NewContribution(0));
 

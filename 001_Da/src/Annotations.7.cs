@@ -27,26 +27,26 @@ namespace Da
 
       public static Func<(int, int), int> Item2AsKey = (it) => it.Item2;
 
-      public static Func<int, string> showCumNetMin(NetworkCalendars network) =>
-        (x) => getNiceDateTimeString(network.baseDate.AddMinutes(x));
-      public static Func<int, string> showCumDataMin(NetworkLoaders networkLoader) =>
-        (x) => getNiceDateTimeString(networkLoader.baseDataDateUtc.AddMinutes(x));
+      public static Func<int, string> showCumNetMin(Types.UnifiedSchedule<Calendars.ProcessedCalendar> network) =>
+        (x) => getNiceDateTimeString(network.cwt.AddMinutes(x));
+      public static Func<int, string> showCumDataMin(DelayCalculation.LoadedDataset networkLoader) =>
+        (x) => getNiceDateTimeString(networkLoader.baseDate.AddMinutes(x));
 
-      public static Func<int, DateTime> cumDataMinToUtc(NetworkLoaders networkLoader) =>
+      public static Func<int, DateTime> cumDataMinToUtc(DelayCalculation.LoadedDataset networkLoader) =>
         (realTimeMin) =>
-          networkLoader.baseDataDateUtc.AddMinutes(realTimeMin);
+          networkLoader.baseDate.AddMinutes(realTimeMin);
 
-      public static Func<int, DateTime> cumStatusMinToUtc(NetworkCalendars network) =>
+      public static Func<int, DateTime> cumStatusMinToUtc(Types.UnifiedSchedule<Calendars.ProcessedCalendar> network) =>
         (realTimeMin) =>
-          network.baseDate.AddMinutes(realTimeMin);
+          network.cwt.AddMinutes(realTimeMin);
 
-      public static Func<int, DateTime> cumDataMinToDataLocal(NetworkLoaders networkLoader) =>
+      public static Func<int, DateTime> cumDataMinToDataLocal(DelayCalculation.LoadedDataset networkLoader) =>
         (realTimeMin) =>
-          networkLoader.baseDataDateLocal.AddMinutes(realTimeMin);
+          networkLoader.baseDate.AddMinutes(realTimeMin);
 
-      public static Func<int, DateTime> cumStatusMinToStatusLocal(NetworkCalendars network) =>
+      public static Func<int, DateTime> cumStatusMinToStatusLocal(Types.UnifiedSchedule<Calendars.ProcessedCalendar> network) =>
         (realTimeMin) =>
-          network.baseStatusDateLocal.AddMinutes(realTimeMin);
+          network.cwt.AddMinutes(realTimeMin);
 
       public static Func<int, Unit> addToGroupBox
       (

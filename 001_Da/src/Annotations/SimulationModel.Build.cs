@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Controls;
 using Da.Shared;
 using Microsoft.FSharp.Collections;
-using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using UtilFs.Collections;
 
@@ -54,23 +53,18 @@ namespace Da
         internal static GlobalActivityViews createGlobalActivityViews(TypedIndexArray<string> codes, TypedIndexArray<string> names, Types.ScheduleSnapshot snapshot)
         {
             int numActivities = codes.rawArrayUnsafe.Length;
-            var none = new Types.GlobalActivityView { ev = new FSharpEvent<System.ComponentModel.PropertyChangedEventHandler, System.ComponentModel.PropertyChangedEventArgs>(), id = FSharpValueOption<int>.ValueNone, code = "", name = "(none)", exists = true, color = Helpers.Colors.gray };
+            var none = new Types.GlobalActivityView(FSharpValueOption<int>.ValueNone, "", true, "(none)", false, false, Helpers.Colors.gray);
             var views = new Types.GlobalActivityView[numActivities + 1];
             var lookupById = new Types.GlobalActivityView[numActivities + 1];
             views[0] = none;
             lookupById[numActivities] = none;
             for (int id = 0; id < numActivities; id++)
             {
-                var view = new Types.GlobalActivityView
-                {
-                    ev = new FSharpEvent<System.ComponentModel.PropertyChangedEventHandler, System.ComponentModel.PropertyChangedEventArgs>(),
-                    id = FSharpValueOption<int>.NewValueSome(id),
-                    code = codes.rawArrayUnsafe[id],
-                    name = names.rawArrayUnsafe[snapshot.activityName.rawArrayUnsafe[id]],
-                    exists = snapshot.activityExists.rawArrayUnsafe[id],
-                    isMilestone = snapshot.activityType.rawArrayUnsafe[id] == Primavera.ActivityType.StartMilestone || snapshot.activityType.rawArrayUnsafe[id] == Primavera.ActivityType.FinishMilestone,
-                    color = Helpers.Colors.gray
-                };
+                var activityType = snapshot.activityType.rawArrayUnsafe[id];
+                var view = new Types.GlobalActivityView(FSharpValueOption<int>.NewValueSome(id), codes.rawArrayUnsafe[id],
+                    snapshot.activityExists.rawArrayUnsafe[id], names.rawArrayUnsafe[snapshot.activityName.rawArrayUnsafe[id]],
+                    activityType == Primavera.ActivityType.StartMilestone || activityType == Primavera.ActivityType.FinishMilestone,
+                    false, Helpers.Colors.gray);
                 views[id + 1] = view;
                 lookupById[id] = view;
             }
@@ -166,7 +160,7 @@ namespace Da
             var activityViews = createGlobalActivityViews(unifiedSchedule.cwu.cwo, unifiedSchedule.cwu.cwq, lastSnapshot);
             var calendarViews = createCalendarViews(unifiedSchedule.cwv.versions);
             var sortedCalendarViews = (Types.CalendarView[])calendarViews.rawArrayUnsafe.Clone();
-            Array.Sort(sortedCalendarViews, (x, y) => string.Compare(x.calendar.calName, y.calendar.calName, StringComparison.CurrentCultureIgnoreCase));
+            System.Array.Sort(sortedCalendarViews, (x, y) => string.Compare(x.calendar.calName, y.calendar.calName, StringComparison.CurrentCultureIgnoreCase));
             var (wbsNodeViews, rootWbsNodeView) = createWbsNodeViews(unifiedSchedule.cww);
             var baseDate = unifiedSchedule.cwt;
             var simulations = partitioned.simulated.simulations.rawArrayUnsafe;
