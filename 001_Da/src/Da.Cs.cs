@@ -71,7 +71,7 @@ public static partial class Program
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
             // F#'s generic equality comparer compares the two union values structurally rather
             // than by reference.
-            return tmp.Equals(tmp2, LanguagePrimitives.GenericEqualityComparer);
+            return tmp == tmp2;
         }
         internal static readonly kh<a, b> Instance = new kh<a, b>();
     }
@@ -144,7 +144,7 @@ public static partial class Program
             RevisionSortKeys t = tupledArg.Item2;
             RevisionKeyDirection tmp = t.RemainingDurationRevised3.Item2;
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
-            return tmp.Equals(tmp2, LanguagePrimitives.GenericEqualityComparer);
+            return tmp == tmp2;
         }
         internal static readonly km<a, b> Instance = new km<a, b>();
     }
@@ -219,7 +219,7 @@ public static partial class Program
             // true.
             RevisionKeyDirection tmp = t.SuspedResumeRevised1.Item2;
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
-            return tmp.Equals(tmp2, LanguagePrimitives.GenericEqualityComparer);
+            return tmp == tmp2;
         }
         internal static readonly ks<a, b> Instance = new ks<a, b>();
     }
@@ -281,7 +281,7 @@ public static partial class Program
             // as false.
             RevisionKeyDirection tmp = t.SuspedResumeRevised2.Item2;
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
-            return tmp.Equals(tmp2, LanguagePrimitives.GenericEqualityComparer);
+            return tmp == tmp2;
         }
         internal static readonly kx<a, b> Instance = new kx<a, b>();
     }
@@ -351,7 +351,7 @@ public static partial class Program
             // Reads activityWbsNodeChange's direction and compares it with Ascending.
             RevisionKeyDirection tmp = t.WbsAssignmentRevised1.Item2;
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
-            return tmp.Equals(tmp2, LanguagePrimitives.GenericEqualityComparer);
+            return tmp == tmp2;
         }
         internal static readonly ld<a, b> Instance = new ld<a, b>();
     }
@@ -412,7 +412,7 @@ public static partial class Program
             // true.
             RevisionKeyDirection tmp = t.WbsAssignmentRevised2.Item2;
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
-            return tmp.Equals(tmp2, LanguagePrimitives.GenericEqualityComparer);
+            return tmp == tmp2;
         }
         internal static readonly li<a, b> Instance = new li<a, b>();
     }

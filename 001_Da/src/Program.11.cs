@@ -71,7 +71,7 @@ namespace Da
             {
                 var newRevisionSorts = TimelineModule.updateRevisionKey(kind, keyNum, key, dataset.timelineState.revisionSortKeys);
                 var dataset_ = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule, dataset.partitioned, new Annotations.TimelineState(dataset.timelineState.selectedNode, dataset.timelineState.instant, dataset.timelineState.targetFinish, newRevisionSorts, dataset.timelineState.details), dataset.scheduleCache, dataset.reportView, dataset.networkView, dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
-                TimelineModule.sortRevisionKind(model.timelineListBox, kind, newRevisionSorts, dataset.partitioned);
+                TimelineModule.sortRevisionKind(!model.isNetworkScreenEnabled, kind, newRevisionSorts, dataset.partitioned);
                 var model_ = new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset_), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                 return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
             }
@@ -85,7 +85,7 @@ namespace Da
             {
                 var newRevisionSortKeys = TimelineModule.updateRevisionKeyDirection(kind, keyNum, keyDir, dataset.timelineState.revisionSortKeys);
                 var dataset_ = new Annotations.SimulationModel(dataset.name, dataset.simulationSettings, dataset.unifiedSchedule, dataset.partitioned, new Annotations.TimelineState(dataset.timelineState.selectedNode, dataset.timelineState.instant, dataset.timelineState.targetFinish, newRevisionSortKeys, dataset.timelineState.details), dataset.scheduleCache, dataset.reportView, dataset.networkView, dataset.ganttView, dataset.scheduleElementViews, dataset.activityFind);
-                TimelineModule.sortRevisionKind(model.timelineListBox, kind, newRevisionSortKeys, dataset.partitioned);
+                TimelineModule.sortRevisionKind(!model.isNetworkScreenEnabled, kind, newRevisionSortKeys, dataset.partitioned);
                 var model_ = new Model(model.title, model.processingDisplay, FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset_), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM);
                 return new Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(model_, FSharpList<FSharpFunc<FSharpFunc<Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
             }
@@ -107,32 +107,37 @@ namespace Da
 
         public static Func<IEnumerable<Types.CalendarView>, IEnumerable<Types.CalendarView>> keepCalendarViews = x => x;
 
-        public static Func<IEnumerable<Types.CalendarView>, int> firstCalendarVersion = versions => SeqModule.Head(versions).calendar.version;
+        public static Func<IEnumerable<Types.CalendarView>, int> firstCalendarVersion = versions => SeqModule.Head(versions).calendar.id;
 
-        public static Func<Types.CalendarView, int> calendarVersion = view => view.calendar.version;
+        public static Func<Types.CalendarView, int> calendarVersion = view => view.calendar.id;
 
         public static Func<Tuple<string, IEnumerable<Types.CalendarView>>, IEnumerable<Types.CalendarView>> sortCalendarVersions = tupledArg => tupledArg.Item2.OrderBy(calendarVersion);
 
-        public static Func<Types.CalendarView, string> calendarName = view => view.calendar.name;
+        public static Func<Types.CalendarView, string> calendarName = view => view.calendar.calName;
 
-        public static Func<Simulation.DiffSimulation, int> simulationBaselineIndex = s => s.baselineIndex;
+        public static Func<Simulation.DiffSimulation, int> simulationBaselineIndex = s => s.diff.id;
 
         public static Func<int, string, string> activityNameFormatter(UtilFs.Collections.TypedIndexArray<string> actCodes, UtilFs.Collections.TypedIndexArray<int> actNameIdToActId)
         {
             return (i, t) => atb(actCodes, actNameIdToActId, i, t);
         }
 
-        public static Func<Simulation.DiffSimulation, int> simulationRevisionIndex = s => s.revisionIndex;
+        public static Func<Simulation.DiffSimulation, int> simulationRevisionIndex = s => s.diff.id;
 
-        public static Func<ScheduleStructure.StructureLayout, bool> isSmallStructure = structure =>
+        public static Func<Trees.NetworkGeometry, bool> isSmallStructure = structure =>
         {
-            Rect bounds = structure.geometry.Bounds;
-            return bounds.Width * bounds.Height <= 150000d;
+            double width = 0d, height = 0d;
+            foreach (Da.Shared.VertexData vertex in structure.rendering.VertexData)
+            {
+                width = Math.Max(width, vertex.x);
+                height = Math.Max(height, vertex.y);
+            }
+            return width * height <= 150000d;
         };
 
-        public static Func<TimelineNodePtr, int> nodeActivityId = nodePtr => nodePtr.activityId;
+        public static Func<TimelineNodePtr, int> nodeActivityId = nodePtr => nodePtr.key;
 
-        public static Func<Trees.ActivityGeometry, int> geometryActivityId = geom => geom.activityId;
+        public static Func<Trees.ActivityGeometry, int> geometryActivityId = geom => geom.vertexIndex;
 
         public static void focusOnElement(Model model, Annotations.SimulationModel dataset, FSharpValueOption<int> vertexId, FSharpValueOption<int> barId)
         {

@@ -90,7 +90,7 @@ namespace Da
                 SeqModule.ToArray(
                     SeqModule.Map(
                         new SelectNode(datasetModel),
-                        SeqModule.Truncate(2, listBox.GetItemIdsUpwardBefore(nodePtr.Node.arc, Controls.SuperListBoxTreeMode.Base, Controls.SuperListBoxSelectableMode.All))));
+                        SeqModule.Truncate(2, listBox.GetItemIdsUpwardBefore(nodePtr.Node.key, Controls.SuperListBoxTreeMode.Base, Controls.SuperListBoxSelectableMode.All))));
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace Da
                 SeqModule.ToArray(
                     SeqModule.Map(
                         new SelectNextNode(datasetModel),
-                        SeqModule.Truncate(2, listBox.GetItemIdsDownwardAfter(nodePtr.Node.arc, Controls.SuperListBoxTreeMode.Base, Controls.SuperListBoxSelectableMode.All))));
+                        SeqModule.Truncate(2, listBox.GetItemIdsDownwardAfter(nodePtr.Node.key, Controls.SuperListBoxTreeMode.Base, Controls.SuperListBoxSelectableMode.All))));
         }
 
         /// Work breakdown tree node bindings
@@ -307,7 +307,7 @@ namespace Da
             /// as false.
             /// </summary>
             public override bool Invoke(Tuple<Tuple<T1, T2>, TimelineModule.RevisionSortKeys> tupledArg) =>
-                tupledArg.Item2.NetworkRevised1.Item2.Equals(Da.Shared.RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
+                tupledArg.Item2.NetworkRevised1.Item2 == Da.Shared.RevisionKeyDirection.Ascending;
         }
 
         [Serializable]
@@ -361,7 +361,7 @@ namespace Da
             /// Reads the direction stored with NetworkKey2.
             /// </summary>
             public override bool Invoke(Tuple<Tuple<T1, T2>, TimelineModule.RevisionSortKeys> tupledArg) =>
-                tupledArg.Item2.NetworkRevised2.Item2.Equals(Da.Shared.RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
+                tupledArg.Item2.NetworkRevised2.Item2 == Da.Shared.RevisionKeyDirection.Ascending;
         }
 
         [Serializable]
@@ -415,7 +415,7 @@ namespace Da
             /// Reads the direction stored with NetworkKey3.
             /// </summary>
             public override bool Invoke(Tuple<Tuple<T1, T2>, TimelineModule.RevisionSortKeys> tupledArg) =>
-                tupledArg.Item2.NetworkRevised3.Item2.Equals(Da.Shared.RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
+                tupledArg.Item2.NetworkRevised3.Item2 == Da.Shared.RevisionKeyDirection.Ascending;
         }
 
         [Serializable]

@@ -84,7 +84,7 @@ namespace Da
                 RevisionKeyDirection direction = tupledArg.Item2.ConstraintRevised2.Item2;
                 // Uses F# structural equality against Ascending, so the result is true only for
                 // Ascending and false for Descending or any other direction value.
-                return direction.Equals(RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
+                return direction == RevisionKeyDirection.Ascending;
             }
 
             internal static readonly ConstraintChanged2IsAscending<TFirst, TSecond> Instance = new ConstraintChanged2IsAscending<TFirst, TSecond>();
@@ -220,7 +220,7 @@ namespace Da
             public override bool Invoke(Tuple<Tuple<TFirst, TSecond>, TimelineModule.RevisionSortKeys> tupledArg)
             {
                 RevisionKeyDirection direction = tupledArg.Item2.ActualStartRevised1.Item2;
-                return direction.Equals(RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
+                return direction == RevisionKeyDirection.Ascending;
             }
 
             internal static readonly ActualStart1IsAscending<TFirst, TSecond> Instance = new ActualStart1IsAscending<TFirst, TSecond>();
@@ -318,7 +318,7 @@ namespace Da
                 // Reads Item2, the direction, of ActualStartImproperlyChanged2. Item1 is the key
                 // used by ActualStart2KeyIndex.
                 RevisionKeyDirection direction = tupledArg.Item2.ActualStartRevised2.Item2;
-                return direction.Equals(RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
+                return direction == RevisionKeyDirection.Ascending;
             }
 
             internal static readonly ActualStart2IsAscending<TFirst, TSecond> Instance = new ActualStart2IsAscending<TFirst, TSecond>();
@@ -427,7 +427,7 @@ namespace Da
                 RevisionKeyDirection direction = tupledArg.Item2.ActualFinishRevised1.Item2;
                 // True only for Ascending; every other RevisionKeyDirection value reads as
                 // unchecked.
-                return direction.Equals(RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
+                return direction == RevisionKeyDirection.Ascending;
             }
 
             internal static readonly ActualFinish1IsAscending<TFirst, TSecond> Instance = new ActualFinish1IsAscending<TFirst, TSecond>();
@@ -517,7 +517,7 @@ namespace Da
                 RevisionKeyDirection direction = tupledArg.Item2.ActualFinishRevised2.Item2;
                 // Reads the direction stored with the slot-2 actual-finish key and tests it
                 // against Ascending using structural equality.
-                return direction.Equals(RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
+                return direction == RevisionKeyDirection.Ascending;
             }
 
             internal static readonly ActualFinish2IsAscending<TFirst, TSecond> Instance = new ActualFinish2IsAscending<TFirst, TSecond>();
@@ -629,7 +629,7 @@ namespace Da
                 RevisionKeyDirection direction = tupledArg.Item2.RemainingDurationRevised1.Item2;
                 // Reads the direction half of ForecastDurationChanged1; the result is true only
                 // for Ascending.
-                return direction.Equals(RevisionKeyDirection.Ascending, LanguagePrimitives.GenericEqualityComparer);
+                return direction == RevisionKeyDirection.Ascending;
             }
 
             internal static readonly ForecastDuration1IsAscending<TFirst, TSecond> Instance = new ForecastDuration1IsAscending<TFirst, TSecond>();

@@ -88,11 +88,11 @@ namespace Da
         /// <summary>
         /// The timeline range starts at the baseline data date.
         /// </summary>
-        static DateTime TimeRangeFromDate(Tuple<Model, Annotations.SimulationModel> _) => _.Item2.unifiedSchedule.cwt.AddMinutes(_.Item2.partitioned.unified.snapshots.rawArrayUnsafe[0].cwz);
+        static DateTime TimeRangeFromDate(Tuple<Model, Annotations.SimulationModel> _) => _.Item2.unifiedSchedule.cwt.AddMinutes(_.Item2.partitioned.unified.snapshots.rawArrayUnsafe[0].dataDate);
         /// <summary>
         /// The range ends at the target data date.
         /// </summary>
-        static DateTime TimeRangeToDate(Tuple<Model, Annotations.SimulationModel> _) => _.Item2.unifiedSchedule.cwt.AddMinutes(_.Item2.partitioned.unified.snapshots.rawArrayUnsafe[_.Item2.partitioned.unified.snapshots.count - 1].cwz);
+        static DateTime TimeRangeToDate(Tuple<Model, Annotations.SimulationModel> _) => _.Item2.unifiedSchedule.cwt.AddMinutes(_.Item2.partitioned.unified.snapshots.rawArrayUnsafe[_.Item2.partitioned.unified.snapshots.rawArrayUnsafe.Length - 1].dataDate);
         /// <summary>
         /// The slider step is the reciprocal of `maxPushPullSize`. A size of zero is treated as 1
         /// so there is no division by zero. For example, size 4 gives 0.25 and size 0 gives 1.0.

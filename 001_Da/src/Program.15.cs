@@ -81,7 +81,7 @@ namespace Da
         public static FSharpValueOption<Msg> goToNetworkActivity(object param, Model model, Annotations.SimulationModel annotations) {
             if (param is int row && model.processingDisplay.Equals(ProcessingDisplay.NoProcessing)) {
                 FSharpValueOption<int> actId;
-                if (row == annotations.ganttView.renderInputs.BarData.Length - 1) {
+                if (row == annotations.ganttView.renderInputs.ActivityIds.Length - 1) {
                     actId = FSharpValueOption<int>.ValueNone;
                 } else {
                     actId = FSharpValueOption<int>.NewValueSome(row);

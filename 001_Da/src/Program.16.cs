@@ -221,7 +221,7 @@ namespace Da
         /// </summary>
         internal static Annotations.TimeRangeView[] YearViews(Model model, Annotations.SimulationModel project)
         {
-            return project.scheduleElementViews.activityViews.yearViews;
+            return project.scheduleElementViews.timeColorer.yearViews;
         }
 
         internal static Annotations.GlobalActivityViews GlobalActivities(Model model, Annotations.SimulationModel project)

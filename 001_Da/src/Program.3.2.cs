@@ -13,7 +13,7 @@ namespace Da
 
         public static ReportSectionType currentReportSectionType(Model model, Annotations.SimulationModel annotations) {
             TypedIndexArray<Report.LoadedReportSection> sections = annotations.reportView.sections;
-            int current = annotations.reportViewView.loadedSection;
+            int current = annotations.reportView.loadedSection;
             if (sections.rawArrayUnsafe[current] is Report.LoadedReportSection.Period) {
                 return ReportSectionType.Period;
             }
@@ -25,12 +25,12 @@ namespace Da
         /// </summary>
         public static object currentReportSectionData(Model model, Annotations.SimulationModel annotations) {
             TypedIndexArray<Report.LoadedReportSection> sections = annotations.reportView.sections;
-            Report.LoadedReportSection section = sections.rawArrayUnsafe[annotations.reportViewView.loadedSection];
+            Report.LoadedReportSection section = sections.rawArrayUnsafe[annotations.reportView.loadedSection];
             if (section is Report.LoadedReportSection.Period period) {
                 TypedIndexArray<Report.PeriodData> periods = annotations.reportView.periods;
                 return periods.rawArrayUnsafe[period.Item];
             }
-            return annotations.reportViewView.overview;
+            return annotations.reportView.overview;
         }
 
         public static FSharpValueOption<Msg> goToReportSection(object param, Model model, Annotations.SimulationModel annotations) {

@@ -88,9 +88,9 @@ namespace Da {
             }
 
             public override Color Invoke(int actId) {
-                int calendarId = activities.rawArrayUnsafe[actId].CalendarId;
-                int viewId = calendarVersions.rawArrayUnsafe[calendarId].ViewId;
-                return calendarVersionViews.rawArrayUnsafe[viewId].Color;
+                int calendarId = activities.rawArrayUnsafe[actId].calendarId;
+                int viewId = calendarVersions.rawArrayUnsafe[calendarId].id;
+                return calendarVersionViews.rawArrayUnsafe[viewId].color;
             }
         }
 
@@ -155,7 +155,7 @@ namespace Da {
 
             public override Color Invoke(int actId) {
                 Types.ActivityParameters activity = activities.rawArrayUnsafe[actId];
-                int start = activity.ActualStart < int.MaxValue ? activity.ActualStart : actRemStarts.rawArrayUnsafe[actId];
+                int start = activity.actualStart < int.MaxValue ? activity.actualStart : actRemStarts.rawArrayUnsafe[actId];
                 if (start < 0) {
                     return Helpers.Colors.gray;
                 }
@@ -179,7 +179,7 @@ namespace Da {
 
             public override Color Invoke(int actId) {
                 Types.ActivityParameters activity = activities.rawArrayUnsafe[actId];
-                int finish = activity.ActualFinish < int.MaxValue ? activity.ActualFinish : actRemFinishes.rawArrayUnsafe[actId];
+                int finish = activity.actualFinish < int.MaxValue ? activity.actualFinish : actRemFinishes.rawArrayUnsafe[actId];
                 if (finish < 0) {
                     return Helpers.Colors.gray;
                 }
@@ -273,7 +273,7 @@ namespace Da {
 
             public override bool Invoke(TimelineNode node) {
                 if (node.nodeType is TimelineNodeType.TimelineInstant instant) {
-                    return props.Instant == instant.Item.Instant;
+                    return props.instant == instant.item.instant;
                 }
                 return false;
             }
@@ -288,8 +288,8 @@ namespace Da {
             }
 
             public override bool Invoke(TimelineNode node) {
-                if (prevPartition.StartInstant == TimelineModule.getStartInstant(node)) {
-                    return prevPartition.FinishInstant == TimelineModule.getFinishInstant(node);
+                if (prevPartition.startInstant == TimelineModule.getStartInstant(node)) {
+                    return prevPartition.finishInstant == TimelineModule.getFinishInstant(node);
                 }
                 return false;
             }
@@ -307,8 +307,8 @@ namespace Da {
 
             public override bool Invoke(TimelineNode node) {
                 if (node.nodeType is TimelineNodeType.EngineEvent engineEvent) {
-                    int eventId = engineEvent.Item.EventRef.EventId;
-                    return nextSimEvts.rawArrayUnsafe[eventId].Detail.Equals(matchValue, LanguagePrimitives.GenericEqualityComparer);
+                    int eventId = engineEvent.item.partition.firstEventIndex;
+                    return nextSimEvts.rawArrayUnsafe[eventId].detail.Equals(matchValue, LanguagePrimitives.GenericEqualityComparer);
                 }
                 throw new Exception("impossible");
             }

@@ -15,7 +15,7 @@ namespace Da
   using static DelayCalculation;
   using static Trees;
   using static Annotations;
-  using WbsTrees;
+  using static WbsTrees;
   using static Da.Shared.Helpers;
   using static ScheduleStructure;
 
@@ -148,14 +148,14 @@ namespace Da
             for (var index = 0; index < cofs.Length; index++)
             {
               var x = cofs[index];
-              activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(x.cof)).Color = colorSetIdLookup.Invoke(x.cof);
+              activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(x.ActivityId)).Color = colorSetIdLookup.Invoke(x.ActivityId);
             }
-            var colorFirst = colorSetIdLookup.Invoke(cofs[0].cof);
-            var colorLast = colorSetIdLookup.Invoke(cofs[cofs.Length - 1].cof);
+            var colorFirst = colorSetIdLookup.Invoke(cofs[0].ActivityId);
+            var colorLast = colorSetIdLookup.Invoke(cofs[cofs.Length - 1].ActivityId);
             if (!colorFirst.Equals(colorLast, LanguagePrimitives.GenericEqualityComparer)) {
               colorSetId = rendering.RegisterColorSet(colorFirst, colorLast);
             } else {
-              var match = SeqModule.TryFind(FSharpFunc<Color, bool>.FromConverter((c) => { return !c.Equals(colorFirst); }), SeqModule.Map(FSharpFunc<ChainLink, Color>.FromConverter((kw) => { return colorSetIdLookup.Invoke(kw.cof); }), SeqModule.Skip(1, cofs)));
+              var match = SeqModule.TryFind(FSharpFunc<Color, bool>.FromConverter((c) => { return !c.Equals(colorFirst); }), SeqModule.Map(FSharpFunc<ChainLink, Color>.FromConverter((kw) => { return colorSetIdLookup.Invoke(kw.ActivityId); }), SeqModule.Skip(1, cofs)));
               if (match == null)
               {
                 colorSetId = rendering.RegisterColor(colorFirst);
@@ -178,49 +178,49 @@ namespace Da
       }
     }
     
-    public static void updateVertexColors<a>(UnifiedSchedule<a> unifiedSchedule, NetworkViewState networkState, ScheduleElementViews views, akk structure, CachedScheduleInputsAndOutputs inputsOutputs)
+    public static void updateVertexColors<a>(UnifiedSchedule<a> unifiedSchedule, NetworkViewState networkState, ScheduleElementViews views, NetworkGeometry structure, CachedScheduleInputsAndOutputs inputsOutputs)
     {
       var dataDate = unifiedSchedule.cwt;
-      var rendering = structure.cnh;
-      var treeNodesLookup = structure.cng.cpe;
+      var rendering = structure.rendering;
+      var treeNodesLookup = treeNodesOf(structure);
       var activityViews = views.activityViews;
       var colorMode = networkState.colorsMode;
       if (colorMode.IsWbsColors) {
-          var calData1 = inputsOutputs.inputs.cxv;
+          var calData1 = inputsOutputs.inputs.activityWbsNodes;
           var wbsViews1 = views.wbsNodeViews;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new WbsColorLookup(calData1, wbsViews1));
       } else if (colorMode.IsCalendarColors) {
-          var activityParameters2 = inputsOutputs.inputs.cxt;
-          var activityCalendars2 = inputsOutputs.inputs.cxz;
+          var activityParameters2 = inputsOutputs.inputs.activities;
+          var activityCalendars2 = inputsOutputs.inputs.calendarVersions;
           var calendarViews2 = views.calendarViews;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new CalendarColorLookup(activityParameters2, activityCalendars2, calendarViews2));
       } else if (colorMode.IsConstraintColors) {
-          var constraints2 = inputsOutputs.inputs.cxw;
+          var constraints2 = inputsOutputs.inputs.activityConstraints;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new ConstraintColorLookup(constraints2));
       } else if (colorMode.IsStartDateColors) {
           var colorer3 = views.timeColorer;
-          var calData3 = inputsOutputs.outputs.cvb.cuf;
-          var activityParameters3 = inputsOutputs.inputs.cxt;
+          var calData3 = inputsOutputs.outputs.forwardPass.actRemStarts;
+          var activityParameters3 = inputsOutputs.inputs.activities;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new StartTimeColorLookup(dataDate, colorer3, calData3, activityParameters3));
       } else if (colorMode.IsFinishDateColors) {
           var colorer4 = views.timeColorer;
-          var calData4 = inputsOutputs.outputs.cvb.cug;
-          var activityParameters4 = inputsOutputs.inputs.cxt;
+          var calData4 = inputsOutputs.outputs.forwardPass.actRemFinishes;
+          var activityParameters4 = inputsOutputs.inputs.activities;
           assignVertexColors(rendering, treeNodesLookup, activityViews, new FinishTimeColorLookup(dataDate, colorer4, calData4, activityParameters4));
       } else {
           assignVertexColors(rendering, treeNodesLookup, activityViews, GrayColorLookup.Instance);
       }
     }
 
-    public static void updateVertexLabels<a>(UnifiedSchedule<a> unifiedSchedule, NetworkViewState networkState, akk structure, CachedScheduleInputsAndOutputs inputsOutputs)
+    public static void updateVertexLabels<a>(UnifiedSchedule<a> unifiedSchedule, NetworkViewState networkState, NetworkGeometry structure, CachedScheduleInputsAndOutputs inputsOutputs)
     {
-      var rendering = structure.cnh;
-      var treeNodesLookup = structure.cng.cpe;
+      var rendering = structure.rendering;
+      var treeNodesLookup = treeNodesOf(structure);
       var ms = rendering.VertexData;
       var data0 = networkState.labelsMode;
       var activities = unifiedSchedule.cwu.cwo;
       var calendars = unifiedSchedule.cwu.cwq;
-      var activityCalendars = inputsOutputs.inputs.cxu;
+      var activityCalendars = inputsOutputs.inputs.activityNames;
       var memoCalendarNamesByI = networkState.singleActCodeAndNameLabels;
       var memoFirstAndLast = networkState.chainCodeOnlyLabelCache;
       var memoFirstAndLastCalendars = networkState.chainCodeAndNameLabelCache;
@@ -246,8 +246,8 @@ namespace Da
           } else if (data is NodeType.SimpleChain)
           {
             var ins = ((NodeType.SimpleChain)data).item;
-            var i1 = ins[0].cof;
-            var iN = ins[ins.Length - 1].cof;
+            var i1 = ins[0].ActivityId;
+            var iN = ins[ins.Length - 1].ActivityId;
             if (data0.IsActCodeOnly) {
               var keyFirstLast = new ValueTuple<int, int>(i1, iN);
               var match = Util.tryGetv(memoFirstAndLast, keyFirstLast);
@@ -328,7 +328,7 @@ namespace Da
 
     internal static FSharpValueOption<TimelineNodePtr> findRevisionNodePtr(PartitionedDataset nextPartitionedDataset, int periodId, int dataDate, int batchId, SyntheticEventKind revisionKind)
     {
-      var matchValue = ValueOption.Map<TimelineNode, TimelineNodePtr>(FSharpFunc<TimelineNode, TimelineNodePtr>.FromConverter((chosen) => { return new TimelineNodePtr(nextPartitionedDataset.timeline, chosen.key, dataDate); }), ValueOption.Bind<TimelineNode, TimelineNode>(FSharpFunc<TimelineNode, FSharpValueOption<TimelineNode>>.FromConverter((revisedNode) => { return TimelineModule.getScheduleRevisionNodeWithRevisionKind(revisionKind, revisedNode); }), TimelineModule.getScheduleRevisedEventNodeWithSyntheticBatchId(periodId, batchId, nextPartitionedDataset.timeline)));
+      var matchValue = ValueOption.Map<TimelineNode, TimelineNodePtr>(FSharpFunc<TimelineNode, TimelineNodePtr>.FromConverter((chosen) => { return new TimelineNodePtr(nextPartitionedDataset.timeline, chosen.key, dataDate); }), ValueOption.Bind<TimelineNode, TimelineNode>(FSharpFunc<TimelineNode, FSharpValueOption<TimelineNode>>.FromConverter((revisedNode) => { return TimelineModule.getScheduleRevisionGroupNodeOfKind(revisionKind, revisedNode); }), TimelineModule.getScheduleRevisedEventNodeWithSyntheticBatchId(periodId, batchId, nextPartitionedDataset.timeline)));
       if (matchValue.IsNone)
       {
         return findRevisedEventNodePtr(nextPartitionedDataset, periodId, dataDate, batchId);
@@ -357,22 +357,22 @@ namespace Da
       var pn = ptr.Node;
       var periodId = TimelineModule.getPeriodId(pn);
       var data = pn.nodeType;
-      if (data.IsDataDate)
+      if (data is TimelineNodeType.TimelinePeriod)
       {
         return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.timeline, nextPartitionedDataset.timeline.periodRoots.rawArrayUnsafe[periodId].key, ptr.instant));
       }
       else if (data is TimelineNodeType.TimelineInstant)
       {
         var data2 = ((TimelineNodeType.TimelineInstant)data).item;
-        var found = UtilFs.Collections.Array.tryFindv(FSharpFunc<TimelineNode, bool>.FromConverter((st) => { return st.nodeType.Equals(TimelineNodeType.NewTimelineInstant(data2)); }), nextPartitionedDataset.timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].ari);
+        var found = UtilFs.Collections.Array.tryFindv(FSharpFunc<TimelineNode, bool>.FromConverter((st) => { return st.nodeType.Equals(TimelineNodeType.NewTimelineInstant(data2)); }), nextPartitionedDataset.timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].instantNodes);
         var chosen = found.IsNone ? pickProgressNodeAtInstant(nextPartitionedDataset.timeline, ptr.instant) : found.Item;
         return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.timeline, chosen.key, ptr.instant));
       }
       else if (data is TimelineNodeType.ProgressInterval)
       {
         var data3 = ((TimelineNodeType.ProgressInterval)data).item;
-        var partition = data3.aqh;
-        var found = UtilFs.Collections.Array.tryFindv(new MatchesPartition(partition), nextPartitionedDataset.timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].arj);
+        var partition = data3.partition;
+        var found = UtilFs.Collections.Array.tryFindv(new MatchesPartition(partition), nextPartitionedDataset.timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].progressIntervalNodes);
         var chosen = found.IsNone ? pickProgressNodeAtInstant(nextPartitionedDataset.timeline, ptr.instant) : found.Item;
         return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.timeline, chosen.key, ptr.instant));
       }
@@ -380,43 +380,29 @@ namespace Da
       if (data is TimelineNodeType.ScheduleRevisedEvent)
       {
         var data4 = ((TimelineNodeType.ScheduleRevisedEvent)data).item;
-        return findRevisedEventNodePtr(nextPartitionedDataset, periodId, ptr.instant, data4.aql);
+        return findRevisedEventNodePtr(nextPartitionedDataset, periodId, ptr.instant, data4.batchId);
       }
       else if (data is TimelineNodeType.EngineEvent)
       {
         var data5 = ((TimelineNodeType.EngineEvent)data).item;
-        var detail = prevDatasetModel.partitioned.simulated.simulations.rawArrayUnsafe[periodId].ckh.rawArrayUnsafe[data5.aqt.ape].ckc;
-        if (!(detail is SimulationEventDetail.ReleaseMilestone milestone))
-        {
-          throw new System.Exception("impossible");
-        }
-        var sid = milestone.item1;
-        var nextEvents = nextPartitionedDataset.simulated.simulations.rawArrayUnsafe[periodId].ckh;
-        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.timeline, ArrayModule.Find<TimelineNode>(FSharpFunc<TimelineNode, bool>.FromConverter((nd) => {
-          if (nd.nodeType is TimelineNodeType.EngineEvent engineEvent)
-          {
-            var nextDetail = nextEvents.rawArrayUnsafe[engineEvent.item.aqt.ape].ckc;
-            if (nextDetail is SimulationEventDetail.ReleaseMilestone nextMilestone)
-            {
-              return nextMilestone.item1.Equals(sid);
-            }
-            throw new System.Exception("impossible");
-          }
-          return false;
-        }), nextPartitionedDataset.timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].arl).key, ptr.instant));
+        // The engine event of the same kind and data in the new analysis (the engine's event
+        // details carry no milestone id to match by).
+        var detail = prevDatasetModel.partitioned.simulated.simulations.rawArrayUnsafe[periodId].events.rawArrayUnsafe[data5.partition.firstEventIndex].detail;
+        var nextEvents = nextPartitionedDataset.simulated.simulations.rawArrayUnsafe[periodId].events;
+        return FSharpValueOption<TimelineNodePtr>.NewValueSome(new TimelineNodePtr(nextPartitionedDataset.timeline, ArrayModule.Find<TimelineNode>(new MatchesEngineEventDetail(detail, nextEvents), nextPartitionedDataset.timeline.timelineEventNodesByPeriod.rawArrayUnsafe[periodId].engineEventNodes).key, ptr.instant));
       }
       else
       if (data is TimelineNodeType.ScheduleRevisionGroup)
       {
         var data6 = ((TimelineNodeType.ScheduleRevisionGroup)data).item;
-        return findRevisionNodePtr(nextPartitionedDataset, periodId, ptr.instant, TimelineModule.tryGetBatchId(pn).Value, data6.aqx);
+        return findRevisionNodePtr(nextPartitionedDataset, periodId, ptr.instant, TimelineModule.tryGetBatchId(pn).Value, data6.revKind);
       }
       else
       {
         var data7 = ((TimelineNodeType.ScheduleRevision)data).item;
-        var found = ValueOption.Map<TimelineNode, TimelineNodePtr>(FSharpFunc<TimelineNode, TimelineNodePtr>.FromConverter((chosen) => { return new TimelineNodePtr(nextPartitionedDataset.timeline, chosen.key, ptr.instant); }), TimelineModule.getScheduleRevisionNodeWithKindAndTarget(data7.ara, nextPartitionedDataset.timeline.periodRoots.rawArrayUnsafe[periodId]));
+        var found = ValueOption.Map<TimelineNode, TimelineNodePtr>(FSharpFunc<TimelineNode, TimelineNodePtr>.FromConverter((chosen) => { return new TimelineNodePtr(nextPartitionedDataset.timeline, chosen.key, ptr.instant); }), TimelineModule.getScheduleRevisionNodeWithKindAndTarget(data7.revision, nextPartitionedDataset.timeline.periodRoots.rawArrayUnsafe[periodId]));
         var batchId = TimelineModule.tryGetBatchId(pn).Value;
-        var revisionKind = AnnotatedSyntheticEventModule.getKind(data7.ara);
+        var revisionKind = AnnotatedSyntheticEventModule.getKind(data7.revision);
         if (found.IsNone)
         {
           return findRevisionNodePtr(nextPartitionedDataset, periodId, ptr.instant, batchId, revisionKind);
@@ -451,9 +437,9 @@ namespace Da
       TimelineNode nd;
       if (match.IsNone)
       {
-        if (instant == datasetModel.partitioned.unified.snapshots.rawArrayUnsafe[0].cwz)
+        if (instant == datasetModel.partitioned.unified.snapshots.rawArrayUnsafe[0].dataDate)
         {
-          nd = pt.timelineEventNodesByPeriod.rawArrayUnsafe[0].arh.rawArrayUnsafe[0];
+          nd = pt.timelineEventNodesByPeriod.rawArrayUnsafe[0].eventNodes.rawArrayUnsafe[0];
         } else {
           var match2 = TimelineModule.getLastScheduleRevisedEventNodeAtInstant(instant, pt);
           if (match2.IsNone) {

@@ -23,6 +23,13 @@ namespace Controls
 
         public event Action<SuperListBoxInteractionSource> SelectionChanged;
 
+        /// <summary>Raised by ScrollToTop (true) and ScrollToBottom (false), for the view to scroll.</summary>
+        public event Action<bool> ScrollRequested;
+
+        public void ScrollToTop() => ScrollRequested?.Invoke(true);
+
+        public void ScrollToBottom() => ScrollRequested?.Invoke(false);
+
         /// <summary>Raised after SetItems, so a view shows the new rows.</summary>
         public event Action ItemsChanged;
 

@@ -88,6 +88,19 @@ namespace Da.Shared
 
         public void ClearRegisteredColors() => ColorSets.Clear();
 
+        /// <summary>The vertex the view highlights (the activity found), and the one it brings into view.</summary>
+        public FSharpValueOption<int> HighlightedVertex { get; private set; }
+        public FSharpValueOption<int> FocusedVertex { get; private set; }
+
+        public void SetHighlightedVertex(FSharpValueOption<int> vertexId, bool bringIntoView)
+        {
+            HighlightedVertex = vertexId;
+            if (bringIntoView)
+                FocusedVertex = vertexId;
+        }
+
+        public void FocusOnVertex(int vertexId) => FocusedVertex = FSharpValueOption<int>.NewValueSome(vertexId);
+
         public int RegisterColor(Color color) => RegisterColorSet(new[] { color });
 
         public int RegisterColorSet(Color first, Color last) => RegisterColorSet(new[] { first, last });
@@ -124,6 +137,19 @@ namespace Da.Shared
             Starts = starts;
             Finishes = finishes;
         }
+
+        /// <summary>The bar the view highlights (the activity found), and the one it brings into view.</summary>
+        public FSharpValueOption<int> HighlightedBar { get; private set; }
+        public FSharpValueOption<int> FocusedBar { get; private set; }
+
+        public void SetHighlightedBar(FSharpValueOption<int> barId, bool bringIntoView)
+        {
+            HighlightedBar = barId;
+            if (bringIntoView)
+                FocusedBar = barId;
+        }
+
+        public void FocusOnBar(int barId) => FocusedBar = FSharpValueOption<int>.NewValueSome(barId);
     }
 
     public enum OverlayNodeGlowStyle

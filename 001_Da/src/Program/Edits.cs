@@ -125,6 +125,30 @@ namespace Da
             public override UpdateResult Invoke(SimulationModel dataset) => noCmd(withDataset(model, model.processingDisplay, dataset));
         }
 
+        /// <summary>
+        /// The edges of a structure change batch: the relationships it adds shown as added, those it
+        /// removes as removed.
+        /// </summary>
+        internal static void ApplyStructureChangeBatch(VertexData[] vertices, EdgeStyle[] edgeStyles, bool[] edgeVisibility,
+            Dictionary<int, Trees.ActivityGeometry> actGeoLookup, Dictionary<int, Trees.RelationshipGeometry> relGeoLookup,
+            ScheduleStructure.StructureChangeBatch batch)
+        {
+            void mark(int relId, EdgeStyle style)
+            {
+                int edge = relGeoLookup.TryGetValue(relId, out var geometry) ? geometry is Trees.RelationshipGeometry.TreeEdge tree ? tree._treeEdgeId
+                    : geometry is Trees.RelationshipGeometry.NonTreeEdge nonTree ? nonTree._nonTreeEdgeId : -1 : -1;
+                if (edge >= 0)
+                {
+                    edgeStyles[edge] = style;
+                    edgeVisibility[edge] = true;
+                }
+            }
+            foreach (int relId in batch.addedRelationships)
+                mark(relId, EdgeStyle.Added);
+            foreach (int relId in batch.removedRelationships)
+                mark(relId, EdgeStyle.Removed);
+        }
+
         /// <summary>Expands or collapses a WBS node of the annotation panel's tree.</summary>
         [Serializable]
         internal sealed class SetNodeExpansionEdit : FSharpFunc<SimulationModel, UpdateResult>
@@ -219,7 +243,7 @@ namespace Da
 
             public override UpdateResult Invoke(SimulationModel dataset)
             {
-                FSharpValueOption<int> actId = dataset.networkView.renderInputs.GetVertexActivityId(vertexId);
+                FSharpValueOption<int> actId = vertexActivityId(dataset, vertexId);
                 if (actId.IsNone)
                     return noCmd(model);
                 ElementHandle handle = dataset.scheduleElementViews.activityViews.GetActivityElementHandle(actId);
@@ -266,7 +290,7 @@ namespace Da
                 model.timelineListBox, model.reportTableOfContentsListBox, model.screen,
                 model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown,
                 model.cancellationSessionManager, model.calculationProgressVM);
-            TimelineNode first = getNodeFromCurrentInstant(dataset, partitioned.timeline.periodRoots.rawArrayUnsafe[0].startInstant);
+            TimelineNode first = getNodeFromCurrentInstant(dataset, TimelineModule.getStartInstant(partitioned.timeline.periodRoots.rawArrayUnsafe[0]));
             return Tuple.Create(newModel, Cmd.OfFunc.result(Msg.NewSelectTimelineNode(
                 FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)>.NewValueSome(
                     (FSharpValueOption<int>.ValueNone, first.key, SuperListBoxSelectionOffsetMode.MoveTo)))));

@@ -29,20 +29,20 @@ namespace Da
             model.timelineListBox.Select(nodeId, offsetMode);
 
             var n = dataset.networkView;
-            ScheduleStructure.akk structure = partitioned.customized.diffs.rawArrayUnsafe[TimelineModule.getPeriodId(node)].beforeStructure;
+            Trees.NetworkGeometry structure = Trees.layoutPeriod(Guid.NewGuid(), partitioned, TimelineModule.getPeriodId(node));
             ITimelineNodeDetails details;
             using (var inputsOutputs = DelayCalculation.acquireEventInputsAndOutputs(dataset.scheduleCache, TimelineModule.convertToEventPtr(ptr),
                 partitioned, partitioned.simulated.simulationParameters.target, null))
             {
                 updateVertexColors(dataset.unifiedSchedule, n, dataset.scheduleElementViews, structure, inputsOutputs);
                 updateVertexLabels(dataset.unifiedSchedule, n, structure, inputsOutputs);
-                details = TimelineDetails.getForNode(dataset.scheduleElementViews, partitioned, inputsOutputs, n.annotations.setId, structure.cnh, ptr);
+                details = Annotations.TimelineNodeDetailsModule.defaultValue;
             }
             var a = n.annotations;
             int pageIdx = a.cachedSelectedPageByTimelineNode.TryGetValue(nodeId, out int cached) ? cached : 0;
             var annotations = new Annotations.AnnotationState(a.show, a.setId, a.pages, Math.Min(pageIdx, a.pages.Length - 1), a.cachedSelectedPageByTimelineNode);
             var networkView = new Annotations.NetworkViewState(n.isLegendPaneExpanded, n.colorsMode, n.labelsMode, n.showNearCritical,
-                n.nearCriticalThreshold, n.nearCriticalThresholdMax, annotations, structure.cnh, n.singleActCodeAndNameLabels,
+                n.nearCriticalThreshold, n.nearCriticalThresholdMax, annotations, structure.rendering, n.singleActCodeAndNameLabels,
                 n.chainCodeOnlyLabelCache, n.chainCodeAndNameLabelCache);
             var ts = dataset.timelineState;
             var timelineState = new Annotations.TimelineState(FSharpValueOption<TimelineNodePtr>.NewValueSome(ptr),
@@ -57,8 +57,12 @@ namespace Da
         /// </summary>
         internal static UpdateResult applyTimelineSelection(Model model, SimulationModel dataset, TimelineNodePtr ptr, ElementHandle handle, Unit unitVar)
         {
-            Annotations.ActivityToFind activity = Annotations.ActivityToFind.create(dataset.scheduleElementViews, dataset.networkView.renderInputs,
-                dataset.ganttView.renderInputs, handle);
+            FSharpValueOption<int> actId = dataset.scheduleElementViews.activityViews.GetActivityView(handle).id;
+            Trees.NetworkGeometry geometry = Trees.layoutPeriod(Guid.Empty, dataset.partitioned, TimelineModule.getPeriodId(ptr.Node));
+            int bar = actId.IsSome ? Array.IndexOf(dataset.ganttView.renderInputs.ActivityIds, actId.Item) : -1;
+            var activity = new Annotations.ActivityToFind(handle, actId,
+                actId.IsSome && geometry.activities.TryGetValue(actId.Item, out var activityGeometry) ? FSharpValueOption<int>.NewValueSome(activityGeometry.vertexIndex) : FSharpValueOption<int>.ValueNone,
+                bar >= 0 ? FSharpValueOption<int>.NewValueSome(bar) : FSharpValueOption<int>.ValueNone);
             var find = dataset.activityFind;
             if (find.isActive)
             {
@@ -79,8 +83,17 @@ namespace Da
                 FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)>.NewValueSome(
                     (FSharpValueOption<int>.NewValueSome(ptr.Item.instant), ptr.Item.key, SuperListBoxSelectionOffsetMode.None)), dataset, null)));
 
+        /// <summary>The activity a vertex of the drawn network stands for (the network as drawn for the selected node's period).</summary>
+        internal static FSharpValueOption<int> vertexActivityId(SimulationModel dataset, int vertexId)
+        {
+            FSharpValueOption<TimelineNodePtr> selected = dataset.timelineState.selectedNode;
+            int periodId = selected.IsSome ? TimelineModule.getPeriodId(selected.Item.Node) : dataset.partitioned.customized.diffs.rawArrayUnsafe.Length - 1;
+            int[] vertexActivities = Trees.layoutPeriod(Guid.Empty, dataset.partitioned, periodId).vertexActivities;
+            return vertexId >= 0 && vertexId < vertexActivities.Length ? FSharpValueOption<int>.NewValueSome(vertexActivities[vertexId]) : FSharpValueOption<int>.ValueNone;
+        }
+
         /// <summary>The second kind of click on a vertex: its activity shown in the Gantt view.</summary>
         internal static FSharpValueOption<Msg> nodeClickMsg(SimulationModel dataset, NodeClickParameters click, Unit unitVar) =>
-            FSharpValueOption<Msg>.NewValueSome(Msg.NewGoToGanttActivity(dataset.networkView.renderInputs.GetVertexActivityId(click.nodeId)));
+            FSharpValueOption<Msg>.NewValueSome(Msg.NewGoToGanttActivity(vertexActivityId(dataset, click.nodeId)));
     }
 }
