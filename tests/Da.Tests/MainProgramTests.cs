@@ -74,7 +74,7 @@ namespace Da.Tests
             Assert.True(model.dataset.IsSome);
             Assert.Equal(Program.ProcessingDisplay.NoProcessing, model.processingDisplay);
             Assert.True(Dataset(model).timelineState.selectedNode.IsSome);
-            Assert.Equal(Dataset(model).timelineState.selectedNode.Item.nodeId, model.timelineListBox.SelectedId);
+            Assert.Equal(Dataset(model).timelineState.selectedNode.Item.key, model.timelineListBox.SelectedId);
         }
 
         [Fact] // J5
@@ -101,7 +101,7 @@ namespace Da.Tests
             Model model = Analysed();
             int other = model.timelineListBox.Items.Last(item => item.isSelectable).id;
             Model selected = Update(Msg.NewSelectTimelineNode(Node(other)), model).Item1;
-            Assert.Equal(other, Dataset(selected).timelineState.selectedNode.Item.nodeId);
+            Assert.Equal(other, Dataset(selected).timelineState.selectedNode.Item.key);
             Assert.Equal(other, selected.timelineListBox.SelectedId);
             Model cleared = Update(Msg.NewSelectTimelineNode(FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)>.ValueNone), selected).Item1;
             Assert.True(Dataset(cleared).timelineState.selectedNode.IsNone);
