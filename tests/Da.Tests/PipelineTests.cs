@@ -89,5 +89,49 @@ namespace Da.Tests
             Assert.Empty(batch.removedRelationships);
             Assert.Empty(diff.constraintChanges);
         }
+
+        [Fact]
+        public void StructureAnalysisOrdersTheUnionOfTheUpdates()
+        {
+            var unified = unifyDataset(CancellationToken.None, ignorePercent, loadUpdates());
+            var analyzed = analyzeStructureOfDataset(CancellationToken.None, ignorePercent, diffDataset(CancellationToken.None, unified));
+
+            var structure = Assert.Single(analyzed.structures.rawArrayUnsafe);
+            var order = structure.cni.Select(a => unified.schedule.cwu.cwo.rawArrayUnsafe[a]).ToList();
+            Assert.Equal(5, order.Count);
+            Assert.True(order.IndexOf("A1030") < order.IndexOf("A1020"), "the relationship added in the second update orders Inspect before Build");
+            Assert.All(analyzed.structuresByProject.rawArrayUnsafe, s => Assert.Same(structure, s));
+
+            var diff = Assert.Single(customizeDataset(CancellationToken.None, analyzed).diffs.rawArrayUnsafe);
+            Assert.Equal(new[] { true, false }, diff.syntheticBatches.Select(b => b.slots.Single().IsSyntheticEvent));
+            Assert.IsType<SyntheticEvent.StructureChanged>(diff.syntheticBatches[0].slots[0].Item);
+        }
+
+#if SIMULATION
+        // Runs once [engine]'s Simulation builds with the pipeline (see DelayCalculation.Simulate.cs).
+        [Fact]
+        public void SimulationYieldsTheProgressDelayAndTheRevisions()
+        {
+            var unified = unifyDataset(CancellationToken.None, ignorePercent, loadUpdates());
+            var analyzed = analyzeStructureOfDataset(CancellationToken.None, ignorePercent, diffDataset(CancellationToken.None, unified));
+            var customized = customizeDataset(CancellationToken.None, analyzed);
+            var simulated = simulateDataset(CancellationToken.None, null, new ScheduleInputsOutputsCache(),
+                SchedulingEngine.BackwardPassTarget.ProjectFinish, 0, ignorePercent, customized);
+
+            var simulation = Assert.Single(simulated.simulations.rawArrayUnsafe);
+            var events = simulation.events.rawArrayUnsafe;
+            var progressDelay = events.Where(e => e.detail is Simulation.SimulationEventDetail.Interval).Sum(e => e.targetFinishDelta);
+            Assert.True(progressDelay > 0, "Design's missing progress delays the finish");
+
+            var revisions = simulation.scheduleRevisionEvents.Select(r => r.Item2).ToArray();
+            var duration = Assert.Single(revisions, r => r.generatedSyntheticEvents.Any(e => e is SyntheticEvent.ForecastDurationChanged));
+            var durationEvent = ((SyntheticEvent.ForecastDurationChanged)duration.generatedSyntheticEvents.Single()).Item;
+            Assert.Equal((act(unified, "A1020"), 64 * 60), (durationEvent.anj, durationEvent.ann));
+            Assert.True(duration.targetFinishPush > 0);
+            var structure = Assert.Single(revisions, r => r.generatedSyntheticEvents.Any(e => e is SyntheticEvent.StructureChanged));
+            Assert.True(structure.targetFinishPush > 0);
+            Assert.True(simulation.finalTargetFinish > simulation.initialTargetFinish);
+        }
+#endif
     }
 }
