@@ -197,5 +197,24 @@ namespace Da.Tests
             Assert.Single(Directory.GetDirectories(Path.Combine(root, "data"), "archive_*"));
             Assert.Empty(Run(emptyOpenProjectModel, Msg.LoadDialog).model.storedDatasets);
         }
+
+        [Fact]
+        public void AStoredFileThatIsGoneComesBackMarkedNotFound()
+        {
+            Xer("updates/u1.xer", ("JOB", "2024-01-01"));
+            Xer("updates/u2.xer", ("JOB", "2024-02-01"));
+            string gone = Xer("updates/u3.xer", ("JOB", "2024-03-01"));
+            var (model, _) = Run(emptyOpenProjectModel, Msg.NewDropFiles(new[] { Path.Combine(root, "updates") }));
+            Run(model, Msg.LoadDataset);
+            File.Delete(gone);
+
+            var (reopened, _) = Run(emptyOpenProjectModel, Msg.LoadDialog);
+
+            var folder = Assert.IsType<OpenedFolder>(Assert.Single(reopened.rootNodes));
+            var file = Assert.IsType<OpenedXerFile>(folder.subNodes.Single(n => nodeLabel(n) == "u3.xer"));
+            Assert.Equal(fileNotFoundMsgs, reopened.storageErrors[file.id]);
+            Assert.Equal(1, reopened.nodeStats.numActiveNodesWithStorageErrors);
+            Assert.Equal(2, getSnapshotsToLoad(reopened).Length);
+        }
     }
 }
