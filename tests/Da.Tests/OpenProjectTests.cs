@@ -144,6 +144,7 @@ namespace Da.Tests
             Assert.Equal(0, model.nodeStats.numActiveSnapshots);
             Assert.Equal("[New Analysis Set]", model.analysisSetName);
         }
+
         [Fact]
         public void LoadingTwoSnapshotsGivesDatasetLoaded_AndLoadingOneGivesTheError()
         {
