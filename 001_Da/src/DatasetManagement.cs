@@ -171,7 +171,7 @@ namespace Da
 
         /// <summary>
         /// Sort order for sibling nodes: every XER file comes before every folder, and nodes of the
-        /// same kind are ordered by DisplayPath using string.CompareTo, which is culture-sensitive
+        /// same kind are ordered by displayPath using string.CompareTo, which is culture-sensitive
         /// and case-sensitive. Any other node type compares as equal.
         /// </summary>
         private static int compareOpenedDatasetNodes(IOpenedDatasetNode node1, IOpenedDatasetNode node2)
