@@ -12,9 +12,7 @@ using Da.Shared;
 using FSharp.Collections.ParallelSeq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-#if SIMULATION
 using static Da.Simulation;
-#endif
 using static Da.Types;
 using UtilFs;
 using UtilFs.Collections;
@@ -274,7 +272,6 @@ namespace Da
             return projCalendarSnapshot.rawArrayUnsafe[index];
         }
 
-#if SIMULATION
         internal static CachedScheduleInputs acquireDiffInputs(ScheduleInputsOutputsCache _this, int diffId, CustomizedDataset dataset, CustomizedDiff diff, Unit unit)
         {
             FSharpValueOption<(ScheduleInputs<ProcessedCalendar>, bool, FSharpValueOption<SimulationPtr>)> cached = General.__na0737b51f2201b12c048cd47(_this.inputsCache, diffId);
@@ -323,9 +320,6 @@ namespace Da
             return new CachedScheduleInputs(input2, new afw(_this, diffId));
         }
 
-#endif
-#if TIMELINE
-        // Needs the timeline (TimelineEventPtr, PartitionedDataset): built with [timeline].
         internal static CachedScheduleInputs acquireEventInputs(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr, PartitionedDataset dataset, Unit unit)
         {
             ScheduleInputs<ProcessedCalendar> inputs = _this.checkOutInputs(dataset, ptr);
@@ -353,9 +347,7 @@ namespace Da
             return new CachedScheduleInputsAndOutputs(inputs, outputs, new afy(_this, ptr));
         }
 
-#endif
 
-#if SIMULATION
         internal static void checkInDiffInputs(ScheduleInputsOutputsCache _this, int diffId, Unit unit)
         {
             ScheduleInputsOutputsCache scheduleInputsOutputsCache = _this;
@@ -404,9 +396,6 @@ namespace Da
             return new SimulatedDataset(dataset, dataset.analyzed, dataset.diffed, dataset.unified, simulationParameters, new TypedIndexArray<DiffSimulation>(ret), stopwatch.Elapsed);
         }
 
-#endif
-#if TIMELINE
-        // Ends at the partitioning step (partitionDataset), which [timeline] brings.
         public static Cancellable<PartitionedDataset> initialPipeline(
             CancellationToken token,
             IProgress<CalculationProgress> progress,
@@ -480,6 +469,5 @@ namespace Da
             }
             return result;
         }
-    #endif
     }
 }

@@ -100,7 +100,6 @@ namespace Da {
             }
         }
 
-#if SIMULATION
         /// <summary>
         /// Result of the simulation stage. It carries the customised, analysed, diffed and unified
         /// results beside the simulation parameters and per-diff simulations, and it compares all
@@ -233,9 +232,6 @@ namespace Da {
             }
         }
 
-#endif
-#if TIMELINE
-        // Needs the timeline's types: built with [timeline].
         /// <summary>
         /// Result of timeline partitioning. It holds the simulated result, the earlier stage
         /// results it already contains, the timeline, the per-activity intervals and instants, and
@@ -378,7 +374,6 @@ namespace Da {
             }
         }
 
-#endif
 
         [Serializable]
         [CompilationMapping(SourceConstructFlags.RecordType)]

@@ -221,14 +221,14 @@ namespace Da
                     {
                         int heightMin = Math.Min(backwardPassOutputA.contents.cum.rawArrayUnsafe[actId_4], backwardPassOutputA.contents.cun.rawArrayUnsafe[actId_4]);
                         int hmin = heightMin > parameters.nearCriticalMax ? heightMin - parameters.nearCriticalMax : heightMin;
-                        dcLimit = Math.Min(dcLimit, hmin);
+                        if (hmin > 0) dcLimit = Math.Min(dcLimit, hmin);
                     }
 
                     foreach (int actId_5 in stallingActivities)
                     {
                         int heightMin_2 = backwardPassOutputA.contents.cun.rawArrayUnsafe[actId_5];
                         int hmin = heightMin_2 > parameters.nearCriticalMax ? heightMin_2 - parameters.nearCriticalMax : heightMin_2;
-                        dcLimit = Math.Min(dcLimit, hmin);
+                        if (hmin > 0) dcLimit = Math.Min(dcLimit, hmin);
                     }
 
                     int eventCandidate = intervalStart + dcLimit;

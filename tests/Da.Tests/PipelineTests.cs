@@ -107,8 +107,6 @@ namespace Da.Tests
             Assert.IsType<SyntheticEvent.StructureChanged>(diff.syntheticBatches[0].slots[0].Item);
         }
 
-#if SIMULATION
-        // Runs once [engine]'s Simulation builds with the pipeline (see DelayCalculation.Simulate.cs).
         [Fact]
         public void SimulationYieldsTheProgressDelayAndTheRevisions()
         {
@@ -132,6 +130,5 @@ namespace Da.Tests
             Assert.True(structure.targetFinishPush > 0);
             Assert.True(simulation.finalTargetFinish > simulation.initialTargetFinish);
         }
-#endif
     }
 }

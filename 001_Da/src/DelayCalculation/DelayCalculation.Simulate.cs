@@ -1,4 +1,3 @@
-#if SIMULATION
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -195,7 +194,6 @@ namespace Da
             public override Unit Invoke(Unit unitVar) { checkInDiffInputs(_this, diffId, null); return null; }
         }
 
-#if TIMELINE
         public sealed partial class ScheduleInputsOutputsCache
         {
             /// <summary>
@@ -247,7 +245,6 @@ namespace Da
             internal afy(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr) { this._this = _this; this.ptr = ptr; }
             public override Unit Invoke(Unit unitVar) { _this.checkInEventInputs(ptr); return null; }
         }
-#endif
 
         /// <summary>Marks every period's progress as not yet begun.</summary>
         [Serializable]
@@ -468,4 +465,3 @@ namespace Da
         }
     }
 }
-#endif

@@ -348,7 +348,6 @@ namespace Da
       }
     }
 
-#if SIMULATION
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     public partial class CachedScheduleInputs : IDisposable
@@ -363,6 +362,5 @@ namespace Da
       /// </summary>
       internal ScheduleInputs<ProcessedCalendar> inputs;
     }
-  #endif
 }
 }
