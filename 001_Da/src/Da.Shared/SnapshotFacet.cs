@@ -3,14 +3,5 @@ namespace Da.Shared
     /// <summary>A part of a schedule snapshot that a customization can replace (DelayCalculation.selectCustomizedBuffer).</summary>
     public enum SnapshotFacet
     {
-        CalendarVersions,
-        ActivityCalendars,
-        ActivityTypes,
-        ActivityConstraints,
-        RemainingDurations,
-        ActualStarts,
-        ActualFinishes,
-        SuspendResumeDates,
-        RelationshipLags
     }
 }

@@ -9,10 +9,6 @@ namespace Da
             internal readonly int bzn;
             internal readonly string bzo;
             internal readonly int bzp;
-
-            public int stageNum => bzm;
-            public int numStages => bzn;
-            public string stageName => bzo;
         }
     }
 }

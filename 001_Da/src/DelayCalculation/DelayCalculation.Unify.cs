@@ -192,7 +192,7 @@ namespace Da
             }
             var processedCalendars = new Calendars.ProcessedCalendar[processed.Count == 0 ? 0 : MaxKey(processed) + 1];
             foreach (var kv in processed) processedCalendars[kv.Key] = kv.Value;
-            ArrayModule.Iterate(new EnsureCalendarDomain(initialCalendarDomainMax), processed.Values.ToArrayOf());
+            ArrayModule.Iterate(new EnsureCalendarDomain(initialCalendarDomainMax), new List<Calendars.ProcessedCalendar>(processed.Values).ToArray());
             var globalCalendars = new Types.UnifiedCalendar[calendarNames.Count];
             for (var c = 0; c < globalCalendars.Length; c++)
                 globalCalendars[c] = new Types.UnifiedCalendar(c, calendarNames[c], new TypedIndexArray<int>(versionsByCalendar[c].ToArray()));
@@ -267,8 +267,6 @@ namespace Da
             foreach (var k in d.Keys) max = Math.Max(max, k);
             return max;
         }
-
-        private static T[] ToArrayOf<T>(this IEnumerable<T> items) => new List<T>(items).ToArray();
 
         internal sealed partial class SnapshotBuilder
         {
