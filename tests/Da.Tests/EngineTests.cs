@@ -260,5 +260,20 @@ namespace Da.Tests
             Assert.Equal(3 * D, inputs.activities.rawArrayUnsafe[0].actualFinish);
             Assert.Equal(4 * D, events[events.Count - 1].finish);
         }
+
+        [Fact]
+        public void RevisionIsAnnotatedWithTheFloatsBeforeAndAfterIt()
+        {
+            // B's remaining duration grows from 3 to 5 days: through D (FF) and F its day of float goes and the finish slips a day.
+            var net = Build();
+            var o = net.outputs;
+            var floats = new Simulation.RevisionFloats(SchedulingEngine.BackwardPassTarget.ProjectFinish, net.inputs, o.buffers, o.forwardPass, o.backwardPass);
+            var revision = SyntheticEvent.NewForecastDurationChanged(new ForecastDurationChangedEvent(B, 1, 3 * D, 3 * D, 5 * D));
+            var annotated = Simulation.applyAndAnnotateSyntheticEvent(null, null, null, net.inputs, floats, revision);
+            var item = ((AnnotatedSyntheticEvent.AnnotatedForecastDurationChanged)annotated).Item;
+            Assert.Equal((D, 0), (item.beforeFloat, item.afterFloat));
+            Assert.Equal(5 * D, net.inputs.activities.rawArrayUnsafe[B].remainingDuration);
+            Assert.Equal(12 * D, o.forwardPass.projectFinish);
+        }
     }
 }
