@@ -144,8 +144,7 @@ namespace Da
                 return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<Da.Types.ForwardPassMode, string>, Unit, string, string>("%+0.8A")).Invoke(this);
             }
 
-            public override string ToString() =>
-                ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<ForwardPassMode, string>, Unit, string, string, ForwardPassMode>("%+A")).Invoke(this);
+            public override string ToString() => IsP6 ? "P6" : "SDA";
 
             #region Equality
             public int CompareTo(ForwardPassMode obj)
