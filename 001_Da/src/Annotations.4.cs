@@ -1,56 +1,21 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
-using System.Numerics;
 using System.Windows;
-using Microsoft.FSharp.Core;
-using SchedulingEngine;
-using Calendars;
-using Types;
-using Report;
-using Priority;
-using Da.Shared;
-using Trees;
-using Primavera;
-using Views;
-using Graphs;
+using Microsoft.Collections.Extensions;
 using Microsoft.FSharp.Collections;
-using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Da.Shared;
+using static Trees;
 using static Microsoft.FSharp.Core.ExtraTopLevelOperators;
-using DelayCalculation;
-using UtilFs;
-using System.Windows.Media.Media3D;
-
 namespace Da
 {
-    using global::System;
-    using global::System.Collections;
-    using global::System.Collections.Generic;
-    using global::System.Diagnostics;
-    using global::System.Linq;
-    using global::System.Numerics;
-    using global::System.Text;
-    using global::System.Windows;
-    using global::System.Windows.Input;
-    using global::System.Windows.Media.Media3D;
-    using global::Calendars;
-    using global::DelayCalculation;
-    using global::Da.Shared;
-    using global::Graphs;
-    using global::Microsoft.Collections.Extensions;
-    using global::Microsoft.FSharp.Collections;
-    using global::Microsoft.FSharp.Control;
-    using global::Microsoft.FSharp.Core;
-    using LanguagePrimitives = global::Microsoft.FSharp.Core.LanguagePrimitives;
-    using global::Primavera;
-    using global::Priority;
-    using global::Report;
-    using global::SchedulingEngine;
-    using global::Trees;
-    using global::Types;
-    using global::UtilFs;
-    using global::Views;
-    using static global::Microsoft.FSharp.Core.ExtraTopLevelOperators;
-    
+    using static global::Da.Types;
+    using static global::Da.Calendars;
+    using static global::Da.DelayCalculation;
+    using static global::Da.Report;
+    using static global::SchedulingEngine;
+
     /// <summary>
     /// Contains types and functions used for the annotations of elements in network and Gantt chart views, etc.
     ///
@@ -67,7 +32,7 @@ namespace Da
                 {
                     if ((ActivityFindState)obj != null)
                     {
-                        int num = this.bry.CompareTo(another.bry);
+                        int num = this.isActive.CompareTo(another.isActive);
                         if (num < 0)
                         {
                             return num;
@@ -76,7 +41,7 @@ namespace Da
                         {
                             return num;
                         }
-                        int num2 = this.brz.CompareTo(another.brz);
+                        int num2 = this.openFindSearchAutomatically.CompareTo(another.openFindSearchAutomatically);
                         if (num2 < 0)
                         {
                             return num2;
@@ -85,7 +50,7 @@ namespace Da
                         {
                             return num2;
                         }
-                        return this.bsa.CompareTo((object)((ActivityFindState)obj).bsa, comp);
+                        return this.activity.CompareTo((object)((ActivityFindState)obj).activity, comp);
                     }
                     return 1;
                 }
@@ -102,10 +67,10 @@ namespace Da
                 {
                     int num = 0;
                     int num2 = -1640531527;
-                    FSharpValueOption<ActivityToFind> fsharpValueOption = this.bsa;
+                    FSharpValueOption<ActivityToFind> fsharpValueOption = this.activity;
                     num = num2 + (fsharpValueOption.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-                    num = -1640531527 + ((this.brz ? 1 : 0) + ((num << 6) + (num >> 2)));
-                    num = -1640531527 + ((this.bry ? 1 : 0) + ((num << 6) + (num >> 2)));
+                    num = -1640531527 + ((this.openFindSearchAutomatically ? 1 : 0) + ((num << 6) + (num >> 2)));
+                    num = -1640531527 + ((this.isActive ? 1 : 0) + ((num << 6) + (num >> 2)));
                     return num;
                 }
                 return 0;
@@ -123,12 +88,12 @@ namespace Da
                     ActivityFindState activityFindState;
                     if ((activityFindState = (obj as ActivityFindState)) != null)
                     {
-                        if (this.bry == activityFindState.bry)
+                        if (this.isActive == activityFindState.isActive)
                         {
-                            if (this.brz == activityFindState.brz)
+                            if (this.openFindSearchAutomatically == activityFindState.openFindSearchAutomatically)
                             {
-                                FSharpValueOption<ActivityToFind> fsharpValueOption = this.bsa;
-                                return fsharpValueOption.Equals((object)activityFindState.bsa, comp);
+                                FSharpValueOption<ActivityToFind> fsharpValueOption = this.activity;
+                                return fsharpValueOption.Equals((object)activityFindState.activity, comp);
                             }
                             else
                             {
@@ -154,11 +119,11 @@ namespace Da
                 {
                     if (obj != null)
                     {
-                        if (this.bry == obj.bry)
+                        if (this.isActive == obj.isActive)
                         {
-                            if (this.brz == obj.brz)
+                            if (this.openFindSearchAutomatically == obj.openFindSearchAutomatically)
                             {
-                                return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpValueOption<ActivityToFind>>(this.bsa, obj.bsa);
+                                return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpValueOption<ActivityToFind>>(this.activity, obj.activity);
                             }
                             else
                             {
@@ -616,7 +581,7 @@ namespace Da
             {
                 get
                 {
-                    return global::h.o.Annotations.btv;
+                    return global::Da.StartupCode.Annotations.emptyNodeDetails;
                 }
             }
             
@@ -625,14 +590,14 @@ namespace Da
             {
                 get
                 {
-                    return global::h.o.Annotations.btw;
+                    return global::Da.StartupCode.Annotations.emptyTimelineNodeDetails;
                 }
             }
             
             [CompilationArgumentCounts(new int[] { 1, 1 })]
             internal static IListSource getFlatListSource<a>(Guid id, a[] elements)
             {
-                return new global::Da.Annotations.TimelineNodeDetailsModule.abj<a>(id, elements);
+                return new global::Da.Annotations.TimelineNodeDetailsModule.SingleSectionListSource<a>(id, elements);
             }
             
             internal static GeometryAnnotation[] captionAnnotForVertex(GlobalActivityView globalActivityView, Point position, string label, int contribution)
@@ -677,7 +642,7 @@ namespace Da
             
             internal static FSharpFunc<int, Unit> getHoverDataForEdge(Dictionary<int, RelationshipGeometry> relationshipGeometryLookup, MultiValueDictionary<(GeometryType, FSharpValueOption<int>), (UnifiedRel, int, bool)> relGrouper, UnifiedNetwork network, bool isFragnetEdge)
             {
-                return new global::Da.Annotations.TimelineNodeDetailsModule.adf(relationshipGeometryLookup, relGrouper, network, isFragnetEdge);
+                return FuncConvert.FromFunc(global::Da.Annotations.TimelineNodeDetailsModule.addToGroupBox(relationshipGeometryLookup, relGrouper, network, isFragnetEdge));
             }
         }
     }

@@ -6,9 +6,9 @@ namespace Da {
   using Microsoft.Collections.Extensions;
   using Microsoft.FSharp.Collections;
   using Microsoft.FSharp.Core;
-  using Simulation;
-  using Trees;
-  using Types;
+  using static Da.Simulation;
+  using static Trees;
+  using static Da.Types;
   using UtilFs;
   
   public static partial class Annotations {
@@ -16,7 +16,7 @@ namespace Da {
       [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
       internal static global::System.Collections.Generic.HashSet<int> selectedPageIds {
         get {
-            return global::Startup.Annotations.selectedPageIds;
+            return global::Da.StartupCode.Annotations.emptyIdSet;
         }
       }
       
@@ -24,7 +24,7 @@ namespace Da {
             1, 
             1, 
             1})]
-      public static global::Microsoft.FSharp.Core.FSharpValueOption<int> getLineItemActivityId(global::Da.Annotations.TimelineNodeDetails details, global::Simulation.DiffSimulation simulation, global::Da.Shared.ElementHandle handle) {
+      public static global::Microsoft.FSharp.Core.FSharpValueOption<int> getLineItemActivityId(global::Da.Annotations.TimelineNodeDetails details, global::Da.Simulation.DiffSimulation simulation, global::Da.Shared.ElementHandle handle) {
         global::Da.Shared.ITimelineEventLineItems lineItems = details.lineItems;
         global::Da.Shared.EmptyLineItems emptyItems = lineItems as global::Da.Shared.EmptyLineItems;
         if ((object)emptyItems != null) {
@@ -237,6 +237,11 @@ namespace Da {
         
         public T[] elements;
         
+        internal SingleSectionListSource(global::System.Guid id, T[] elements) {
+          this.id = id;
+          this.elements = elements;
+        }
+        
         global::System.Guid global::Da.Shared.IListSource.Id {
           get {
             return this.id;
@@ -260,21 +265,21 @@ namespace Da {
       }
       
       [global::System.Serializable()]
-      internal sealed class SubEventTotalFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<double, global::TimelineSubEvent, double> {
+      internal sealed class SubEventTotalFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<double, global::Da.TimelineSubEvent, double> {
         
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         internal SubEventTotalFolder() {
         }
         
-        public override double Invoke(double total, global::TimelineSubEvent subEvent) {
-          return total + subEvent.shift.push + subEvent.shift.pull;
+        public override double Invoke(double total, global::Da.TimelineSubEvent subEvent) {
+          return total + subEvent.pushPull.push + subEvent.pushPull.pull;
         }
         
         internal static readonly global::Da.Annotations.TimelineNodeDetailsModule.SubEventTotalFolder Instance = new global::Da.Annotations.TimelineNodeDetailsModule.SubEventTotalFolder();
       }
       
       [global::System.Serializable()]
-      internal sealed class ActivitySortKey : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Generic.KeyValuePair<int, global::System.Collections.Generic.IReadOnlyCollection<global::TimelineSubEvent>>, global::System.ValueTuple<double, double, double, int>> {
+      internal sealed class ActivitySortKey : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Generic.KeyValuePair<int, global::System.Collections.Generic.IReadOnlyCollection<global::Da.TimelineSubEvent>>, global::System.ValueTuple<double, double, double, int>> {
         
         public global::Da.Shared.NetworkRenderInputs rendering;
         
@@ -286,33 +291,36 @@ namespace Da {
           this.activityGeometryLookup = activityGeometryLookup;
         }
         
-        public override global::System.ValueTuple<double, double, double, int> Invoke(global::System.Collections.Generic.KeyValuePair<int, global::System.Collections.Generic.IReadOnlyCollection<global::TimelineSubEvent>> kvp) {
+        public override global::System.ValueTuple<double, double, double, int> Invoke(global::System.Collections.Generic.KeyValuePair<int, global::System.Collections.Generic.IReadOnlyCollection<global::Da.TimelineSubEvent>> kvp) {
           double total;
-          {global::System.Collections.Generic.IReadOnlyCollection<global::TimelineSubEvent> subEvents;
+          {global::System.Collections.Generic.IReadOnlyCollection<global::Da.TimelineSubEvent> subEvents;
               subEvents = kvp.Value;
-              {total = global::Microsoft.FSharp.Collections.SeqModule.Fold<global::TimelineSubEvent, double>(((global::Microsoft.FSharp.Core.FSharpFunc<double, global::Microsoft.FSharp.Core.FSharpFunc<global::TimelineSubEvent, double>>)(global::Da.Annotations.TimelineNodeDetailsModule.SubEventTotalFolder.Instance)), 0.0, ((global::System.Collections.Generic.IEnumerable<global::TimelineSubEvent>)(subEvents)));}}
-          global::Trees.ActivityGeometry geometry = this.activityGeometryLookup[kvp.Key];
+              {total = global::Microsoft.FSharp.Collections.SeqModule.Fold<global::Da.TimelineSubEvent, double>(((global::Microsoft.FSharp.Core.FSharpFunc<double, global::Microsoft.FSharp.Core.FSharpFunc<global::Da.TimelineSubEvent, double>>)(global::Da.Annotations.TimelineNodeDetailsModule.SubEventTotalFolder.Instance)), 0.0, ((global::System.Collections.Generic.IEnumerable<global::Da.TimelineSubEvent>)(subEvents)));}}
+          global::Trees.ActivityGeometry geometry;
+          if (!this.activityGeometryLookup.TryGetValue(kvp.Key, out geometry)) {
+              return new global::System.ValueTuple<double, double, double, int>(-total, global::System.Double.MinValue, global::System.Double.MinValue, -1);
+          }
           global::System.Windows.Point pos = this.rendering.VertexData[geometry.vertexIndex].center;
           return new global::System.ValueTuple<double, double, double, int>(-total, -pos.Y, pos.X, geometry.order);
         }
       }
       
       [global::System.Serializable()]
-      internal sealed class SubEventTypeOrder : global::Microsoft.FSharp.Core.FSharpFunc<global::TimelineSubEvent, int> {
+      internal sealed class SubEventTypeOrder : global::Microsoft.FSharp.Core.FSharpFunc<global::Da.TimelineSubEvent, int> {
         
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         internal SubEventTypeOrder() {
         }
         
-        public override int Invoke(global::TimelineSubEvent subEvent) {
+        public override int Invoke(global::Da.TimelineSubEvent subEvent) {
           switch (subEvent.eventType) {
-              case global::TimelineSubEventType.Postponement:
+              case global::Da.TimelineSubEventType.Postponement:
                   return 0;
-              case global::TimelineSubEventType.EarlyStart:
+              case global::Da.TimelineSubEventType.EarlyStart:
                   return 1;
-              case global::TimelineSubEventType.Stall:
+              case global::Da.TimelineSubEventType.Stall:
                   return 2;
-              case global::TimelineSubEventType.EarlyFinish:
+              case global::Da.TimelineSubEventType.EarlyFinish:
                   return 3;
               default:
                   throw new Exception("impossible");
@@ -338,7 +346,7 @@ namespace Da {
               get = kvp.Key;
               {if (((get.Item1).Tag == 1)&&((get.Item2).Tag == 1)) {
                       int edgeGeomIdx = get.Item2.Item;
-                      {pos = global::Da.Annotations.TimelineNodeDetailsModule.edgeCenter(this.rendering.EdgeStaticData[edgeGeomIdx]);
+                      {pos = global::Da.Annotations.TimelineNodeDetailsModule.getEdgePosition(this.rendering.EdgeStaticData[edgeGeomIdx]);
                       }} else if ((get.Item2).Tag == 1) {
                       int vertexIdx = get.Item2.Item;
                       {pos = this.rendering.VertexData[vertexIdx].center;
@@ -491,7 +499,7 @@ namespace Da {
               get = kvp.Key;
               {if (((get.Item1).Tag == 1)&&((get.Item2).Tag == 1)) {
                       int edgeGeomIdx = get.Item2.Item;
-                      {pos = global::Da.Annotations.TimelineNodeDetailsModule.edgeCenter(this.rendering.EdgeStaticData[edgeGeomIdx]);
+                      {pos = global::Da.Annotations.TimelineNodeDetailsModule.getEdgePosition(this.rendering.EdgeStaticData[edgeGeomIdx]);
                       }} else if ((get.Item2).Tag == 1) {
                       int vertexIdx = get.Item2.Item;
                       {pos = this.rendering.VertexData[vertexIdx].center;
