@@ -86,6 +86,12 @@ namespace Da
                 act.actualStart = snapshot.activityActualStart.rawArrayUnsafe[a];
                 act.actualFinish = snapshot.activityActualFinish.rawArrayUnsafe[a];
             }
+            for (var c = 0; c < inputs.calendars.rawArrayUnsafe.Length; c++)
+            {
+                var version = snapshot.calendarVersion.rawArrayUnsafe[c];
+                inputs.calendarVersions.rawArrayUnsafe[c] = version;
+                inputs.calendars.rawArrayUnsafe[c] = unified.cwv.processedCalendars.rawArrayUnsafe[version.processedId];
+            }
             var exists = snapshot.relationshipExists.rawArrayUnsafe;
             var lags = snapshot.relationshipLag.rawArrayUnsafe;
             var preds = inputs.predecessorRelationships.rawArrayUnsafe;
@@ -116,12 +122,6 @@ namespace Da
             System.Array.Copy(snapshot.wbsNodeName.rawArrayUnsafe, inputs.wbsNodeNames.rawArrayUnsafe, snapshot.wbsNodeName.rawArrayUnsafe.Length);
             inputs.activitySuspendResumeDates.Clear();
             foreach (var kv in snapshot.activitySuspendResume) inputs.activitySuspendResumeDates.Add(kv.Key, kv.Value);
-            for (var c = 0; c < inputs.calendars.rawArrayUnsafe.Length; c++)
-            {
-                var version = snapshot.calendarVersion.rawArrayUnsafe[c];
-                inputs.calendarVersions.rawArrayUnsafe[c] = version;
-                inputs.calendars.rawArrayUnsafe[c] = unified.cwv.processedCalendars.rawArrayUnsafe[version.processedId];
-            }
             var structure = diff.beforeStructure;
             inputs.structure = System.Array.IndexOf(dataset.analyzed.structures.rawArrayUnsafe, structure);
             inputs.topoSortedActivityIds = structure.cni;
