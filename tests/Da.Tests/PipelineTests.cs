@@ -130,5 +130,28 @@ namespace Da.Tests
             Assert.True(structure.targetFinishPush > 0);
             Assert.True(simulation.finalTargetFinish > simulation.initialTargetFinish);
         }
+
+        [Fact]
+        public void ReversedRelationshipStartsANewStructure()
+        {
+            var loaded = loadDataset(CancellationToken.None, new[] { snapshot("update1.xer", 1), snapshot("update2.xer", 2), snapshot("update3.xer", 3) }).ResultValue;
+            var unified = unifyDataset(CancellationToken.None, ignorePercent, loaded);
+            var analyzed = analyzeStructureOfDataset(CancellationToken.None, ignorePercent, diffDataset(CancellationToken.None, unified));
+
+            var structures = analyzed.structures.rawArrayUnsafe;
+            Assert.Equal(2, structures.Length);
+            Assert.Equal(new[] { structures[0], structures[0], structures[1] }, analyzed.structuresByProject.rawArrayUnsafe);
+            var order = structures[1].cni.Select(a => unified.schedule.cwu.cwo.rawArrayUnsafe[a]).ToList();
+            Assert.True(order.IndexOf("A1020") < order.IndexOf("A1030"), "the third update orders Build before Inspect");
+
+            var customized = customizeDataset(CancellationToken.None, analyzed);
+            var inverted = Assert.IsType<SyntheticEvent.StructureInverted>(customized.diffs.rawArrayUnsafe[1].syntheticBatches[0].slots.Single().Item);
+            Assert.Equal((0, 1), (inverted.Item.amh, inverted.Item.ami));
+            Assert.Equal(act(unified, "A1010"), Assert.Single(customized.diffs.rawArrayUnsafe[1].actualFinishes).amb);
+
+            var simulated = simulateDataset(CancellationToken.None, null, new ScheduleInputsOutputsCache(),
+                SchedulingEngine.BackwardPassTarget.ProjectFinish, 0, ignorePercent, customized);
+            Assert.Equal(2, simulated.simulations.rawArrayUnsafe.Length);
+        }
     }
 }
