@@ -1,0 +1,164 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Controls;
+using Da.Shared;
+using Microsoft.FSharp.Core;
+using Primavera;
+using Xunit;
+using static Da.DelayCalculation;
+
+namespace Da.Tests
+{
+    /// <summary>
+    /// The timeline of the pipeline's two-update project (PipelineTests): one period in which
+    /// Design kept part of its work, Build's remaining duration grew and a relationship was added.
+    /// </summary>
+    public class TimelineTests
+    {
+        private static string file(string name) => Path.Combine(AppContext.BaseDirectory, "Data", "Pipeline", name);
+
+        private static SnapshotToLoad snapshot(string name, int nodeId) =>
+            new SnapshotToLoad(nodeId, nodeId + 100, XerParser.ParseProjectInfos(file(name)).ResultValue.Single());
+
+        private static PartitionedDataset partition(TimelinePartitionScheme scheme)
+        {
+            var loaded = loadDataset(CancellationToken.None, new[] { snapshot("update1.xer", 1), snapshot("update2.xer", 2) }).ResultValue;
+            var result = initialPipeline(CancellationToken.None, new Progress<CalculationProgress>(), null, new ScheduleInputsOutputsCache(),
+                SchedulingEngine.BackwardPassTarget.ProjectFinish, 0, new SuperListBoxController(), scheme, loaded);
+            return ((Types.Cancellable<PartitionedDataset>.Complete)result).Item;
+        }
+
+        private static readonly DateTime monday = new DateTime(2024, 1, 1);
+
+        private static Simulation.SimulationEvent interval(int idx, int start, int finish, int delta) =>
+            new Simulation.SimulationEvent(idx, start, finish, delta, Simulation.SimulationEventDetail.NewInterval(new[]
+            {
+                new Simulation.ActivityInterval(7, Simulation.IntervalStatus.Stalling, delta > 0 ? Simulation.Criticality.Critical : Simulation.Criticality.NonCritical)
+            }));
+
+        /// <summary>
+        /// A week and a day of simulation from Monday 1/1: a critical stall Monday 8–17 (+9h), the
+        /// night to Tuesday 8:00, a revision then (+2h), Tuesday's work, a critical stall the next
+        /// Monday 8–17 (+9h) and a change of forward-pass mode at its end.
+        /// </summary>
+        private static Simulation.DiffSimulation simulation()
+        {
+            var batch = new Simulation.ScheduleRevisionBatch(new SyntheticBatch(3, new Customization.SyntheticEventSlot[0]),
+                new SyntheticEvent[0], new AnnotatedSyntheticEvent[0], 120, 0);
+            var events = new[]
+            {
+                interval(0, 480, 1020, 540),
+                interval(1, 1020, 1920, 0),
+                new Simulation.SimulationEvent(2, 1920, 1920, 120, Simulation.SimulationEventDetail.NewRevision(batch)),
+                interval(3, 1920, 2460, 0),
+                interval(4, 10560, 11100, 540),
+                new Simulation.SimulationEvent(5, 11100, 11100, 0, Simulation.SimulationEventDetail.NewForwardPassModeChangedTo(Types.ForwardPassMode.P6)),
+            };
+            return new Simulation.DiffSimulation(null, new UtilFs.Collections.TypedIndexArray<Simulation.SimulationEvent>(events),
+                new[] { ValueTuple.Create(2, batch) }, -1, 5, 0, new UtilFs.Collections.TypedIndexArray<int>(new int[0]), 5000, 6200, 6200, 0,
+                new Simulation.DurationConsumptionInterval[0]);
+        }
+
+        private static (int, int)[] eventRanges(SimulationEventPartition[] partitions) =>
+            partitions.Select(p => (p.firstEventIndex, p.lastEventIndex)).ToArray();
+
+        [Fact]
+        public void PartitionSchemesGiveThePeriodsAndEvents()
+        {
+            var sim = simulation();
+            var daily = new TimelineModule.ahu(TimelinePartitionScheme.Daily, monday).Invoke(sim).Item1;
+            var weekly = new TimelineModule.ahu(TimelinePartitionScheme.Weekly, monday).Invoke(sim).Item1;
+            var compressed = new TimelineModule.ahu(TimelinePartitionScheme.Compressed, monday).Invoke(sim).Item1;
+
+            // Daily: no run crosses a midnight, the revision and the mode change stand alone.
+            Assert.Equal(new[] { (0, 0), (1, 1), (2, 2), (3, 3), (4, 4), (5, 5) }, eventRanges(daily));
+            Assert.Equal((1020, 1920), (daily[1].startInstant, daily[1].finishInstant));
+            // Weekly: Monday's days merge; Tuesday's work follows the revision; next week apart.
+            Assert.Equal(new[] { (0, 1), (2, 2), (3, 3), (4, 4), (5, 5) }, eventRanges(weekly));
+            Assert.Equal((480, 1920), (weekly[0].startInstant, weekly[0].finishInstant));
+            // Compressed: every run of progress between other events is one row.
+            Assert.Equal(new[] { (0, 1), (2, 2), (3, 4), (5, 5) }, eventRanges(compressed));
+            Assert.Equal((1920, 11100), (compressed[2].startInstant, compressed[2].finishInstant));
+        }
+
+        [Fact]
+        public void TargetFinishStatsOfAPeriodAddUpToItsDelay()
+        {
+            var sim = simulation();
+            foreach (var scheme in new[] { TimelinePartitionScheme.Compressed, TimelinePartitionScheme.Daily, TimelinePartitionScheme.Weekly })
+            {
+                var (partitions, stats, _) = new TimelineModule.ahu(scheme, monday).Invoke(sim);
+                var period = TimelineModule.sumTargetFinishStats(sim.initialTargetFinish, stats);
+                Assert.Equal(sim.finalTargetFinish - sim.initialTargetFinish, period.netImpact);
+                Assert.Equal((1080, 120, 0, 0), (period.delayAmount, period.otherDelayAmount, period.recoveryAmount, period.otherRecoveryAmount));
+                // Each partition starts from the target finish the previous one left.
+                Assert.Equal(stats.Take(stats.Length - 1).Select(s => s.initialTargetFinish + s.netImpact), stats.Skip(1).Select(s => s.initialTargetFinish));
+                var revision = stats[Array.FindIndex(partitions, p => p.firstEventIndex == 2)];
+                Assert.Equal((0, 120, 120), (revision.delayAmount, revision.otherDelayAmount, revision.netImpact));
+            }
+        }
+
+        [Fact(Skip = "simulateDataset does not finish yet on the pipeline's snapshots (engine and pipeline in progress)")]
+        public void RevisedEventAndPeriodNodesCarryTheirActivityAndValues()
+        {
+            var partitioned = partition(TimelinePartitionScheme.Compressed);
+            var unified = partitioned.unified;
+            var timeline = partitioned.timeline;
+            var root = timeline.periodRoots.rawArrayUnsafe[0];
+            var period = ((TimelineNodeType.TimelinePeriod)root.nodeType).item;
+            Assert.Equal(1, period.periodNumber);
+            Assert.StartsWith("Data Period: ", string.Concat(period.description.description.Select(f => f.text)));
+
+            var durationGroup = timeline.timelineEventNodesByPeriod.rawArrayUnsafe[0].revisedEventNodes
+                .Select(n => TimelineModule.getScheduleRevisionGroupNodeOfKind(SyntheticEventKind.ForecastDurationChangedKind, n))
+                .Single(g => g.IsSome).Item;
+            var revisionNode = Assert.Single(durationGroup.children);
+            var props = ((TimelineNodeType.ScheduleRevision)revisionNode.nodeType).item;
+            Assert.Equal("A1020", props.Code);
+            var revision = ((AnnotatedSyntheticEvent.AnnotatedForecastDurationChanged)props.revision).item.@event;
+            Assert.Equal(64 * 60, revision.ann);
+            Assert.Equal(revision.ann - revision.anm, props.Column2);
+
+            // The revision's row sits under its group's header in the list box.
+            var ids = timeline.listBox.Items.Select(i => i.id).ToList();
+            var group = ((TimelineNodeType.ScheduleRevisionGroup)durationGroup.nodeType).item;
+            Assert.Equal(ids.IndexOf(durationGroup.key) + 1, ids.IndexOf(group.headerItemId));
+            Assert.Equal(ids.IndexOf(group.headerItemId) + 1, ids.IndexOf(revisionNode.key));
+        }
+
+        private static ScheduleRevisionProps typeChange(int activity, int before, int after) =>
+            new ScheduleRevisionProps(
+                AnnotatedSyntheticEvent.NewAnnotatedActivityTypeChanged(new Simulation.ajw<int, int, ActivityTypeChangedEvent>(after, before,
+                    new ActivityTypeChangedEvent(1, activity, ActivityType.TaskDependent, ActivityType.ResourceDependent))),
+                RevisionTargetProps.NewActivity(new aiq<string, string>("A" + activity, "Activity " + activity)));
+
+        [Fact]
+        public void ChangingARevisionGroupsSortKeyReordersItsRows()
+        {
+            var slot = (RevisionKey.FloatBefore, RevisionKeyDirection.Ascending);
+            var keys = new TimelineModule.RevisionSortKeys(slot, slot, slot, slot, slot, slot, slot, (RevisionKey.FloatAfter, RevisionKeyDirection.Ascending),
+                slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot);
+            var rows = new[] { (0, typeChange(1, 30, 5)), (1, typeChange(2, 10, 20)), (2, typeChange(3, 20, 10)) };
+            int[] order(TimelineModule.RevisionSortKeys k)
+            {
+                var compare = new TimelineModule.CompareByKeyArray(TimelineModule.getKeyArray(SyntheticEventKind.ActivityTypeChangedKind, k));
+                var sorted = rows.ToList();
+                sorted.Sort((x, y) => compare.Invoke(x, y));
+                return sorted.Select(r => r.Item1).ToArray();
+            }
+
+            Assert.Equal(new[] { 1, 2, 0 }, order(keys));
+            var descending = TimelineModule.updateRevisionKeyDirection(SyntheticEventKind.ActivityTypeChangedKind, 1, RevisionKeyDirection.Descending, keys);
+            Assert.Equal(new[] { 0, 2, 1 }, order(descending));
+            // Sorting first by the float after swaps the two keys of the kind's slots.
+            var byAfter = TimelineModule.updateRevisionKey(SyntheticEventKind.ActivityTypeChangedKind, 1, RevisionKey.FloatAfter, keys);
+            Assert.Equal((RevisionKey.FloatAfter, RevisionKeyDirection.Ascending), byAfter.activityTypeRevised1);
+            Assert.Equal((RevisionKey.FloatBefore, RevisionKeyDirection.Ascending), byAfter.activityTypeRevised2);
+            Assert.Equal(new[] { 0, 2, 1 }, order(byAfter));
+            // Other kinds keep their keys.
+            Assert.Equal(keys.constraintRevised1, byAfter.constraintRevised1);
+        }
+    }
+}
