@@ -149,17 +149,17 @@ namespace Da
         }
 
 #pragma warning disable IDE1006 // Naming Styles
-        internal static double[] hues => Annotations.hueValues;
+        internal static double[] hues => global::Da.StartupCode.Annotations.paletteHues;
 #pragma warning restore IDE1006 // Naming Styles
 
         public static string getActivityTypeLabel(ActivityType activityType) => activityType switch
         {
-            ActivityType.TaskDependentType => "Task Dependent",
-            ActivityType.StartMilestoneType => "Start Milestone",
-            ActivityType.FinishMilestoneType => "Finish Milestone",
-            ActivityType.LevelOfEffortType => "Level of Effort",
-            ActivityType.WBSSummaryType => "WBS Summary",
-            ActivityType.ResourceDependentType => "Resource Dependent",
+            ActivityType.TaskDependent => "Task Dependent",
+            ActivityType.StartMilestone => "Start Milestone",
+            ActivityType.FinishMilestone => "Finish Milestone",
+            ActivityType.LevelOfEffort => "Level of Effort",
+            ActivityType.SummaryWBS => "WBS Summary",
+            ActivityType.ResourceDependent => "Resource Dependent",
             _ => "Unknown"
         };
 
