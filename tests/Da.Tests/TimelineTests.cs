@@ -134,31 +134,82 @@ namespace Da.Tests
                     new ActivityTypeChangedEvent(1, activity, ActivityType.TaskDependent, ActivityType.ResourceDependent))),
                 RevisionTargetProps.NewActivity(new aiq<string, string>("A" + activity, "Activity " + activity)));
 
+        /// <summary>
+        /// A period whose one revised event holds a group of three activity-type revisions, with
+        /// floats before (after) 30 (5), 10 (20) and 20 (10), its rows in the list box.
+        /// </summary>
+        private static PartitionedDataset revisionGroupTimeline()
+        {
+            var stats = new TargetFinishStats(0, 0, 0, 0, 0, 0, 0, 0);
+            var partition = new SimulationEventPartition(0, 0, 0, 0);
+            var text = new TimelineNodeDescription(new TextFragment[0], null, new TextFragment[0]);
+            var nodes = new System.Collections.Generic.List<TimelineNode>();
+            TimelineNode add(TimelineNodeType type, TimelineNode parent)
+            {
+                var node = new TimelineNode(nodes.Count, type, parent == null ? FSharpValueOption<TimelineNode>.ValueNone : FSharpValueOption<TimelineNode>.NewValueSome(parent), parent == null ? 0 : parent.children.Count);
+                parent?.childList.Add(node);
+                nodes.Add(node);
+                return node;
+            }
+            var root = add(TimelineNodeType.NewTimelinePeriod(new TimelinePeriodProps(0, 1, partition, stats, text)), null);
+            var revised = add(TimelineNodeType.NewScheduleRevisedEvent(new ScheduleRevisedEventProps(3, partition, 0, stats, text)), root);
+            var group = add(TimelineNodeType.NewScheduleRevisionGroup(new ScheduleRevisionGroupProps(nodes.Count + 1, SyntheticEventKind.ActivityTypeChangedKind, text)), revised);
+            nodes.Add(group);
+            foreach (var (act, before, after) in new[] { (1, 30, 5), (2, 10, 20), (3, 20, 10) })
+            {
+                add(TimelineNodeType.NewScheduleRevision(typeChange(act, before, after)), group);
+            }
+            var timeline = new Timeline
+            {
+                periodRoots = new UtilFs.Collections.TypedIndexArray<TimelineNode>(new[] { root }),
+                timelineEventNodesByPeriod = new UtilFs.Collections.TypedIndexArray<PeriodTimelineEventNodes>(new[]
+                {
+                    new PeriodTimelineEventNodes(new UtilFs.Collections.TypedIndexArray<TimelineNode>(new[] { revised }), new TimelineNode[0], new TimelineNode[0], new[] { revised }, new TimelineNode[0])
+                }),
+                nodesLookup = new UtilFs.Collections.TypedIndexArray<TimelineNode>(nodes.ToArray()),
+                listBox = new SuperListBoxController(),
+            };
+            TimelineModule.addToListBoxBuf.Clear();
+            new TimelineModule.aik(TimelineModule.IsCollapsedChoice.EveryRevisionNodeIsCollapsed).Invoke(root);
+            timeline.listBox.SetItems(TimelineModule.addToListBoxBuf);
+            return new PartitionedDataset(null, null, null, null, null, timeline, null, null, TimeSpan.Zero);
+        }
+
+        private static string[] rowCodes(Timeline timeline) =>
+            timeline.listBox.Items.Select(i => i.data).OfType<ScheduleRevisionProps>().Select(p => p.Code).ToArray();
+
         [Fact]
         public void ChangingARevisionGroupsSortKeyReordersItsRows()
         {
+            var partitioned = revisionGroupTimeline();
+            var listBox = partitioned.timeline.listBox;
+            // Rows in display order: period, revised event and group collapsed, the group's header, its revisions.
+            Assert.Equal(new[] { false, true, true, false, false, false, false }, listBox.Items.Select(i => listBox.GetIsCollapsed(i.id)));
+            Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6 }, listBox.Items.Select(i => i.id));
+
             var slot = (RevisionKey.FloatBefore, RevisionKeyDirection.Ascending);
             var keys = new TimelineModule.RevisionSortKeys(slot, slot, slot, slot, slot, slot, slot, (RevisionKey.FloatAfter, RevisionKeyDirection.Ascending),
                 slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot, slot);
-            var rows = new[] { (0, typeChange(1, 30, 5)), (1, typeChange(2, 10, 20)), (2, typeChange(3, 20, 10)) };
-            int[] order(TimelineModule.RevisionSortKeys k)
-            {
-                var compare = new TimelineModule.CompareByKeyArray(TimelineModule.getKeyArray(SyntheticEventKind.ActivityTypeChangedKind, k));
-                var sorted = rows.ToList();
-                sorted.Sort((x, y) => compare.Invoke(x, y));
-                return sorted.Select(r => r.Item1).ToArray();
-            }
+            var kind = SyntheticEventKind.ActivityTypeChangedKind;
+            listBox.SetIsCollapsed(2, false);
 
-            Assert.Equal(new[] { 1, 2, 0 }, order(keys));
-            var descending = TimelineModule.updateRevisionKeyDirection(SyntheticEventKind.ActivityTypeChangedKind, 1, RevisionKeyDirection.Descending, keys);
-            Assert.Equal(new[] { 0, 2, 1 }, order(descending));
-            // Sorting first by the float after swaps the two keys of the kind's slots.
-            var byAfter = TimelineModule.updateRevisionKey(SyntheticEventKind.ActivityTypeChangedKind, 1, RevisionKey.FloatAfter, keys);
+            TimelineModule.sortRevisionKind(false, kind, keys, partitioned);
+            Assert.Equal(new[] { "A2", "A3", "A1" }, rowCodes(partitioned.timeline));
+            TimelineModule.sortRevisionKind(false, kind, TimelineModule.updateRevisionKeyDirection(kind, 1, RevisionKeyDirection.Descending, keys), partitioned);
+            Assert.Equal(new[] { "A1", "A3", "A2" }, rowCodes(partitioned.timeline));
+
+            // Sorting first by the float after swaps the kind's two keys; other kinds keep theirs.
+            var byAfter = TimelineModule.updateRevisionKey(kind, 1, RevisionKey.FloatAfter, keys);
             Assert.Equal((RevisionKey.FloatAfter, RevisionKeyDirection.Ascending), byAfter.activityTypeRevised1);
             Assert.Equal((RevisionKey.FloatBefore, RevisionKeyDirection.Ascending), byAfter.activityTypeRevised2);
-            Assert.Equal(new[] { 0, 2, 1 }, order(byAfter));
-            // Other kinds keep their keys.
             Assert.Equal(keys.constraintRevised1, byAfter.constraintRevised1);
+            TimelineModule.sortRevisionKind(false, kind, byAfter, partitioned);
+            Assert.Equal(new[] { "A1", "A3", "A2" }, rowCodes(partitioned.timeline));
+
+            // The group's rows keep their place under its header, and the collapse state is kept.
+            Assert.Equal(new[] { 0, 1, 2, 3 }, listBox.Items.Take(4).Select(i => i.id));
+            Assert.Equal(new[] { false, true, false }, listBox.Items.Take(3).Select(i => listBox.GetIsCollapsed(i.id)));
+            Assert.Equal(new[] { 0, 1, 2 }, partitioned.timeline.nodesLookup.rawArrayUnsafe[2].children.Select(n => n.index));
         }
     }
 }
