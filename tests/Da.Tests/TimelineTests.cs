@@ -100,7 +100,7 @@ namespace Da.Tests
             }
         }
 
-        [Fact(Skip = "simulateDataset does not finish yet on the pipeline's snapshots (engine and pipeline in progress)")]
+        [Fact]
         public void RevisedEventAndPeriodNodesCarryTheirActivityAndValues()
         {
             var partitioned = partition(TimelinePartitionScheme.Compressed);
