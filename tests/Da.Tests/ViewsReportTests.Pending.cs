@@ -8,13 +8,22 @@ using Xunit;
 
 // The analysed dataset's view model and report, on the analysed test dataset (the pipeline's test
 // snapshots, partitioned by the timeline).
-public class ViewsReportTests
+public class ViewsReportPendingTests
 {
-    // The analysed test dataset: the pipeline's test snapshots run through initialPipeline.
-    static DelayCalculation.PartitionedDataset Analysed() => PipelineTestData.AnalysedDataset();
+    // The analysed test dataset: the pipeline's test updates run through initialPipeline.
+    static DelayCalculation.PartitionedDataset Analysed()
+    {
+        string file(string name) => System.IO.Path.Combine(AppContext.BaseDirectory, "Data", "Pipeline", name);
+        DelayCalculation.SnapshotToLoad snapshot(string name, int nodeId) =>
+            new DelayCalculation.SnapshotToLoad(nodeId, nodeId + 100, Primavera.XerParser.ParseProjectInfos(file(name)).ResultValue.Single());
+        var loaded = DelayCalculation.loadDataset(System.Threading.CancellationToken.None, new[] { snapshot("update1.xer", 1), snapshot("update2.xer", 2) }).ResultValue;
+        var result = DelayCalculation.initialPipeline(System.Threading.CancellationToken.None, new Progress<DelayCalculation.CalculationProgress>(), null,
+            new DelayCalculation.ScheduleInputsOutputsCache(), SchedulingEngine.BackwardPassTarget.ProjectFinish, 0, new SuperListBoxController(), TimelinePartitionScheme.Compressed, loaded);
+        return ((Types.Cancellable<DelayCalculation.PartitionedDataset>.Complete)result).Item;
+    }
 
     static Annotations.SimulationModel Model(DelayCalculation.PartitionedDataset partitioned) =>
-        Annotations.createSimulationModel(new SuperListBoxController(), "test", PipelineTestData.Cache(), partitioned);
+        Annotations.createSimulationModel(new SuperListBoxController(), "test", new DelayCalculation.ScheduleInputsOutputsCache(), partitioned);
 
     [Fact]
     public void Report_has_the_overview_and_one_section_per_period_with_the_periods_figures()
