@@ -2,7 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Controls;
 using Da;
+using Da.Shared;
+using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Primavera;
 using Xunit;
@@ -72,5 +75,43 @@ public class ViewsReportTests
 
         Assert.False(Layout(analyzed, 0).relationships.ContainsKey(added));
         Assert.True(Layout(analyzed, 1).relationships.ContainsKey(added));
+    }
+
+    static Report.ReportData TwoPeriodReport(SuperListBoxController controller)
+    {
+        var vm = new Report.ReportDataVM();
+        Report.PeriodData period(int idx, DateTime start) =>
+            new Report.PeriodData(idx, idx + 1, idx + 1, start, start.AddDays(7), new TextFragment[0],
+                FSharpValueOption<string>.ValueNone, FSharpValueOption<string>.ValueNone, new Report.ActivitySummary[0], vm);
+        var periods = new[] { period(0, new DateTime(2024, 1, 1)), period(1, new DateTime(2024, 1, 8)) };
+        var sections = new[] { Report.LoadedReportSection.ProjectOverview, Report.LoadedReportSection.NewPeriod(0), Report.LoadedReportSection.NewPeriod(1) };
+        controller.SetItems(Enumerable.Range(0, 3).Select(i => new SuperListBoxItem(i, null, -1, i == 0 ? 1 : 0, true, false, false, false, false)));
+        return new Report.ReportData(new Report.ProjectOverviewData("test", null), new UtilFs.Collections.TypedIndexArray<Report.PeriodData>(periods), 0,
+            new UtilFs.Collections.TypedIndexArray<Report.LoadedReportSection>(sections), MapModule.Empty<int, ValueTuple<ActivityTimelineTransform, TimescaleRange>>(), vm);
+    }
+
+    [Fact]
+    public void Going_to_a_report_section_shows_its_period_and_brings_back_the_zoom_it_was_left_with()
+    {
+        var controller = new SuperListBoxController();
+        var report = TwoPeriodReport(controller);
+
+        var atFirst = Report.goToSection(controller, report, 1);
+        Assert.Equal(1, atFirst.loadedSection);
+        Assert.Equal((1, 0), (controller.GetTemplateId(1), controller.GetTemplateId(0)));
+        Assert.Equal(new DateTime(2024, 1, 1), atFirst.vm.PeriodStart);
+        Assert.Equal(new TimescaleRange(new DateTime(2024, 1, 1), new DateTime(2024, 1, 8)), atFirst.vm.currentRange);
+
+        atFirst.vm.CurrentTransform = new ActivityTimelineTransform(0.5, 1.0, 0.0, 1.0);
+        Assert.Equal(new TimescaleRange(new DateTime(2024, 1, 4, 12, 0, 0), new DateTime(2024, 1, 8)), atFirst.vm.currentRange);
+
+        var atOverview = Report.goToSection(controller, atFirst, 0);
+        Assert.Equal(DateTime.MinValue, atOverview.vm.PeriodStart);
+        Assert.Equal(Report.emptyRange, atOverview.vm.currentRange);
+
+        var backAtFirst = Report.goToSection(controller, atOverview, 1);
+        Assert.Equal(new ActivityTimelineTransform(0.5, 1.0, 0.0, 1.0), backAtFirst.vm.currentTransform);
+        Assert.Equal(new TimescaleRange(new DateTime(2024, 1, 4, 12, 0, 0), new DateTime(2024, 1, 8)), backAtFirst.vm.currentRange);
+        Assert.Same(backAtFirst, Report.goToSection(controller, backAtFirst, 1));
     }
 }
