@@ -26,7 +26,7 @@ public static partial class TimelineDetails
     {
         var x = _arg3.Item2;
         var y = _arg2.Item2;
-        return x.cbj.CompareTo(y.cbj);
+        return x.earliestCriticalOrNearCriticalImpact.CompareTo(y.earliestCriticalOrNearCriticalImpact);
     }
 
 
@@ -339,13 +339,13 @@ public static partial class TimelineDetails
         case 4:
         {
           var activityTypeChanged = ((AnnotatedSyntheticEvent.AnnotatedActivityTypeChanged)annotatedSyntheticEvent).item;
-          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.brh.GetActivityView(FSharpValueOption<int>.NewValueSome(activityTypeChanged.@event.ams)), IconMode.Normal, Primavera.RelationshipType.PF);
+          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(activityTypeChanged.@event.ams)), IconMode.Normal, Primavera.RelationshipType.PF);
           return new ActivityTypeRevisedDetails(activityDataContext, Annotations.getActivityTypeLabel(activityTypeChanged.@event.amt), Annotations.getActivityTypeLabel(activityTypeChanged.@event.amu));
         }
         case 5:
         {
           var constraintChanged = ((AnnotatedSyntheticEvent.AnnotatedConstraintChanged)annotatedSyntheticEvent).item;
-          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.brh.GetActivityView(FSharpValueOption<int>.NewValueSome(constraintChanged.@event.amv)), IconMode.Normal, Primavera.RelationshipType.PF);
+          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(constraintChanged.@event.amv)), IconMode.Normal, Primavera.RelationshipType.PF);
           Primavera.ActivityConstraint oldConstraint = constraintChanged.@event.amw;
           bool hasOldConstraint = !oldConstraint.Equals(Primavera.ActivityConstraint.AsSoonAsPossible, LanguagePrimitives.GenericEqualityComparer);
           string oldConstraintLabel = Helpers.printConstraint(oldConstraint);
@@ -356,14 +356,14 @@ public static partial class TimelineDetails
         case 6:
         {
           var actualStartChanged = ((AnnotatedSyntheticEvent.AnnotatedActualStartImproperlyChanged)annotatedSyntheticEvent).item;
-          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.brh.GetActivityView(FSharpValueOption<int>.NewValueSome(actualStartChanged.@event.anb)), IconMode.Normal, Primavera.RelationshipType.PF);
+          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(actualStartChanged.@event.anb)), IconMode.Normal, Primavera.RelationshipType.PF);
           ActualDateImproperlyChangedDescription description = new ActualDateImproperlyChangedDescription(true, addMinutesToDate(baseDate, actualStartChanged.@event.anc), addMinutesToDate(baseDate, actualStartChanged.@event.ane), beforeDate);
           return new ActualStartRevisedDetails(activityDataContext, description.beforeDate, description.afterDate, description);
         }
         case 7:
         {
           var actualFinishChanged = ((AnnotatedSyntheticEvent.AnnotatedActualFinishImproperlyChanged)annotatedSyntheticEvent).item;
-          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.brh.GetActivityView(FSharpValueOption<int>.NewValueSome(actualFinishChanged.@event.ang)), IconMode.Normal, Primavera.RelationshipType.PF);
+          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(actualFinishChanged.@event.ang)), IconMode.Normal, Primavera.RelationshipType.PF);
           ActualDateImproperlyChangedDescription description = new ActualDateImproperlyChangedDescription(false, addMinutesToDate(baseDate, actualFinishChanged.@event.anh), addMinutesToDate(baseDate, actualFinishChanged.@event.ani), beforeDate);
           return new ActualFinishRevisedDetails(activityDataContext, description.beforeDate, description.afterDate, description);
         }
@@ -372,25 +372,25 @@ public static partial class TimelineDetails
         case 9:
         {
           var suspendResumeChanged = ((AnnotatedSyntheticEvent.AnnotatedSuspendResumeChanged)annotatedSyntheticEvent).item;
-          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.brh.GetActivityView(FSharpValueOption<int>.NewValueSome(suspendResumeChanged.@event.ano)), IconMode.Normal, Primavera.RelationshipType.PF);
+          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(suspendResumeChanged.@event.ano)), IconMode.Normal, Primavera.RelationshipType.PF);
           return new SuspendResumeRevisedDetails(activityDataContext, addMinutesToDate(baseDate, suspendResumeChanged.@event.anp), addMinutesToDate(baseDate, suspendResumeChanged.@event.anr), addMinutesToDate(baseDate, suspendResumeChanged.@event.anq), addMinutesToDate(baseDate, suspendResumeChanged.@event.ans));
         }
         case 10:
         {
           var wbsNodeChanged = ((AnnotatedSyntheticEvent.AnnotatedActivityWbsNodeChanged)annotatedSyntheticEvent).item;
-          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.brh.GetActivityView(FSharpValueOption<int>.NewValueSome(wbsNodeChanged.@event.ant)), IconMode.Normal, Primavera.RelationshipType.PF);
-          var wbs = partitioned.byb.bwy.cww;
-          Types.UnifiedWbsNode oldWbsNode = wbs.cvx.rawArrayUnsafe[wbsNodeChanged.@event.anu];
-          Types.UnifiedWbsNode newWbsNode = wbs.cvx.rawArrayUnsafe[wbsNodeChanged.@event.anv];
-          string oldWbsPath = wbs.cvz.rawArrayUnsafe[diff.clb.cxc.rawArrayUnsafe[oldWbsNode.cvr]];
-          string newWbsPath = wbs.cvz.rawArrayUnsafe[diff.clc.cxc.rawArrayUnsafe[newWbsNode.cvr]];
-          return new WbsAssignmentRevisedDetails(activityDataContext, oldWbsNode.cvs, oldWbsPath, newWbsNode.cvs, newWbsPath);
+          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(wbsNodeChanged.@event.ant)), IconMode.Normal, Primavera.RelationshipType.PF);
+          var wbs = partitioned.unified.schedule.cww;
+          Types.UnifiedWbsNode oldWbsNode = wbs.nodes.rawArrayUnsafe[wbsNodeChanged.@event.anu];
+          Types.UnifiedWbsNode newWbsNode = wbs.nodes.rawArrayUnsafe[wbsNodeChanged.@event.anv];
+          string oldWbsPath = wbs.nodeNames.rawArrayUnsafe[diff.before.wbsNodeName.rawArrayUnsafe[oldWbsNode.id]];
+          string newWbsPath = wbs.nodeNames.rawArrayUnsafe[diff.after.wbsNodeName.rawArrayUnsafe[newWbsNode.id]];
+          return new WbsAssignmentRevisedDetails(activityDataContext, oldWbsNode.fullCode, oldWbsPath, newWbsNode.fullCode, newWbsPath);
         }
         case 11:
         {
           var activityNameChanged = ((AnnotatedSyntheticEvent.AnnotatedActivityNameChanged)annotatedSyntheticEvent).item;
-          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.brh.GetActivityView(FSharpValueOption<int>.NewValueSome(activityNameChanged.@event.anw)), IconMode.Normal, Primavera.RelationshipType.PF);
-          var names = partitioned.byb.bwy.cwu.cwq;
+          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(activityNameChanged.@event.anw)), IconMode.Normal, Primavera.RelationshipType.PF);
+          var names = partitioned.unified.schedule.cwu.cwq;
           return new ActivityNameRevisedDetails(activityDataContext, names.rawArrayUnsafe[activityNameChanged.@event.anx], names.rawArrayUnsafe[activityNameChanged.@event.any]);
         }
         case 12:
@@ -398,8 +398,8 @@ public static partial class TimelineDetails
         case 13:
         {
           var wbsNodeNameChanged = ((AnnotatedSyntheticEvent.AnnotatedWbsNodeNameChanged)annotatedSyntheticEvent).item;
-          var wbs = partitioned.byb.bwy.cww;
-          return new WbsNodeNameRevisedDetails(wbs.cvx.rawArrayUnsafe[wbsNodeNameChanged.aoe].cvs, wbs.cvz.rawArrayUnsafe[wbsNodeNameChanged.aof], wbs.cvz.rawArrayUnsafe[wbsNodeNameChanged.aog]);
+          var wbs = partitioned.unified.schedule.cww;
+          return new WbsNodeNameRevisedDetails(wbs.nodes.rawArrayUnsafe[wbsNodeNameChanged.aoe].fullCode, wbs.nodeNames.rawArrayUnsafe[wbsNodeNameChanged.aof], wbs.nodeNames.rawArrayUnsafe[wbsNodeNameChanged.aog]);
         }
         default:
           return bok(views, partitioned, scheduleRevisionProp, annotatedSyntheticEvent, null);
@@ -411,28 +411,28 @@ public static partial class TimelineDetails
       var calendarEdited = ((AnnotatedSyntheticEvent.AnnotatedCalendarEdited)matchValue).item;
       int calendarIdx = calendarEdited.@event.amj;
       List<SuperListBoxItem> assignedActivityItems = new List<SuperListBoxItem>();
-      var activityParameters = inputs.cxt.rawArrayUnsafe;
+      var activityParameters = inputs.activities.rawArrayUnsafe;
       for (int activityIdx = 0; activityIdx < activityParameters.Length; activityIdx++)
       {
         var parameters = activityParameters[activityIdx];
-        if ((parameters.cth & 128) != 0 && parameters.cti == calendarIdx)
+        if ((parameters.exists_hasSuspension & 128) != 0 && parameters.calendarId == calendarIdx)
         {
-          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.brh.GetActivityView(FSharpValueOption<int>.NewValueSome(activityIdx)), IconMode.None, Primavera.RelationshipType.PF);
+          TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(activityIdx)), IconMode.None, Primavera.RelationshipType.PF);
           assignedActivityItems.Add(new SuperListBoxItem(activityIdx, activityDataContext, -1, 0, false, false, false, false, false));
         }
       }
-      var calendars = partitioned.byb.bwy.cwv;
-      var unifiedCalendar = calendars.cvo.rawArrayUnsafe[calendarIdx];
-      var beforeVersion = calendars.cvp.rawArrayUnsafe[calendarEdited.@event.amk];
-      var afterVersion = calendars.cvp.rawArrayUnsafe[calendarEdited.@event.amm];
-      Primavera.Calendar beforeCalendar = calendars.cvq.rawArrayUnsafe[beforeVersion.cvg].calendar;
-      Primavera.Calendar afterCalendar = calendars.cvq.rawArrayUnsafe[afterVersion.cvg].calendar;
+      var calendars = partitioned.unified.schedule.cwv;
+      var unifiedCalendar = calendars.calendars.rawArrayUnsafe[calendarIdx];
+      var beforeVersion = calendars.versions.rawArrayUnsafe[calendarEdited.@event.amk];
+      var afterVersion = calendars.versions.rawArrayUnsafe[calendarEdited.@event.amm];
+      Primavera.Calendar beforeCalendar = calendars.processedCalendars.rawArrayUnsafe[beforeVersion.processedId].calendar;
+      Primavera.Calendar afterCalendar = calendars.processedCalendars.rawArrayUnsafe[afterVersion.processedId].calendar;
       List<SuperListBoxItem> items = new List<SuperListBoxItem>();
       int numDaysAdded = 0;
       int numDaysRemoved = 0;
       int numDaysEdited = 0;
       int rootId = items.Count;
-      items.Add(new SuperListBoxItem(rootId, unifiedCalendar.cvm, -1, 0, false, false, false, false, false));
+      items.Add(new SuperListBoxItem(rootId, unifiedCalendar.name, -1, 0, false, false, false, false, false));
       int standardWeekId = items.Count;
       items.Add(new SuperListBoxItem(standardWeekId, null, -1, 0, false, false, false, false, false));
       for (int i = 0; i < 7; i++)
@@ -553,22 +553,22 @@ public static partial class TimelineDetails
       string exceptionsLabel = numExceptionsEdited == 0 ? "no changes" : numExceptionsEdited == 1 ? "one exception edited" : $"{numExceptionsEdited} exceptions edited";
       TimelineDetails.CalendarDiffLabeledShiftsDataContext exceptionsDataContext = new TimelineDetails.CalendarDiffLabeledShiftsDataContext("Exceptions", false, 89, numExceptionsEdited > 0, SeqModule.Singleton<CalendarDiffShiftLabel>(new CalendarDiffShiftLabel(CalendarDiffShiftLabelType.Other, exceptionsLabel)), false, 20);
       items[exceptionsId] = new SuperListBoxItem(exceptionsId, exceptionsDataContext, rootId, 3, false, false, false, numExceptionsEdited == 0, false);
-      return new CalendarDefinitionRevisedDetails(unifiedCalendar.cvm, numDaysAdded, numDaysRemoved, numDaysEdited, TimelineDetails.addedExceptionIdxs.Count, TimelineDetails.removedExceptionIdxs.Count, numUpdated, items, assignedActivityItems.Count, assignedActivityItems);
+      return new CalendarDefinitionRevisedDetails(unifiedCalendar.name, numDaysAdded, numDaysRemoved, numDaysEdited, TimelineDetails.addedExceptionIdxs.Count, TimelineDetails.removedExceptionIdxs.Count, numUpdated, items, assignedActivityItems.Count, assignedActivityItems);
     }
 
     internal static ITimelineNodeDetails getCalendarReassignedDetails(Annotations.ScheduleElementViews views, DelayCalculation.PartitionedDataset partitioned, Customization.CustomizedDiff diff, AnnotatedSyntheticEvent matchValue)
     {
       var calendarReassigned = ((AnnotatedSyntheticEvent.AnnotatedCalendarReassigned)matchValue).item;
-      var beforeVersion = diff.clb.cxd.rawArrayUnsafe[calendarReassigned.@event.amp];
-      var afterVersion = diff.clc.cxd.rawArrayUnsafe[calendarReassigned.@event.amq];
-      Primavera.Calendar beforeCalendar = partitioned.byb.bwy.cwv.cvq.rawArrayUnsafe[beforeVersion.cvg].calendar;
-      Primavera.Calendar afterCalendar = partitioned.byb.bwy.cwv.cvq.rawArrayUnsafe[afterVersion.cvg].calendar;
+      var beforeVersion = diff.before.calendarVersion.rawArrayUnsafe[calendarReassigned.@event.amp];
+      var afterVersion = diff.after.calendarVersion.rawArrayUnsafe[calendarReassigned.@event.amq];
+      Primavera.Calendar beforeCalendar = partitioned.unified.schedule.cwv.processedCalendars.rawArrayUnsafe[beforeVersion.processedId].calendar;
+      Primavera.Calendar afterCalendar = partitioned.unified.schedule.cwv.processedCalendars.rawArrayUnsafe[afterVersion.processedId].calendar;
       List<SuperListBoxItem> items = new List<SuperListBoxItem>();
       int numDaysAdded = 0;
       int numDaysRemoved = 0;
       int numDaysEdited = 0;
-      TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.brh.GetActivityView(FSharpValueOption<int>.NewValueSome(calendarReassigned.@event.amo)), IconMode.Normal, Primavera.RelationshipType.PF);
-      TimelineDetails.CalendarAssigmentRevisedRootNodeDataContext rootDataContext = new TimelineDetails.CalendarAssigmentRevisedRootNodeDataContext(activityDataContext, beforeVersion.cvh, afterVersion.cvh);
+      TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(calendarReassigned.@event.amo)), IconMode.Normal, Primavera.RelationshipType.PF);
+      TimelineDetails.CalendarAssigmentRevisedRootNodeDataContext rootDataContext = new TimelineDetails.CalendarAssigmentRevisedRootNodeDataContext(activityDataContext, beforeVersion.verName, afterVersion.verName);
       int rootId = items.Count;
       items.Add(new SuperListBoxItem(rootId, rootDataContext, -1, 0, false, false, false, false, false));
       int standardWeekId = items.Count;
@@ -698,10 +698,10 @@ public static partial class TimelineDetails
     {
       var forecastDurationChanged = ((AnnotatedSyntheticEvent.AnnotatedForecastDurationChanged)matchValue).item;
       int activityIdx = forecastDurationChanged.@event.anj;
-      Primavera.TimeConversionFactors timeConversionFactors = inputs.cxy.rawArrayUnsafe[inputs.cxt.rawArrayUnsafe[activityIdx].cti].calendar.ConversionFactors;
-      int beforeDuration = diff.clb.cxj.rawArrayUnsafe[activityIdx];
+      Primavera.TimeConversionFactors timeConversionFactors = inputs.calendars.rawArrayUnsafe[inputs.activities.rawArrayUnsafe[activityIdx].calendarId].calendar.ConversionFactors;
+      int beforeDuration = diff.before.activityRemainingDuration.rawArrayUnsafe[activityIdx];
       int durationDifference = beforeDuration - forecastDurationChanged.@event.anm;
-      TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.brh.GetActivityView(FSharpValueOption<int>.NewValueSome(activityIdx)), IconMode.Normal, Primavera.RelationshipType.PF);
+      TimelineDetails.NetworkRevisionDetailActivityDataContext activityDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(activityIdx)), IconMode.Normal, Primavera.RelationshipType.PF);
       return new RemainingDurationRevisedDetails(
           forecastDurationChanged.@event.ank,
           periodNum,
@@ -723,39 +723,39 @@ public static partial class TimelineDetails
     internal static ITimelineNodeDetails getLagChangedDetails(Annotations.ScheduleElementViews views, DelayCalculation.PartitionedDataset partitioned, Types.ScheduleInputs<Calendars.ProcessedCalendar> inputs, AnnotatedSyntheticEvent matchValue)
     {
       var lagChanged = ((AnnotatedSyntheticEvent.AnnotatedLagChanged)matchValue).item;
-      Primavera.TimeConversionFactors timeConversionFactors = inputs.cxy.rawArrayUnsafe[inputs.cxt.rawArrayUnsafe[lagChanged.@event.aoa].cti].calendar.ConversionFactors;
-      TimelineDetails.NetworkRevisionDetailActivityDataContext successorDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.brh.GetActivityView(FSharpValueOption<int>.NewValueSome(lagChanged.@event.aoa)), IconMode.Normal, Primavera.RelationshipType.PF);
-      TimelineDetails.NetworkRevisionDetailActivityDataContext predecessorDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.brh.GetActivityView(FSharpValueOption<int>.NewValueSome(lagChanged.@event.aob)), IconMode.RecognizedRelationship, partitioned.byb.bwy.cwu.cwi.rawArrayUnsafe[lagChanged.@event.anz].cwf);
+      Primavera.TimeConversionFactors timeConversionFactors = inputs.calendars.rawArrayUnsafe[inputs.activities.rawArrayUnsafe[lagChanged.@event.aoa].calendarId].calendar.ConversionFactors;
+      TimelineDetails.NetworkRevisionDetailActivityDataContext predecessorDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(lagChanged.@event.aoa)), IconMode.Normal, Primavera.RelationshipType.PF);
+      TimelineDetails.NetworkRevisionDetailActivityDataContext successorDataContext = new TimelineDetails.NetworkRevisionDetailActivityDataContext(views.activityViews.GetActivityView(FSharpValueOption<int>.NewValueSome(lagChanged.@event.aob)), IconMode.RecognizedRelationship, partitioned.unified.schedule.cwu.cwi.rawArrayUnsafe[lagChanged.@event.anz].relType);
       int oldLag = lagChanged.@event.aoc;
       int newLag = lagChanged.@event.aod;
-      return new LagRevisedDetails((double)oldLag / 1440, oldLag / (timeConversionFactors.HoursPerDay * 60d), (double)newLag / 1440, newLag / (timeConversionFactors.HoursPerDay * 60d), successorDataContext, predecessorDataContext);
+      return new LagRevisedDetails((double)oldLag / 1440, oldLag / (timeConversionFactors.HoursPerDay * 60d), (double)newLag / 1440, newLag / (timeConversionFactors.HoursPerDay * 60d), predecessorDataContext, successorDataContext);
     }
 
     public static ITimelineNodeDetails getForNode(Annotations.ScheduleElementViews views, DelayCalculation.PartitionedDataset partitioned, DelayCalculation.CachedScheduleInputsAndOutputs inputsOutputs, Guid annotationSetId, NetworkRenderInputs rendering, TimelineNodePtr nodePtr)
     {
-      DateTime dataDate = partitioned.byb.bwy.cwt;
+      DateTime dataDate = partitioned.unified.schedule.cwt;
       var inputs = inputsOutputs.inputs;
       TimelineNode node = nodePtr.Node;
       int periodId = TimelineModule.getPeriodId(node);
       int periodNumber = TimelineModule.getPeriodNumber(node);
-      Customization.CustomizedDiff diff = partitioned.bxy.bxo.rawArrayUnsafe[periodId];
-      Simulation.DiffSimulation diffSimulation = partitioned.bxx.bxv.rawArrayUnsafe[periodId];
-      DateTime beforeDataDate = diff.clb.cwy.DataDate;
-      DateTime afterDataDate = diff.clc.cwy.DataDate;
-      bool backwardPassFromProjectFinish = partitioned.bxx.bxu.cks.Equals(SchedulingEngine.BackwardPassTarget.ProjectFinish, LanguagePrimitives.GenericEqualityComparer);
+      Customization.CustomizedDiff diff = partitioned.customized.diffs.rawArrayUnsafe[periodId];
+      Simulation.DiffSimulation diffSimulation = partitioned.simulated.simulations.rawArrayUnsafe[periodId];
+      DateTime beforeDataDate = diff.before.xerProject.DataDate;
+      DateTime afterDataDate = diff.after.xerProject.DataDate;
+      bool backwardPassFromProjectFinish = partitioned.simulated.simulationParameters.target.Equals(SchedulingEngine.BackwardPassTarget.ProjectFinish, LanguagePrimitives.GenericEqualityComparer);
       TimelineNodeType aRD = node.nodeType;
       switch (aRD)
       {
         case TimelineNodeType.TimelinePeriod timelinePeriod:
         {
           TimelinePeriodProps timelinePeriodProp = timelinePeriod.item;
-          int totalScheduleRevisions = diffSimulation.scheduleRevisionEvents.Sum(revision => revision.Item2.cjv.Length);
+          int totalScheduleRevisions = diffSimulation.scheduleRevisionEvents.Sum(revision => revision.Item2.annotatedEvents.Length);
           return new TimelinePeriodDetails(
               periodNumber,
               beforeDataDate,
               afterDataDate,
-              diff.clb.cwy.ContainingFile,
-              diff.clc.cwy.ContainingFile,
+              diff.before.xerProject.ContainingFile,
+              diff.after.xerProject.ContainingFile,
               backwardPassFromProjectFinish,
               dataDate.AddMinutes((double)diffSimulation.initialTargetFinish),
               (double)(timelinePeriodProp.targetFinishStats.delayAmount - timelinePeriodProp.targetFinishStats.recoveryAmount) / 1440,
@@ -770,20 +770,20 @@ public static partial class TimelineDetails
         case TimelineNodeType.TimelineInstant timelineInstant:
         {
           TimelineInstantProps timelineInstantProp = timelineInstant.item;
-          if (timelineInstantProp.instant != diff.clb.cwz)
+          if (timelineInstantProp.instant != diff.before.dataDate)
           {
-            return Annotations.TimelineNodeDetailsModule.czb;
+            return Annotations.TimelineNodeDetailsModule.defaultValue;
           }
           else
           {
-            return new PeriodBeginInstantDetails(periodNumber, beforeDataDate, diff.clb.cwy.ContainingFile);
+            return new PeriodBeginInstantDetails(periodNumber, beforeDataDate, diff.before.xerProject.ContainingFile);
           }
         }
 
         case TimelineNodeType.ScheduleRevisedEvent scheduleRevisedEvent:
         {
           ScheduleRevisedEventProps scheduleRevisedEventProp = scheduleRevisedEvent.item;
-          int totalScheduleRevisions = diffSimulation.scheduleRevisionEvents.Sum(revision => revision.Item2.cjv.Length);
+          int totalScheduleRevisions = diffSimulation.scheduleRevisionEvents.Sum(revision => revision.Item2.annotatedEvents.Length);
           TimelineNodeType root = TimelineModule.getRoot(node).nodeType;
           TimelinePeriodProps rootPeriodProp;
           if (root is TimelineNodeType.TimelinePeriod rootPeriod)
@@ -817,7 +817,7 @@ public static partial class TimelineDetails
             bool isP6Mode = forwardPassModeChangedTo.item.Equals(Types.ForwardPassMode.P6, LanguagePrimitives.GenericEqualityComparer);
             return new ForwardPassModeChangedDetails(isP6Mode, engineEventProp.targetFinishStats.netImpact, backwardPassFromProjectFinish, engineEventProp.description);
           }
-          return Annotations.TimelineNodeDetailsModule.czb;
+          return Annotations.TimelineNodeDetailsModule.defaultValue;
         }
 
         case TimelineNodeType.ScheduleRevisionGroup _:
