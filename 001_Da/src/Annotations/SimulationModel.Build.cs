@@ -242,7 +242,7 @@ namespace Da
                 parameters.nearCriticalMax / 1440, Math.Max(1, maxFloat / 1440), annotations, rendering, labels,
                 new Dictionary<ValueTuple<int, int>, string>(), new Dictionary<ValueTuple<int, int, int>, string>());
             var lastDiff = diffs[diffs.Length - 1];
-            var lastPtr = new TimelineEventPtr(partitioned.timeline, lastDiff.id, simulations[simulations.Length - 1].events.rawArrayUnsafe.Length - 1, lastDiff.after.dataDate);
+            var lastPtr = new TimelineEventPtr(partitioned.timeline, lastDiff.id, partitioned.timeline.timelineEventNodesByPeriod.rawArrayUnsafe[lastDiff.id].eventNodes.rawArrayUnsafe.Length - 1, lastDiff.after.dataDate);
             GanttViewState ganttView;
             using (var inputsOutputs = DelayCalculation.acquireEventInputsAndOutputs(scheduleCache, lastPtr, partitioned, parameters.target, null))
             {

@@ -131,19 +131,21 @@ namespace Da.Shared
     {
         internal int _id;
         internal GeometryType _geometryType;
-        internal Point _position;
+        internal double _x;
+        internal double _y;
         internal GeometrySubannotation[] _subannotations;
 
         public int id => _id;
         public GeometryType geometryType => _geometryType;
-        public Point position => _position;
+        public Point position => new Point(_x, _y);
         public GeometrySubannotation[] subannotations => _subannotations;
 
         public GeometryAnnotation(int id, GeometryType geometryType, Point position, GeometrySubannotation[] subannotations)
         {
             _id = id;
             _geometryType = geometryType;
-            _position = position;
+            _x = position.X;
+            _y = position.Y;
             _subannotations = subannotations;
         }
     }
