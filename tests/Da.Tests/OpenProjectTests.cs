@@ -144,6 +144,7 @@ namespace Da.Tests
             Assert.Equal(0, model.nodeStats.numActiveSnapshots);
             Assert.Equal("[New Analysis Set]", model.analysisSetName);
         }
+
         [Fact]
         public void LoadingTwoSnapshotsGivesDatasetLoaded_AndLoadingOneGivesTheError()
         {
@@ -196,6 +197,25 @@ namespace Da.Tests
             Assert.Empty(Directory.GetDirectories(Path.Combine(root, "data"), "dataset_*"));
             Assert.Single(Directory.GetDirectories(Path.Combine(root, "data"), "archive_*"));
             Assert.Empty(Run(emptyOpenProjectModel, Msg.LoadDialog).model.storedDatasets);
+        }
+
+        [Fact]
+        public void AStoredFileThatIsGoneComesBackMarkedNotFound()
+        {
+            Xer("updates/u1.xer", ("JOB", "2024-01-01"));
+            Xer("updates/u2.xer", ("JOB", "2024-02-01"));
+            string gone = Xer("updates/u3.xer", ("JOB", "2024-03-01"));
+            var (model, _) = Run(emptyOpenProjectModel, Msg.NewDropFiles(new[] { Path.Combine(root, "updates") }));
+            Run(model, Msg.LoadDataset);
+            File.Delete(gone);
+
+            var (reopened, _) = Run(emptyOpenProjectModel, Msg.LoadDialog);
+
+            var folder = Assert.IsType<OpenedFolder>(Assert.Single(reopened.rootNodes));
+            var file = Assert.IsType<OpenedXerFile>(folder.subNodes.Single(n => nodeLabel(n) == "u3.xer"));
+            Assert.Equal(fileNotFoundMsgs, reopened.storageErrors[file.id]);
+            Assert.Equal(1, reopened.nodeStats.numActiveNodesWithStorageErrors);
+            Assert.Equal(2, getSnapshotsToLoad(reopened).Length);
         }
     }
 }

@@ -1,4 +1,3 @@
-#if SIMULATION
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -87,6 +86,12 @@ namespace Da
                 act.actualStart = snapshot.activityActualStart.rawArrayUnsafe[a];
                 act.actualFinish = snapshot.activityActualFinish.rawArrayUnsafe[a];
             }
+            for (var c = 0; c < inputs.calendars.rawArrayUnsafe.Length; c++)
+            {
+                var version = snapshot.calendarVersion.rawArrayUnsafe[c];
+                inputs.calendarVersions.rawArrayUnsafe[c] = version;
+                inputs.calendars.rawArrayUnsafe[c] = unified.cwv.processedCalendars.rawArrayUnsafe[version.processedId];
+            }
             var exists = snapshot.relationshipExists.rawArrayUnsafe;
             var lags = snapshot.relationshipLag.rawArrayUnsafe;
             var preds = inputs.predecessorRelationships.rawArrayUnsafe;
@@ -117,12 +122,6 @@ namespace Da
             System.Array.Copy(snapshot.wbsNodeName.rawArrayUnsafe, inputs.wbsNodeNames.rawArrayUnsafe, snapshot.wbsNodeName.rawArrayUnsafe.Length);
             inputs.activitySuspendResumeDates.Clear();
             foreach (var kv in snapshot.activitySuspendResume) inputs.activitySuspendResumeDates.Add(kv.Key, kv.Value);
-            for (var c = 0; c < inputs.calendars.rawArrayUnsafe.Length; c++)
-            {
-                var version = snapshot.calendarVersion.rawArrayUnsafe[c];
-                inputs.calendarVersions.rawArrayUnsafe[c] = version;
-                inputs.calendars.rawArrayUnsafe[c] = unified.cwv.processedCalendars.rawArrayUnsafe[version.processedId];
-            }
             var structure = diff.beforeStructure;
             inputs.structure = System.Array.IndexOf(dataset.analyzed.structures.rawArrayUnsafe, structure);
             inputs.topoSortedActivityIds = structure.cni;
@@ -195,7 +194,6 @@ namespace Da
             public override Unit Invoke(Unit unitVar) { checkInDiffInputs(_this, diffId, null); return null; }
         }
 
-#if TIMELINE
         public sealed partial class ScheduleInputsOutputsCache
         {
             /// <summary>
@@ -247,7 +245,6 @@ namespace Da
             internal afy(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr) { this._this = _this; this.ptr = ptr; }
             public override Unit Invoke(Unit unitVar) { _this.checkInEventInputs(ptr); return null; }
         }
-#endif
 
         /// <summary>Marks every period's progress as not yet begun.</summary>
         [Serializable]
@@ -468,4 +465,3 @@ namespace Da
         }
     }
 }
-#endif

@@ -20,9 +20,9 @@ namespace Da
 
             public void Update(DelayCalculation.CalculationProgress progress)
             {
-                StageNum = progress.stageNum;
-                NumStages = progress.numStages;
-                StageName = progress.stageName;
+                StageNum = progress.bzm;
+                NumStages = progress.bzn;
+                StageName = progress.bzo;
                 PercentComplete = progress.percentComplete;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(null));
             }
