@@ -152,8 +152,9 @@ namespace Da.Tests
         {
             Model model = Analysed();
             var node = Dataset(model).scheduleElementViews.rootWbsNodeView;
-            Model expanded = Update(Msg.NewSetNodeExpansion(node.Id, !node.IsExpanded), model).Item1;
-            Assert.Equal(!node.IsExpanded, Dataset(expanded).scheduleElementViews.wbsNodeViews.rawArrayUnsafe[node.Id].IsExpanded);
+            bool wasExpanded = node.IsExpanded;
+            Model expanded = Update(Msg.NewSetNodeExpansion(node.Id, !wasExpanded), model).Item1;
+            Assert.Equal(!wasExpanded, Dataset(expanded).scheduleElementViews.wbsNodeViews.rawArrayUnsafe[node.Id].IsExpanded);
         }
 
         [Fact] // J12
