@@ -36,7 +36,7 @@ namespace Da
             {
                 updateVertexColors(dataset.unifiedSchedule, n, dataset.scheduleElementViews, structure, inputsOutputs);
                 updateVertexLabels(dataset.unifiedSchedule, n, structure, inputsOutputs);
-                details = Annotations.TimelineNodeDetailsModule.defaultValue;
+                details = TimelineDetails.getForNode(dataset.scheduleElementViews, partitioned, inputsOutputs, n.annotations.setId, structure.rendering, ptr);
             }
             var a = n.annotations;
             int pageIdx = a.cachedSelectedPageByTimelineNode.TryGetValue(nodeId, out int cached) ? cached : 0;
