@@ -136,6 +136,7 @@ namespace Da.Tests
             Assert.Equal(ColorsMode.WbsColors, n.colorsMode);
             Assert.True(n.showNearCritical);
             Assert.Equal(n.nearCriticalThresholdMax, n.nearCriticalThreshold); // clamped
+            Assert.True(n.nearCriticalThresholdMax >= 1440); // minutes, at least a day
         }
 
         [Fact] // J10

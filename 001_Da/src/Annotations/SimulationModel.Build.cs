@@ -239,7 +239,7 @@ namespace Da
             var labels = createActCodeAndNameLabels(unifiedSchedule.cwu.cwo, unifiedSchedule.cwu.cwq, lastSnapshot);
             var rendering = Trees.layoutPeriod(Guid.NewGuid(), partitioned, diffs[diffs.Length - 1].id).rendering;
             var networkView = new NetworkViewState(false, ColorsMode.NoColors, LabelsMode.ActCodeOnly, false,
-                parameters.nearCriticalMax / 1440, Math.Max(1, maxFloat / 1440), annotations, rendering, labels,
+                parameters.nearCriticalMax, Math.Max(1440, maxFloat), annotations, rendering, labels,
                 new Dictionary<ValueTuple<int, int>, string>(), new Dictionary<ValueTuple<int, int, int>, string>());
             var lastDiff = diffs[diffs.Length - 1];
             var lastPtr = new TimelineEventPtr(partitioned.timeline, lastDiff.id, partitioned.timeline.timelineEventNodesByPeriod.rawArrayUnsafe[lastDiff.id].eventNodes.rawArrayUnsafe.Length - 1, lastDiff.after.dataDate);
