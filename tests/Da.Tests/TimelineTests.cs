@@ -101,6 +101,22 @@ namespace Da.Tests
         }
 
         [Fact]
+        public void StatsOfTheAnalysedPeriodAddUpToTheTargetFinishSlip()
+        {
+            // Design's stall on Thursday and Friday carries its finish across lunch breaks, nights and
+            // the weekend: each crossing is a finish jump of the whole gap, the working time between
+            // them slips minute for minute.
+            var partitioned = partition(TimelinePartitionScheme.Daily);
+            var sim = partitioned.simulated.simulations.rawArrayUnsafe[0];
+            var (_, stats, _) = new TimelineModule.ahu(TimelinePartitionScheme.Daily, partitioned.unified.schedule.cwt).Invoke(sim);
+            var period = TimelineModule.sumTargetFinishStats(sim.initialTargetFinish, stats);
+            Assert.Equal(11 * 1440, sim.finalTargetFinish - sim.initialTargetFinish);
+            Assert.Equal(sim.finalTargetFinish - sim.initialTargetFinish, period.netImpact);
+            Assert.Equal((5760, 10080), (period.delayAmount, period.otherDelayAmount));
+            Assert.Equal(new[] { 3780, 60, 900, 60 }, sim.events.rawArrayUnsafe.Where(e => e.detail.IsFinishJumps).Select(e => e.targetFinishDelta));
+        }
+
+        [Fact]
         public void RevisedEventAndPeriodNodesCarryTheirActivityAndValues()
         {
             var partitioned = partition(TimelinePartitionScheme.Compressed);

@@ -402,7 +402,7 @@ namespace Da
                         periodStart, periodFinish, 1.0 / periodLength, reportingUnit, buffers, forwardPass, upcomingActualStarts, upcomingActualFinishes,
                         actMinRemainingBeforeStall, new TypedIndexArray<int>(new int[inputs.calendars.rawArrayUnsafe.Length]),
                         new TypedIndexArray<bool>(new bool[numActs]), new TypedIndexArray<bool>(new bool[numActs]), new TypedIndexArray<bool>(new bool[numActs]),
-                        new HashSet<int>(), new SchedulingEngine.ImpulseData(int.MaxValue, int.MaxValue, int.MaxValue), getTargetFinish, new int[numActs],
+                        new HashSet<int>(), new SchedulingEngine.ImpulseData(int.MaxValue, int.MaxValue, int.MaxValue) { actMinRemainingBeforeStall = actMinRemainingBeforeStall }, getTargetFinish, new int[numActs],
                         new List<int>(), new List<int>(), new List<int>(), new HashSet<int>(), startingActivities, finishingActivities,
                         startingEarlyActivities, finishingEarlyActivities, new List<int>(), new HashSet<int>(), new List<StartJump>(), new List<FinishJump>(),
                         new List<ActivityInterval>(), earlyActuals, consumptionIntervals, backwardPassA, backwardPassB, maxProjectFinish, currTargetFinish,

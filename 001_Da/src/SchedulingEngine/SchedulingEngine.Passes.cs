@@ -113,8 +113,9 @@ public static partial class SchedulingEngine
         fwd.cty = dd;
         fwd.cui.Clear();
 
-        // Forward impulse: work that starts at the data date slips by an infinitesimal; a date so
-        // pushed sits at the right limit of its working position (matters across non-working gaps).
+        // Forward impulse: work that starts at the data date slips by an infinitesimal, unless it is
+        // in progress with work left before it stalls; a date so pushed sits at the right limit of its
+        // working position (matters across non-working gaps).
         bool[] pushedStart = impulse == Impulse.Forward ? new bool[acts.Length] : null;
         bool[] pushedFinish = impulse == Impulse.Forward ? new bool[acts.Length] : null;
 
@@ -215,7 +216,7 @@ public static partial class SchedulingEngine
 
             // Earliest start.
             int es = dd;
-            bool esPushed = pushedStart != null && !started;
+            bool esPushed = pushedStart != null && (!started || (impulseData.actMinRemainingBeforeStall != null && impulseData.actMinRemainingBeforeStall.TryGetValue(id, out int left) && left == 0));
             if (startDrive > es) { es = startDrive; esPushed = startDrivePushed; }
             else if (startDrive == es) esPushed |= startDrivePushed;
             int logicalStart = startDrive;

@@ -98,7 +98,8 @@ public static partial class SchedulingEngine
 
     /// <summary>
     /// Written by an impulse pass: the time from the data date until the next potential calendar change (cqa),
-    /// activity enabling (cqb) and data-date-driven change (cqc); int.MaxValue = none.
+    /// activity enabling (cqb) and data-date-driven change (cqc); int.MaxValue = none. Read by a Forward
+    /// impulse: the simulation's work left before each activity in progress stalls (null = none stalls).
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.RecordType)]
@@ -107,6 +108,7 @@ public static partial class SchedulingEngine
         public int cqa;
         public int cqb;
         public int cqc;
+        public Dictionary<int, int> actMinRemainingBeforeStall;
 
         public ImpulseData(int nextPotentialCalendarChange, int nextPotentialActEnabling, int nextPotentialDataDateChange)
         {
