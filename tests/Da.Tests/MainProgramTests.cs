@@ -73,6 +73,7 @@ namespace Da.Tests
             Model model = Analysed();
             Assert.True(model.dataset.IsSome);
             Assert.Equal(Program.ProcessingDisplay.NoProcessing, model.processingDisplay);
+            Assert.True(model.isNetworkScreenEnabled);
             Assert.True(Dataset(model).timelineState.selectedNode.IsSome);
             Assert.Equal(Dataset(model).timelineState.selectedNode.Item.key, model.timelineListBox.SelectedId);
         }

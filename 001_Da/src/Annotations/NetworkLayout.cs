@@ -76,8 +76,10 @@ public static partial class Trees
         }
     }
 
-    internal const double columnWidth = 160.0;
-    internal const double rowHeight = 60.0;
+    // Positions in grid cells (a column a step along a chain, a row a chain); the renderer scales them,
+    // and the main program's size limit for the Network screen (isSmallStructure) counts cells.
+    internal const double columnWidth = 1.0;
+    internal const double rowHeight = 1.0;
 
     /// <summary>The drawing of a structure's tree with the relationships that exist (links).</summary>
     public static NetworkGeometry layoutNetwork(Guid renderingId, Types.UnifiedNetwork network, TreeifiedSchedule tree, TypedIndexArray<bool> links)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Controls;
 using Da.Shared;
 using Microsoft.FSharp.Core;
@@ -286,9 +287,11 @@ namespace Da
         {
             Serilog.Log.Information("dataset {name} analysed in {time}", name, time);
             SimulationModel dataset = Annotations.createSimulationModel(model.reportTableOfContentsListBox, name, cache, partitioned);
+            bool isNetworkScreenEnabled = Enumerable.Range(0, partitioned.customized.diffs.rawArrayUnsafe.Length)
+                .All(periodId => isSmallStructure(Trees.layoutPeriod(Guid.Empty, partitioned, periodId)));
             var newModel = new Model(model.title, ProcessingDisplay.NoProcessing, FSharpValueOption<SimulationModel>.NewValueSome(dataset),
                 model.timelineListBox, model.reportTableOfContentsListBox, model.screen,
-                model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown,
+                isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown,
                 model.cancellationSessionManager, model.calculationProgressVM);
             TimelineNode first = getNodeFromCurrentInstant(dataset, TimelineModule.getStartInstant(partitioned.timeline.periodRoots.rawArrayUnsafe[0]));
             return Tuple.Create(newModel, Cmd.OfFunc.result(Msg.NewSelectTimelineNode(
