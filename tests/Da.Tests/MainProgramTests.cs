@@ -109,6 +109,22 @@ namespace Da.Tests
             Assert.Null(cleared.timelineListBox.SelectedId);
         }
 
+        [Fact] // J6: the network drawn for a revision shows the relationship its structure change adds
+        public void SelectingARevisionDrawsItsStructureChange()
+        {
+            Model model = Analysed();
+            TimelineNode change = Dataset(model).partitioned.timeline.nodesLookup.rawArrayUnsafe
+                .Where(n => n.nodeType is TimelineNodeType.ScheduleRevisedEvent)
+                .OrderBy(n => ((TimelineNodeType.ScheduleRevisedEvent)n.nodeType).item.lastEventIdx).First();
+            NetworkRenderInputs atStart = Dataset(model).networkView.renderInputs;
+            Assert.Equal(1, atStart.EdgeVisibility.Count(visible => !visible));
+            Assert.All(atStart.EdgeStyles, style => Assert.Equal(EdgeStyle.Normal, style));
+
+            NetworkRenderInputs atChange = Dataset(Update(Msg.NewSelectTimelineNode(Node(change.key)), model).Item1).networkView.renderInputs;
+            Assert.All(atChange.EdgeVisibility, Assert.True);
+            Assert.Equal(new[] { EdgeStyle.Added }, atChange.EdgeStyles.Where(style => style != EdgeStyle.Normal));
+        }
+
         [Fact] // J7
         public void SelectScreenSwitchesTheScreen()
         {

@@ -68,8 +68,9 @@ namespace Da.Shared
     }
 
     /// <summary>
-    /// What the network renderer draws: vertices, edges, and the colour sets the vertices refer to
-    /// (one colour, or the colours of a chain's first, middle and last activities).
+    /// What the network renderer draws: vertices, edges (each with its style and whether it shows), and
+    /// the colour sets the vertices refer to (one colour, or the colours of a chain's first, middle and
+    /// last activities).
     /// </summary>
     [Serializable]
     public sealed class NetworkRenderInputs
@@ -77,6 +78,8 @@ namespace Da.Shared
         public Guid Id { get; }
         public VertexData[] VertexData { get; }
         public EdgeStaticData[] EdgeStaticData { get; }
+        public EdgeStyle[] EdgeStyles { get; }
+        public bool[] EdgeVisibility { get; }
         public List<Color[]> ColorSets { get; } = new List<Color[]>();
 
         public NetworkRenderInputs(Guid id, VertexData[] vertexData, EdgeStaticData[] edgeStaticData)
@@ -84,6 +87,9 @@ namespace Da.Shared
             Id = id;
             VertexData = vertexData;
             EdgeStaticData = edgeStaticData;
+            EdgeStyles = new EdgeStyle[edgeStaticData.Length];
+            EdgeVisibility = new bool[edgeStaticData.Length];
+            Array.Fill(EdgeVisibility, true);
         }
 
         public void ClearRegisteredColors() => ColorSets.Clear();

@@ -30,8 +30,28 @@ namespace Da
 
             var n = dataset.networkView;
             Trees.NetworkGeometry structure = Trees.layoutPeriod(Guid.NewGuid(), partitioned, TimelineModule.getPeriodId(node));
+            TimelineEventPtr eventPtr = TimelineModule.convertToEventPtr(ptr);
+            Simulation.SimulationPtr simPtr = TimelineModule.convertToSimPtr(partitioned.simulated.simulations, eventPtr);
+            if (simPtr.idx.IsSome)
+            {
+                // The structure changes of the period's revisions up to the selected event, as the inputs replay them.
+                var applyStructureChanges = new ApplyStructureChanges(structure.rendering.VertexData, structure.rendering.EdgeStyles,
+                    structure.rendering.EdgeVisibility, structure.activities, structure.relationships);
+                foreach (var (revisionIdx, batch) in simPtr.simulation.scheduleRevisionEvents)
+                {
+                    if (revisionIdx > simPtr.idx.Item)
+                        break;
+                    foreach (SyntheticEvent syntheticEvent in batch.generatedSyntheticEvents)
+                    {
+                        if (syntheticEvent is SyntheticEvent.StructureChanged changed)
+                            applyStructureChanges.Invoke(changed.item.ame);
+                        else if (syntheticEvent is SyntheticEvent.StructureInverted inverted)
+                            Array.ForEach(inverted.item.amg, b => applyStructureChanges.Invoke(b));
+                    }
+                }
+            }
             ITimelineNodeDetails details;
-            using (var inputsOutputs = DelayCalculation.acquireEventInputsAndOutputs(dataset.scheduleCache, TimelineModule.convertToEventPtr(ptr),
+            using (var inputsOutputs = DelayCalculation.acquireEventInputsAndOutputs(dataset.scheduleCache, eventPtr,
                 partitioned, partitioned.simulated.simulationParameters.target, null))
             {
                 updateVertexColors(dataset.unifiedSchedule, n, dataset.scheduleElementViews, structure, inputsOutputs);
