@@ -245,6 +245,26 @@ namespace Da.Tests
             Assert.Equal((RevisionKey.FloatAfter, RevisionKeyDirection.Ascending), Dataset(model).timelineState.revisionSortKeys.LagRevised1);
         }
 
+        [Fact] // J18, J19: through a real AppManager, its folders under a temporary configuration folder
+        public void SendingLogsAndExitingGoThroughTheAppManager()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "da-tests-" + Guid.NewGuid()));
+            var appCtx = (Types.ApplicationContext)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(Types.ApplicationContext));
+            typeof(Types.ApplicationContext).GetField("_appManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(appCtx, new Framework.AppManager(KeyLibrary.Products.SDA, "0.12.0", "Da Tests", "https://support.example"));
+            Model model = Program.init().Item1;
+
+            var sending = Program.update(appCtx, Msg.FlushLogs, model);
+            Assert.True(sending.Item1.processingDisplay.IsSimpleMessage);
+            Msg flushed = Assert.Single(Run(sending.Item2));
+            Assert.True(flushed.IsFlushLogsCompleted);
+            Assert.Equal(Program.ProcessingDisplay.NoProcessing, Program.update(appCtx, flushed, sending.Item1).Item1.processingDisplay);
+
+            var exiting = Program.update(appCtx, Msg.Exit, model);
+            Assert.True(exiting.Item1.isShuttingDown);
+            Assert.True(Assert.Single(Run(exiting.Item2)).IsShutDown);
+        }
+
         [Fact] // J20 and the shutting-down guard
         public void WhileShuttingDownEveryMessageButShutDownIsIgnored()
         {
