@@ -76,8 +76,11 @@ public static partial class Program {
               new PrintfFormat<FSharpFunc<Msg, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
         }
         public override string ToString() {
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Msg, string>>(
-              new PrintfFormat<FSharpFunc<Msg, string>, Unit, string, string, Msg>("%+A")).Invoke(this);
+            // The case's name: this class carries no F# union metadata, so "%+A" would call ToString again.
+            foreach (var property in typeof(Msg).GetProperties())
+                if (property.PropertyType == typeof(bool) && property.Name.StartsWith("Is") && (bool)property.GetValue(this))
+                    return property.Name.Substring(2);
+            return base.ToString();
         }
     }
 }

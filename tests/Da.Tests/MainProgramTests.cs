@@ -273,6 +273,8 @@ namespace Da.Tests
                 model.screen, model.isNetworkScreenEnabled, model.openProjectModel, true, model.cancellationSessionManager, model.calculationProgressVM);
             foreach (var msg in new[] { Msg.NewErrorOccurred(new Exception("x")), Msg.NewSelectScreen(Screen.Report), Msg.OpenDataset, Msg.Exit, Msg.NoOp })
             {
+                // A failing update is reported with the message's name.
+                Assert.Matches("^(ErrorOccurred|SelectScreen|OpenDataset|Exit|NoOp)$", msg.ToString());
                 var result = Update(msg, shuttingDown);
                 Assert.Same(shuttingDown, result.Item1);
                 Assert.True(result.Item2.IsEmpty);
