@@ -11,6 +11,7 @@ namespace Da
     public static partial class Annotations
     {
         [Serializable]
+        [CompilationMapping(SourceConstructFlags.RecordType)]
         public sealed class QueryListVisibleSection : IEquatable<QueryListVisibleSection>, IStructuralEquatable, IListVisibleSection
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -20,6 +21,7 @@ namespace Da
 
             #region Query Views
 
+            [CompilationMapping(SourceConstructFlags.Field, 0)]
             public bool isFirstElementPhantom
             {
                 get
@@ -31,6 +33,7 @@ namespace Da
                     this.isFirstElementPhantomField = value;
                 }
             }
+            [CompilationMapping(SourceConstructFlags.Field, 1)]
             public IReadOnlyList<int> sortedVisibleElementIdxs
             {
                 get
@@ -293,6 +296,7 @@ namespace Da
         }
 
         [Serializable]
+        [CompilationMapping(SourceConstructFlags.RecordType)]
         public sealed class TimeRangeView : IEquatable<TimeRangeView>, IStructuralEquatable, IComparable<TimeRangeView>, IComparable, IStructuralComparable
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -304,8 +308,11 @@ namespace Da
 
             #region Query Views
 
+            [CompilationMapping(SourceConstructFlags.Field, 0)]
             public Color startColor => this.startColorField;
+            [CompilationMapping(SourceConstructFlags.Field, 1)]
             public Color finishColor => this.finishColorField;
+            [CompilationMapping(SourceConstructFlags.Field, 2)]
             public string year => this.yearField;
 
             #endregion
@@ -510,6 +517,7 @@ namespace Da
         #endregion
 
         [Serializable]
+        [CompilationMapping(SourceConstructFlags.RecordType)]
         public sealed partial class AnnotationState : IEquatable<AnnotationState>, IStructuralEquatable
         {
             #region Visibility
@@ -529,10 +537,15 @@ namespace Da
 
             #region Behavior
 
+            [CompilationMapping(SourceConstructFlags.Field, 0)]
             public bool show => this.showField;
+            [CompilationMapping(SourceConstructFlags.Field, 1)]
             public Guid setId => this.setIdField;
+            [CompilationMapping(SourceConstructFlags.Field, 2)]
             public AnnotationPage[] pages => this.pagesField;
+            [CompilationMapping(SourceConstructFlags.Field, 3)]
             public int selectedPageIdx => this.selectedPageIdxField;
+            [CompilationMapping(SourceConstructFlags.Field, 4)]
             public Dictionary<int, int> cachedSelectedPageByTimelineNode => this.cachedSelectedPageByTimelineNodeField;
 
             public AnnotationState(bool show, Guid setId, AnnotationPage[] pages, int selectedPageIdx, Dictionary<int, int> cachedSelectedPageByTimelineNode)

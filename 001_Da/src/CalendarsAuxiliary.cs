@@ -6,6 +6,7 @@ namespace Da
     public static partial class Calendars
     {
         [Serializable]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class CompressedCalendar : IEquatable<CompressedCalendar>, System.Collections.IStructuralEquatable
         {
             internal System.ReadOnlyMemory<int> _toWorkingTimeIndex;
@@ -17,20 +18,28 @@ namespace Da
             internal System.ReadOnlyMemory<int> _shiftToNextStartOrFinishGapFinishes;
             internal System.ReadOnlyMemory<byte> _shiftToNextStartOrFinishTemplates;
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
             public System.ReadOnlyMemory<int> toWorkingTimeIndex { get { return this._toWorkingTimeIndex; } }
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 1)]
             public System.ReadOnlyMemory<byte> toWorkingTimeTemplates { get { return this._toWorkingTimeTemplates; } }
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 2)]
             public System.ReadOnlyMemory<int> toRealTimeStartIndex { get { return this._toRealTimeStartIndex; } }
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 3)]
             public System.ReadOnlyMemory<int> toRealTimeStartCumulativeGaps { get { return this._toRealTimeStartCumulativeGaps; } }
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 4)]
             public System.ReadOnlyMemory<byte> toRealTimeStartTemplates { get { return this._toRealTimeStartTemplates; } }
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 5)]
             public System.ReadOnlyMemory<int> shiftToNextStartOrFinishIndex { get { return this._shiftToNextStartOrFinishIndex; } }
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 6)]
             public System.ReadOnlyMemory<int> shiftToNextStartOrFinishGapFinishes { get { return this._shiftToNextStartOrFinishGapFinishes; } }
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 7)]
             public System.ReadOnlyMemory<byte> shiftToNextStartOrFinishTemplates { get { return this._shiftToNextStartOrFinishTemplates; } }
 
             public CompressedCalendar(System.ReadOnlyMemory<int> toWorkingTimeIndex, System.ReadOnlyMemory<byte> toWorkingTimeTemplates, System.ReadOnlyMemory<int> toRealTimeStartIndex, System.ReadOnlyMemory<int> toRealTimeStartCumulativeGaps, System.ReadOnlyMemory<byte> toRealTimeStartTemplates, System.ReadOnlyMemory<int> shiftToNextStartOrFinishIndex, System.ReadOnlyMemory<int> shiftToNextStartOrFinishGapFinishes, System.ReadOnlyMemory<byte> shiftToNextStartOrFinishTemplates)
@@ -172,6 +181,7 @@ namespace Da
         }
 
         [Serializable]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class UncompressedCalendar : IEquatable<UncompressedCalendar>, System.Collections.IStructuralEquatable, IComparable<UncompressedCalendar>, IComparable, System.Collections.IStructuralComparable
         {
             internal int[] _toWorkingTime;
@@ -179,12 +189,16 @@ namespace Da
             internal int[] _shiftToNextStartOrFinish;
             internal int[] _realTimeDistanceToNextNonworkingPeriod;
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
             public int[] toWorkingTime { get { return this._toWorkingTime; } }
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 1)]
             public int[] toRealTimeStart { get { return this._toRealTimeStart; } }
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 2)]
             public int[] shiftToNextStartOrFinish { get { return this._shiftToNextStartOrFinish; } }
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 3)]
             public int[] realTimeDistanceToNextNonworkingPeriod { get { return this._realTimeDistanceToNextNonworkingPeriod; } }
 
             public UncompressedCalendar(int[] toWorkingTime, int[] toRealTimeStart, int[] shiftToNextStartOrFinish, int[] realTimeDistanceToNextNonworkingPeriod)
@@ -454,6 +468,7 @@ namespace Da
 
         [Serializable]
         [System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
         public abstract class ProcessedFormat : IEquatable<ProcessedFormat>, System.Collections.IStructuralEquatable
         {
             [Serializable]
@@ -461,6 +476,7 @@ namespace Da
             {
                 internal readonly UncompressedCalendar item;
 
+                [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 1, 0)]
                 public UncompressedCalendar Item => this.item;
 
                 internal Uncompressed(UncompressedCalendar item) : base()
@@ -474,6 +490,7 @@ namespace Da
             {
                 internal readonly CompressedCalendar item;
 
+                [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 2, 0)]
                 public CompressedCalendar Item => this.item;
 
                 internal Compressed(CompressedCalendar item) : base()
@@ -490,14 +507,16 @@ namespace Da
             internal ProcessedFormat() : base()
             { }
 
-            public static ProcessedFormat NoNonworkingTime  => _unique_NoNonworkingTime;
+            public static ProcessedFormat NoNonworkingTime { [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 0)] get => _unique_NoNonworkingTime; }
 
             public bool IsNoNonworkingTime => (this is ProcessedFormat._NoNonworkingTime);
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 1)]
             public static ProcessedFormat NewUncompressed(UncompressedCalendar item)  => new Uncompressed(item);
 
             public bool IsUncompressed => (this is ProcessedFormat.Uncompressed);
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 2)]
             public static ProcessedFormat NewCompressed(CompressedCalendar item)  => new Compressed(item);
 
             public bool IsCompressed => (this is ProcessedFormat.Compressed);
@@ -664,16 +683,20 @@ namespace Da
 
         [Serializable]
         [Microsoft.FSharp.Core.Struct]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public struct GetCalendarIntervalShiftsOutput : IEquatable<GetCalendarIntervalShiftsOutput>, System.Collections.IStructuralEquatable
         {
             internal System.Collections.Generic.IReadOnlyList<Primavera.WorkShift> _shifts;
             internal int _numDaysInInterval;
             internal int _nextExceptionIdx;
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
             public System.Collections.Generic.IReadOnlyList<Primavera.WorkShift> shifts { get { return this._shifts; } }
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 1)]
             public int numDaysInInterval { get { return this._numDaysInInterval; } }
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 2)]
             public int nextExceptionIdx { get { return this._nextExceptionIdx; } }
 
             public GetCalendarIntervalShiftsOutput(System.Collections.Generic.IReadOnlyList<Primavera.WorkShift> shifts, int numDaysInInterval, int nextExceptionIdx)
@@ -764,13 +787,16 @@ namespace Da
 
         [Serializable]
         [Microsoft.FSharp.Core.Struct]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public struct FillState : IEquatable<FillState>, System.Collections.IStructuralEquatable, IComparable<FillState>, IComparable, System.Collections.IStructuralComparable
         {
             internal int _lastSeenValue;
             internal bool _lastSeenValueWasNonworking;
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
             public int lastSeenValue { get { return this._lastSeenValue; } }
 
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 1)]
             public bool lastSeenValueWasNonworking { get { return this._lastSeenValueWasNonworking; } }
 
             public FillState(int lastSeenValue, bool lastSeenValueWasNonworking)

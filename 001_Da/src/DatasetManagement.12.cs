@@ -15,7 +15,11 @@ public static partial class DatasetManagement {
       return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<DatasetManagement.Msg, string>>((PrintfFormat<FSharpFunc<DatasetManagement.Msg, string>, Unit, string, string>) new PrintfFormat<FSharpFunc<DatasetManagement.Msg, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
     }
     public override string ToString() {
-      return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<DatasetManagement.Msg, string>>((PrintfFormat<FSharpFunc<DatasetManagement.Msg, string>, Unit, string, string>) new PrintfFormat<FSharpFunc<DatasetManagement.Msg, string>, Unit, string, string, DatasetManagement.Msg>("%+A")).Invoke(this);
+      // The case's name: this class carries no F# union metadata, so "%+A" would call ToString again.
+      foreach (var property in typeof(DatasetManagement.Msg).GetProperties())
+        if (property.PropertyType == typeof(bool) && property.Name.StartsWith("Is") && (bool) property.GetValue(this))
+          return property.Name.Substring(2);
+      return base.ToString();
     }
     public int GetHashCode(IEqualityComparer comp) {
       if (this != null) {

@@ -23,6 +23,7 @@ namespace Da
     {
         [Serializable]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
+        [CompilationMapping(SourceConstructFlags.SumType)]
         public struct VisitState : IEquatable<VisitState>, IStructuralEquatable, IComparable<VisitState>, IComparable, IStructuralComparable
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]

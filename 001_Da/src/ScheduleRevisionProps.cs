@@ -6,10 +6,13 @@ using Microsoft.FSharp.Core;
 namespace Da
 {
   [Serializable]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class ScheduleRevisionProps : IEquatable<ScheduleRevisionProps>, IStructuralEquatable,
                                               IComparable<ScheduleRevisionProps>, IComparable, IStructuralComparable
   {
+    [CompilationMapping(SourceConstructFlags.Field, 0)]
     public AnnotatedSyntheticEvent revision { get; }
+    [CompilationMapping(SourceConstructFlags.Field, 1)]
     public RevisionTargetProps targetProps  { get; }
 
     public ScheduleRevisionProps(AnnotatedSyntheticEvent revision,

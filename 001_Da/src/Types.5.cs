@@ -223,29 +223,48 @@ namespace Da
         /// </summary>
         /// <typeparam name="TProcessedCalendar">The type to represent a processed calendar.</typeparam>
         [Serializable]
+        [CompilationMapping(SourceConstructFlags.RecordType)]
         public sealed partial class ScheduleInputs<TProcessedCalendar> : IEquatable<ScheduleInputs<TProcessedCalendar>>, System.Collections.IStructuralEquatable
         {
 
+            [CompilationMapping(SourceConstructFlags.Field, 0)]
             public int dataDate { get; set; }
 
+            [CompilationMapping(SourceConstructFlags.Field, 1)]
             public TypedIndexArray<ActivityParameters> activities { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 2)]
             public TypedIndexArray<int> activityNames { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 3)]
             public TypedIndexArray<int> activityWbsNodes { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 4)]
             public TypedIndexArray<ActivityConstraint> activityConstraints { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 5)]
             public Dictionary<int, (int suspend, int resume)> activitySuspendResumeDates { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 6)]
             public TypedIndexArray<TProcessedCalendar> calendars { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 7)]
             public TypedIndexArray<UnifiedCalendarVersion> calendarVersions { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 8)]
             public TypedIndexArray<RelationshipParameters> predecessorRelationships { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 9)]
             public RelationshipParameters[] successorRelationships { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 10)]
             public TypedIndexArray<int> lags { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 11)]
             public TypedIndexArray<int> remLags { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 12)]
             public TypedIndexArray<int> wbsNodeNames { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 13)]
             public int structure { get; set; }
+            [CompilationMapping(SourceConstructFlags.Field, 14)]
             public int[] topoSortedActivityIds { get; set; }
+            [CompilationMapping(SourceConstructFlags.Field, 15)]
             public List<int> topoSortedAlapActivityIds { get; }
 
+            [CompilationMapping(SourceConstructFlags.Field, 16)]
             public int activeActivityOffset { get; set; }
 
+            [CompilationMapping(SourceConstructFlags.Field, 17)]
             public ForwardPassMode currentForwardPassMode { get; set; }
 
             public ScheduleInputs(int dataDate, TypedIndexArray<ActivityParameters> activities,

@@ -224,14 +224,15 @@ namespace Elmish.WPF
         /// visible state, it is shown with a nested view model as its DataContext, and it is closed when
         /// getState gives a closed state. The user cannot close it while the model keeps it visible.
         /// Its messages are sent as toMsg message. The member is the window's view model, or null.
+        /// getWindow must give a Window; TWindow is left unconstrained so that this class loads
+        /// where WPF does not (the tests).
         /// </summary>
         public static FSharpFunc<string, Binding<TModel, TMsg>> subModelWin<TModel, TSubModel, TSubMsg, TMsg, TWindow>(
             FSharpFunc<TModel, WindowState<TSubModel>> getState,
             FSharpFunc<TSubMsg, TMsg> toMsg,
             FSharpFunc<Unit, FSharpList<Binding<Tuple<TModel, TSubModel>, TSubMsg>>> bindings,
-            FSharpFunc<Unit, TWindow> getWindow)
-            where TWindow : Window =>
+            FSharpFunc<Unit, TWindow> getWindow) =>
             named<TModel, TMsg>((model, dispatch) => new SubModelWinEntry<TModel, TSubModel, TSubMsg>(
-                getState.Invoke, bindings, () => getWindow.Invoke(null), msg => dispatch(toMsg.Invoke(msg))));
+                getState.Invoke, bindings, () => (Window)(object)getWindow.Invoke(null), msg => dispatch(toMsg.Invoke(msg))));
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Dynamic;
 using System.Linq;
 using System.Threading;
 using Controls;
@@ -64,6 +65,27 @@ namespace Da.Tests
             return UpdateAll(Msg.NewDatasetInitialized(TimeSpan.Zero, "test", cache, partitioned), model);
         }
 
+        /// <summary>The main window's Dataset view model over the model, built by the bindings the window's view model holds.</summary>
+        static DynamicObject DatasetViewModel(Model model)
+        {
+            var window = new Elmish.WPF.ViewModel<Model, Msg>(model, msg => { }, ListModule.OfArray(new[] {
+                Elmish.WPF.Binding.subModelOpt<Model, Annotations.SimulationModel, Msg>(Program.GetAnnotations.Instance, Program.DatasetBindingsFactory.Instance).Invoke("Dataset") }));
+            return (DynamicObject)Member(window, "Dataset");
+        }
+
+        /// <summary>What the view reads from a view model under the binding name.</summary>
+        static object Member(DynamicObject viewModel, string name)
+        {
+            Assert.True(viewModel.TryGetMember(new MemberName(name), out object value), name);
+            return value;
+        }
+
+        sealed class MemberName : GetMemberBinder
+        {
+            public MemberName(string name) : base(name, false) { }
+            public override DynamicMetaObject FallbackGetMember(DynamicMetaObject target, DynamicMetaObject errorSuggestion) => throw new NotSupportedException();
+        }
+
         static FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)> Node(int id) =>
             FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)>.NewValueSome((FSharpValueOption<int>.ValueNone, id, SuperListBoxSelectionOffsetMode.MoveTo));
 
@@ -76,6 +98,14 @@ namespace Da.Tests
             Assert.True(model.isNetworkScreenEnabled);
             Assert.True(Dataset(model).timelineState.selectedNode.IsSome);
             Assert.Equal(Dataset(model).timelineState.selectedNode.Item.key, model.timelineListBox.SelectedId);
+
+            // The window's Dataset view model builds, and each revision kind's sort widget offers its default key.
+            var sortKeys = (DynamicObject)Member(DatasetViewModel(model), "RevisionSortKeys");
+            foreach (string name in sortKeys.GetDynamicMemberNames().Where(name => name.EndsWith("KeyIndex")))
+                Assert.InRange((int)Member(sortKeys, name), 0, 5);
+            // Every row's data prints itself (a revision row's ToString recursed until the stack overflowed).
+            foreach (SuperListBoxItem item in model.timelineListBox.Items)
+                Assert.NotNull(item.data?.ToString());
         }
 
         [Fact] // J5

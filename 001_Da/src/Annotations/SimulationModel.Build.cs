@@ -21,8 +21,12 @@ namespace Da
                 var first = new ValueTuple<RevisionKey, RevisionKeyDirection>(RevisionKey.Delta, RevisionKeyDirection.Descending);
                 var second = new ValueTuple<RevisionKey, RevisionKeyDirection>(RevisionKey.FloatAfter, RevisionKeyDirection.Ascending);
                 var third = new ValueTuple<RevisionKey, RevisionKeyDirection>(RevisionKey.FloatBefore, RevisionKeyDirection.Ascending);
-                return new TimelineModule.RevisionSortKeys(first, second, third, first, first, second, first, second, first, second,
-                    first, second, first, second, first, second, third, first, second, first, second, first, second, first, second, third);
+                // Each kind's slots hold keys its widget offers (Da.Startup.Program's key arrays): the
+                // network's counts and floats, the calendar's activity count, Delta only where offered.
+                var added = new ValueTuple<RevisionKey, RevisionKeyDirection>(RevisionKey.NumAddedActivities, RevisionKeyDirection.Descending);
+                var onCalendar = new ValueTuple<RevisionKey, RevisionKeyDirection>(RevisionKey.NumActivitiesOnCalendarAfter, RevisionKeyDirection.Descending);
+                return new TimelineModule.RevisionSortKeys(added, second, third, onCalendar, third, second, third, second, third, second,
+                    third, second, third, second, first, second, third, third, second, third, second, third, second, first, second, third);
             }
         }
 
