@@ -241,11 +241,18 @@ namespace Da {
         public partial class GlobalActivityView : INotifyPropertyChanged {
             internal FSharpValueOption<int> id;
             internal string code;
+
+            public FSharpValueOption<int> Id => this.id;
+            public string Code => this.code;
+
+            /// <summary>The view's place in its list, section 0 (GlobalActivityViews.GetActivityElementHandle of its id).</summary>
+            public Da.Shared.ElementHandle Handle => new Da.Shared.ElementHandle(0, this.id.IsSome ? 1 + this.id.Item : 0);
             
             internal FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> ev;
 
             internal bool exists;
             public string Name {
+                get => this.name;
                 set {
                     if (string.Equals(value, this.name))
                         return;

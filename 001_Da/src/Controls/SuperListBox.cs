@@ -8,7 +8,8 @@ namespace Controls
 {
     /// <summary>
     /// The list control that shows a SuperListBoxController's rows: those not filtered out and not
-    /// under a collapsed row, indented by depth (a row's data as its content). A selection the user
+    /// under a collapsed row, indented by depth (a row's data as its content, shown by the view's
+    /// templates for its type). A selection the user
     /// makes goes to the controller as a User selection; one the code makes is shown and scrolled
     /// into view. A double click on a row with children collapses or expands it.
     /// </summary>
@@ -29,20 +30,22 @@ namespace Controls
 
         public SuperListBox()
         {
-            DisplayMemberPath = nameof(Row.Text);
             MouseDoubleClick += OnMouseDoubleClick;
         }
 
-        /// <summary>A shown row: the controller's item and its text, indented by depth.</summary>
+        /// <summary>A shown row: the controller's item, its data and its parent row's data, indented by depth.</summary>
         public sealed class Row
         {
             public SuperListBoxItem Item { get; }
-            public string Text { get; }
+            public object Data => Item.data;
+            public object ParentData { get; }
+            public Thickness Indent { get; }
 
-            public Row(SuperListBoxItem item, int depth)
+            public Row(SuperListBoxItem item, int depth, object parentData)
             {
                 Item = item;
-                Text = new string(' ', 4 * depth) + (item.data?.ToString() ?? "");
+                ParentData = parentData;
+                Indent = new Thickness(16 * depth, 0, 0, 0);
             }
         }
 
@@ -75,13 +78,15 @@ namespace Controls
                 return;
             }
             var depthById = new System.Collections.Generic.Dictionary<int, int>();
+            var dataById = new System.Collections.Generic.Dictionary<int, object>();
             var rows = new System.Collections.Generic.List<Row>();
             foreach (SuperListBoxItem item in controller.Items)
             {
                 int depth = item.parentId >= 0 && depthById.TryGetValue(item.parentId, out int parentDepth) ? parentDepth + 1 : 0;
                 depthById[item.id] = depth;
+                dataById[item.id] = item.data;
                 if (!item.isFilteredOut && !controller.HasCollapsedAncestor(item.id))
-                    rows.Add(new Row(item, depth));
+                    rows.Add(new Row(item, depth, dataById.TryGetValue(item.parentId, out object parentData) ? parentData : null));
             }
             showingSelection = true;
             ItemsSource = rows;

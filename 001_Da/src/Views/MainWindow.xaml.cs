@@ -1,6 +1,10 @@
+using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows;
+using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace Da.Views
 {
@@ -38,5 +42,14 @@ namespace Da.Views
                 exit.Execute(null);
             }
         }
+    }
+
+    /// <summary>A view colour (Da.Shared.Color) as the brush that paints it.</summary>
+    public sealed class ColorBrush : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
+            value is Da.Shared.Color color ? new SolidColorBrush(System.Windows.Media.Color.FromRgb(color.r, color.g, color.b)) : null;
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
     }
 }
