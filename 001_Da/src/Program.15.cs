@@ -76,15 +76,15 @@ namespace Da
         }
 
         /// <summary>
-        /// Goes from a Gantt bar to the matching network activity; the last bar maps to no activity.
+        /// Goes from a Gantt bar (its row) to the matching network activity; a row past the bars maps to no activity.
         /// </summary>
         public static FSharpValueOption<Msg> goToNetworkActivity(object param, Model model, Annotations.SimulationModel annotations) {
             if (param is int row && model.processingDisplay.Equals(ProcessingDisplay.NoProcessing)) {
                 FSharpValueOption<int> actId;
-                if (row == annotations.ganttView.renderInputs.ActivityIds.Length - 1) {
+                if (row >= annotations.ganttView.renderInputs.ActivityIds.Length) {
                     actId = FSharpValueOption<int>.ValueNone;
                 } else {
-                    actId = FSharpValueOption<int>.NewValueSome(row);
+                    actId = FSharpValueOption<int>.NewValueSome(annotations.ganttView.renderInputs.ActivityIds[row]);
                 }
                 return FSharpValueOption<Msg>.NewValueSome(Msg.NewGoToNetworkActivity(actId));
             }

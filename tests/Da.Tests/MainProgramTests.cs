@@ -65,10 +65,10 @@ namespace Da.Tests
             return UpdateAll(Msg.NewDatasetInitialized(TimeSpan.Zero, "test", cache, partitioned), model);
         }
 
-        /// <summary>The main window's Dataset view model over the model, built by the bindings the window's view model holds.</summary>
-        static DynamicObject DatasetViewModel(Model model)
+        /// <summary>The main window's Dataset view model over the model, built by the bindings the window's view model holds; what the view sends goes to sent.</summary>
+        static DynamicObject DatasetViewModel(Model model, List<Msg> sent = null)
         {
-            var window = new Elmish.WPF.ViewModel<Model, Msg>(model, msg => { }, ListModule.OfArray(new[] {
+            var window = new Elmish.WPF.ViewModel<Model, Msg>(model, msg => sent?.Add(msg), ListModule.OfArray(new[] {
                 Elmish.WPF.Binding.subModelOpt<Model, Annotations.SimulationModel, Msg>(Program.GetAnnotations.Instance, Program.DatasetBindingsFactory.Instance).Invoke("Dataset") }));
             return (DynamicObject)Member(window, "Dataset");
         }
@@ -85,6 +85,43 @@ namespace Da.Tests
             public MemberName(string name) : base(name, false) { }
             public override DynamicMetaObject FallbackGetMember(DynamicMetaObject target, DynamicMetaObject errorSuggestion) => throw new NotSupportedException();
         }
+
+        /// <summary>What the view writes to a view model under the binding name (a two-way binding's setter).</summary>
+        static void Write(DynamicObject viewModel, string name, object value) =>
+            Assert.True(viewModel.TrySetMember(new MemberValue(name), value), name);
+
+        sealed class MemberValue : SetMemberBinder
+        {
+            public MemberValue(string name) : base(name, false) { }
+            public override DynamicMetaObject FallbackSetMember(DynamicMetaObject target, DynamicMetaObject value, DynamicMetaObject errorSuggestion) => throw new NotSupportedException();
+        }
+
+        /// <summary>What the view sends through a command binding with the parameter.</summary>
+        static void Execute(DynamicObject viewModel, string name, object parameter)
+        {
+            var command = (System.Windows.Input.ICommand)Member(viewModel, name);
+            Assert.True(command.CanExecute(parameter), name);
+            command.Execute(parameter);
+        }
+
+        /// <summary>The activity views the target and find lists offer (their first section's elements).</summary>
+        static Types.GlobalActivityView[] ActivityViews(DynamicObject datasetViewModel) =>
+            ((ISearchableListSource)Member(datasetViewModel, "ActivityViews")).Sections[0].Elements.Cast<Types.GlobalActivityView>().ToArray();
+
+        /// <summary>
+        /// A timeline row as the list's templates show it (MainWindow.xaml): a node's description, a
+        /// revision's activity or relationship and the columns its kind has, a header's labels.
+        /// </summary>
+        static string RowText(object data) => data switch
+        {
+            TimelineNode node => string.Concat(((TextFragment[])((dynamic)node.nodeType).Item.description.description).Select(fragment => fragment.text)),
+            ScheduleRevisionProps r => string.Join(" ", new object[] { r.Code, r.Name, r.PredCode, r.RelType, r.SuccCode }.Where(text => text != null)
+                .Concat(new[] { r.Column0, r.Column1, r.Column2, r.Column3, r.Column4, r.Column5 }.Where(column => column != int.MinValue).Cast<object>())),
+            TimelineModule.RevisionGroup2ColumnHeaders h => h.Column0Label + " " + h.Column1Label,
+            TimelineModule.RevisionGroup3ColumnHeaders h => h.Column0Label + " " + h.Column1Label + " " + h.Column2Label,
+            TimelineModule.RevisionGroup6ColumnHeaders h => string.Join(" ", h.Column0Label, h.Column1Label, h.Column2Label, h.Column3Label, h.Column4Label, h.Column5Label),
+            _ => data.ToString()
+        };
 
         static FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)> Node(int id) =>
             FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)>.NewValueSome((FSharpValueOption<int>.ValueNone, id, SuperListBoxSelectionOffsetMode.MoveTo));
@@ -103,9 +140,13 @@ namespace Da.Tests
             var sortKeys = (DynamicObject)Member(DatasetViewModel(model), "RevisionSortKeys");
             foreach (string name in sortKeys.GetDynamicMemberNames().Where(name => name.EndsWith("KeyIndex")))
                 Assert.InRange((int)Member(sortKeys, name), 0, 5);
-            // Every row's data prints itself (a revision row's ToString recursed until the stack overflowed).
+            // Every row shows its data (a revision row's ToString recursed until the stack overflowed).
             foreach (SuperListBoxItem item in model.timelineListBox.Items)
-                Assert.NotNull(item.data?.ToString());
+                Assert.NotNull(item.data.ToString());
+            string[] rows = model.timelineListBox.Items.Select(item => RowText(item.data)).ToArray();
+            Assert.Matches("^Data Period: Mon, 1/8/2024 8 AM → Mon, 1/15/2024 8 AM$", rows[0]);
+            Assert.Contains("float before float after delta", rows);
+            Assert.Contains(rows, row => row.StartsWith("A1020 Build "));
         }
 
         [Fact] // J5
@@ -184,6 +225,16 @@ namespace Da.Tests
             Assert.True(n.showNearCritical);
             Assert.Equal(n.nearCriticalThresholdMax, n.nearCriticalThreshold); // clamped
             Assert.True(n.nearCriticalThresholdMax >= 1440); // minutes, at least a day
+
+            // The colours chosen in the view show their legend: the calendars, each in its colour.
+            var sent = new List<Msg>();
+            Write(DatasetViewModel(model, sent), "SelectedColorModeIndex", 2);
+            var viewModel = DatasetViewModel(Update(Assert.Single(sent), model).Item1);
+            Assert.True((bool)Member(viewModel, "AreCalendarViewsVisible"));
+            Assert.False((bool)Member(viewModel, "IsWbsTreeVisible"));
+            var calendars = (Types.CalendarView[])Member(viewModel, "CalendarViews");
+            Assert.Equal(calendars.Length, calendars.Select(view => view.color).Distinct().Count());
+            Assert.Contains(calendars, view => view.calendar.calName == "Standard 5x8");
         }
 
         [Fact] // J10
@@ -205,23 +256,48 @@ namespace Da.Tests
             Assert.Equal(!wasExpanded, Dataset(expanded).scheduleElementViews.wbsNodeViews.rawArrayUnsafe[node.Id].IsExpanded);
         }
 
-        [Fact] // J12
+        [Fact] // J12: the activity chosen from the find list
         public void FindingAnActivityMarksItInTheSelectedNode()
         {
             Model model = Analysed();
             var handle = Dataset(model).scheduleElementViews.activityViews.GetActivityElementHandle(FSharpValueOption<int>.NewValueSome(0));
             model = Update(Msg.NewSetIsFindActive(true, false), model).Item1;
-            model = Update(Msg.NewSetActivityToFind(FSharpValueOption<ElementHandle>.NewValueSome(handle)), model).Item1;
+            var sent = new List<Msg>();
+            var viewModel = DatasetViewModel(model, sent);
+            Write(viewModel, "ActivityViewToFindHandle", ActivityViews(viewModel).Single(view => view.Code == "A1000").Handle);
+            model = Update(Assert.Single(sent), model).Item1;
             Assert.True(Dataset(model).activityFind.isActive);
             Assert.Equal(handle, Dataset(model).activityFind.activity.Item.handle);
+        }
+
+        [Fact] // J12, J16: a network vertex chosen is found and shown selected; a Gantt bar chosen is found in the network
+        public void ChoosingAVertexOrABarFindsItsActivity()
+        {
+            Model model = UpdateAll(Msg.NewSetIsFindActive(true, false), Analysed());
+            var sent = new List<Msg>();
+            Execute(DatasetViewModel(model, sent), "SelectNodeCommand", new NodeClickParameters(1, NodeClickType.Select));
+            model = UpdateAll(Assert.Single(sent), model);
+            Assert.Equal(1, Dataset(model).networkView.renderInputs.HighlightedRow);
+            int activity = Dataset(model).activityFind.activity.Item.activityId.Item;
+            GanttRenderInputs bars = Dataset(model).ganttView.renderInputs;
+            Assert.StartsWith(Dataset(model).ganttView.actCodeAndNameLabels.rawArrayUnsafe[activity] + ": ", bars.Rows[bars.HighlightedRow]);
+
+            sent.Clear();
+            int lastBar = bars.ActivityIds.Length - 1;
+            Execute(DatasetViewModel(model, sent), "FindNodeCommand", lastBar);
+            Assert.Equal(Msg.NewGoToNetworkActivity(FSharpValueOption<int>.NewValueSome(bars.ActivityIds[lastBar])), Assert.Single(sent));
         }
 
         [Fact] // J13
         public void ChangingTheTargetReanalysesForIt()
         {
             Model model = Analysed();
-            var handle = Dataset(model).scheduleElementViews.activityViews.GetActivityElementHandle(FSharpValueOption<int>.NewValueSome(0));
-            var started = Update(Msg.NewSetTargetActivityView(handle), model);
+            var sent = new List<Msg>();
+            var viewModel = DatasetViewModel(model, sent);
+            Types.GlobalActivityView[] views = ActivityViews(viewModel);
+            Assert.Equal(views[0].Handle, Member(viewModel, "SelectedActivityViewHandle")); // the project finish: no activity
+            Write(viewModel, "SelectedActivityViewHandle", views.Single(view => view.Code == "A1000").Handle);
+            var started = Update(Assert.Single(sent), model);
             Assert.Equal(Program.ProcessingDisplay.CalculationProgress, started.Item1.processingDisplay);
             Model done = UpdateAll(Run(started.Item2).Single(), started.Item1);
             Assert.Equal(Program.ProcessingDisplay.NoProcessing, done.processingDisplay);
@@ -266,12 +342,17 @@ namespace Da.Tests
             Assert.Equal(Msg.NewSetActivityToFind(FSharpValueOption<ElementHandle>.NewValueSome(handle)), Run(result.Item2).Single());
         }
 
-        [Fact] // J17
+        [Fact] // J17: through the lag kind's first sort widgets
         public void ChangingASortKeyStoresItForTheKind()
         {
             Model model = Analysed();
-            model = Update(Msg.NewChangeRevisionSortKey(SyntheticEventKind.LagChangedKind, 1, RevisionKey.FloatAfter), model).Item1;
-            model = Update(Msg.NewChangeRevisionSortKeyDirection(SyntheticEventKind.LagChangedKind, 1, RevisionKeyDirection.Ascending), model).Item1;
+            var sent = new List<Msg>();
+            var sortKeys = (DynamicObject)Member(DatasetViewModel(model, sent), "RevisionSortKeys");
+            Assert.Equal("Float after", ((string[])Member(sortKeys, "LagRevisedLabels"))[1]);
+            Write(sortKeys, "LagRevised1KeyIndex", 1);
+            Write(sortKeys, "LagRevised1IsAscending", true);
+            foreach (Msg msg in sent)
+                model = Update(msg, model).Item1;
             Assert.Equal((RevisionKey.FloatAfter, RevisionKeyDirection.Ascending), Dataset(model).timelineState.revisionSortKeys.LagRevised1);
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Controls;
 using Da.Shared;
 using Microsoft.FSharp.Collections;
@@ -188,8 +189,8 @@ namespace Da
             return new TypedIndexArray<string>(labels);
         }
 
-        /// <summary>The Gantt bars: each activity of the last snapshot, its start and finish at the end of the last period.</summary>
-        internal static GanttRenderInputs createGanttRenderInputs(DelayCalculation.PartitionedDataset partitioned, Types.ScheduleSnapshot snapshot, DelayCalculation.CachedScheduleInputsAndOutputs inputsOutputs)
+        /// <summary>The Gantt bars: each activity of the last snapshot (its label), its start and finish at the end of the last period.</summary>
+        internal static GanttRenderInputs createGanttRenderInputs(DelayCalculation.PartitionedDataset partitioned, Types.ScheduleSnapshot snapshot, DelayCalculation.CachedScheduleInputsAndOutputs inputsOutputs, TypedIndexArray<string> labels)
         {
             var ids = new List<int>();
             var starts = new List<int>();
@@ -206,7 +207,8 @@ namespace Da
                 starts.Add(snapshot.activityActualStart.rawArrayUnsafe[id] != int.MaxValue ? snapshot.activityActualStart.rawArrayUnsafe[id] : earlyStarts[id]);
                 finishes.Add(snapshot.activityActualFinish.rawArrayUnsafe[id] != int.MaxValue ? snapshot.activityActualFinish.rawArrayUnsafe[id] : earlyFinishes[id]);
             }
-            return new GanttRenderInputs(Guid.NewGuid(), partitioned.unified.schedule.cwt, ids.ToArray(), starts.ToArray(), finishes.ToArray());
+            return new GanttRenderInputs(Guid.NewGuid(), partitioned.unified.schedule.cwt, ids.ToArray(), starts.ToArray(), finishes.ToArray(),
+                ids.Select(id => labels.rawArrayUnsafe[id]).ToArray());
         }
 
         /// <summary>
@@ -250,7 +252,7 @@ namespace Da
             GanttViewState ganttView;
             using (var inputsOutputs = DelayCalculation.acquireEventInputsAndOutputs(scheduleCache, lastPtr, partitioned, parameters.target, null))
             {
-                ganttView = new GanttViewState(createGanttRenderInputs(partitioned, lastSnapshot, inputsOutputs), labels);
+                ganttView = new GanttViewState(createGanttRenderInputs(partitioned, lastSnapshot, inputsOutputs, labels), labels);
             }
             var find = new ActivityFindState(false, false, FSharpValueOption<ActivityToFind>.ValueNone);
             return new SimulationModel(name, settings, unifiedSchedule, partitioned, timelineState, scheduleCache, report, networkView, ganttView, views, find);

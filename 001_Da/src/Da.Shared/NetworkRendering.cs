@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using Microsoft.FSharp.Core;
 
@@ -24,7 +26,7 @@ namespace Da.Shared
         public readonly double x;
         public readonly double y;
         public VertexStyle style;
-        public string label;
+        public string label { get; set; }
         public int colorSetId;
 
         public VertexData(double x, double y, VertexStyle style)
@@ -73,7 +75,7 @@ namespace Da.Shared
     /// last activities).
     /// </summary>
     [Serializable]
-    public sealed class NetworkRenderInputs
+    public sealed class NetworkRenderInputs : INotifyPropertyChanged
     {
         public Guid Id { get; }
         public VertexData[] VertexData { get; }
@@ -103,7 +105,14 @@ namespace Da.Shared
             HighlightedVertex = vertexId;
             if (bringIntoView)
                 FocusedVertex = vertexId;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(HighlightedRow)));
         }
+
+        /// <summary>The highlighted vertex as a list of the vertices shows it selected (-1: none).</summary>
+        public int HighlightedRow => HighlightedVertex.IsSome ? HighlightedVertex.Item : -1;
+
+        /// <summary>Raised when the highlight changes in inputs already shown.</summary>
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public void FocusOnVertex(int vertexId) => FocusedVertex = FSharpValueOption<int>.NewValueSome(vertexId);
 
@@ -127,22 +136,29 @@ namespace Da.Shared
 
     /// <summary>What the Gantt renderer draws: one bar a row, the activity of each row, and its start and finish (minutes from baseDate).</summary>
     [Serializable]
-    public sealed class GanttRenderInputs
+    public sealed class GanttRenderInputs : INotifyPropertyChanged
     {
         public Guid Id { get; }
         public DateTime BaseDate { get; }
         public int[] ActivityIds { get; }
         public int[] Starts { get; }
         public int[] Finishes { get; }
+        /// <summary>Each row's activity, "code name".</summary>
+        public string[] Labels { get; }
 
-        public GanttRenderInputs(Guid id, DateTime baseDate, int[] activityIds, int[] starts, int[] finishes)
+        public GanttRenderInputs(Guid id, DateTime baseDate, int[] activityIds, int[] starts, int[] finishes, string[] labels)
         {
             Id = id;
             BaseDate = baseDate;
             ActivityIds = activityIds;
             Starts = starts;
             Finishes = finishes;
+            Labels = labels;
         }
+
+        /// <summary>The bars as plain text rows: the activity, its start and its finish.</summary>
+        public string[] Rows => Enumerable.Range(0, ActivityIds.Length)
+            .Select(row => $"{Labels[row]}: {BaseDate.AddMinutes(Starts[row]):g} – {BaseDate.AddMinutes(Finishes[row]):g}").ToArray();
 
         /// <summary>The bar the view highlights (the activity found), and the one it brings into view.</summary>
         public FSharpValueOption<int> HighlightedBar { get; private set; }
@@ -153,7 +169,14 @@ namespace Da.Shared
             HighlightedBar = barId;
             if (bringIntoView)
                 FocusedBar = barId;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(HighlightedRow)));
         }
+
+        /// <summary>The highlighted bar as a list of the bars shows it selected (-1: none).</summary>
+        public int HighlightedRow => HighlightedBar.IsSome ? HighlightedBar.Item : -1;
+
+        /// <summary>Raised when the highlight changes in inputs already shown.</summary>
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public void FocusOnBar(int barId) => FocusedBar = FSharpValueOption<int>.NewValueSome(barId);
     }

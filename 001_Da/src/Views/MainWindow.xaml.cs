@@ -32,6 +32,33 @@ namespace Da.Views
             }
         }
 
+        /// <summary>A vertex chosen in the network's rows: the vertex is clicked (its activity is selected).</summary>
+        private void OnNetworkVertexChosen(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            if (NetworkVertices.IsKeyboardFocusWithin && NetworkVertices.SelectedIndex >= 0)
+                Execute(((dynamic)NetworkVertices.DataContext).SelectNodeCommand, new Da.Shared.NodeClickParameters(NetworkVertices.SelectedIndex, Da.Shared.NodeClickType.Select));
+        }
+
+        /// <summary>A vertex double-clicked: the second kind of click (its activity shown in the Gantt view).</summary>
+        private void OnNetworkVertexDoubleClicked(object sender, MouseButtonEventArgs e)
+        {
+            if (NetworkVertices.SelectedIndex >= 0)
+                Execute(((dynamic)NetworkVertices.DataContext).SelectNodeCommand, new Da.Shared.NodeClickParameters(NetworkVertices.SelectedIndex, Da.Shared.NodeClickType.GoToGantt));
+        }
+
+        /// <summary>A bar chosen in the Gantt's rows: its row goes to the find command (the activity found in the network).</summary>
+        private void OnGanttBarChosen(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            if (GanttBars.IsKeyboardFocusWithin && GanttBars.SelectedIndex >= 0)
+                Execute(((dynamic)GanttBars.DataContext).FindNodeCommand, GanttBars.SelectedIndex);
+        }
+
+        private static void Execute(ICommand command, object parameter)
+        {
+            if (command.CanExecute(parameter))
+                command.Execute(parameter);
+        }
+
         protected override void OnClosing(CancelEventArgs e)
         {
             base.OnClosing(e);
