@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Controls;
 using Microsoft.FSharp.Core;
 
@@ -495,6 +496,11 @@ namespace Da.Shared
         public int numAssignedActivities { get; }
         public List<SuperListBoxItem> assignedActivityItems { get; }
 
+        /// <summary>The pane's diff rows: the labelled-shift data of items (a list item's data is a field); the root row repeats this class's own fields, and a one-label row repeats a label of its parent.</summary>
+        public IEnumerable<TimelineDetails.CalendarDiffLabeledShiftsDataContext> diffRows => items.Select(item => item.data).OfType<TimelineDetails.CalendarDiffLabeledShiftsDataContext>();
+        /// <summary>The pane's assigned activities: the data of assignedActivityItems.</summary>
+        public IEnumerable<TimelineDetails.NetworkRevisionDetailActivityDataContext> assignedActivities => assignedActivityItems.Select(item => item.data).OfType<TimelineDetails.NetworkRevisionDetailActivityDataContext>();
+
         public FSharpValueOption<GeometryCalloutData> CalloutData => FSharpValueOption<GeometryCalloutData>.ValueNone;
     }
 
@@ -525,6 +531,9 @@ namespace Da.Shared
         public int numExceptionsRemoved { get; }
         public int numExceptionsUpdated { get; }
         public List<SuperListBoxItem> items { get; }
+
+        /// <summary>The pane's diff rows: the labelled-shift data of items (a list item's data is a field); the root row repeats this class's own fields, and a one-label row repeats a label of its parent.</summary>
+        public IEnumerable<TimelineDetails.CalendarDiffLabeledShiftsDataContext> diffRows => items.Select(item => item.data).OfType<TimelineDetails.CalendarDiffLabeledShiftsDataContext>();
 
         public FSharpValueOption<GeometryCalloutData> CalloutData => FSharpValueOption<GeometryCalloutData>.ValueNone;
     }
@@ -633,6 +642,10 @@ namespace Da.Shared
         public Types.GlobalActivityView[] removedActivities { get; }
         public ValueTuple<Types.GlobalActivityView, Types.GlobalActivityView, Primavera.RelationshipType>[] addedRelationships { get; }
         public ValueTuple<Types.GlobalActivityView, Types.GlobalActivityView, Primavera.RelationshipType>[] removedRelationships { get; }
+
+        /// <summary>The relationships as tuples with properties, for the pane (a ValueTuple's items are fields).</summary>
+        public Tuple<Types.GlobalActivityView, Types.GlobalActivityView, Primavera.RelationshipType>[] addedRelationshipTuples => Array.ConvertAll(addedRelationships, relationship => relationship.ToTuple());
+        public Tuple<Types.GlobalActivityView, Types.GlobalActivityView, Primavera.RelationshipType>[] removedRelationshipTuples => Array.ConvertAll(removedRelationships, relationship => relationship.ToTuple());
 
         public FSharpValueOption<GeometryCalloutData> CalloutData => FSharpValueOption<GeometryCalloutData>.ValueNone;
     }
