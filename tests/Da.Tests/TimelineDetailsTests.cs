@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using Controls;
+using Microsoft.FSharp.Core;
 using Da.Shared;
 using Primavera;
 using Xunit;
@@ -98,6 +100,39 @@ namespace Da.Tests
             var design = interval.activities.First(a => a.activityView.code == "A1010");
             Assert.True(design.pushPullSummary.push > 0);
             Assert.Equal(design.pushPullSummary.push - design.pushPullSummary.pull, design.pushPullSummary.slippage);
+            Assert.Equal("4cd", design.pushPullSummary.durationText); // Design finishes Tue 16 instead of Fri 12
+        }
+
+        [Fact]
+        public void StructureChangeDetailsShowTheAddedRelationship()
+        {
+            var revisedEvent = periodNodes.revisedEventNodes
+                .Single(n => TimelineModule.getScheduleRevisionGroupNodeOfKind(SyntheticEventKind.StructureChangedKind, n).IsSome);
+            var group = TimelineModule.getScheduleRevisionGroupNodeOfKind(SyntheticEventKind.StructureChangedKind, revisedEvent).Item;
+            var groupDetails = Assert.IsType<NetworkRevisedGroupDetails>(details(group));
+            Assert.Equal((0, 0, 1, 0), (groupDetails.numAddedActivities, groupDetails.numRemovedActivities, groupDetails.numAddedRelationships, groupDetails.numRemovedRelationships));
+            var change = Assert.IsType<StructureChangedDetails>(details(Assert.Single(group.children)));
+            Assert.False(change.isInversion);
+            Assert.Empty(change.addedActivities.Concat(change.removedActivities));
+            Assert.Empty(change.removedRelationshipTuples);
+            var added = Assert.Single(change.addedRelationshipTuples);
+            Assert.Equal(("A1030", "Inspect", "A1020", "Build", RelationshipType.FS), (added.Item1.Code, added.Item1.Name, added.Item2.Code, added.Item2.Name, added.Item3));
+            // The id an activity name sends to the dataset's command.
+            Assert.Equal("A1030", partitioned.unified.schedule.cwu.cwo.rawArrayUnsafe[added.Item1.Id.Item]);
+        }
+
+        [Fact]
+        public void CalendarDiffRowsLabelADaysShiftsAndTheirChange()
+        {
+            // The project calendar's Sunday (nonworking) against its Monday, as a calendar edit shows a week day.
+            var shifts = partitioned.unified.schedule.cwv.processedCalendars.rawArrayUnsafe[0].calendar.StandardShifts;
+            var items = new List<SuperListBoxItem>();
+            TimelineDetails.createItemsForCalendarDay(true, shifts[0], FSharpValueOption<string>.ValueNone, shifts[1], FSharpValueOption<string>.ValueNone, "Sun", 20, -1, 40, items);
+            var rows = items.Select(item => Assert.IsType<TimelineDetails.CalendarDiffLabeledShiftsDataContext>(item.data)).ToArray();
+            string text(TimelineDetails.CalendarDiffLabeledShiftsDataContext row) =>
+                row.label + ": " + string.Join(", ", row.shiftLabels.Select(l => (l.labelType == CalendarDiffShiftLabelType.Other ? "" : l.labelType + " ") + l.label));
+            Assert.Equal(new[] { "Sun: 8 AM - 12 PM, 1 PM - 5 PM", "Before: nonworking", "After: 8 AM - 12 PM, 1 PM - 5 PM", "Change: Added 8 AM - 12 PM, Added 1 PM - 5 PM" },
+                rows.Select(text));
         }
     }
 }
