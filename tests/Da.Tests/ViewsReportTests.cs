@@ -157,6 +157,40 @@ public class ViewsAnalysedDatasetTests
         }
     }
 
+    [Fact]
+    public void Report_sections_read_their_period_range_and_progressed_activities_and_the_overview_names_the_stale_xer_finishes()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        try
+        {
+            var report = Report.buildReportData(new SuperListBoxController(), "test", Analysed());
+            var period = report.periods.rawArrayUnsafe.Single();
+            var chart = report.overview.overallCurCumChartData;
+            var interval = chart.intervals.Single();
+
+            // The update of Jan 8 to the update of Jan 15; the section and the overview's row read the same range.
+            Assert.Equal("Jan 8 '24 to Jan 15 '24", string.Concat(period.rangeFragments.Select(f => f.text)));
+            Assert.Equal(period.rangeFragments, interval.rangeFragments);
+            // Design is the one activity worked in the period.
+            Assert.Equal(new[] { ("A1010", "Design") }, period.activitySummaries.Select(a => (a.code, a.name)));
+
+            // Both updates give the project finish as Feb 9 17:00, which neither calculation reaches: the
+            // message names each file; the net impact still agrees with the calculated dates.
+            var xerFinish = new DateTime(2024, 2, 9, 17, 0, 0);
+            Assert.Equal((xerFinish, xerFinish), (chart.baseDate.AddMinutes(chart.baseTargetFinish + interval.xerCumStart.Value), chart.baseDate.AddMinutes(chart.baseTargetFinish + interval.xerCumFinish.Value)));
+            Assert.Contains("Calculated project finish date at period start is", interval.message);
+            Assert.Contains("Calculated project finish date at period finish is", interval.message);
+            Assert.Contains("update1.xer", interval.message);
+            Assert.Contains("update2.xer", interval.message);
+            Assert.False(interval.isMismatch);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
     static Annotations.SimulationModel WithSelectionAndColors(Annotations.SimulationModel model, DelayCalculation.PartitionedDataset partitioned, ColorsMode colors)
     {
         var lastPeriod = partitioned.timeline.periodRoots.rawArrayUnsafe[partitioned.timeline.periodRoots.rawArrayUnsafe.Length - 1];
