@@ -23,13 +23,7 @@ namespace Da.Views
         private void OnReportSectionChosen(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             if (ReportToc.IsKeyboardFocusWithin && ReportToc.SelectedItem is Controls.SuperListBox.Row row && ReportToc.DataContext != null)
-            {
-                ICommand goToSection = ((dynamic)ReportToc.DataContext).NavigateToSectionCommand;
-                if (goToSection.CanExecute(row.Item.id))
-                {
-                    goToSection.Execute(row.Item.id);
-                }
-            }
+                Execute(((dynamic)ReportToc.DataContext).NavigateToSectionCommand, row.Item.id);
         }
 
         /// <summary>A vertex chosen in the network's rows: the vertex is clicked (its activity is selected).</summary>
