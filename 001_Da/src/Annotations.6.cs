@@ -461,7 +461,7 @@ namespace Da {
           global::Microsoft.FSharp.Core.FSharpValueOption<int> vertexGeomIndex = kvp.Key;
           global::System.Windows.Point pos;
           if (vertexGeomIndex.Tag == 0) {
-              return new global::System.ValueTuple<double, double>(global::System.Double.MinValue, global::System.Double.MinValue);
+              pos = new System.Windows.Point(global::System.Double.MinValue, global::System.Double.MinValue);
           } else {
               pos = this.rendering.VertexData[vertexGeomIndex.Item].center;
           }
