@@ -32,7 +32,7 @@ namespace Da
 				if (storedDatasets.Length == 0)
 					return OpenProjectModel.empty;
 				else
-					return await loadStoredDataset(0, CancellationToken.None, OpenProjectModel.empty);
+					return await loadStoredDataset(0, CancellationToken.None, OpenProjectModel.empty.SetItem(3, storedDatasets));
 			}
 
 			[Serializable]
@@ -578,15 +578,21 @@ namespace Da
 			public static async Task<OpenProjectModel> archiveStoredDataset(string persistenceRoot, int idx, OpenProjectModel openProjectModel)
 			{
 				var oldDataset = openProjectModel.storedDatasets [idx];
-				var newDataset = oldDataset.SetItem(1, "archived dataset from " + DateTime.Now);
+				var archivedGuid = Guid.NewGuid();
+				var newDataset = new StoredDataset(
+					guid: archivedGuid,
+					dir: Path.Combine(persistenceRoot, "dataset_" + archivedGuid.ToString().ToLower()),
+					name: "archived dataset from " + DateTime.Now,
+					firstLoad: oldDataset.firstLoad,
+					lastLoad: oldDataset.lastLoad);
 
 				var newStoredDatasets = new StoredDataset[openProjectModel.storedDatasets.Length + 1];
 				for (int z = 0; z < openProjectModel.storedDatasets.Length; ++z) newStoredDatasets[z] = openProjectModel.storedDatasets[z];
 				newStoredDatasets[openProjectModel.storedDatasets.Length] = newDataset;
 
-				await saveStoredDataset(newDataset);
-
 				Directory.Move(oldDataset.dir, newDataset.dir);
+
+				await saveStoredDataset(newDataset);
 
 				return openProjectModel.SetItem(2, openProjectModel.storedDatasets.Length - 1)
 				                       .SetItem(0, ArrayModule.OfSeq(new string[0]))
