@@ -25,7 +25,7 @@ public static partial class DatasetManagement
     {
         return args => {
             var normalizedPath = normalize(path);
-            var nodeIndex = Array.FindIndex(args, n => n.isFolderOrXerFile && arePathsEqual(n.path, normalizedPath));
+            var nodeIndex = Array.FindIndex(args, n => n is OpenedFolder && (arePathsEqual(n.path, normalizedPath) || normalizedPath.StartsWith(n.path)));
 
             // No top-level node matched, so the moved set is cleared and refilled by move2, and
             // those nodes leave the top level to become children of the new folder.
