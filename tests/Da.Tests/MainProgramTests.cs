@@ -126,7 +126,7 @@ namespace Da.Tests
         static FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)> Node(int id) =>
             FSharpValueOption<(FSharpValueOption<int>, int, SuperListBoxSelectionOffsetMode)>.NewValueSome((FSharpValueOption<int>.ValueNone, id, SuperListBoxSelectionOffsetMode.MoveTo));
 
-        [Fact] // J4
+        [Fact]
         public void DatasetInitializedHoldsTheAnalysisAndSelectsTheFirstNode()
         {
             Model model = Analysed();
@@ -149,7 +149,7 @@ namespace Da.Tests
             Assert.Contains(rows, row => row.StartsWith("A1020 Build "));
         }
 
-        [Fact] // J5
+        [Fact]
         public void CancellingRestoresTheTitleAndEndsTheProgressDisplayAndCancelTokensTheSession()
         {
             Model model = Program.init().Item1;
@@ -167,7 +167,7 @@ namespace Da.Tests
                 Assert.False(next.Token.IsCancellationRequested);
         }
 
-        [Fact] // J6
+        [Fact]
         public void SelectingATimelineNodeSelectsItsRowAndDescribesIt()
         {
             Model model = Analysed();
@@ -180,7 +180,7 @@ namespace Da.Tests
             Assert.Null(cleared.timelineListBox.SelectedId);
         }
 
-        [Fact] // J6: the network drawn for a revision shows the relationship its structure change adds
+        [Fact] // the network drawn for a revision shows the relationship its structure change adds
         public void SelectingARevisionDrawsItsStructureChange()
         {
             Model model = Analysed();
@@ -196,14 +196,14 @@ namespace Da.Tests
             Assert.Equal(new[] { EdgeStyle.Added }, atChange.EdgeStyles.Where(style => style != EdgeStyle.Normal));
         }
 
-        [Fact] // J7
+        [Fact]
         public void SelectScreenSwitchesTheScreen()
         {
             Model model = Analysed();
             Assert.Equal(Screen.Gantt, Update(Msg.NewSelectScreen(Screen.Gantt), model).Item1.screen);
         }
 
-        [Fact] // J8
+        [Fact]
         public void GoToReportSectionLoadsTheSection()
         {
             Model model = Analysed();
@@ -211,7 +211,7 @@ namespace Da.Tests
             Assert.Equal(1, Dataset(moved).reportView.loadedSection);
         }
 
-        [Fact] // J9
+        [Fact]
         public void NetworkDisplayOptionsChangeTheNetworkView()
         {
             Model model = Analysed();
@@ -237,7 +237,7 @@ namespace Da.Tests
             Assert.Contains(calendars, view => view.calendar.calName == "Standard 5x8");
         }
 
-        [Fact] // J10
+        [Fact]
         public void SetPartitionSchemeRepartitionsTheTimeline()
         {
             Model model = Analysed();
@@ -246,7 +246,7 @@ namespace Da.Tests
             Assert.True(Dataset(daily).timelineState.selectedNode.IsSome);
         }
 
-        [Fact] // J11
+        [Fact]
         public void SetNodeExpansionExpandsTheWbsNode()
         {
             Model model = Analysed();
@@ -256,7 +256,7 @@ namespace Da.Tests
             Assert.Equal(!wasExpanded, Dataset(expanded).scheduleElementViews.wbsNodeViews.rawArrayUnsafe[node.Id].IsExpanded);
         }
 
-        [Fact] // J12: the activity chosen from the find list
+        [Fact] // the activity chosen from the find list
         public void FindingAnActivityMarksItInTheSelectedNode()
         {
             Model model = Analysed();
@@ -270,7 +270,7 @@ namespace Da.Tests
             Assert.Equal(handle, Dataset(model).activityFind.activity.Item.handle);
         }
 
-        [Fact] // J12, J16: a network vertex chosen is found and shown selected; a Gantt bar chosen is found in the network
+        [Fact] // a network vertex chosen is found and shown selected; a Gantt bar chosen is found in the network
         public void ChoosingAVertexOrABarFindsItsActivity()
         {
             Model model = UpdateAll(Msg.NewSetIsFindActive(true, false), Analysed());
@@ -288,7 +288,7 @@ namespace Da.Tests
             Assert.Equal(Msg.NewGoToNetworkActivity(FSharpValueOption<int>.NewValueSome(bars.ActivityIds[lastBar])), Assert.Single(sent));
         }
 
-        [Fact] // J13
+        [Fact]
         public void ChangingTheTargetReanalysesForIt()
         {
             Model model = Analysed();
@@ -304,7 +304,7 @@ namespace Da.Tests
             Assert.Equal(SchedulingEngine.BackwardPassTarget.NewActivity(0), Dataset(done).partitioned.simulated.simulationParameters.target);
         }
 
-        [Fact] // J14
+        [Fact]
         public void SubmittingANearCriticalMaximumReanalysesWithItAndCancellingAnEditRestoresIt()
         {
             Model model = Analysed();
@@ -318,7 +318,7 @@ namespace Da.Tests
             Assert.False(Dataset(submitted).simulationSettings.isEditingNearCritical);
         }
 
-        [Fact] // J15
+        [Fact]
         public void AnnotationPagesStepForwardAndWrapAround()
         {
             Model model = Analysed();
@@ -332,7 +332,7 @@ namespace Da.Tests
             Assert.Equal(1, Dataset(model).networkView.annotations.selectedPageIdx);
         }
 
-        [Fact] // J16
+        [Fact]
         public void GoToGanttActivityShowsTheGanttAndFindsTheActivity()
         {
             Model model = Analysed();
@@ -342,7 +342,7 @@ namespace Da.Tests
             Assert.Equal(Msg.NewSetActivityToFind(FSharpValueOption<ElementHandle>.NewValueSome(handle)), Run(result.Item2).Single());
         }
 
-        [Fact] // J17: through the lag kind's first sort widgets
+        [Fact] // through the lag kind's first sort widgets
         public void ChangingASortKeyStoresItForTheKind()
         {
             Model model = Analysed();
@@ -356,7 +356,7 @@ namespace Da.Tests
             Assert.Equal((RevisionKey.FloatAfter, RevisionKeyDirection.Ascending), Dataset(model).timelineState.revisionSortKeys.LagRevised1);
         }
 
-        [Fact] // J18, J19: through a real AppManager, its folders under a temporary configuration folder
+        [Fact] // through a real AppManager, its folders under a temporary configuration folder
         public void SendingLogsAndExitingGoThroughTheAppManager()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "da-tests-" + Guid.NewGuid()));
@@ -376,7 +376,7 @@ namespace Da.Tests
             Assert.True(Assert.Single(Run(exiting.Item2)).IsShutDown);
         }
 
-        [Fact] // J20 and the shutting-down guard
+        [Fact]
         public void WhileShuttingDownEveryMessageButShutDownIsIgnored()
         {
             Model model = Analysed();

@@ -14,8 +14,7 @@ namespace Da
 {
     public static partial class Program
     {
-        // The dataset edits update's branches apply (through ifDatasetExists) that the first commit
-        // holds only by their fields, or not at all.
+        // The dataset edits update's branches apply (through ifDatasetExists).
 
         internal static SimulationModel withNetworkView(SimulationModel d, Annotations.NetworkViewState networkView) =>
             new SimulationModel(d.name, d.simulationSettings, d.unifiedSchedule, d.partitioned, d.timelineState, d.scheduleCache,
