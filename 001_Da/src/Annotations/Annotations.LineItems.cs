@@ -3,7 +3,7 @@ using System.Collections;
 using Da.Shared;
 using Microsoft.FSharp.Core;
 
-// Annotations' missing pieces: SimulationSettings' compare continuations, the empty description and
+// Annotations' helpers: SimulationSettings' compare continuations, the empty description and
 // line items of the empty node details, the list-section constructor, the line items of activity
 // lists, and the closures that turn an event's minutes into the dates and texts of its callout.
 namespace Da
