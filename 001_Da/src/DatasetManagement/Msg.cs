@@ -6,7 +6,7 @@ namespace Da
 {
     public static partial class DatasetManagement
     {
-        /// <summary>The Msg cases with fields that DatasetManagement.12.cs does not declare, and the union's tag constants.</summary>
+        /// <summary>The Msg cases with fields that DatasetManagement/Msg.Union.cs does not declare, and the union's tag constants.</summary>
         public partial class Msg
         {
             public static class Tags

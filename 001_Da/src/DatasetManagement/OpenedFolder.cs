@@ -7,7 +7,7 @@ namespace Da
     public static partial class DatasetManagement
     {
         /// <summary>
-        /// Fields, constructor and properties of the folder record (its equality is in DatasetManagement.5.cs):
+        /// Fields, constructor and properties of the folder record (its equality is in DatasetManagement/Records.cs):
         /// path is normalised with a trailing separator; displayPath is the folder's name, or its full path
         /// for a root folder.
         /// </summary>

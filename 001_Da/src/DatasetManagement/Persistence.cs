@@ -19,7 +19,7 @@ namespace Da
         /// <summary>
         /// Stored analysis sets under the data folder: one folder dataset_&lt;guid&gt; per set, holding "info"
         /// (SerializedDatasetInfo) and "files" (SerializedDataset), both Newtonsoft JSON; a removed set's
-        /// folder is renamed archive_&lt;guid&gt;. The steps are the closures of DatasetManagement.18/19.cs.
+        /// folder is renamed archive_&lt;guid&gt;. The steps are the closures of Persistence.LoadSave.cs and Persistence.Tasks.cs.
         /// </summary>
         public static partial class Persistence
         {

@@ -12,7 +12,7 @@ using Primavera;
 namespace Da
 {
     /// <summary>
-    /// The tree closures Program.18.cs and DatasetManagement.7.cs call: inserting files and folders into the
+    /// The tree closures DatasetManagement/FilesAndFolders.cs and DatasetManagement/PathType.cs call: inserting files and folders into the
     /// opened-dataset tree, removing nodes, the sibling order, and the refresh/add bodies.
     /// </summary>
     public static partial class DatasetManagement

@@ -9,7 +9,7 @@ using Microsoft.Win32;
 
 namespace Da
 {
-    /// <summary>The update's helper functions that no first-commit file holds.</summary>
+    /// <summary>The update's helper functions.</summary>
     public static partial class DatasetManagement
     {
         private static OpenProjectModel withInactiveNodes(FSharpSet<int> inactiveNodes, OpenProjectModel model)

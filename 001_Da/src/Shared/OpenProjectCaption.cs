@@ -2,7 +2,7 @@ using System;
 
 namespace Da.Shared
 {
-    /// <summary>The open-project dialog's status hint (DatasetManagement.16.cs Caption).</summary>
+    /// <summary>The open-project dialog's status hint (DatasetManagement/Bindings.Closures.cs Caption).</summary>
     [Serializable]
     public sealed class OpenProjectCaption
     {
