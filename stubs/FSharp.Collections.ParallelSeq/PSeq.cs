@@ -1,5 +1,5 @@
 // Stand-in for the FSharp.Collections.ParallelSeq library (no package registry here serves it).
-// Only the PSeq functions 001_Da calls (DelayCalculation.2.cs, DelayCalculation.3.cs), written from
+// Only the PSeq functions 001_Da calls (DelayCalculation/DelayCalculation.Snapshots.cs, DelayCalculation/DelayCalculation.VisitState.cs), written from
 // those call sites; the work is handed to PLINQ. As in F#, the function comes first, the source last.
 using System.Collections.Generic;
 using System.Linq;
