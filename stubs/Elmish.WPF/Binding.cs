@@ -1,7 +1,7 @@
 // Stand-in for the Elmish.WPF library (no package registry here serves it).
 // The Binding functions in the curried form 001_Da calls them: each takes the getters/setters and
 // returns a function from the binding name to a Binding. Written from the call sites in
-// DatasetManagement/Commands.cs, Program.4.cs, Program.12.cs, Program.16.cs and Program.17.cs.
+// DatasetManagement/Commands.cs, Program/DatasetBindings.cs, Program/Closures.Bindings.cs, Program/ViewState.cs and Program/Bindings.Closures.cs.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

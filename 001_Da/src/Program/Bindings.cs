@@ -9,7 +9,7 @@ namespace Da
     public static partial class Program
     {
         /// <summary>
-        /// The main window's bindings, from the closures Program.17.cs holds: title, the open-project
+        /// The main window's bindings, from the closures Program/Bindings.Closures.cs holds: title, the open-project
         /// dialog (a window of its own), the two list controllers, the dataset's bindings while a
         /// dataset is held, the progress display and its Cancel, the screen and the menu commands.
         /// </summary>

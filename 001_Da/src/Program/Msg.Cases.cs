@@ -7,7 +7,7 @@ namespace Da
 {
     public static partial class Program
     {
-        // The Msg cases Program.8.cs does not hold (tags 4-15), in its style, and the structural
+        // The Msg cases Program/Msg.cs does not hold (tags 4-15), in its style, and the structural
         // equality Msg declares (IEquatable<Msg>, IStructuralEquatable).
         public partial class Msg
         {

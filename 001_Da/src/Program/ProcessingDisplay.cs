@@ -8,7 +8,7 @@ namespace Da
     public static partial class Program
     {
         // The members of ProcessingDisplay (NoProcessing | SimpleMessage of string |
-        // CalculationProgress) that Program.fs.2.cs does not hold: the case without data, the
+        // CalculationProgress) that Program/Model.cs does not hold: the case without data, the
         // message's field, the factories, Tag and the structural equality and comparison it declares.
         public abstract partial class ProcessingDisplay
         {

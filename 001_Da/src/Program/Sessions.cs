@@ -7,8 +7,8 @@ namespace Da
 {
     public static partial class Program
     {
-        // The members of the cancellation session types that Program.17.cs declares by their fields
-        // only; the bodies are Program.cs's startSession/endSession/cancelSession, under the lock.
+        // The members of the cancellation session types that Program/Bindings.Closures.cs declares by their fields
+        // only; the bodies are Program/UpdateHelpers.cs's startSession/endSession/cancelSession, under the lock.
         public partial class CancellationSession
         {
             public CancellationSession(CancellationToken token, FSharpFunc<Unit, Unit> onDispose)

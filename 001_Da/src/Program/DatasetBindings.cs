@@ -3,7 +3,7 @@
  * the program Model with the dataset (Annotations.SimulationModel, which is also the vertex hover
  * lookup). Local helpers wrap the F# Binding functions so that C# lambdas can be passed in: each
  * helper converts the lambdas with FuncConvert, gets back a function from name to binding, and
- * applies the name. Getters and setters are the functions of Program.2.2, 3.2, 14, 15 and 16 over
+ * applies the name. Getters and setters are the functions of NetworkViewBindings.cs, ReportBindings.cs, WidgetBindings.cs, TimelineBindings.cs and ViewState.cs over
  * (Model, dataset). Setters and commands do not change anything themselves; they only return a
  * Msg, so every change reaches the model through Elmish message dispatch.
  */
