@@ -24,7 +24,7 @@ namespace Da
   public static partial class Report
   {
     [CompilationMapping(SourceConstructFlags.Value)]
-    public static TimescaleRange emptyRange => global::h.o.Report.domain;
+    public static TimescaleRange emptyRange => global::Da.ModuleData.Report.domain;
 
     internal static int hashActivitySummary(IEqualityComparer comp, Report.ActivitySummary _this, Unit unitVar)
     {

@@ -108,7 +108,7 @@ namespace Da
         {
             get
             {
-                return h.o.DatasetManagement.bnw;
+                return Da.ModuleData.DatasetManagement.directorySeparatorString;
             }
         }
 
@@ -117,7 +117,7 @@ namespace Da
         {
             get
             {
-                return h.o.DatasetManagement.bnx;
+                return Da.ModuleData.DatasetManagement.directorySeparatorChar;
             }
         }
 
@@ -126,11 +126,11 @@ namespace Da
         {
             get
             {
-                return h.o.DatasetManagement.bny;
+                return Da.ModuleData.DatasetManagement.altDirectorySeparatorChar;
             }
             set
             {
-                h.o.DatasetManagement.bny = value;
+                Da.ModuleData.DatasetManagement.altDirectorySeparatorChar = value;
             }
         }
 
@@ -139,7 +139,7 @@ namespace Da
         {
             get
             {
-                return h.o.DatasetManagement.bnz;
+                return Da.ModuleData.DatasetManagement.pathSepChars;
             }
         }
 

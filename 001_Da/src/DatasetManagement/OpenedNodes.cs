@@ -23,9 +23,9 @@ namespace Da
         /// <summary>
         /// Zero counts, empty id sets and the default name; the stats used before anything is opened.
         /// </summary>
-        public static NodeStats emptySnapshotInfo => h.o.DatasetManagement.bnr;
+        public static NodeStats emptySnapshotInfo => Da.ModuleData.DatasetManagement.emptySnapshotInfo;
 
-        public static OpenProjectModel emptyOpenProjectModel => h.o.DatasetManagement.bns;
+        public static OpenProjectModel emptyOpenProjectModel => Da.ModuleData.DatasetManagement.emptyOpenProjectModel;
 
         /// <summary>
         /// Builds a new array one longer and puts the element last; the input array is left
@@ -433,11 +433,11 @@ namespace Da
         /// Short title and longer description attached as a storage error to a stored snapshot that
         /// has no matching fresh project.
         /// </summary>
-        public static Tuple<string, string> snapshotNotFoundMsgs => h.o.DatasetManagement.bnt;
+        public static Tuple<string, string> snapshotNotFoundMsgs => Da.ModuleData.DatasetManagement.snapshotNotFoundMsgs;
 
-        public static Tuple<string, string> fileNotFoundMsgs => h.o.DatasetManagement.bnu;
+        public static Tuple<string, string> fileNotFoundMsgs => Da.ModuleData.DatasetManagement.fileNotFoundMsgs;
 
-        public static Tuple<string, string> folderNotFoundMsgs => h.o.DatasetManagement.bnv;
+        public static Tuple<string, string> folderNotFoundMsgs => Da.ModuleData.DatasetManagement.folderNotFoundMsgs;
 
         /// <summary>
         /// Both arrays must be sorted by compareProjectInfos, since this is a single two-pointer

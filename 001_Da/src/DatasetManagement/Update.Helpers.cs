@@ -90,7 +90,7 @@ namespace Da {
         get
           {
 
-              return h.o.DatasetManagement.boa;
+              return Da.ModuleData.DatasetManagement.loadDatasetsDebouncer;
           }
         
       }
@@ -101,7 +101,7 @@ namespace Da {
         get
           {
 
-              return h.o.DatasetManagement.bob;
+              return Da.ModuleData.DatasetManagement.openStoredDatasetDebouncer;
           }
         
       }
@@ -112,7 +112,7 @@ namespace Da {
         get
           {
 
-              return h.o.DatasetManagement.boc;
+              return Da.ModuleData.DatasetManagement.saveStoredDatasetDebouncer;
           }
         
       }
@@ -123,7 +123,7 @@ namespace Da {
         get
           {
 
-              return h.o.DatasetManagement.bod;
+              return Da.ModuleData.DatasetManagement.saveDatasetDebouncer;
           }
         
       }

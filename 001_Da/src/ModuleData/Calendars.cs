@@ -1,9 +1,9 @@
 using System;
 using System.Numerics;
 
-using static h.o.Helpers;
+using static Da.ModuleData.Helpers;
 
-namespace h.o
+namespace Da.ModuleData
 {
 		static class Calendars
 		{
@@ -283,7 +283,7 @@ namespace Da
 		}
 }
 
-namespace h.o
+namespace Da.ModuleData
 {
 		static class Helpers
 		{
@@ -356,10 +356,10 @@ namespace Da
 				public static class Colors
 				{
 						public static Shared.Color black =>
-								h.o.Helpers.black;
+								Da.ModuleData.Helpers.black;
 
 						public static Shared.Color gray =>
-								h.o.Helpers.gray;
+								Da.ModuleData.Helpers.gray;
 				}
 				
 				public static class GlobalNetwork

@@ -1,7 +1,7 @@
 #nullable disable
 using Da.Shared;
 using System;
-namespace h.o
+namespace Da.ModuleData
 {
 static class Report
 {
