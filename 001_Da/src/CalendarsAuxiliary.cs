@@ -84,7 +84,7 @@ namespace Da
                 {
                     if (obj is CompressedCalendar)
                     {
-                        return Calendars.crd(_, (CompressedCalendar)obj, comp, null);
+                        return Calendars.equalsCompressedCalendarWithComparer(_, (CompressedCalendar)obj, comp, null);
                     }
                     else
                     {

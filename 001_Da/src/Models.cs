@@ -8,7 +8,7 @@ public static partial class TimelineModule {
   public static IEnumerable<(TimelineNode tlNode, ScheduleRevisionGroupProps)> scheduleRevisionTimelineEventNodes(
     this PeriodTimelineEventNodes timelineEventNodes
   ) => timelineEventNodes
-      .revisedEventNodes.SelectMany(_ => ain.instance.Invoke(_));
+      .revisedEventNodes.SelectMany(_ => RevisionGroupsOfRevisedEvent.instance.Invoke(_));
 }
 
 public static partial class SimulationEventPartitionModule {

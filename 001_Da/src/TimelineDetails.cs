@@ -331,7 +331,7 @@ public static partial class TimelineDetails
       switch (annotatedSyntheticEvent.Tag)
       {
         case 1:
-          return bol(views, partitioned, scheduleRevisionProp, annotatedSyntheticEvent, null);
+          return getStructureInvertedDetails(views, partitioned, scheduleRevisionProp, annotatedSyntheticEvent, null);
         case 2:
           return getCalendarEditedDetails(views, partitioned, inputs, annotatedSyntheticEvent);
         case 3:
@@ -402,7 +402,7 @@ public static partial class TimelineDetails
           return new WbsNodeNameRevisedDetails(wbs.nodes.rawArrayUnsafe[wbsNodeNameChanged.aoe].fullCode, wbs.nodeNames.rawArrayUnsafe[wbsNodeNameChanged.aof], wbs.nodeNames.rawArrayUnsafe[wbsNodeNameChanged.aog]);
         }
         default:
-          return bok(views, partitioned, scheduleRevisionProp, annotatedSyntheticEvent, null);
+          return getStructureChangedDetails(views, partitioned, scheduleRevisionProp, annotatedSyntheticEvent, null);
       }
     }
 
@@ -827,7 +827,7 @@ public static partial class TimelineDetails
           return TimelineDetails.getScheduleRevisionDetails(views, partitioned, dataDate, inputs, periodNumber, diff, beforeDataDate, afterDataDate, aRD);
 
         default:
-          return TimelineDetails.boh(views, partitioned, dataDate, diff, diffSimulation, backwardPassFromProjectFinish, aRD, null);
+          return TimelineDetails.getProgressIntervalDetails(views, partitioned, dataDate, diff, diffSimulation, backwardPassFromProjectFinish, aRD, null);
       }
     }
 

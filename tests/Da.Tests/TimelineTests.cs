@@ -68,9 +68,9 @@ namespace Da.Tests
         public void PartitionSchemesGiveThePeriodsAndEvents()
         {
             var sim = simulation();
-            var daily = new TimelineModule.ahu(TimelinePartitionScheme.Daily, monday).Invoke(sim).Item1;
-            var weekly = new TimelineModule.ahu(TimelinePartitionScheme.Weekly, monday).Invoke(sim).Item1;
-            var compressed = new TimelineModule.ahu(TimelinePartitionScheme.Compressed, monday).Invoke(sim).Item1;
+            var daily = new TimelineModule.SimulationPartitioner(TimelinePartitionScheme.Daily, monday).Invoke(sim).Item1;
+            var weekly = new TimelineModule.SimulationPartitioner(TimelinePartitionScheme.Weekly, monday).Invoke(sim).Item1;
+            var compressed = new TimelineModule.SimulationPartitioner(TimelinePartitionScheme.Compressed, monday).Invoke(sim).Item1;
 
             // Daily: no run crosses a midnight, the revision and the mode change stand alone.
             Assert.Equal(new[] { (0, 0), (1, 1), (2, 2), (3, 3), (4, 4), (5, 5) }, eventRanges(daily));
@@ -89,7 +89,7 @@ namespace Da.Tests
             var sim = simulation();
             foreach (var scheme in new[] { TimelinePartitionScheme.Compressed, TimelinePartitionScheme.Daily, TimelinePartitionScheme.Weekly })
             {
-                var (partitions, stats, _) = new TimelineModule.ahu(scheme, monday).Invoke(sim);
+                var (partitions, stats, _) = new TimelineModule.SimulationPartitioner(scheme, monday).Invoke(sim);
                 var period = TimelineModule.sumTargetFinishStats(sim.initialTargetFinish, stats);
                 Assert.Equal(sim.finalTargetFinish - sim.initialTargetFinish, period.netImpact);
                 Assert.Equal((1080, 120, 0, 0), (period.delayAmount, period.otherDelayAmount, period.recoveryAmount, period.otherRecoveryAmount));
@@ -108,7 +108,7 @@ namespace Da.Tests
             // them slips minute for minute.
             var partitioned = partition(TimelinePartitionScheme.Daily);
             var sim = partitioned.simulated.simulations.rawArrayUnsafe[0];
-            var (_, stats, _) = new TimelineModule.ahu(TimelinePartitionScheme.Daily, partitioned.unified.schedule.cwt).Invoke(sim);
+            var (_, stats, _) = new TimelineModule.SimulationPartitioner(TimelinePartitionScheme.Daily, partitioned.unified.schedule.cwt).Invoke(sim);
             var period = TimelineModule.sumTargetFinishStats(sim.initialTargetFinish, stats);
             Assert.Equal(11 * 1440, sim.finalTargetFinish - sim.initialTargetFinish);
             Assert.Equal(sim.finalTargetFinish - sim.initialTargetFinish, period.netImpact);
@@ -148,7 +148,7 @@ namespace Da.Tests
             new ScheduleRevisionProps(
                 AnnotatedSyntheticEvent.NewAnnotatedActivityTypeChanged(new Simulation.ajw<int, int, ActivityTypeChangedEvent>(after, before,
                     new ActivityTypeChangedEvent(1, activity, ActivityType.TaskDependent, ActivityType.ResourceDependent))),
-                RevisionTargetProps.NewActivity(new aiq<string, string>("A" + activity, "Activity " + activity)));
+                RevisionTargetProps.NewActivity(new CodeAndName<string, string>("A" + activity, "Activity " + activity)));
 
         /// <summary>
         /// A period whose one revised event holds a group of three activity-type revisions, with
@@ -186,7 +186,7 @@ namespace Da.Tests
                 listBox = new SuperListBoxController(),
             };
             TimelineModule.addToListBoxBuf.Clear();
-            new TimelineModule.aik(TimelineModule.IsCollapsedChoice.EveryRevisionNodeIsCollapsed).Invoke(root);
+            new TimelineModule.ApplyCollapseState(TimelineModule.IsCollapsedChoice.EveryRevisionNodeIsCollapsed).Invoke(root);
             timeline.listBox.SetItems(TimelineModule.addToListBoxBuf);
             return new PartitionedDataset(null, null, null, null, null, timeline, null, null, TimeSpan.Zero);
         }

@@ -11,7 +11,7 @@ namespace Da
     public static partial class Annotations
     {
         /// <summary>SimulationSettings.CompareTo after the target: num when the targets differ, else the other fields in order.</summary>
-        internal static int bpz(SimulationSettings _this, SimulationSettings obj, int num, Unit unitVar)
+        internal static int compareSimulationSettingsFromTargetHandleIfTied(SimulationSettings _this, SimulationSettings obj, int num, Unit unitVar)
         {
             if (num > 0)
             {
@@ -32,7 +32,7 @@ namespace Da
         }
 
         /// <summary>SimulationSettings.CompareTo(obj, comp): the fields in order, through comp.</summary>
-        internal static int bqa(IComparer comp, SimulationSettings _this, SimulationSettings other, Unit unitVar)
+        internal static int compareSimulationSettingsWithComparer(IComparer comp, SimulationSettings _this, SimulationSettings other, Unit unitVar)
         {
             int num = _this._target.CompareTo((object)other._target, comp);
             if (num != 0)

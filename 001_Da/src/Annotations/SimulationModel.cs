@@ -231,7 +231,7 @@ namespace Da
                         }
                         else
                         {
-                            return global::Da.Annotations.bpz(this, obj, num, null);
+                            return global::Da.Annotations.compareSimulationSettingsFromTargetHandleIfTied(this, obj, num, null);
                         }
                     }
                     else
@@ -261,7 +261,7 @@ namespace Da
                 {
                     if ((SimulationSettings)obj != null)
                     {
-                        return global::Da.Annotations.bqa(comp, this, another, null);
+                        return global::Da.Annotations.compareSimulationSettingsWithComparer(comp, this, another, null);
                     }
                     else
                     {

@@ -7,7 +7,7 @@ namespace Da
 {
     public static partial class Calendars
     {
-        internal static bool crd(CompressedCalendar @this, CompressedCalendar obj, System.Collections.IEqualityComparer comp, Unit unitVar)
+        internal static bool equalsCompressedCalendarWithComparer(CompressedCalendar @this, CompressedCalendar obj, System.Collections.IEqualityComparer comp, Unit unitVar)
         {
             return GenericEqualityWithComparerIntrinsic(comp, @this._toWorkingTimeIndex, obj._toWorkingTimeIndex)
                 && GenericEqualityWithComparerIntrinsic(comp, @this._toWorkingTimeTemplates, obj._toWorkingTimeTemplates)

@@ -4,15 +4,15 @@ using System.Linq;
 using Microsoft.FSharp.Core;
 using Da.Shared;
 
-// The node details getForNode falls back on: a progress interval (boh), a structure change (bok) and a
-// structure inversion (bol).
+// The node details getForNode falls back on: a progress interval (getProgressIntervalDetails), a structure change (getStructureChangedDetails) and a
+// structure inversion (getStructureInvertedDetails).
 namespace Da
 {
     public static partial class TimelineDetails
     {
         /// <summary>A progress interval's details: the activities that moved the target finish in it,
         /// by their earliest critical or near-critical impact.</summary>
-        internal static ITimelineNodeDetails boh(Annotations.ScheduleElementViews views, DelayCalculation.PartitionedDataset partitioned, DateTime dataDate, Customization.CustomizedDiff diff, Simulation.DiffSimulation diffSim, bool backwardPassFromProjectFinish, TimelineNodeType nodeType, Unit unit)
+        internal static ITimelineNodeDetails getProgressIntervalDetails(Annotations.ScheduleElementViews views, DelayCalculation.PartitionedDataset partitioned, DateTime dataDate, Customization.CustomizedDiff diff, Simulation.DiffSimulation diffSim, bool backwardPassFromProjectFinish, TimelineNodeType nodeType, Unit unit)
         {
             if (!(nodeType is TimelineNodeType.ProgressInterval progressInterval))
                 return Annotations.TimelineNodeDetailsModule.defaultValue;
@@ -40,14 +40,14 @@ namespace Da
         }
 
         /// <summary>A structure change's details: the activities and relationships it adds and removes.</summary>
-        internal static ITimelineNodeDetails bok(Annotations.ScheduleElementViews views, DelayCalculation.PartitionedDataset partitioned, ScheduleRevisionProps props, AnnotatedSyntheticEvent @event, Unit unit)
+        internal static ITimelineNodeDetails getStructureChangedDetails(Annotations.ScheduleElementViews views, DelayCalculation.PartitionedDataset partitioned, ScheduleRevisionProps props, AnnotatedSyntheticEvent @event, Unit unit)
         {
             var structureChanged = ((AnnotatedSyntheticEvent.AnnotatedStructureChanged)@event).item;
             return getStructureChangesDetails(views, partitioned, new[] { structureChanged.@event.ame }, false);
         }
 
         /// <summary>A structure inversion's details: the changes of all its batches.</summary>
-        internal static ITimelineNodeDetails bol(Annotations.ScheduleElementViews views, DelayCalculation.PartitionedDataset partitioned, ScheduleRevisionProps props, AnnotatedSyntheticEvent @event, Unit unit)
+        internal static ITimelineNodeDetails getStructureInvertedDetails(Annotations.ScheduleElementViews views, DelayCalculation.PartitionedDataset partitioned, ScheduleRevisionProps props, AnnotatedSyntheticEvent @event, Unit unit)
         {
             var structureInverted = ((AnnotatedSyntheticEvent.AnnotatedStructureInverted)@event).item;
             return getStructureChangesDetails(views, partitioned, structureInverted.@event.amg, true);

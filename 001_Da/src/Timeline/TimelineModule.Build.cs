@@ -97,13 +97,13 @@ namespace Da
             for (int periodId = 0; periodId < simulations.Length; periodId++)
             {
                 token.ThrowIfCancellationRequested();
-                var (partitions, stats, sim) = new ahu(partitionScheme, baseDate).Invoke(simulations[periodId]);
+                var (partitions, stats, sim) = new SimulationPartitioner(partitionScheme, baseDate).Invoke(simulations[periodId]);
                 Simulation.SimulationEvent[] events = sim.events.rawArrayUnsafe;
                 int periodStart = sim.diff.before.dataDate;
                 int periodFinish = sim.diff.after.dataDate;
                 var periodPartition = new SimulationEventPartition(periodStart, periodFinish, 0, events.Length - 1);
                 var periodStats = sumTargetFinishStats(sim.initialTargetFinish, stats);
-                TextFragment[] periodText = SeqModuleToArray(new ahv(baseDate.AddMinutes(periodStart), baseDate.AddMinutes(periodFinish), null, 0, null));
+                TextFragment[] periodText = SeqModuleToArray(new DataPeriodTextFragments(baseDate.AddMinutes(periodStart), baseDate.AddMinutes(periodFinish), null, 0, null));
                 TimelineNode root = addNode(nodesLookup, TimelineNodeType.NewTimelinePeriod(new TimelinePeriodProps(periodId, periodId + 1, periodPartition, periodStats,
                     new TimelineNodeDescription(periodText, null, periodText))), FSharpValueOption<TimelineNode>.ValueNone);
                 root.index = periodId;
@@ -159,12 +159,12 @@ namespace Da
                 periodRoots = new TypedIndexArray<TimelineNode>(periodRoots),
                 partitionScheme = partitionScheme,
                 nodesLookup = new TypedIndexArray<TimelineNode>(nodesLookup.ToArray()),
-                maxPushPullSize = periodRoots.Length == 0 ? 0 : periodRoots.Max(root => ahw.cek.Invoke(root)),
+                maxPushPullSize = periodRoots.Length == 0 ? 0 : periodRoots.Max(root => PeriodMaxPushPullSize.cek.Invoke(root)),
                 listBox = listBox,
                 id = Guid.NewGuid()
             };
             addToListBoxBuf.Clear();
-            var applyCollapseState = new aik(IsCollapsedChoice.EveryRevisionNodeIsCollapsed);
+            var applyCollapseState = new ApplyCollapseState(IsCollapsedChoice.EveryRevisionNodeIsCollapsed);
             foreach (TimelineNode root in periodRoots)
             {
                 applyCollapseState.Invoke(root);

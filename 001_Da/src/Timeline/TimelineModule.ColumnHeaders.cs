@@ -4,10 +4,10 @@
  * label-then-tooltip order. The shown code assigns their fields only in the constructors, and the
  * properties just read those fields back. The three- and six-column records settle their later
  * fields by passing both instances to helper methods in TimelineModule. Two function objects pass
- * a root timeline node to ceg with an IsCollapsedChoice: aik always passes false as the second
- * argument, while ail looks the node's period id up in a set of collapsed root ids. The other two
- * pick schedule revision group nodes: aim tests one node's type tag and pairs a match with its
- * props, and ain applies aim to a revision node's list of nodes.
+ * a root timeline node to addSubtreeListBoxItems with an IsCollapsedChoice: ApplyCollapseState always passes false as the second
+ * argument, while ApplyCollapseStateWithCollapsedRoots looks the node's period id up in a set of collapsed root ids. The other two
+ * pick schedule revision group nodes: RevisionGroupChooser tests one node's type tag and pairs a match with its
+ * props, and RevisionGroupsOfRevisedEvent applies RevisionGroupChooser to a revision node's list of nodes.
  */
 using System;
 using System.Collections;
@@ -354,7 +354,7 @@ namespace Da
         public sealed class RevisionGroup3ColumnHeaders : IEquatable<RevisionGroup3ColumnHeaders>, IComparable<RevisionGroup3ColumnHeaders>, IComparable, System.Collections.IStructuralComparable, System.Collections.IStructuralEquatable
         {
             /// <summary>
-            /// These internal fields are read directly by this class and by the cdw, cdx and cdy
+            /// These internal fields are read directly by this class and by the revisionGroup3HeadersCompareFromSecond, revisionGroup3HeadersCompareFromSecondStructural and revisionGroup3HeadersHashCode
             /// helpers, which receive the whole instance.
             /// </summary>
             [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -454,7 +454,7 @@ namespace Da
             }
 
             /// <summary>
-            /// Compares column0Label here and settles an exact tie by passing both records to cdw.
+            /// Compares column0Label here and settles an exact tie by passing both records to revisionGroup3HeadersCompareFromSecond.
             /// A difference in column0Label decides the result alone, whatever the later fields
             /// hold.
             /// </summary>
@@ -482,7 +482,7 @@ namespace Da
                     {
                         // Reached only on an exact tie in column0Label, with both records known to
                         // be non-null.
-                        num1 = TimelineModule.cdw(this, obj, null);
+                        num1 = TimelineModule.revisionGroup3HeadersCompareFromSecond(this, obj, null);
                     }
                     num = num1;
                 }
@@ -499,7 +499,7 @@ namespace Da
             }
 
             /// <summary>
-            /// comp is not consulted. Ties on column0Label go to cdx rather than cdw, with the two
+            /// comp is not consulted. Ties on column0Label go to revisionGroup3HeadersCompareFromSecondStructural rather than revisionGroup3HeadersCompareFromSecond, with the two
             /// records passed in the same order.
             /// </summary>
             public int CompareTo(object obj, IComparer comp)
@@ -526,14 +526,14 @@ namespace Da
                     {
                         // The null cases are handled above, so both records are non-null on this
                         // path.
-                        num = TimelineModule.cdx(this, column3Headers, null);
+                        num = TimelineModule.revisionGroup3HeadersCompareFromSecondStructural(this, column3Headers, null);
                     }
                 }
                 return num;
             }
 
             /// <summary>
-            /// The whole hash comes from cdy applied to the instance. comp is not forwarded, so any
+            /// The whole hash comes from revisionGroup3HeadersHashCode applied to the instance. comp is not forwarded, so any
             /// comparer gives the same value.
             /// </summary>
             public int GetHashCode(IEqualityComparer comp)
@@ -541,7 +541,7 @@ namespace Da
                 int i;
                 if (this is RevisionGroup3ColumnHeaders)
                 {
-                    i = TimelineModule.cdy(this, null);
+                    i = TimelineModule.revisionGroup3HeadersHashCode(this, null);
                 }
                 else
                     i = 0;
@@ -639,7 +639,7 @@ namespace Da
         public sealed class RevisionGroup6ColumnHeaders : IEquatable<RevisionGroup6ColumnHeaders>, IComparable<RevisionGroup6ColumnHeaders>, IComparable, System.Collections.IStructuralComparable, System.Collections.IStructuralEquatable
         {
             /// <summary>
-            /// Twelve internal fields, two for each column. The helpers cdz, ceb, ced, cee and cef
+            /// Twelve internal fields, two for each column. The helpers revisionGroup6HeadersCompareFromFourthIfTied, revisionGroup6HeadersCompareFromFourthIfTiedStructural, ced, cee and cef
             /// receive the whole instance and read these fields directly.
             /// </summary>
             [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -815,7 +815,7 @@ namespace Da
             /// <summary>
             /// Compares column0Label, column0ToolTip and column1Label in turn. A negative
             /// column1Label difference is returned directly, while any other column1Label result,
-            /// zero included, goes to cdz along with both records.
+            /// zero included, goes to revisionGroup6HeadersCompareFromFourthIfTied along with both records.
             /// </summary>
             public int CompareTo(RevisionGroup6ColumnHeaders obj)
             {
@@ -853,9 +853,9 @@ namespace Da
                                 num1 = num4;
                             else
                             {
-                                // num4 is zero or positive at this point. cdz receives it together
-                                // with both records, and cdz's return value becomes the result.
-                                num1 = TimelineModule.cdz(this, obj, num4, null);
+                                // num4 is zero or positive at this point. revisionGroup6HeadersCompareFromFourthIfTied receives it together
+                                // with both records, and revisionGroup6HeadersCompareFromFourthIfTied's return value becomes the result.
+                                num1 = TimelineModule.revisionGroup6HeadersCompareFromFourthIfTied(this, obj, num4, null);
                             }
                         }
                     }
@@ -870,8 +870,8 @@ namespace Da
             }
 
             /// <summary>
-            /// Follows the typed CompareTo field for field, calling ceb where that overload calls
-            /// cdz. comp is not consulted.
+            /// Follows the typed CompareTo field for field, calling revisionGroup6HeadersCompareFromFourthIfTiedStructural where that overload calls
+            /// revisionGroup6HeadersCompareFromFourthIfTied. comp is not consulted.
             /// </summary>
             public int CompareTo(object obj, IComparer comp)
             {
@@ -907,9 +907,9 @@ namespace Da
                                 num = num3;
                             else
                             {
-                                // num3 is zero or positive on this path and is passed to ceb as
+                                // num3 is zero or positive on this path and is passed to revisionGroup6HeadersCompareFromFourthIfTiedStructural as
                                 // its third argument.
-                                num = TimelineModule.ceb(this, column6Headers, num3, null);
+                                num = TimelineModule.revisionGroup6HeadersCompareFromFourthIfTiedStructural(this, column6Headers, num3, null);
                             }
                         }
                     }
@@ -1014,10 +1014,10 @@ namespace Da
 
         /// <summary>
         /// Function object applied to a timeline root node. It holds an IsCollapsedChoice and
-        /// passes it to ceg with false in the position where ail passes its forced-collapse flag.
+        /// passes it to addSubtreeListBoxItems with false in the position where ApplyCollapseStateWithCollapsedRoots passes its forced-collapse flag.
         /// </summary>
         [Serializable]
-        internal sealed class aik : Microsoft.FSharp.Core.FSharpFunc<TimelineNode, Microsoft.FSharp.Core.Unit>
+        internal sealed class ApplyCollapseState : Microsoft.FSharp.Core.FSharpFunc<TimelineNode, Microsoft.FSharp.Core.Unit>
         {
             /// <summary>
             /// Captured at construction and passed unchanged on every Invoke.
@@ -1026,14 +1026,14 @@ namespace Da
 
             public override Microsoft.FSharp.Core.Unit Invoke(TimelineNode rootNode)
             {
-                TimelineModule.ceg(this.isCollapsedChoice, false, rootNode);
+                TimelineModule.addSubtreeListBoxItems(this.isCollapsedChoice, false, rootNode);
                 // F# represents the unit value as null, so returning null is the normal unit
                 // result.
                 return null;
             }
 
             [System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal aik(TimelineModule.IsCollapsedChoice isCollapsedChoice)
+            internal ApplyCollapseState(TimelineModule.IsCollapsedChoice isCollapsedChoice)
                 : base()
             {
                 this.isCollapsedChoice = isCollapsedChoice;
@@ -1041,11 +1041,11 @@ namespace Da
         }
 
         /// <summary>
-        /// Works like aik but decides ceg's second argument for each node, by looking the node's
+        /// Works like ApplyCollapseState but decides addSubtreeListBoxItems's second argument for each node, by looking the node's
         /// period id up in collapsedNodes.collapsedRootNodes.
         /// </summary>
         [Serializable]
-        internal sealed class ail : Microsoft.FSharp.Core.FSharpFunc<TimelineNode, Microsoft.FSharp.Core.Unit>
+        internal sealed class ApplyCollapseStateWithCollapsedRoots : Microsoft.FSharp.Core.FSharpFunc<TimelineNode, Microsoft.FSharp.Core.Unit>
         {
             public TimelineModule.IsCollapsedChoice isCollapsedChoice;
             /// <summary>
@@ -1059,15 +1059,15 @@ namespace Da
                 // getPeriodId gives the int key that collapsedRootNodes is keyed on.
                 int periodId = TimelineModule.getPeriodId(rootNode);
                 // HashSet.Contains tests membership in average constant time. An id absent from
-                // the set gives false, which is the same flag that aik always passes.
+                // the set gives false, which is the same flag that ApplyCollapseState always passes.
                 bool isForcedCollapsed = this.collapsedNodes.collapsedRootNodes.Contains(periodId);
-                TimelineModule.ceg(this.isCollapsedChoice, isForcedCollapsed, rootNode);
-                // Returns null, the unit value, as in aik.
+                TimelineModule.addSubtreeListBoxItems(this.isCollapsedChoice, isForcedCollapsed, rootNode);
+                // Returns null, the unit value, as in ApplyCollapseState.
                 return null;
             }
 
             [System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal ail(TimelineModule.IsCollapsedChoice isCollapsedChoice, Da.Shared.CollapsedNodeSets<HashSet<(int, SyntheticEventKind)>, HashSet<int>, HashSet<int>> collapsedNodes)
+            internal ApplyCollapseStateWithCollapsedRoots(TimelineModule.IsCollapsedChoice isCollapsedChoice, Da.Shared.CollapsedNodeSets<HashSet<(int, SyntheticEventKind)>, HashSet<int>, HashSet<int>> collapsedNodes)
                 : base()
             {
                 this.isCollapsedChoice = isCollapsedChoice;
@@ -1080,13 +1080,13 @@ namespace Da
         /// returning the node paired with that case's ScheduleRevisionGroupProps.
         /// </summary>
         [Serializable]
-        internal sealed class aim : Microsoft.FSharp.Core.FSharpFunc<TimelineNode, Microsoft.FSharp.Core.FSharpValueOption<(TimelineNode, ScheduleRevisionGroupProps)>>
+        internal sealed class RevisionGroupChooser : Microsoft.FSharp.Core.FSharpFunc<TimelineNode, Microsoft.FSharp.Core.FSharpValueOption<(TimelineNode, ScheduleRevisionGroupProps)>>
         {
             /// <summary>
             /// The class captures nothing, so this one shared instance is reused instead of
             /// creating a new closure on each use.
             /// </summary>
-            internal static readonly TimelineModule.aim instance = new TimelineModule.aim();
+            internal static readonly TimelineModule.RevisionGroupChooser instance = new TimelineModule.RevisionGroupChooser();
 
             public override Microsoft.FSharp.Core.FSharpValueOption<(TimelineNode, ScheduleRevisionGroupProps)> Invoke(TimelineNode categoryNode)
             {
@@ -1111,49 +1111,49 @@ namespace Da
             }
 
             [System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal aim()
+            internal RevisionGroupChooser()
             {
             }
         }
 
         /// <summary>
         /// Maps a revision node to the schedule revision group entries among the nodes in its arg
-        /// list, using aim as the chooser.
+        /// list, using RevisionGroupChooser as the chooser.
         /// </summary>
         [Serializable]
-        internal sealed class ain : Microsoft.FSharp.Core.FSharpFunc<TimelineNode, IEnumerable<(TimelineNode, ScheduleRevisionGroupProps)>>
+        internal sealed class RevisionGroupsOfRevisedEvent : Microsoft.FSharp.Core.FSharpFunc<TimelineNode, IEnumerable<(TimelineNode, ScheduleRevisionGroupProps)>>
         {
             /// <summary>
-            /// A single shared instance, as with aim.instance, since this class also captures
+            /// A single shared instance, as with RevisionGroupChooser.instance, since this class also captures
             /// nothing.
             /// </summary>
-            internal static readonly TimelineModule.ain instance = new TimelineModule.ain();
+            internal static readonly TimelineModule.RevisionGroupsOfRevisedEvent instance = new TimelineModule.RevisionGroupsOfRevisedEvent();
 
             public override IEnumerable<(TimelineNode, ScheduleRevisionGroupProps)> Invoke(TimelineNode revisionNode)
             {
                 // arg is read as the list of nodes to scan.
                 IReadOnlyList<TimelineNode> categoryNodes = revisionNode.children;
-                // aim.instance is passed as the chooser; it returns ValueSome with a (node, props)
+                // RevisionGroupChooser.instance is passed as the chooser; it returns ValueSome with a (node, props)
                 // pair for schedule revision group nodes and ValueNone for every other node.
-                return UtilFsCandidates.Seq.choosev<TimelineNode, (TimelineNode, ScheduleRevisionGroupProps)>(TimelineModule.aim.instance, categoryNodes);
+                return UtilFsCandidates.Seq.choosev<TimelineNode, (TimelineNode, ScheduleRevisionGroupProps)>(TimelineModule.RevisionGroupChooser.instance, categoryNodes);
             }
 
             [System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal ain()
+            internal RevisionGroupsOfRevisedEvent()
             {
             }
         }
 
         [Serializable]
-        internal sealed partial class aio : Microsoft.FSharp.Core.FSharpFunc<PeriodTimelineEventNodes, IEnumerable<(TimelineNode, ScheduleRevisionGroupProps)>>
+        internal sealed partial class RevisionGroupsOfPeriod : Microsoft.FSharp.Core.FSharpFunc<PeriodTimelineEventNodes, IEnumerable<(TimelineNode, ScheduleRevisionGroupProps)>>
         {
             /// <summary>
             /// Takes no arguments because the function object captures nothing. Its input is a
             /// PeriodTimelineEventNodes value, and its output has the same (TimelineNode,
-            /// ScheduleRevisionGroupProps) element type as ain's.
+            /// ScheduleRevisionGroupProps) element type as RevisionGroupsOfRevisedEvent's.
             /// </summary>
             [System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal aio()
+            internal RevisionGroupsOfPeriod()
             {
             }
         }

@@ -156,7 +156,7 @@ namespace Da
           break;
         case 13:
           width = 900;
-          headerData = (object) new ais<string, string>("wbs node", "The WBS code and (changed) name. Drag the left border of the Timeline pane to increase the amount of visible text.");
+          headerData = (object) new RevisionGroup1ColumnHeaders<string, string>("wbs node", "The WBS code and (changed) name. Drag the left border of the Timeline pane to increase the amount of visible text.");
           break;
         default:
           width = 1000;

@@ -22,7 +22,7 @@ namespace Da {
 
     public static partial class TimelineModule {
 
-        internal sealed partial class ahn : GeneratedSequenceBase<TimelineNode> {
+        internal sealed partial class ExpandedFrontierBackwardFromNode : GeneratedSequenceBase<TimelineNode> {
 
           public override int GenerateNext(ref IEnumerable<TimelineNode> next) {
             switch (pc) {
@@ -58,7 +58,7 @@ namespace Da {
                 break;
             }
             pc = 3;
-            next = TimelineModule.ccs(timeline, listBox, current);
+            next = TimelineModule.expandedFrontierBackwardBefore(timeline, listBox, current);
             return 2;
           }
 
@@ -81,7 +81,7 @@ namespace Da {
 
           [DebuggerNonUserCode]
           public override IEnumerator<TimelineNode> GetFreshEnumerator() {
-            return (IEnumerator<TimelineNode>) new TimelineModule.ahn(timeline, current, listBox, false, 0, (TimelineNode) null);
+            return (IEnumerator<TimelineNode>) new TimelineModule.ExpandedFrontierBackwardFromNode(timeline, current, listBox, false, 0, (TimelineNode) null);
           }
         }
 
@@ -89,7 +89,7 @@ namespace Da {
         [Serializable]
         [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
         [SpecialName]
-        internal sealed class aho : GeneratedSequenceBase<TimelineNode>
+        internal sealed class ExpandedFrontierBackwardInListBox : GeneratedSequenceBase<TimelineNode>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public SuperListBoxController listBox;
@@ -103,7 +103,7 @@ namespace Da {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public TimelineNode current;
 
-            public aho(
+            public ExpandedFrontierBackwardInListBox(
               SuperListBoxController listBox,
               TimelineNode node,
               IEnumerator<int> indexEnum,
@@ -164,7 +164,7 @@ namespace Da {
                     }
                     if (!indexEnum.MoveNext())
                         return FinishChildren();
-                    childEnum = TimelineModule.ccr(listBox, node.children[indexEnum.Current]).GetEnumerator();
+                    childEnum = TimelineModule.subtreeExpandedFrontierBackward(listBox, node.children[indexEnum.Current]).GetEnumerator();
                     pc = 3;
                     childActive = true;
                 }
@@ -223,7 +223,7 @@ namespace Da {
 
             [DebuggerNonUserCode]
             public override IEnumerator<TimelineNode> GetFreshEnumerator() {
-              return (IEnumerator<TimelineNode>) new TimelineModule.aho(listBox, node, (IEnumerator<int>) null, (IEnumerator<TimelineNode>) null, 0, (TimelineNode) null);
+              return (IEnumerator<TimelineNode>) new TimelineModule.ExpandedFrontierBackwardInListBox(listBox, node, (IEnumerator<int>) null, (IEnumerator<TimelineNode>) null, 0, (TimelineNode) null);
             }
         }
 
@@ -231,7 +231,7 @@ namespace Da {
         [Serializable]
         [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
         [SpecialName]
-        internal sealed class ahp : GeneratedSequenceBase<TimelineNode> {
+        internal sealed class ExpandedFrontierBackwardInTimeline : GeneratedSequenceBase<TimelineNode> {
           [DebuggerBrowsable(DebuggerBrowsableState.Never)]
           public Timeline timeline;
           [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -251,7 +251,7 @@ namespace Da {
           [DebuggerBrowsable(DebuggerBrowsableState.Never)]
           public TimelineNode current;
 
-          public ahp(
+          public ExpandedFrontierBackwardInTimeline(
               Timeline                   timeline, 
               SuperListBoxController     listBox, 
               TimelineNode               node, 
@@ -337,7 +337,7 @@ namespace Da {
               }
               if (!rootIndexEnum.MoveNext())
                 return FinishRoots();
-              rootEnum = TimelineModule.ccr(listBox, timeline.periodRoots.rawArrayUnsafe[rootIndexEnum.Current]).GetEnumerator();
+              rootEnum = TimelineModule.subtreeExpandedFrontierBackward(listBox, timeline.periodRoots.rawArrayUnsafe[rootIndexEnum.Current]).GetEnumerator();
               pc = 6;
               rootActive = true;
             }
@@ -370,7 +370,7 @@ namespace Da {
                 indexEnum = (IEnumerator<int>) null;
                 return YieldParentSequence(ref next);
               }
-              childEnum = TimelineModule.ccr(listBox, parent.children[indexEnum.Current]).GetEnumerator();
+              childEnum = TimelineModule.subtreeExpandedFrontierBackward(listBox, parent.children[indexEnum.Current]).GetEnumerator();
               pc = 2;
               childActive = true;
             }
@@ -378,7 +378,7 @@ namespace Da {
 
           private int YieldParentSequence(ref IEnumerable<TimelineNode> next) {
             pc = 4;
-            next = TimelineModule.ccs(timeline, listBox, parent);
+            next = TimelineModule.expandedFrontierBackwardBefore(timeline, listBox, parent);
             return 2;
           }
 
@@ -439,19 +439,19 @@ namespace Da {
           [DebuggerNonUserCode]
           public override IEnumerator<TimelineNode> GetFreshEnumerator()
             {
-                return (IEnumerator<TimelineNode>) new TimelineModule.ahp(timeline, listBox, node,
+                return (IEnumerator<TimelineNode>) new TimelineModule.ExpandedFrontierBackwardInTimeline(timeline, listBox, node,
                     (TimelineNode) null, (IEnumerator<int>) null, (IEnumerator<TimelineNode>) null,
                     (IEnumerator<int>) null, (IEnumerator<TimelineNode>) null, 0, (TimelineNode) null);
             }
         }
 
         [Serializable]
-        internal sealed class ahq : FSharpFunc<TimelineNode, bool>
+        internal sealed class FirstVisibleSelectableNode : FSharpFunc<TimelineNode, bool>
         {
           public Timeline timeline;
 
           [DebuggerNonUserCode]
-          internal ahq(Timeline timeline)
+          internal FirstVisibleSelectableNode(Timeline timeline)
         {
           this.timeline = timeline;
         }
@@ -462,13 +462,13 @@ namespace Da {
         }
 
         [Serializable]
-        internal sealed class ahr : FSharpFunc<TimelineNode, bool>
+        internal sealed class PrevVisibleSelectableNode : FSharpFunc<TimelineNode, bool>
         {
           public TimelineNodePtr current;
           public TimelineNode currentNode;
 
           [DebuggerNonUserCode]
-          internal ahr(TimelineNodePtr current, TimelineNode currentNode)
+          internal PrevVisibleSelectableNode(TimelineNodePtr current, TimelineNode currentNode)
           {
             this.current = current;
             this.currentNode = currentNode;
@@ -480,13 +480,13 @@ namespace Da {
         }
 
         [Serializable]
-        internal sealed class ahs : FSharpFunc<TimelineNode, bool>
+        internal sealed class NextVisibleSelectableNode : FSharpFunc<TimelineNode, bool>
         {
           public TimelineNodePtr current;
           public TimelineNode currentNode;
 
           [DebuggerNonUserCode]
-          internal ahs(TimelineNodePtr current, TimelineNode currentNode)
+          internal NextVisibleSelectableNode(TimelineNodePtr current, TimelineNode currentNode)
         {
           this.current = current;
           this.currentNode = currentNode;
@@ -498,13 +498,13 @@ namespace Da {
         }
 
         [Serializable]
-        internal sealed class aht : OptimizedClosures.FSharpFunc<int, SimulationEventPartition, Tuple<TargetFinishStats, int>> {
+        internal sealed class PartitionTargetFinishStatsFolder : OptimizedClosures.FSharpFunc<int, SimulationEventPartition, Tuple<TargetFinishStats, int>> {
           public DiffSim sim;
 
           public Dictionary<(int, TimelineSubEventType), (int, int)> subEventCounters;
 
           [DebuggerNonUserCode]
-          internal aht(
+          internal PartitionTargetFinishStatsFolder(
             DiffSim sim,
             Dictionary<(int, TimelineSubEventType), (int, int)> subEventCounters)
           {
@@ -523,13 +523,13 @@ namespace Da {
         }
 
         [Serializable]
-        internal sealed class ahu : FSharpFunc<DiffSim, (SimulationEventPartition[], TargetFinishStats[], DiffSim)> {
+        internal sealed class SimulationPartitioner : FSharpFunc<DiffSim, (SimulationEventPartition[], TargetFinishStats[], DiffSim)> {
           public TimelinePartitionScheme partitionScheme;
 
           public DateTime baseDate;
 
           [DebuggerNonUserCode]
-          internal ahu(TimelinePartitionScheme partitionScheme, DateTime baseDate)
+          internal SimulationPartitioner(TimelinePartitionScheme partitionScheme, DateTime baseDate)
           {
             this.partitionScheme = partitionScheme;
             this.baseDate = baseDate;
@@ -553,7 +553,7 @@ namespace Da {
             Dictionary<(int, TimelineSubEventType), (int, int)> subEventCounters =
                 new Dictionary<(int, TimelineSubEventType), (int, int)>();
             TargetFinishStats[] arrTargetFinishStats = ArrayModule.MapFold<SimulationEventPartition, int, TargetFinishStats>(
-                new TimelineModule.aht(sim, subEventCounters), sim.initialTargetFinish, arrEventPartitions).Item1;
+                new TimelineModule.PartitionTargetFinishStatsFolder(sim, subEventCounters), sim.initialTargetFinish, arrEventPartitions).Item1;
             return (arrEventPartitions, arrTargetFinishStats, sim);
           }
         }
@@ -562,7 +562,7 @@ namespace Da {
         [Serializable]
         [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
         [SpecialName]
-        internal sealed class ahv : GeneratedSequenceBase<TextFragment>
+        internal sealed class DataPeriodTextFragments : GeneratedSequenceBase<TextFragment>
         {
             public DateTime periodStartDate;
             public DateTime periodFinishDate;
@@ -573,7 +573,7 @@ namespace Da {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public TextFragment current;
 
-            public ahv(
+            public DataPeriodTextFragments(
               DateTime periodStartDate,
               DateTime periodFinishDate,
               IEnumerator<TextFragment> fragmentEnum,
@@ -686,17 +686,17 @@ namespace Da {
           public override IEnumerator<TextFragment> GetFreshEnumerator()
           {
             TextFragment textFragment = default(TextFragment);
-            return (IEnumerator<TextFragment>) new TimelineModule.ahv(periodStartDate, periodFinishDate, (IEnumerator<TextFragment>) null, 0, textFragment);
+            return (IEnumerator<TextFragment>) new TimelineModule.DataPeriodTextFragments(periodStartDate, periodFinishDate, (IEnumerator<TextFragment>) null, 0, textFragment);
           }
         }
 
         [Serializable]
-        internal sealed class ahw : FSharpFunc<TimelineNode, int>
+        internal sealed class PeriodMaxPushPullSize : FSharpFunc<TimelineNode, int>
         {
-            internal static readonly ahw cek = new ahw();
+            internal static readonly PeriodMaxPushPullSize cek = new PeriodMaxPushPullSize();
 
             [DebuggerNonUserCode]
-            internal ahw()
+            internal PeriodMaxPushPullSize()
             {
             }
 
@@ -711,7 +711,7 @@ namespace Da {
         }
 
         [Serializable]
-        internal sealed partial class ahx : FSharpFunc<
+        internal sealed partial class IntervalNormalizer : FSharpFunc<
             (CoordinateInterval, PushPullType),
             (CoordinateInterval, PushPullType)>
         {
@@ -720,7 +720,7 @@ namespace Da {
           public double invEventLength;
 
           [DebuggerNonUserCode]
-          internal ahx(double eventStart, double invEventLength)
+          internal IntervalNormalizer(double eventStart, double invEventLength)
           {
             this.eventStart = eventStart;
             this.invEventLength = invEventLength;

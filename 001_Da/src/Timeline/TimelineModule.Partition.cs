@@ -87,7 +87,7 @@ namespace Da
                 }
                 for (int i = 0; i < node.children.Count; i++)
                 {
-                    foreach (TimelineNode n in ccp(listBox, node.children[i]))
+                    foreach (TimelineNode n in subtreeExpandedFrontierForward(listBox, node.children[i]))
                         yield return n;
                 }
             }
@@ -115,7 +115,7 @@ namespace Da
             {
                 if (includeSelf)
                 {
-                    foreach (TimelineNode n in ccp(listBox, node))
+                    foreach (TimelineNode n in subtreeExpandedFrontierForward(listBox, node))
                         yield return n;
                 }
                 if (node.parent.IsNone)
@@ -123,7 +123,7 @@ namespace Da
                     TimelineNode[] roots = timeline.periodRoots.rawArrayUnsafe;
                     for (int i = node.index + 1; i < roots.Length; i++)
                     {
-                        foreach (TimelineNode n in ccp(listBox, roots[i]))
+                        foreach (TimelineNode n in subtreeExpandedFrontierForward(listBox, roots[i]))
                             yield return n;
                     }
                     yield break;
@@ -133,11 +133,11 @@ namespace Da
                 {
                     for (int i = node.index + 1; i < parent.children.Count; i++)
                     {
-                        foreach (TimelineNode n in ccp(listBox, parent.children[i]))
+                        foreach (TimelineNode n in subtreeExpandedFrontierForward(listBox, parent.children[i]))
                             yield return n;
                     }
                 }
-                foreach (TimelineNode n in ccq(timeline, listBox, false, parent))
+                foreach (TimelineNode n in expandedFrontierForwardFrom(timeline, listBox, false, parent))
                     yield return n;
             }
 
@@ -200,7 +200,7 @@ namespace Da
         internal static bool containsSyntheticBatchId(int batchId, TimelineNode node) =>
             node.nodeType is TimelineNodeType.ScheduleRevisedEvent revisedEvent && revisedEvent.item.batchId == batchId;
 
-        internal sealed partial class ahn
+        internal sealed partial class ExpandedFrontierBackwardFromNode
         {
             public Timeline timeline;
             public TimelineNode current;
@@ -209,7 +209,7 @@ namespace Da
             public int pc;
             public TimelineNode current0;
 
-            public ahn(Timeline timeline, TimelineNode current, SuperListBoxController listBox, bool currentIsLeaf, int pc, TimelineNode current0)
+            public ExpandedFrontierBackwardFromNode(Timeline timeline, TimelineNode current, SuperListBoxController listBox, bool currentIsLeaf, int pc, TimelineNode current0)
             {
                 this.timeline = timeline;
                 this.current = current;
@@ -220,10 +220,10 @@ namespace Da
             }
         }
 
-        internal sealed partial class aio
+        internal sealed partial class RevisionGroupsOfPeriod
         {
             public override IEnumerable<(TimelineNode, ScheduleRevisionGroupProps)> Invoke(PeriodTimelineEventNodes timelineEventNodes) =>
-                timelineEventNodes.revisedEventNodes.SelectMany(node => ain.instance.Invoke(node));
+                timelineEventNodes.revisedEventNodes.SelectMany(node => RevisionGroupsOfRevisedEvent.instance.Invoke(node));
         }
 
         // ---- Revision sort keys: the 26 slots in declaration order ----
@@ -400,10 +400,10 @@ namespace Da
             new SuperListBoxItem(item.id, item.data, item.parentId, listBox.GetTemplateId(item.id), item.isSelectable,
                 item.isFilteredOut, item.isHighlighted, listBox.GetIsCollapsed(item.id), item.isDisabled);
 
-        internal static int cdb(RevisionSortKeys @this, RevisionSortKeys obj, Unit unitVar) =>
-            cdh(LanguagePrimitives.GenericComparer, @this, obj, null);
+        internal static int compareRevisionSortKeysFromSecond(RevisionSortKeys @this, RevisionSortKeys obj, Unit unitVar) =>
+            compareRevisionSortKeysFromSecondWithComparer(LanguagePrimitives.GenericComparer, @this, obj, null);
 
-        internal static int cdh(IComparer comp, RevisionSortKeys @this, RevisionSortKeys obj, Unit unitVar)
+        internal static int compareRevisionSortKeysFromSecondWithComparer(IComparer comp, RevisionSortKeys @this, RevisionSortKeys obj, Unit unitVar)
         {
             var x = revisionSortKeySlots(@this);
             var y = revisionSortKeySlots(obj);
@@ -455,13 +455,13 @@ namespace Da
         internal static string[] fields3(RevisionGroup3ColumnHeaders h) =>
             new[] { h.column0Label, h.column0ToolTip, h.column1Label, h.column1ToolTip, h.column2Label, h.column2ToolTip };
 
-        internal static int cdw(RevisionGroup3ColumnHeaders @this, RevisionGroup3ColumnHeaders obj, Unit unitVar) =>
+        internal static int revisionGroup3HeadersCompareFromSecond(RevisionGroup3ColumnHeaders @this, RevisionGroup3ColumnHeaders obj, Unit unitVar) =>
             compareOrdinalFrom(fields3(@this), fields3(obj), 1);
 
-        internal static int cdx(RevisionGroup3ColumnHeaders @this, RevisionGroup3ColumnHeaders obj, Unit unitVar) =>
-            cdw(@this, obj, null);
+        internal static int revisionGroup3HeadersCompareFromSecondStructural(RevisionGroup3ColumnHeaders @this, RevisionGroup3ColumnHeaders obj, Unit unitVar) =>
+            revisionGroup3HeadersCompareFromSecond(@this, obj, null);
 
-        internal static int cdy(RevisionGroup3ColumnHeaders @this, Unit unitVar)
+        internal static int revisionGroup3HeadersHashCode(RevisionGroup3ColumnHeaders @this, Unit unitVar)
         {
             string[] x = fields3(@this);
             int h = 0;
@@ -476,11 +476,11 @@ namespace Da
             new[] { h.column0Label, h.column0ToolTip, h.column1Label, h.column1ToolTip, h.column2Label, h.column2ToolTip,
                 h.column3Label, h.column3ToolTip, h.column4Label, h.column4ToolTip, h.column5Label, h.column5ToolTip };
 
-        internal static int cdz(RevisionGroup6ColumnHeaders @this, RevisionGroup6ColumnHeaders obj, int column1LabelOrder, Unit unitVar) =>
+        internal static int revisionGroup6HeadersCompareFromFourthIfTied(RevisionGroup6ColumnHeaders @this, RevisionGroup6ColumnHeaders obj, int column1LabelOrder, Unit unitVar) =>
             column1LabelOrder > 0 ? column1LabelOrder : compareOrdinalFrom(fields6(@this), fields6(obj), 3);
 
-        internal static int ceb(RevisionGroup6ColumnHeaders @this, RevisionGroup6ColumnHeaders obj, int column1LabelOrder, Unit unitVar) =>
-            cdz(@this, obj, column1LabelOrder, null);
+        internal static int revisionGroup6HeadersCompareFromFourthIfTiedStructural(RevisionGroup6ColumnHeaders @this, RevisionGroup6ColumnHeaders obj, int column1LabelOrder, Unit unitVar) =>
+            revisionGroup6HeadersCompareFromFourthIfTied(@this, obj, column1LabelOrder, null);
 
         // ---- Collapse state ----
 
@@ -488,7 +488,7 @@ namespace Da
         /// Adds the list-box rows of a node's subtree to addToListBoxBuf, in display order, each
         /// collapsed as the choice says (the node itself also when forcedCollapsed).
         /// </summary>
-        internal static void ceg(IsCollapsedChoice choice, bool forcedCollapsed, TimelineNode node)
+        internal static void addSubtreeListBoxItems(IsCollapsedChoice choice, bool forcedCollapsed, TimelineNode node)
         {
             TimelineNodeType nodeType = node.nodeType;
             bool isCollapsed = forcedCollapsed;
@@ -521,7 +521,7 @@ namespace Da
             }
             foreach (TimelineNode child in node.children)
             {
-                ceg(choice, false, child);
+                addSubtreeListBoxItems(choice, false, child);
             }
         }
     }

@@ -82,7 +82,7 @@ namespace Da
             var succSnap = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[slcEvent.item.@event.aob]];
             var rel = Helpers.printRelTypeAbbrev(unifiedSchedule.cwu.cwi.rawArrayUnsafe[slcEvent.item.@event.anz].relType);
 
-            return RevisionTargetProps.NewRelationship(new ait<string, string, string, string, string>(predOrig, predSnap, rel, succOrig, succSnap));
+            return RevisionTargetProps.NewRelationship(new RelationshipCodesAndNames<string, string, string, string, string>(predOrig, predSnap, rel, succOrig, succSnap));
         }
 
         internal static RevisionTargetProps getRevisionTargetProps<a>(Types.UnifiedSchedule<a> unifiedSchedule, Types.ScheduleSnapshot periodAfterSnapshot, AnnotatedSyntheticEvent @event)
@@ -136,7 +136,7 @@ namespace Da
                         }
                         var x_1 = Microsoft.FSharp.Collections.SeqModule.Length<int>(electedEvent.item.@event.ame.IterateAllAddedRelationships());
                         var x_2 = Microsoft.FSharp.Collections.SeqModule.Length<int>(electedEvent.item.@event.ame.IterateAllRemovedRelationships());
-                        return RevisionTargetProps.NewStructureChange(new aiu<int, int, int, int>(num, x_1, num_3, x_2));
+                        return RevisionTargetProps.NewStructureChange(new StructureChangeCounts<int, int, int, int>(num, x_1, num_3, x_2));
                     }
                 case 1:
                     {
@@ -197,13 +197,13 @@ namespace Da
                             num_16 = checked(num_17 + Microsoft.FSharp.Collections.SeqModule.Length<int>(value_3.IterateAllRemovedRelationships()));
                         }
                         num_15 = num_16;
-                        return RevisionTargetProps.NewStructureChange(new aiu<int, int, int, int>(num_6, num_12, num_9, num_15));
+                        return RevisionTargetProps.NewStructureChange(new StructureChangeCounts<int, int, int, int>(num_6, num_12, num_9, num_15));
                     }
                 case 2:
                     {
                         var calendarEditedEvent = (AnnotatedSyntheticEvent.AnnotatedCalendarEdited)@event;
                         var value_4 = unifiedSchedule.cwv.calendars.rawArrayUnsafe[calendarEditedEvent.item.@event.amj].name;
-                        return RevisionTargetProps.NewCalendar(new aiv<string>(value_4));
+                        return RevisionTargetProps.NewCalendar(new CalendarName<string>(value_4));
                     }
                 case 3:
                     {
@@ -211,7 +211,7 @@ namespace Da
                         var origId = unifiedSchedule.cwu.cwo.rawArrayUnsafe[csaEvent.item.@event.amo];
 
                         var snapId = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[csaEvent.item.@event.amo]];
-                        return RevisionTargetProps.NewActivity(new aiq<string, string>(origId, snapId));
+                        return RevisionTargetProps.NewActivity(new CodeAndName<string, string>(origId, snapId));
                     }
                 case 4:
                     {
@@ -219,7 +219,7 @@ namespace Da
                         var origId_1 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_1.item.@event.ams];
 
                         var snapId_1 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_1.item.@event.ams]];
-                        return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_1, snapId_1));
+                        return RevisionTargetProps.NewActivity(new CodeAndName<string, string>(origId_1, snapId_1));
                     }
                 case 5:
                     {
@@ -227,7 +227,7 @@ namespace Da
                         var origId_2 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_2.item.@event.amv];
 
                         var snapId_2 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_2.item.@event.amv]];
-                        return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_2, snapId_2));
+                        return RevisionTargetProps.NewActivity(new CodeAndName<string, string>(origId_2, snapId_2));
                     }
                 case 9:
                     {
@@ -235,7 +235,7 @@ namespace Da
                         var origId_3 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_3.item.@event.ano];
 
                         var snapId_3 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_3.item.@event.ano]];
-                        return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_3, snapId_3));
+                        return RevisionTargetProps.NewActivity(new CodeAndName<string, string>(origId_3, snapId_3));
                     }
                 case 6:
                     {
@@ -243,7 +243,7 @@ namespace Da
                         var origId_4 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_4.item.@event.anb];
 
                         var snapId_4 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_4.item.@event.anb]];
-                        return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_4, snapId_4));
+                        return RevisionTargetProps.NewActivity(new CodeAndName<string, string>(origId_4, snapId_4));
                     }
                 case 7:
                     {
@@ -251,7 +251,7 @@ namespace Da
                         var origId_5 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_5.item.@event.ang];
 
                         var snapId_5 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_5.item.@event.ang]];
-                        return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_5, snapId_5));
+                        return RevisionTargetProps.NewActivity(new CodeAndName<string, string>(origId_5, snapId_5));
                     }
                 case 8:
                     {
@@ -259,7 +259,7 @@ namespace Da
                         var origId_6 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_6.item.@event.anj];
 
                         var snapId_6 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_6.item.@event.anj]];
-                        return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_6, snapId_6));
+                        return RevisionTargetProps.NewActivity(new CodeAndName<string, string>(origId_6, snapId_6));
                     }
                 case 10:
                     {
@@ -267,14 +267,14 @@ namespace Da
                         var origId_7 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_7.item.@event.ant];
 
                         var snapId_7 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_7.item.@event.ant]];
-                        return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_7, snapId_7));
+                        return RevisionTargetProps.NewActivity(new CodeAndName<string, string>(origId_7, snapId_7));
                     }
                 case 11:
                     {
                         var electedEvent_8 = (AnnotatedSyntheticEvent.AnnotatedActivityNameChanged)@event;
                         var origId_8 = unifiedSchedule.cwu.cwo.rawArrayUnsafe[electedEvent_8.item.@event.anw];
                         var snapId_8 = unifiedSchedule.cwu.cwq.rawArrayUnsafe[periodAfterSnapshot.activityName.rawArrayUnsafe[electedEvent_8.item.@event.anw]];
-                        return RevisionTargetProps.NewActivity(new aiq<string, string>(origId_8, snapId_8));
+                        return RevisionTargetProps.NewActivity(new CodeAndName<string, string>(origId_8, snapId_8));
                     }
                 case 12:
                     return getLagChangedTargetProps(unifiedSchedule, periodAfterSnapshot, @event, null);
@@ -283,7 +283,7 @@ namespace Da
                         var electedEvent_9 = (AnnotatedSyntheticEvent.AnnotatedWbsNodeNameChanged)@event;
                         var matchValue = electedEvent_9.item;
                         var origParentWbsId = unifiedSchedule.cww.nodes.rawArrayUnsafe[matchValue.aoe].fullCode;
-                        return RevisionTargetProps.NewWbsNode(new aiq<string, string>(origParentWbsId, unifiedSchedule.cww.nodeNames.rawArrayUnsafe[matchValue.aog]));
+                        return RevisionTargetProps.NewWbsNode(new CodeAndName<string, string>(origParentWbsId, unifiedSchedule.cww.nodeNames.rawArrayUnsafe[matchValue.aog]));
                     }
             }
         }

@@ -291,7 +291,7 @@ namespace Da
             return node2;
         }
 
-        internal static IEnumerable<TimelineNode> ccp(SuperListBoxController listBox, TimelineNode node)
+        internal static IEnumerable<TimelineNode> subtreeExpandedFrontierForward(SuperListBoxController listBox, TimelineNode node)
         {
             return new ExpandedFrontierForwardInListBox(listBox, node, null, null, 0, null);
         }
@@ -300,7 +300,7 @@ namespace Da
         /// The remaining constructor arguments are passed as null or 0 and only timeline, listBox,
         /// includeSelf and current carry input.
         /// </summary>
-        internal static IEnumerable<TimelineNode> ccq(Timeline timeline, SuperListBoxController listBox, bool includeSelf, TimelineNode current)
+        internal static IEnumerable<TimelineNode> expandedFrontierForwardFrom(Timeline timeline, SuperListBoxController listBox, bool includeSelf, TimelineNode current)
         {
             return new ExpandedFrontierForwardInTimeline(timeline, listBox, includeSelf, current, null, null, null, null, null, 0, null);
         }
@@ -312,28 +312,28 @@ namespace Da
         internal static IEnumerable<TimelineNode> traverseExpandedFrontierForward(Timeline timeline, TimelineNode current)
         {
             SuperListBoxController listBox = timeline.listBox;
-            return ccq(timeline, listBox, true, current);
+            return expandedFrontierForwardFrom(timeline, listBox, true, current);
         }
 
-        internal static IEnumerable<TimelineNode> ccr(SuperListBoxController listBox, TimelineNode node)
+        internal static IEnumerable<TimelineNode> subtreeExpandedFrontierBackward(SuperListBoxController listBox, TimelineNode node)
         {
-            return new aho(listBox, node, null, null, 0, null);
+            return new ExpandedFrontierBackwardInListBox(listBox, node, null, null, 0, null);
         }
 
-        internal static IEnumerable<TimelineNode> ccs(Timeline timeline, SuperListBoxController listBox, TimelineNode node)
+        internal static IEnumerable<TimelineNode> expandedFrontierBackwardBefore(Timeline timeline, SuperListBoxController listBox, TimelineNode node)
         {
-            return new ahp(timeline, listBox, node, null, null, null, null, null, 0, null);
+            return new ExpandedFrontierBackwardInTimeline(timeline, listBox, node, null, null, null, null, null, 0, null);
         }
 
         /// <summary>
         /// Builds its enumerable directly from the timeline, the node and the list box rather than
-        /// through ccs.
+        /// through expandedFrontierBackwardBefore.
         /// </summary>
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         internal static IEnumerable<TimelineNode> traverseExpandedFrontierBackward(Timeline timeline, TimelineNode current)
         {
             SuperListBoxController listBox = timeline.listBox;
-            return new ahn(timeline, current, listBox, false, 0, null);
+            return new ExpandedFrontierBackwardFromNode(timeline, current, listBox, false, 0, null);
         }
 
         /// <summary>
@@ -343,7 +343,7 @@ namespace Da
         public static FSharpValueOption<TimelineNode> tryGetFirstVisibleSelectableNode(Timeline timeline)
         {
             TypedIndexArray<TimelineNode> timelineNodes = timeline.periodRoots;
-            return UtilFs.Collections.Seq.tryHeadv<TimelineNode>(SeqModule.Filter<TimelineNode>(new ahq(timeline), traverseExpandedFrontierForward(timeline, timelineNodes.rawArrayUnsafe[0])));
+            return UtilFs.Collections.Seq.tryHeadv<TimelineNode>(SeqModule.Filter<TimelineNode>(new FirstVisibleSelectableNode(timeline), traverseExpandedFrontierForward(timeline, timelineNodes.rawArrayUnsafe[0])));
         }
 
         /// <summary>
@@ -355,7 +355,7 @@ namespace Da
         public static TimelineNode[] tryGetPrevVisibleSelectableNodes(int n, TimelineNodePtr current)
         {
             TimelineNode startNd = current.Node;
-            return SeqModule.ToArray<TimelineNode>(SeqModule.Truncate<TimelineNode>(n, SeqModule.Filter<TimelineNode>(new ahr(current, startNd), traverseExpandedFrontierBackward(current.timeline, startNd))));
+            return SeqModule.ToArray<TimelineNode>(SeqModule.Truncate<TimelineNode>(n, SeqModule.Filter<TimelineNode>(new PrevVisibleSelectableNode(current, startNd), traverseExpandedFrontierBackward(current.timeline, startNd))));
         }
 
         /// <summary>
@@ -365,7 +365,7 @@ namespace Da
         public static TimelineNode[] tryGetNextVisibleSelectableNodes(int n, TimelineNodePtr current)
         {
             TimelineNode startNd = current.Node;
-            return SeqModule.ToArray<TimelineNode>(SeqModule.Truncate<TimelineNode>(n, SeqModule.Filter<TimelineNode>(new ahs(current, startNd), traverseExpandedFrontierForward(current.timeline, startNd))));
+            return SeqModule.ToArray<TimelineNode>(SeqModule.Truncate<TimelineNode>(n, SeqModule.Filter<TimelineNode>(new NextVisibleSelectableNode(current, startNd), traverseExpandedFrontierForward(current.timeline, startNd))));
         }
 
         /// <summary>

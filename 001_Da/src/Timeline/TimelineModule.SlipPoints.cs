@@ -9,7 +9,7 @@ namespace Da
 {
     public static partial class TimelineModule
     {
-        internal sealed partial class ahx : FSharpFunc<System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>, System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>>
+        internal sealed partial class IntervalNormalizer : FSharpFunc<System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>, System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>>
         {
             public override System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType> Invoke(System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType> entry)
             {
@@ -89,7 +89,7 @@ namespace Da
                 string descriptionText = text;
                 int slippage = kvp.Value.push - kvp.Value.pull;
                 PushPullSummary pushPullSummary = new PushPullSummary(kvp.Value.push, kvp.Value.pull, slippage, Da.Shared.Helpers.getDurationString(FSharpValueOption<double>.ValueNone, System.Math.Abs(slippage)));
-                System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>[] intervals = SeqModule.ToArray<System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>>(SeqModule.Map(new ahx(eventStart, invEventLength), kvp.Value.intervals));
+                System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>[] intervals = SeqModule.ToArray<System.ValueTuple<Da.Shared.CoordinateInterval, Da.Shared.PushPullType>>(SeqModule.Map(new IntervalNormalizer(eventStart, invEventLength), kvp.Value.intervals));
                 System.ValueTuple<double, Da.Shared.PushPullType>[] slipPoints = SeqModule.ToArray<System.ValueTuple<double, Da.Shared.PushPullType>>(SeqModule.Map(new SlipPointNormalizer(eventStart, invEventLength), kvp.Value.slipPoints));
                 return new TimelineSubEvent(activityId, subEventType, descriptionText, pushPullSummary, new PushPullSequence(intervals, slipPoints));
             }
@@ -310,7 +310,7 @@ namespace Da
                             return num;
                         }
 
-                        return cdb(this, obj, null);
+                        return compareRevisionSortKeysFromSecond(this, obj, null);
                     }
 
                     return 1;
@@ -349,7 +349,7 @@ namespace Da
                             return num;
                         }
 
-                        return cdh(comp, this, revisionSortKeys, null);
+                        return compareRevisionSortKeysFromSecondWithComparer(comp, this, revisionSortKeys, null);
                     }
 
                     return 1;

@@ -2,7 +2,7 @@
  * The value types of the timeline: an event partition of a period's simulation (instants and
  * event indices), its target-finish statistics, a node's description, the kinds of synthetic
  * event that revision groups gather, the sub-events of a progress row, and what a revision row
- * shows of its target (the anonymous records aiq … aiv and the RevisionTargetProps union).
+ * shows of its target (the anonymous records CodeAndName … CalendarName and the RevisionTargetProps union).
  */
 using System;
 using System.Collections;
@@ -197,9 +197,9 @@ namespace Da
 
     /// <summary>{| code; name |}</summary>
     [Serializable]
-    public sealed class aiq<TCode, TName> : AnonymousRecord
+    public sealed class CodeAndName<TCode, TName> : AnonymousRecord
     {
-        public aiq(TCode code, TName name) { this.code = code; this.name = name; }
+        public CodeAndName(TCode code, TName name) { this.code = code; this.name = name; }
         public TCode code { get; }
         public TName name { get; }
         internal override object[] Fields => new object[] { code, name };
@@ -207,9 +207,9 @@ namespace Da
 
     /// <summary>{| column0Label; column0ToolTip |}: the header of a one-column revision group.</summary>
     [Serializable]
-    public sealed class ais<TLabel, TToolTip> : AnonymousRecord
+    public sealed class RevisionGroup1ColumnHeaders<TLabel, TToolTip> : AnonymousRecord
     {
-        public ais(TLabel column0Label, TToolTip column0ToolTip) { this.column0Label = column0Label; this.column0ToolTip = column0ToolTip; }
+        public RevisionGroup1ColumnHeaders(TLabel column0Label, TToolTip column0ToolTip) { this.column0Label = column0Label; this.column0ToolTip = column0ToolTip; }
         public TLabel column0Label { get; }
         public TToolTip column0ToolTip { get; }
         internal override object[] Fields => new object[] { column0Label, column0ToolTip };
@@ -217,9 +217,9 @@ namespace Da
 
     /// <summary>{| predCode; predName; relType; succCode; succName |}</summary>
     [Serializable]
-    public sealed class ait<TPredCode, TPredName, TRelType, TSuccCode, TSuccName> : AnonymousRecord
+    public sealed class RelationshipCodesAndNames<TPredCode, TPredName, TRelType, TSuccCode, TSuccName> : AnonymousRecord
     {
-        public ait(TPredCode predCode, TPredName predName, TRelType relType, TSuccCode succCode, TSuccName succName)
+        public RelationshipCodesAndNames(TPredCode predCode, TPredName predName, TRelType relType, TSuccCode succCode, TSuccName succName)
         {
             this.predCode = predCode;
             this.predName = predName;
@@ -237,9 +237,9 @@ namespace Da
 
     /// <summary>{| numAddedActs; numAddedRels; numRemovedActs; numRemovedRels |}</summary>
     [Serializable]
-    public sealed class aiu<TAddedActs, TAddedRels, TRemovedActs, TRemovedRels> : AnonymousRecord
+    public sealed class StructureChangeCounts<TAddedActs, TAddedRels, TRemovedActs, TRemovedRels> : AnonymousRecord
     {
-        public aiu(TAddedActs numAddedActs, TAddedRels numAddedRels, TRemovedActs numRemovedActs, TRemovedRels numRemovedRels)
+        public StructureChangeCounts(TAddedActs numAddedActs, TAddedRels numAddedRels, TRemovedActs numRemovedActs, TRemovedRels numRemovedRels)
         {
             this.numAddedActs = numAddedActs;
             this.numAddedRels = numAddedRels;
@@ -255,9 +255,9 @@ namespace Da
 
     /// <summary>{| name |}</summary>
     [Serializable]
-    public sealed class aiv<TName> : AnonymousRecord
+    public sealed class CalendarName<TName> : AnonymousRecord
     {
-        public aiv(TName name) { this.name = name; }
+        public CalendarName(TName name) { this.name = name; }
         public TName name { get; }
         internal override object[] Fields => new object[] { name };
     }
@@ -288,17 +288,17 @@ namespace Da
             internal override AnonymousRecord Payload => item;
         }
 
-        public sealed class StructureChange : Case<aiu<int, int, int, int>> { internal StructureChange(aiu<int, int, int, int> item) : base(Tags.StructureChange, item) { } }
-        public sealed class Relationship : Case<ait<string, string, string, string, string>> { internal Relationship(ait<string, string, string, string, string> item) : base(Tags.Relationship, item) { } }
-        public sealed class Calendar : Case<aiv<string>> { internal Calendar(aiv<string> item) : base(Tags.Calendar, item) { } }
-        public sealed class Activity : Case<aiq<string, string>> { internal Activity(aiq<string, string> item) : base(Tags.Activity, item) { } }
-        public sealed class WbsNode : Case<aiq<string, string>> { internal WbsNode(aiq<string, string> item) : base(Tags.WbsNode, item) { } }
+        public sealed class StructureChange : Case<StructureChangeCounts<int, int, int, int>> { internal StructureChange(StructureChangeCounts<int, int, int, int> item) : base(Tags.StructureChange, item) { } }
+        public sealed class Relationship : Case<RelationshipCodesAndNames<string, string, string, string, string>> { internal Relationship(RelationshipCodesAndNames<string, string, string, string, string> item) : base(Tags.Relationship, item) { } }
+        public sealed class Calendar : Case<CalendarName<string>> { internal Calendar(CalendarName<string> item) : base(Tags.Calendar, item) { } }
+        public sealed class Activity : Case<CodeAndName<string, string>> { internal Activity(CodeAndName<string, string> item) : base(Tags.Activity, item) { } }
+        public sealed class WbsNode : Case<CodeAndName<string, string>> { internal WbsNode(CodeAndName<string, string> item) : base(Tags.WbsNode, item) { } }
 
-        public static RevisionTargetProps NewStructureChange(aiu<int, int, int, int> item) => new StructureChange(item);
-        public static RevisionTargetProps NewRelationship(ait<string, string, string, string, string> item) => new Relationship(item);
-        public static RevisionTargetProps NewCalendar(aiv<string> item) => new Calendar(item);
-        public static RevisionTargetProps NewActivity(aiq<string, string> item) => new Activity(item);
-        public static RevisionTargetProps NewWbsNode(aiq<string, string> item) => new WbsNode(item);
+        public static RevisionTargetProps NewStructureChange(StructureChangeCounts<int, int, int, int> item) => new StructureChange(item);
+        public static RevisionTargetProps NewRelationship(RelationshipCodesAndNames<string, string, string, string, string> item) => new Relationship(item);
+        public static RevisionTargetProps NewCalendar(CalendarName<string> item) => new Calendar(item);
+        public static RevisionTargetProps NewActivity(CodeAndName<string, string> item) => new Activity(item);
+        public static RevisionTargetProps NewWbsNode(CodeAndName<string, string> item) => new WbsNode(item);
 
         public int CompareTo(object obj, IComparer comp)
         {

@@ -228,7 +228,7 @@ namespace Da {
             int num2 = @this._existsHasSuspension < obj._existsHasSuspension ? -1 : (@this._existsHasSuspension > obj._existsHasSuspension ? 1 : 0);
             if (num2 < 0) return num2;
             else if (num2 > 0) return num2;
-            else return csh(this, obj, null);
+            else return compareActivityParametersFromCalendarId(this, obj, null);
           } else return 1;
         } else return obj == null ? 0 : -1;
       }
@@ -243,7 +243,7 @@ namespace Da {
             int num1 = @this._id < that._id ? -1 : (@this._id > that._id ? 1 : 0);
             if (num1 < 0) return num1; else if (num1 > 0) return num1;
             int num2 = @this._existsHasSuspension < that._existsHasSuspension ? -1 : (@this._existsHasSuspension > that._existsHasSuspension ? 1 : 0);
-            if (num2 < 0) return num2; else return csj(this, that, num2, null);
+            if (num2 < 0) return num2; else return compareActivityParametersFromCalendarIdIfTied(this, that, num2, null);
           } else return 1;
         } else return that == null ? 0 : -1;
       }
@@ -258,7 +258,7 @@ namespace Da {
         ActivityParameters @this = this;
         if (@this != null) {
           ActivityParameters that = obj as ActivityParameters;
-          return that == null ? false : csm(this, that, null);
+          return that == null ? false : equalsActivityParametersStructural(this, that, null);
         } else return ReferenceEquals(obj, null);
       }
       public bool Exists { get { return (this._existsHasSuspension & 128) != 0; } set { this.exists_hasSuspension = value ? (byte)(this._existsHasSuspension | 128) : (byte)(this._existsHasSuspension & 127); } }

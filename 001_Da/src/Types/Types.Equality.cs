@@ -8,27 +8,27 @@ namespace Da
     // CompareTo/Equals members hand over to after the first fields.
     public static partial class Types
     {
-        private static int cmp(int a, int b) => a < b ? -1 : (a > b ? 1 : 0);
+        private static int compareInts(int a, int b) => a < b ? -1 : (a > b ? 1 : 0);
 
         /// <summary>ActivityParameters: compares the fields after id and exists_hasSuspension.</summary>
-        internal static int csh(ActivityParameters @this, ActivityParameters obj, Unit _v)
+        internal static int compareActivityParametersFromCalendarId(ActivityParameters @this, ActivityParameters obj, Unit _v)
         {
             int c;
-            if ((c = cmp(@this._calendarId, obj._calendarId)) != 0) return c;
-            if ((c = cmp(@this._predsOffsetActivityType, obj._predsOffsetActivityType)) != 0) return c;
-            if ((c = cmp(@this._succsOffset, obj._succsOffset)) != 0) return c;
-            if ((c = cmp(@this._activityConstraint, obj._activityConstraint)) != 0) return c;
-            if ((c = cmp(@this._remainingDuration, obj._remainingDuration)) != 0) return c;
-            if ((c = cmp(@this._actualStart, obj._actualStart)) != 0) return c;
-            return cmp(@this._actualFinish, obj._actualFinish);
+            if ((c = compareInts(@this._calendarId, obj._calendarId)) != 0) return c;
+            if ((c = compareInts(@this._predsOffsetActivityType, obj._predsOffsetActivityType)) != 0) return c;
+            if ((c = compareInts(@this._succsOffset, obj._succsOffset)) != 0) return c;
+            if ((c = compareInts(@this._activityConstraint, obj._activityConstraint)) != 0) return c;
+            if ((c = compareInts(@this._remainingDuration, obj._remainingDuration)) != 0) return c;
+            if ((c = compareInts(@this._actualStart, obj._actualStart)) != 0) return c;
+            return compareInts(@this._actualFinish, obj._actualFinish);
         }
 
-        internal static int csj(ActivityParameters @this, ActivityParameters obj, int order, Unit _v) =>
-            order > 0 ? order : csh(@this, obj, null);
+        internal static int compareActivityParametersFromCalendarIdIfTied(ActivityParameters @this, ActivityParameters obj, int order, Unit _v) =>
+            order > 0 ? order : compareActivityParametersFromCalendarId(@this, obj, null);
 
-        internal static bool csm(ActivityParameters @this, ActivityParameters obj, Unit _v) => csn(@this, obj, null);
+        internal static bool equalsActivityParametersStructural(ActivityParameters @this, ActivityParameters obj, Unit _v) => equalsActivityParameters(@this, obj, null);
 
-        internal static bool csn(ActivityParameters @this, ActivityParameters obj, Unit _v) =>
+        internal static bool equalsActivityParameters(ActivityParameters @this, ActivityParameters obj, Unit _v) =>
             obj != null && @this._id == obj._id && @this._existsHasSuspension == obj._existsHasSuspension
             && @this._calendarId == obj._calendarId && @this._predsOffsetActivityType == obj._predsOffsetActivityType
             && @this._succsOffset == obj._succsOffset && @this._activityConstraint == obj._activityConstraint
@@ -36,7 +36,7 @@ namespace Da
             && @this._actualFinish == obj._actualFinish;
 
         /// <summary>ForwardPassOutput: the fields after actHasRetainedAncestor (cuc …).</summary>
-        internal static bool csp(ScheduleCalculationForwardPassOutput @this, ScheduleCalculationForwardPassOutput obj, IEqualityComparer comp, Unit _v) =>
+        internal static bool equalsForwardPassOutputFromFifth(ScheduleCalculationForwardPassOutput @this, ScheduleCalculationForwardPassOutput obj, IEqualityComparer comp, Unit _v) =>
             GenericEqualityWithComparerIntrinsic(comp, @this.cuc, obj.cuc)
             && GenericEqualityWithComparerIntrinsic(comp, @this.cud, obj.cud)
             && GenericEqualityWithComparerIntrinsic(comp, @this.cue, obj.cue)
@@ -47,12 +47,12 @@ namespace Da
             && @this.cuj == obj.cuj && @this.cuk == obj.cuk;
 
         /// <summary>ForwardPassOutput: the fields after actStatuses and actHasRetainedAncestor (cub …).</summary>
-        internal static bool csq(ScheduleCalculationForwardPassOutput @this, ScheduleCalculationForwardPassOutput obj, Unit _v) =>
+        internal static bool equalsForwardPassOutputFromFourth(ScheduleCalculationForwardPassOutput @this, ScheduleCalculationForwardPassOutput obj, Unit _v) =>
             GenericEqualityERIntrinsic(@this.cub, obj.cub)
-            && csp(@this, obj, LanguagePrimitives.GenericEqualityERComparer, null);
+            && equalsForwardPassOutputFromFifth(@this, obj, LanguagePrimitives.GenericEqualityERComparer, null);
 
         /// <summary>ScheduleSnapshot: the fields after wbsNodeExists.</summary>
-        internal static bool csz(ScheduleSnapshot @this, ScheduleSnapshot obj, IEqualityComparer comp, Unit _v) =>
+        internal static bool equalsScheduleSnapshotFromWbsNodeName(ScheduleSnapshot @this, ScheduleSnapshot obj, IEqualityComparer comp, Unit _v) =>
             GenericEqualityWithComparerIntrinsic(comp, @this.wbsNodeName, obj.wbsNodeName)
             && GenericEqualityWithComparerIntrinsic(comp, @this.calendarVersion, obj.calendarVersion)
             && GenericEqualityWithComparerIntrinsic(comp, @this.activityExists, obj.activityExists)
@@ -71,10 +71,10 @@ namespace Da
             && GenericEqualityWithComparerIntrinsic(comp, @this.relationshipLag, obj.relationshipLag);
 
         /// <summary>ScheduleSnapshot: the fields after projectId and xerProject.</summary>
-        internal static bool ctb(ScheduleSnapshot @this, ScheduleSnapshot obj, Unit _v) =>
+        internal static bool equalsScheduleSnapshotFromDataDate(ScheduleSnapshot @this, ScheduleSnapshot obj, Unit _v) =>
             @this.dataDate == obj.dataDate
             && @this.xerProjectFinish.Equals(obj.xerProjectFinish)
             && GenericEqualityERIntrinsic(@this.wbsNodeExists, obj.wbsNodeExists)
-            && csz(@this, obj, LanguagePrimitives.GenericEqualityERComparer, null);
+            && equalsScheduleSnapshotFromWbsNodeName(@this, obj, LanguagePrimitives.GenericEqualityERComparer, null);
     }
 }

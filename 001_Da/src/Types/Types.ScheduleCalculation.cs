@@ -126,7 +126,7 @@ namespace Da
       {
         if (this != null)
         {
-          return Da.Types.csn(this, obj, null);
+          return Da.Types.equalsActivityParameters(this, obj, null);
         }
 
         return obj == null;
@@ -862,7 +862,7 @@ namespace Da
                 {
                   if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<TypedIndexArray<bool>>(comp, this.cub, ((ScheduleCalculationForwardPassOutput)obj).cub))
                   {
-                    return Da.Types.csp(this, (ScheduleCalculationForwardPassOutput)obj, comp, null);
+                    return Da.Types.equalsForwardPassOutputFromFifth(this, (ScheduleCalculationForwardPassOutput)obj, comp, null);
                   }
                   return false;
                 }
@@ -889,7 +889,7 @@ namespace Da
               {
                 if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<TypedIndexArray<bool>>(this.cua, obj.cua))
                 {
-                  return Da.Types.csq(this, obj, null);
+                  return Da.Types.equalsForwardPassOutputFromFourth(this, obj, null);
                 }
                 return false;
               }

@@ -80,7 +80,7 @@ namespace Da
                         && this.dataDate == other.dataDate
                         && this.xerProjectFinish.Equals(other.xerProjectFinish, comp)
                         && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, this.wbsNodeExists, other.wbsNodeExists)
-                        && Types.csz(this, other, comp, null);
+                        && Types.equalsScheduleSnapshotFromWbsNodeName(this, other, comp, null);
                 }
                 else return false;
             }
@@ -91,7 +91,7 @@ namespace Da
                 {
                     return this.projectId == obj.projectId
                         && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(this.xerProject, obj.xerProject)
-                        && Types.ctb(this, obj, null);
+                        && Types.equalsScheduleSnapshotFromDataDate(this, obj, null);
                 }
                 else return false;
             }
