@@ -388,7 +388,7 @@ namespace Da
                 openProject = removeAt<IOpenedDatasetNode>(value, projectModel.rootNodes);
             }
             FSharpSet<int> hashSetToEvaluate = SetModule.Filter<int>((FSharpFunc<int, bool>)new DatasetManagement.IsNotRemovedSnapshot(removedIds), projectModel.inactiveNodes);
-            FSharpMap<int, Tuple<string, string>> knownErrorsInFilesToEvaluate = MapModule.Filter<int, Tuple<string, string>>((FSharpFunc<int, FSharpFunc<Tuple<string, string>, bool>>)new DatasetManagement.tg(removedIds), projectModel.storageErrors);
+            FSharpMap<int, Tuple<string, string>> knownErrorsInFilesToEvaluate = MapModule.Filter<int, Tuple<string, string>>((FSharpFunc<int, FSharpFunc<Tuple<string, string>, bool>>)new DatasetManagement.KeepUnremovedStorageError(removedIds), projectModel.storageErrors);
             FSharpMap<int, Tuple<string, string>> activeErrorsInFilesToEvaluate = MapModule.Filter<int, Tuple<string, string>>((FSharpFunc<int, FSharpFunc<Tuple<string, string>, bool>>)new DatasetManagement.KeepUnremoved(removedIds), projectModel.dataErrors);
             NodeStats nodeStats = getNodeStats<Tuple<string, string>, Tuple<string, string>>(openProject, hashSetToEvaluate, knownErrorsInFilesToEvaluate, activeErrorsInFilesToEvaluate);
             IOpenedDatasetNode[] openProject3 = openProject;

@@ -14,10 +14,10 @@ namespace Da
 {
     public static partial class DatasetManagement
     {
-        internal sealed partial class tg : OptimizedClosures.FSharpFunc<int, Tuple<string, string>, bool>
+        internal sealed partial class KeepUnremovedStorageError : OptimizedClosures.FSharpFunc<int, Tuple<string, string>, bool>
         {
             [DebuggerNonUserCode]
-            internal tg(HashSet<int> removedIds)
+            internal KeepUnremovedStorageError(HashSet<int> removedIds)
             {
                 this.removedIds = removedIds;
             }

@@ -22,13 +22,13 @@ namespace Da
     public static partial class Persistence
     {
       [Serializable]
-      internal sealed class aah : FSharpFunc<Unit, Step<Unit>>
+      internal sealed class SaveDatasetStart : FSharpFunc<Unit, Step<Unit>>
       {
         public StoredDataset storedDataset;
         public OpenProjectModel openProjectModel;
 
         [DebuggerNonUserCode]
-        internal aah(StoredDataset storedDataset, OpenProjectModel openProjectModel)
+        internal SaveDatasetStart(StoredDataset storedDataset, OpenProjectModel openProjectModel)
         {
           this.storedDataset = storedDataset;
           this.openProjectModel = openProjectModel;
@@ -53,10 +53,10 @@ new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFo
       }
 
       [Serializable]
-      internal sealed class aai : FSharpFunc<Unit, Step<Unit>>
+      internal sealed class ReturnUnitStep : FSharpFunc<Unit, Step<Unit>>
       {
         [DebuggerNonUserCode]
-        internal aai()
+        internal ReturnUnitStep()
         {
           
         }
@@ -66,19 +66,19 @@ new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFo
           return Step<Unit>.NewReturn((Unit)null);
         }
 
-        internal static readonly aai bnq =
-          new aai();
+        internal static readonly ReturnUnitStep Instance =
+          new ReturnUnitStep();
       }
 
       [Serializable]
-      internal sealed class aaj : FSharpFunc<Unit, Step<OpenProjectModel>>
+      internal sealed class PromoteStoredDatasetStep : FSharpFunc<Unit, Step<OpenProjectModel>>
       {
 
         public OpenProjectModel openProjectModel;
         public StoredDataset storedDataset;
 
         [DebuggerNonUserCode]
-        internal aaj(OpenProjectModel openProjectModel, StoredDataset storedDataset)
+        internal PromoteStoredDatasetStep(OpenProjectModel openProjectModel, StoredDataset storedDataset)
         {
           this.openProjectModel = openProjectModel;
           this.storedDataset = storedDataset;
@@ -114,14 +114,14 @@ new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFo
       }
 
       [Serializable]
-      internal sealed class aak : FSharpFunc<Unit, Step<OpenProjectModel>>
+      internal sealed class SaveStoredDatasetStep : FSharpFunc<Unit, Step<OpenProjectModel>>
       {
 
         public OpenProjectModel openProjectModel;
         public StoredDataset storedDataset;
 
         [DebuggerNonUserCode]
-        internal aak(OpenProjectModel openProjectModel, StoredDataset storedDataset)
+        internal SaveStoredDatasetStep(OpenProjectModel openProjectModel, StoredDataset storedDataset)
         {
           this.openProjectModel = openProjectModel;
           this.storedDataset = storedDataset;
@@ -131,21 +131,21 @@ new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFo
         public override Step<OpenProjectModel> Invoke(Unit unitVar)
         {
           Task<Unit> _arg4 = saveStoredDataset(storedDataset);
-          FSharpFunc<Unit, Step<OpenProjectModel>> continuation12 = new aaj(openProjectModel, storedDataset);
+          FSharpFunc<Unit, Step<OpenProjectModel>> continuation12 = new PromoteStoredDatasetStep(openProjectModel, storedDataset);
           
           return BindS.op_GreaterGreaterEquals<Unit, OpenProjectModel>(BindS.Priority1, _arg4).Invoke(continuation12);
         }
       }
 
       [Serializable]
-      internal sealed class aal : FSharpFunc<Unit, Step<OpenProjectModel>>
+      internal sealed class CreateOrPromoteDatasetStart : FSharpFunc<Unit, Step<OpenProjectModel>>
       {
 
         public string persistenceRoot;
         public OpenProjectModel openProjectModel;
         
         [DebuggerNonUserCode]
-        internal aal(string persistenceRoot, OpenProjectModel openProjectModel)
+        internal CreateOrPromoteDatasetStart(string persistenceRoot, OpenProjectModel openProjectModel)
         {
           this.persistenceRoot = persistenceRoot;
           this.openProjectModel = openProjectModel;
@@ -214,7 +214,7 @@ new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFo
             if (openProjectModel.selectedStoredDatasetIdx == null)
             {
               Task<Unit> _arg2 = saveDataset(storedDataset, openProjectModel);
-              FSharpFunc<Unit, Step<Unit>> continuation9 = Persistence.aai.bnq;
+              FSharpFunc<Unit, Step<Unit>> continuation9 = Persistence.ReturnUnitStep.Instance;
               FSharpFunc<FSharpFunc<Unit, Step<Unit>>, Step<Unit>> _arg3 = BindS.op_GreaterGreaterEquals<Unit, Unit>(BindS.Priority1, _arg2);
 
               _vr0 = _arg3.Invoke(continuation9);
@@ -223,7 +223,7 @@ new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFo
               _vr0 = FSharp.Control.Tasks.V2.ContextSensitive.task.Zero();
           }
 
-          FSharpFunc<Unit, Step<OpenProjectModel>> continuation11 = new aak(openProjectModel, storedDataset);
+          FSharpFunc<Unit, Step<OpenProjectModel>> continuation11 = new SaveStoredDatasetStep(openProjectModel, storedDataset);
 
           return FSharp.Control.Tasks.TaskBuilder.combine(_vr0, continuation11);
         }
@@ -233,12 +233,12 @@ new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFo
       [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
       [SpecialName]
       [CompilationMapping(SourceConstructFlags.Closure)]
-      internal sealed class aam
+      internal sealed class MoveDatasetToArchive
       {
         public StoredDataset storedDataset;
         public string archivedPath;
 
-        public aam(StoredDataset storedDataset, string archivedPath)
+        public MoveDatasetToArchive(StoredDataset storedDataset, string archivedPath)
         {
           this.storedDataset = storedDataset;
           this.archivedPath = archivedPath;
@@ -251,7 +251,7 @@ new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFo
       }
 
       [Serializable]
-      internal sealed class aan : FSharpFunc<Unit, Step<OpenProjectModel>>
+      internal sealed class ArchiveStoredDatasetAwaitContinuation : FSharpFunc<Unit, Step<OpenProjectModel>>
       {
 
         public int idx;
@@ -261,7 +261,7 @@ new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFo
         public TaskAwaiter awt;
         
         [DebuggerNonUserCode]
-        internal aan(int idx, OpenProjectModel openProjectModel, TaskAwaiter awt)
+        internal ArchiveStoredDatasetAwaitContinuation(int idx, OpenProjectModel openProjectModel, TaskAwaiter awt)
         {
           this.idx = idx;
           this.openProjectModel = openProjectModel;
@@ -273,12 +273,12 @@ new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFo
           int _arg3 = idx;
           OpenProjectModel _arg4 = openProjectModel;
           awt.GetResult();
-          return Persistence.bmm(_arg3, _arg4, null);
+          return Persistence.removeArchivedDataset(_arg3, _arg4, null);
         }
       }
 
       [Serializable]
-      internal sealed class aao : FSharpFunc<Unit, Step<OpenProjectModel>>
+      internal sealed class ArchiveStoredDatasetStart : FSharpFunc<Unit, Step<OpenProjectModel>>
       {
 
         public string persistenceRoot;
@@ -286,7 +286,7 @@ new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFo
         public OpenProjectModel openProjectModel;
 
         [DebuggerNonUserCode]
-        internal aao(string persistenceRoot, int idx, OpenProjectModel openProjectModel)
+        internal ArchiveStoredDatasetStart(string persistenceRoot, int idx, OpenProjectModel openProjectModel)
         {
           this.persistenceRoot = persistenceRoot;
           this.idx = idx;
@@ -299,7 +299,7 @@ new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFo
           StoredDataset x = openProjectModel.storedDatasets[idx];
           string archivedPath = Path.Combine(persistenceRoot, "archive_" + x.id);
 
-          Task _arg0 = Task.Run(new aam(x, archivedPath).Invoke);
+          Task _arg0 = Task.Run(new MoveDatasetToArchive(x, archivedPath).Invoke);
           IComparable _arg1 = BindS.Priority1;
           TaskAwaiter awt = _arg0.GetAwaiter();
     
@@ -308,10 +308,10 @@ new  Persistence.SaveDatasetFilesStep(storedDataset, RefOpenedFiles, RefOpenedFo
             int _arg3 = idx;
             OpenProjectModel _arg4 = openProjectModel;
             awt.GetResult();
-            return Persistence.bmm(_arg3, _arg4, null);
+            return Persistence.removeArchivedDataset(_arg3, _arg4, null);
           }
 
-          return Step<OpenProjectModel>.NewAwait(awt, new aan(idx, openProjectModel, awt));
+          return Step<OpenProjectModel>.NewAwait(awt, new ArchiveStoredDatasetAwaitContinuation(idx, openProjectModel, awt));
         }
       }
     }

@@ -157,16 +157,16 @@ namespace Da
                 TaskBuilder.run(new SaveDatasetInfoStep(dataset));
 
             public static Task<Unit> saveDataset(StoredDataset storedDataset, OpenProjectModel openProjectModel) =>
-                TaskBuilder.run(new aah(storedDataset, openProjectModel));
+                TaskBuilder.run(new SaveDatasetStart(storedDataset, openProjectModel));
 
             public static Task<OpenProjectModel> createOrPromoteCurrentDataset(string dataDir, OpenProjectModel openProjectModel) =>
-                TaskBuilder.run(new aal(dataDir, openProjectModel));
+                TaskBuilder.run(new CreateOrPromoteDatasetStart(dataDir, openProjectModel));
 
             public static Task<OpenProjectModel> archiveStoredDataset(string dataDir, int idx, OpenProjectModel openProjectModel) =>
-                TaskBuilder.run(new aao(dataDir, idx, openProjectModel));
+                TaskBuilder.run(new ArchiveStoredDatasetStart(dataDir, idx, openProjectModel));
 
             /// <summary>Drops the archived set from the list and keeps the selection on the same set, if any.</summary>
-            internal static TaskBuilder.Step<OpenProjectModel> bmm(int idx, OpenProjectModel model, Unit unitVar)
+            internal static TaskBuilder.Step<OpenProjectModel> removeArchivedDataset(int idx, OpenProjectModel model, Unit unitVar)
             {
                 FSharpOption<int> selected = model.selectedStoredDatasetIdx;
                 if (selected != null)

@@ -290,7 +290,7 @@ namespace Da
             public override bool Invoke(int id) => !removedIds.Contains(id);
         }
 
-        internal sealed partial class tg
+        internal sealed partial class KeepUnremovedStorageError
         {
             public HashSet<int> removedIds;
         }
