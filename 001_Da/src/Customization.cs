@@ -294,7 +294,7 @@ namespace Da
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             internal readonly Types.ScheduleSnapshot _after;
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-            internal readonly ScheduleStructure.akk _beforeStructure;
+            internal readonly ScheduleStructure.AnalyzedStructure _beforeStructure;
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             internal readonly ActivityStartedEvent[] _actualStarts;
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -334,7 +334,7 @@ namespace Da
             }
 
             [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 3)]
-            public ScheduleStructure.akk beforeStructure
+            public ScheduleStructure.AnalyzedStructure beforeStructure
             {
                 get
                 {
@@ -392,7 +392,7 @@ namespace Da
             /// through the other. readonly only fixes which object each field points to, and null
             /// arguments are accepted.
             /// </summary>
-            public CustomizedDiff(int id, Types.ScheduleSnapshot before, Types.ScheduleSnapshot after, ScheduleStructure.akk beforeStructure, ActivityStartedEvent[] actualStarts, ActivityFinishedEvent[] actualFinishes, int[] inProgressActsAtPeriodStart, SyntheticBatch[] syntheticBatches, HashSet<int> actsWithImproperStarts)
+            public CustomizedDiff(int id, Types.ScheduleSnapshot before, Types.ScheduleSnapshot after, ScheduleStructure.AnalyzedStructure beforeStructure, ActivityStartedEvent[] actualStarts, ActivityFinishedEvent[] actualFinishes, int[] inProgressActsAtPeriodStart, SyntheticBatch[] syntheticBatches, HashSet<int> actsWithImproperStarts)
             {
                 this._id = id;
                 this._before = before;

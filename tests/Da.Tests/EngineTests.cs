@@ -240,7 +240,7 @@ namespace Da.Tests
             var stall = new Dictionary<int, int> { [0] = 3 * D };
             var backwardA = new FSharpRef<ScheduleCalculationBackwardPassOutput>(o.backwardPass);
             var backwardB = new FSharpRef<ScheduleCalculationBackwardPassOutput>(Simulation.createScheduleOutputs(inputs).backwardPass);
-            Simulation.cjq(System.Threading.CancellationToken.None, FSharpFunc<double, Unit>.FromConverter(_ => null), parameters, inputs, diff, events,
+            Simulation.simulateProgressIntervals(System.Threading.CancellationToken.None, FSharpFunc<double, Unit>.FromConverter(_ => null), parameters, inputs, diff, events,
                 2 * D, 4 * D, 1.0 / (2 * D), D, o.buffers, o.forwardPass, new Queue<ActivityStartedEvent>(), new Queue<ActivityFinishedEvent>(diff.actualFinishes),
                 stall, new TypedIndexArray<int>(new int[1]), new TypedIndexArray<bool>(new bool[1]), new TypedIndexArray<bool>(new bool[1]), new TypedIndexArray<bool>(new bool[1]),
                 new HashSet<int>(), new SchedulingEngine.ImpulseData(0, 0, 0), getTargetFinish, new int[1], new List<int>(), new List<int>(), new List<int>(), new HashSet<int>(),

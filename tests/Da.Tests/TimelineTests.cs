@@ -146,7 +146,7 @@ namespace Da.Tests
 
         private static ScheduleRevisionProps typeChange(int activity, int before, int after) =>
             new ScheduleRevisionProps(
-                AnnotatedSyntheticEvent.NewAnnotatedActivityTypeChanged(new Simulation.ajw<int, int, ActivityTypeChangedEvent>(after, before,
+                AnnotatedSyntheticEvent.NewAnnotatedActivityTypeChanged(new Simulation.EventWithFloats<int, int, ActivityTypeChangedEvent>(after, before,
                     new ActivityTypeChangedEvent(1, activity, ActivityType.TaskDependent, ActivityType.ResourceDependent))),
                 RevisionTargetProps.NewActivity(new CodeAndName<string, string>("A" + activity, "Activity " + activity)));
 

@@ -660,10 +660,10 @@ namespace Da
       /// compiles without error and only changes results.
       /// </summary>
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      internal global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.akk> _structures;
+      internal global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.AnalyzedStructure> _structures;
       
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      internal global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.akk> _structuresByProject;
+      internal global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.AnalyzedStructure> _structuresByProject;
       
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       internal global::System.TimeSpan _time;
@@ -675,10 +675,10 @@ namespace Da
       public DelayCalculation.UnifiedDataset unified { get { return this._unified; } }
       
       [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 2)]
-      public global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.akk> structures { get { return this._structures; } }
+      public global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.AnalyzedStructure> structures { get { return this._structures; } }
       
       [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 3)]
-      public global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.akk> structuresByProject { get { return this._structuresByProject; } }
+      public global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.AnalyzedStructure> structuresByProject { get { return this._structuresByProject; } }
       
       [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 4)]
       public global::System.TimeSpan time { get { return this._time; } }
@@ -688,7 +688,7 @@ namespace Da
       /// structuresByProject parameters are positional and interchangeable by type, so argument
       /// order must be watched at call sites.
       /// </summary>
-      public StructureAnalyzedDataset(DelayCalculation.DiffedDataset diffed, DelayCalculation.UnifiedDataset unified, global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.akk> structures, global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.akk> structuresByProject, global::System.TimeSpan time) {
+      public StructureAnalyzedDataset(DelayCalculation.DiffedDataset diffed, DelayCalculation.UnifiedDataset unified, global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.AnalyzedStructure> structures, global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.AnalyzedStructure> structuresByProject, global::System.TimeSpan time) {
         this._diffed = diffed;
         this._unified = unified;
         this._structures = structures;
@@ -710,8 +710,8 @@ namespace Da
         if (this != null) {
           int hash = 0;
           hash = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::System.TimeSpan>(comp, this._time) + ((hash << 6) + (hash >> 2)));
-          hash = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.akk>>(comp, this._structuresByProject) + ((hash << 6) + (hash >> 2)));
-          hash = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.akk>>(comp, this._structures) + ((hash << 6) + (hash >> 2)));
+          hash = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.AnalyzedStructure>>(comp, this._structuresByProject) + ((hash << 6) + (hash >> 2)));
+          hash = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.AnalyzedStructure>>(comp, this._structures) + ((hash << 6) + (hash >> 2)));
           hash = -1640531527 + (this._unified.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
           // Hashing diffed rehashes its own unified dataset as well, so when both references point
           // at one UnifiedDataset its hash is computed twice per call.
@@ -744,8 +744,8 @@ namespace Da
               DelayCalculation.UnifiedDataset thisUnified = this._unified;
               DelayCalculation.UnifiedDataset otherUnified = other._unified;
               if (thisUnified.Equals((object)otherUnified, comp)) {
-                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.akk>>(comp, this._structures, other._structures)) {
-                  if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.akk>>(comp, this._structuresByProject, other._structuresByProject)) {
+                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.AnalyzedStructure>>(comp, this._structures, other._structures)) {
+                  if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.AnalyzedStructure>>(comp, this._structuresByProject, other._structuresByProject)) {
                     return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::System.TimeSpan>(comp, this._time, other._time);
                   } else {
                     return false;
@@ -780,9 +780,9 @@ namespace Da
                   {
                       if (this._unified.Equals(obj._unified))
                       {
-                          if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.akk>>(this._structures, obj._structures))
+                          if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.AnalyzedStructure>>(this._structures, obj._structures))
                           {
-                              if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.akk>>(this._structuresByProject, obj._structuresByProject))
+                              if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::UtilFs.Collections.TypedIndexArray<global::ScheduleStructure.AnalyzedStructure>>(this._structuresByProject, obj._structuresByProject))
                               {
                                   return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::System.TimeSpan>(this._time, obj._time);
                               }

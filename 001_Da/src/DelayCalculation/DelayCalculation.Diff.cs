@@ -9,7 +9,7 @@ namespace Da
 {
     public static partial class DelayCalculation
     {
-        /// <summary>Diffs each snapshot against the next (bvu).</summary>
+        /// <summary>Diffs each snapshot against the next (diffSnapshots).</summary>
         public static DiffedDataset diffDataset(CancellationToken token, UnifiedDataset dataset)
         {
             var stopwatch = Stopwatch.StartNew();
@@ -27,7 +27,7 @@ namespace Da
         internal sealed partial class SnapshotDiffer
         {
             public override DiffedSnapshots Invoke(int id, Tuple<Types.ScheduleSnapshot, Types.ScheduleSnapshot> pair) =>
-                bvu(dataset, id, pair.Item1, pair.Item2);
+                diffSnapshots(dataset, id, pair.Item1, pair.Item2);
         }
     }
 }

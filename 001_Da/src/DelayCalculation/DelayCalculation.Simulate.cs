@@ -177,20 +177,20 @@ namespace Da
         }
 
         [Serializable]
-        internal sealed class afv : FSharpFunc<Unit, Unit>
+        internal sealed class CheckInNewDiffInputs : FSharpFunc<Unit, Unit>
         {
             public ScheduleInputsOutputsCache _this;
             public int diffId;
-            internal afv(ScheduleInputsOutputsCache _this, int diffId) { this._this = _this; this.diffId = diffId; }
+            internal CheckInNewDiffInputs(ScheduleInputsOutputsCache _this, int diffId) { this._this = _this; this.diffId = diffId; }
             public override Unit Invoke(Unit unitVar) { checkInDiffInputs(_this, diffId, null); return null; }
         }
 
         [Serializable]
-        internal sealed class afw : FSharpFunc<Unit, Unit>
+        internal sealed class CheckInReusedDiffInputs : FSharpFunc<Unit, Unit>
         {
             public ScheduleInputsOutputsCache _this;
             public int diffId;
-            internal afw(ScheduleInputsOutputsCache _this, int diffId) { this._this = _this; this.diffId = diffId; }
+            internal CheckInReusedDiffInputs(ScheduleInputsOutputsCache _this, int diffId) { this._this = _this; this.diffId = diffId; }
             public override Unit Invoke(Unit unitVar) { checkInDiffInputs(_this, diffId, null); return null; }
         }
 
@@ -229,29 +229,29 @@ namespace Da
         }
 
         [Serializable]
-        internal sealed class afx : FSharpFunc<Unit, Unit>
+        internal sealed class CheckInEventInputs : FSharpFunc<Unit, Unit>
         {
             public ScheduleInputsOutputsCache _this;
             public TimelineEventPtr ptr;
-            internal afx(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr) { this._this = _this; this.ptr = ptr; }
+            internal CheckInEventInputs(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr) { this._this = _this; this.ptr = ptr; }
             public override Unit Invoke(Unit unitVar) { _this.checkInEventInputs(ptr); return null; }
         }
 
         [Serializable]
-        internal sealed class afy : FSharpFunc<Unit, Unit>
+        internal sealed class CheckInEventInputsAndOutputs : FSharpFunc<Unit, Unit>
         {
             public ScheduleInputsOutputsCache _this;
             public TimelineEventPtr ptr;
-            internal afy(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr) { this._this = _this; this.ptr = ptr; }
+            internal CheckInEventInputsAndOutputs(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr) { this._this = _this; this.ptr = ptr; }
             public override Unit Invoke(Unit unitVar) { _this.checkInEventInputs(ptr); return null; }
         }
 
         /// <summary>Marks every period's progress as not yet begun.</summary>
         [Serializable]
-        internal sealed class afz : OptimizedClosures.FSharpFunc<int, Customization.CustomizedDiff, Unit>
+        internal sealed class ResetPeriodProgress : OptimizedClosures.FSharpFunc<int, Customization.CustomizedDiff, Unit>
         {
             public Dictionary<int, double> fractionCompleteByPeriod;
-            internal afz(Dictionary<int, double> fractionCompleteByPeriod) { this.fractionCompleteByPeriod = fractionCompleteByPeriod; }
+            internal ResetPeriodProgress(Dictionary<int, double> fractionCompleteByPeriod) { this.fractionCompleteByPeriod = fractionCompleteByPeriod; }
             public override Unit Invoke(int i, Customization.CustomizedDiff diff)
             {
                 fractionCompleteByPeriod[i] = 0.0;
@@ -261,14 +261,14 @@ namespace Da
 
         /// <summary>Records a period's progress and reports the average over all periods.</summary>
         [Serializable]
-        internal sealed class agb : FSharpFunc<double, Unit>
+        internal sealed class PeriodProgressReporter : FSharpFunc<double, Unit>
         {
             public FSharpFunc<int, Unit> reportPercent;
             public Dictionary<int, double> fractionCompleteByPeriod;
             public double invNumPeriods;
             public int periodId;
 
-            internal agb(FSharpFunc<int, Unit> reportPercent, Dictionary<int, double> fractionCompleteByPeriod, double invNumPeriods, int periodId)
+            internal PeriodProgressReporter(FSharpFunc<int, Unit> reportPercent, Dictionary<int, double> fractionCompleteByPeriod, double invNumPeriods, int periodId)
             {
                 this.reportPercent = reportPercent;
                 this.fractionCompleteByPeriod = fractionCompleteByPeriod;
@@ -296,7 +296,7 @@ namespace Da
         /// one batch at a time, each annotated and measured by how it moves the target finish.
         /// </summary>
         [Serializable]
-        internal sealed class aga : FSharpFunc<Customization.CustomizedDiff, DiffSimulation>
+        internal sealed class DiffSimulator : FSharpFunc<Customization.CustomizedDiff, DiffSimulation>
         {
             public CancellationToken token;
             public ApplicationContext ctx;
@@ -307,7 +307,7 @@ namespace Da
             public double invNumPeriods;
             public SimulationParameters simulationParameters;
 
-            internal aga(CancellationToken token, ApplicationContext ctx, ScheduleInputsOutputsCache inputsCache, FSharpFunc<int, Unit> reportPercent, CustomizedDataset dataset, Dictionary<int, double> fractionCompleteByPeriod, double invNumPeriods, SimulationParameters simulationParameters)
+            internal DiffSimulator(CancellationToken token, ApplicationContext ctx, ScheduleInputsOutputsCache inputsCache, FSharpFunc<int, Unit> reportPercent, CustomizedDataset dataset, Dictionary<int, double> fractionCompleteByPeriod, double invNumPeriods, SimulationParameters simulationParameters)
             {
                 this.token = token;
                 this.ctx = ctx;
@@ -398,7 +398,7 @@ namespace Da
                 {
                     var periodLength = periodFinish - periodStart;
                     var reportingUnit = Math.Max(1, periodLength / 100);
-                    cjq(token, createProgressCallback(reportPercent, fractionCompleteByPeriod, invNumPeriods, diff.id), parameters, inputs, diff, events,
+                    simulateProgressIntervals(token, createProgressCallback(reportPercent, fractionCompleteByPeriod, invNumPeriods, diff.id), parameters, inputs, diff, events,
                         periodStart, periodFinish, 1.0 / periodLength, reportingUnit, buffers, forwardPass, upcomingActualStarts, upcomingActualFinishes,
                         actMinRemainingBeforeStall, new TypedIndexArray<int>(new int[inputs.calendars.rawArrayUnsafe.Length]),
                         new TypedIndexArray<bool>(new bool[numActs]), new TypedIndexArray<bool>(new bool[numActs]), new TypedIndexArray<bool>(new bool[numActs]),

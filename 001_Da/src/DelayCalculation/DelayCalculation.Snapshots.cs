@@ -10,7 +10,7 @@ namespace Da
 {
   public static partial class DelayCalculation
   {
-    internal static DiffedSnapshots bvu(UnifiedDataset dataset, int id, Types.ScheduleSnapshot before, Types.ScheduleSnapshot after)
+    internal static DiffedSnapshots diffSnapshots(UnifiedDataset dataset, int id, Types.ScheduleSnapshot before, Types.ScheduleSnapshot after)
     {
       List<int> addedTasks = new List<int>();
       List<int> deletedTasks = new List<int>();
@@ -281,26 +281,26 @@ namespace Da
       return new DiffedSnapshots(id, before, after, changes, calendarEdits.ToArray(), taskStarts.ToArray(), taskFinishes.ToArray(), taskCalendarReassignments.ToArray(), taskTypeChanges.ToArray(), taskConstraintChanges.ToArray(), taskActualStartImproperlyChanges.ToArray(), taskActualFinishImproperlyChanges.ToArray(), taskSuspendResumeChanges.ToArray(), taskWbsNodeChanges.ToArray(), taskNameChanges.ToArray(), linkLagChanges.ToArray(), structureNameChanges.ToArray());
     }
 
-    internal static FSharpFunc<IEnumerable<Types.UnifiedRel>, int> bvx(UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, UtilFs.Collections.TypedIndexArray<int> actWbsNodes)
+    internal static FSharpFunc<IEnumerable<Types.UnifiedRel>, int> createMostInwardPredecessorPicker(UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, UtilFs.Collections.TypedIndexArray<int> actWbsNodes)
     {
-      return new aeu(globalWbsNodes, actWbsNodes);
+      return new MostInwardPredecessorPicker(globalWbsNodes, actWbsNodes);
     }
 
-    internal static FSharpFunc<int, string> bvy(UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, UtilFs.Collections.TypedIndexArray<int> actWbsNodes)
+    internal static FSharpFunc<int, string> createActivityWbsCodeGetter(UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, UtilFs.Collections.TypedIndexArray<int> actWbsNodes)
     {
-      return new aev(globalWbsNodes, actWbsNodes);
+      return new ActivityWbsCode(globalWbsNodes, actWbsNodes);
     }
 
-    internal static FSharpFunc<Trees.ChainLink[], string> bvz(UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, UtilFs.Collections.TypedIndexArray<int> actWbsNodes)
+    internal static FSharpFunc<Trees.ChainLink[], string> createChainWbsCodeGetter(UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, UtilFs.Collections.TypedIndexArray<int> actWbsNodes)
     {
-      return new aew(globalWbsNodes, actWbsNodes);
+      return new ChainCommonWbsCode(globalWbsNodes, actWbsNodes);
     }
 
     /// <summary>
     /// Reports the average completion over all structures, scaled into the
     /// range from 80 to 100 percent.
     /// </summary>
-    internal static void bwa(FSharpFunc<int, Unit> reportPercent, Dictionary<int, double> percentCompleteByStructure, Unit unitVar0)
+    internal static void reportStructureAnalysisProgress(FSharpFunc<int, Unit> reportPercent, Dictionary<int, double> percentCompleteByStructure, Unit unitVar0)
     {
       double totalProgress = 0.0;
       Dictionary<int, double>.Enumerator enumerator = percentCompleteByStructure.GetEnumerator();
@@ -323,7 +323,7 @@ namespace Da
       reportPercent.Invoke((int)(estTprog * (100.0 - 80.0) + 80.0));
     }
 
-    internal static int bwb(UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, UtilFs.Collections.TypedIndexArray<int> actWbsNodes, Types.UnifiedRel succRel)
+    internal static int sharedWbsDepth(UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, UtilFs.Collections.TypedIndexArray<int> actWbsNodes, Types.UnifiedRel succRel)
     {
       Types.UnifiedWbsNode wbs1 = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.predActId]];
       Types.UnifiedWbsNode wbs2 = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.succActId]];
@@ -371,16 +371,16 @@ namespace Da
           j = j + 1;
         }
 
-        if (!bvv(network, stack, visited, tasks, links))
+        if (!containsCycle(network, stack, visited, tasks, links))
         {
           continue;
         }
         
-        int[] trUnifiedTaskToBashTask = bvw(network, stack, visited, activeTasks, activeLinks);
+        int[] trUnifiedTaskToBashTask = sortTopologically(network, stack, visited, activeTasks, activeLinks);
         UtilFs.Collections.TypedIndexArray<Primavera.ActivityType> activityTypes = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].activityType;
         UtilFs.Collections.TypedIndexArray<int> actWbsNodes = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].activityWbsNode;
-        FSharpFunc<IEnumerable<Types.UnifiedRel>, int> mostInwardPredWithDatedPred = bvx(globalWbsNodes, actWbsNodes);
-        Trees.TreeifiedSchedule bashTree = Trees.cnp(new RelsMeasure(mostInwardPredWithDatedPred), trUnifiedTaskToBashTask, activeTasks, activeLinks, activityTypes, network);
+        FSharpFunc<IEnumerable<Types.UnifiedRel>, int> mostInwardPredWithDatedPred = createMostInwardPredecessorPicker(globalWbsNodes, actWbsNodes);
+        Trees.TreeifiedSchedule bashTree = Trees.treeifySchedule(new RelsMeasure(mostInwardPredWithDatedPred), trUnifiedTaskToBashTask, activeTasks, activeLinks, activityTypes, network);
         bashTrees.Add(new Tuple<int, int[], Trees.TreeifiedSchedule>(lastSnapshot, trUnifiedTaskToBashTask, bashTree));
         Array.Copy(diff.aon.activityExists.rawArrayUnsafe, tasks.rawArrayUnsafe, tasks.rawArrayUnsafe.Length);
         Array.Copy(diff.aon.relationshipExists.rawArrayUnsafe, links.rawArrayUnsafe, links.rawArrayUnsafe.Length);
@@ -388,11 +388,11 @@ namespace Da
       }
 
       reportPercent.Invoke((int)((double)dataset.diffs.rawArrayUnsafe.Length / ((double)dataset.diffs.rawArrayUnsafe.Length + 1.0) * 80.0));
-      int[] taskIdToTask = bvw(network, stack, visited, tasks, links);
+      int[] taskIdToTask = sortTopologically(network, stack, visited, tasks, links);
       UtilFs.Collections.TypedIndexArray<Primavera.ActivityType> activityTypes2 = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].activityType;
       UtilFs.Collections.TypedIndexArray<int> actWbsNodes2 = dataset.unified.snapshots.rawArrayUnsafe[lastSnapshot].activityWbsNode;
-      FSharpFunc<IEnumerable<Types.UnifiedRel>, int> mostInwardPredWithDatedPred2 = bvx(globalWbsNodes, actWbsNodes2);
-      Trees.TreeifiedSchedule bashTree2 = Trees.cnp(new OtherRelsMeasure(mostInwardPredWithDatedPred2), taskIdToTask, tasks, links, activityTypes2, network);
+      FSharpFunc<IEnumerable<Types.UnifiedRel>, int> mostInwardPredWithDatedPred2 = createMostInwardPredecessorPicker(globalWbsNodes, actWbsNodes2);
+      Trees.TreeifiedSchedule bashTree2 = Trees.treeifySchedule(new OtherRelsMeasure(mostInwardPredWithDatedPred2), taskIdToTask, tasks, links, activityTypes2, network);
       bashTrees.Add(new Tuple<int, int[], Trees.TreeifiedSchedule>(lastSnapshot, taskIdToTask, bashTree2));
       reportPercent.Invoke((int)endProgress);
       Dictionary<int, double> percentCompleteByStructure = new Dictionary<int, double>();
@@ -400,10 +400,10 @@ namespace Da
       SeqModule.IterateIndexed<Tuple<int, int[], Trees.TreeifiedSchedule>>(new StructureProgressUpdater(percentCompleteByStructure), bashTrees);
       ParallelQuery<Tuple<int, int[], Trees.TreeifiedSchedule>> orderedTrees = PSeqModule.ordered<Tuple<int, int[], Trees.TreeifiedSchedule>>(bashTrees);
       ParallelQuery<Tuple<int, int[], Trees.TreeifiedSchedule>> cancellableTrees = PSeqModule.withCancellation<Tuple<int, int[], Trees.TreeifiedSchedule>>(token, orderedTrees);
-      ParallelQuery<ScheduleStructure.akk> structureAnalyzedSchedule = PSeqModule.mapi<Tuple<int, int[], Trees.TreeifiedSchedule>, ScheduleStructure.akk>(new aet(reportPercent, dataset, network, globalWbsNodes, percentCompleteByStructure), cancellableTrees);
-      IEnumerable<ScheduleStructure.akk> analyzedFragments = structureAnalyzedSchedule;
-      UtilFs.Collections.TypedIndexArray<ScheduleStructure.akk> projectFragments = new UtilFs.Collections.TypedIndexArray<ScheduleStructure.akk>(SeqModule.ToArray<ScheduleStructure.akk>(analyzedFragments));
-      UtilFs.Collections.TypedIndexArray<ScheduleStructure.akk> taskFinishPct = new UtilFs.Collections.TypedIndexArray<ScheduleStructure.akk>(ArrayModule.ZeroCreate<ScheduleStructure.akk>(dataset.unified.snapshots.rawArrayUnsafe.Length));
+      ParallelQuery<ScheduleStructure.AnalyzedStructure> structureAnalyzedSchedule = PSeqModule.mapi<Tuple<int, int[], Trees.TreeifiedSchedule>, ScheduleStructure.AnalyzedStructure>(new TreeStructureAnalyzer(reportPercent, dataset, network, globalWbsNodes, percentCompleteByStructure), cancellableTrees);
+      IEnumerable<ScheduleStructure.AnalyzedStructure> analyzedFragments = structureAnalyzedSchedule;
+      UtilFs.Collections.TypedIndexArray<ScheduleStructure.AnalyzedStructure> projectFragments = new UtilFs.Collections.TypedIndexArray<ScheduleStructure.AnalyzedStructure>(SeqModule.ToArray<ScheduleStructure.AnalyzedStructure>(analyzedFragments));
+      UtilFs.Collections.TypedIndexArray<ScheduleStructure.AnalyzedStructure> taskFinishPct = new UtilFs.Collections.TypedIndexArray<ScheduleStructure.AnalyzedStructure>(ArrayModule.ZeroCreate<ScheduleStructure.AnalyzedStructure>(dataset.unified.snapshots.rawArrayUnsafe.Length));
       int fragmentIndex = 0;
       int lastPairIndex = projectFragments.rawArrayUnsafe.Length - 2;
       
@@ -412,7 +412,7 @@ namespace Da
         do
         {
           int current = fragmentIndex * 1;
-          ScheduleStructure.akk f = projectFragments.rawArrayUnsafe[current];
+          ScheduleStructure.AnalyzedStructure f = projectFragments.rawArrayUnsafe[current];
           int start = f.cnf;
           int next = current + 1;
           int end = projectFragments.rawArrayUnsafe[next].cnf - 1;
@@ -426,7 +426,7 @@ namespace Da
         while (fragmentIndex != lastPairIndex + 1);
       }
 
-      ScheduleStructure.akk lastFragment = projectFragments.rawArrayUnsafe[projectFragments.rawArrayUnsafe.Length - 1];
+      ScheduleStructure.AnalyzedStructure lastFragment = projectFragments.rawArrayUnsafe[projectFragments.rawArrayUnsafe.Length - 1];
       int snapshotIndex = lastFragment.cnf;
 
       while (snapshotIndex < taskFinishPct.rawArrayUnsafe.Length)
@@ -439,7 +439,7 @@ namespace Da
       return new StructureAnalyzedDataset(dataset, dataset.unified, projectFragments, taskFinishPct, totalStopwatch.Elapsed);
     }
 
-    internal static void bwd(List<ValueTuple<int, Types.UnifiedCalendarVersion>> calRevisionChanges, UtilFs.Collections.TypedIndexArray<Types.UnifiedCalendarVersion> calendarVersions, CalendarEditedEvent evt)
+    internal static void addCalendarRevisionChange(List<ValueTuple<int, Types.UnifiedCalendarVersion>> calRevisionChanges, UtilFs.Collections.TypedIndexArray<Types.UnifiedCalendarVersion> calendarVersions, CalendarEditedEvent evt)
     {
       calRevisionChanges.Add(new ValueTuple<int, Types.UnifiedCalendarVersion>(evt.amj, calendarVersions.rawArrayUnsafe[evt.amm]));
     }

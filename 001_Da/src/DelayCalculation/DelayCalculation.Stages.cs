@@ -50,7 +50,7 @@ namespace Da {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal UtilFs.Collections.TypedIndexArray<Types.ScheduleSnapshot> _snapshots;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            internal UtilFs.Collections.TypedIndexArray<ScheduleStructure.akk> _structuresByProject;
+            internal UtilFs.Collections.TypedIndexArray<ScheduleStructure.AnalyzedStructure> _structuresByProject;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal UtilFs.Collections.TypedIndexArray<Customization.CustomizedDiff> _diffs;
             /// <summary>
@@ -69,7 +69,7 @@ namespace Da {
             [CompilationMapping(SourceConstructFlags.Field, 3)]
             public UtilFs.Collections.TypedIndexArray<Types.ScheduleSnapshot> snapshots => _snapshots;
             [CompilationMapping(SourceConstructFlags.Field, 4)]
-            public UtilFs.Collections.TypedIndexArray<ScheduleStructure.akk> structuresByProject => _structuresByProject;
+            public UtilFs.Collections.TypedIndexArray<ScheduleStructure.AnalyzedStructure> structuresByProject => _structuresByProject;
             [CompilationMapping(SourceConstructFlags.Field, 5)]
             public UtilFs.Collections.TypedIndexArray<Customization.CustomizedDiff> diffs => _diffs;
             [CompilationMapping(SourceConstructFlags.Field, 6)]
@@ -79,7 +79,7 @@ namespace Da {
             /// Stores each argument as given, with no null check or validation, so a partly null
             /// record can be built and fails only when a member is used.
             /// </summary>
-            public CustomizedDataset(StructureAnalyzedDataset analyzed, DiffedDataset diffed, UnifiedDataset unified, UtilFs.Collections.TypedIndexArray<Types.ScheduleSnapshot> snapshots, UtilFs.Collections.TypedIndexArray<ScheduleStructure.akk> structuresByProject, UtilFs.Collections.TypedIndexArray<Customization.CustomizedDiff> diffs, TimeSpan time) {
+            public CustomizedDataset(StructureAnalyzedDataset analyzed, DiffedDataset diffed, UnifiedDataset unified, UtilFs.Collections.TypedIndexArray<Types.ScheduleSnapshot> snapshots, UtilFs.Collections.TypedIndexArray<ScheduleStructure.AnalyzedStructure> structuresByProject, UtilFs.Collections.TypedIndexArray<Customization.CustomizedDiff> diffs, TimeSpan time) {
                 _analyzed = analyzed;
                 _diffed = diffed;
                 _unified = unified;

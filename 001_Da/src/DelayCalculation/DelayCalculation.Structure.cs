@@ -8,11 +8,11 @@ namespace Da
     public static partial class DelayCalculation
     {
         /// <summary>Whether the existing tasks and links hold a cycle (depth-first over predecessors).</summary>
-        internal static bool bvv(Types.UnifiedNetwork network, Stack<int> stack, TypedIndexArray<VisitState> visited, TypedIndexArray<bool> tasks, TypedIndexArray<bool> links) =>
+        internal static bool containsCycle(Types.UnifiedNetwork network, Stack<int> stack, TypedIndexArray<VisitState> visited, TypedIndexArray<bool> tasks, TypedIndexArray<bool> links) =>
             topologicalOrder(network, stack, visited, tasks, links, null);
 
         /// <summary>The existing tasks in a topological order of the existing links (predecessors first).</summary>
-        internal static int[] bvw(Types.UnifiedNetwork network, Stack<int> stack, TypedIndexArray<VisitState> visited, TypedIndexArray<bool> tasks, TypedIndexArray<bool> links)
+        internal static int[] sortTopologically(Types.UnifiedNetwork network, Stack<int> stack, TypedIndexArray<VisitState> visited, TypedIndexArray<bool> tasks, TypedIndexArray<bool> links)
         {
             var order = new List<int>();
             topologicalOrder(network, stack, visited, tasks, links, order);
@@ -65,7 +65,7 @@ namespace Da
         /// its first one on: the topological order and every activity's rank in it.
         /// </summary>
         [Serializable]
-        internal sealed class aet : OptimizedClosures.FSharpFunc<int, Tuple<int, int[], Trees.TreeifiedSchedule>, ScheduleStructure.akk>
+        internal sealed class TreeStructureAnalyzer : OptimizedClosures.FSharpFunc<int, Tuple<int, int[], Trees.TreeifiedSchedule>, ScheduleStructure.AnalyzedStructure>
         {
             public FSharpFunc<int, Unit> reportPercent;
             public DiffedDataset dataset;
@@ -73,7 +73,7 @@ namespace Da
             public TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes;
             public Dictionary<int, double> percentCompleteByStructure;
 
-            internal aet(FSharpFunc<int, Unit> reportPercent, DiffedDataset dataset, Types.UnifiedNetwork network, TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, Dictionary<int, double> percentCompleteByStructure)
+            internal TreeStructureAnalyzer(FSharpFunc<int, Unit> reportPercent, DiffedDataset dataset, Types.UnifiedNetwork network, TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, Dictionary<int, double> percentCompleteByStructure)
             {
                 this.reportPercent = reportPercent;
                 this.dataset = dataset;
@@ -82,7 +82,7 @@ namespace Da
                 this.percentCompleteByStructure = percentCompleteByStructure;
             }
 
-            public override ScheduleStructure.akk Invoke(int structureId, Tuple<int, int[], Trees.TreeifiedSchedule> tree)
+            public override ScheduleStructure.AnalyzedStructure Invoke(int structureId, Tuple<int, int[], Trees.TreeifiedSchedule> tree)
             {
                 var order = tree.Item2;
                 var rank = new int[network.cwg];
@@ -91,9 +91,9 @@ namespace Da
                 lock (percentCompleteByStructure)
                 {
                     percentCompleteByStructure[structureId] = 1.0;
-                    bwa(reportPercent, percentCompleteByStructure, null);
+                    reportStructureAnalysisProgress(reportPercent, percentCompleteByStructure, null);
                 }
-                return new ScheduleStructure.akk(tree.Item1, tree.Item3, order, new TypedIndexArray<int>(rank));
+                return new ScheduleStructure.AnalyzedStructure(tree.Item1, tree.Item3, order, new TypedIndexArray<int>(rank));
             }
         }
 
@@ -102,12 +102,12 @@ namespace Da
         /// two activities share the deepest WBS node (the first such). -1 for none.
         /// </summary>
         [Serializable]
-        internal sealed class aeu : FSharpFunc<IEnumerable<Types.UnifiedRel>, int>
+        internal sealed class MostInwardPredecessorPicker : FSharpFunc<IEnumerable<Types.UnifiedRel>, int>
         {
             public TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes;
             public TypedIndexArray<int> actWbsNodes;
 
-            internal aeu(TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, TypedIndexArray<int> actWbsNodes)
+            internal MostInwardPredecessorPicker(TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, TypedIndexArray<int> actWbsNodes)
             {
                 this.globalWbsNodes = globalWbsNodes;
                 this.actWbsNodes = actWbsNodes;
@@ -118,7 +118,7 @@ namespace Da
                 int best = -1, bestDepth = -1, i = 0;
                 foreach (var rel in rels)
                 {
-                    var depth = bwb(globalWbsNodes, actWbsNodes, rel);
+                    var depth = sharedWbsDepth(globalWbsNodes, actWbsNodes, rel);
                     if (depth > bestDepth) { best = i; bestDepth = depth; }
                     i++;
                 }
@@ -128,12 +128,12 @@ namespace Da
 
         /// <summary>The full code of an activity's WBS node.</summary>
         [Serializable]
-        internal sealed class aev : FSharpFunc<int, string>
+        internal sealed class ActivityWbsCode : FSharpFunc<int, string>
         {
             public TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes;
             public TypedIndexArray<int> actWbsNodes;
 
-            internal aev(TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, TypedIndexArray<int> actWbsNodes)
+            internal ActivityWbsCode(TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, TypedIndexArray<int> actWbsNodes)
             {
                 this.globalWbsNodes = globalWbsNodes;
                 this.actWbsNodes = actWbsNodes;
@@ -144,12 +144,12 @@ namespace Da
 
         /// <summary>The full code of the deepest WBS node common to a chain's activities.</summary>
         [Serializable]
-        internal sealed class aew : FSharpFunc<Trees.ChainLink[], string>
+        internal sealed class ChainCommonWbsCode : FSharpFunc<Trees.ChainLink[], string>
         {
             public TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes;
             public TypedIndexArray<int> actWbsNodes;
 
-            internal aew(TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, TypedIndexArray<int> actWbsNodes)
+            internal ChainCommonWbsCode(TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes, TypedIndexArray<int> actWbsNodes)
             {
                 this.globalWbsNodes = globalWbsNodes;
                 this.actWbsNodes = actWbsNodes;

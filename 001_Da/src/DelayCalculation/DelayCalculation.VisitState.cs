@@ -288,7 +288,7 @@ namespace Da
                 _this.initialRemLagsCache.Add(diffId,
                     (new TypedIndexArray<int>(ArrayModule.Copy(input.remLags.rawArrayUnsafe)),
                         diff));
-                return new CachedScheduleInputs(input, new afv(_this, diffId));
+                return new CachedScheduleInputs(input, new CheckInNewDiffInputs(_this, diffId));
             }
             (ScheduleInputs<ProcessedCalendar>, bool, FSharpValueOption<SimulationPtr>) tuple = cached.Item;
 
@@ -318,13 +318,13 @@ namespace Da
                 _this.outputsCache[diffId] = (outputs, SchedulingEngine.BackwardPassTarget.ProjectFinish, FSharpValueOption<SimulationPtr>.ValueNone);
             }
             _this.inputsCache[diffId] = (input2, true, FSharpValueOption<SimulationPtr>.ValueNone);
-            return new CachedScheduleInputs(input2, new afw(_this, diffId));
+            return new CachedScheduleInputs(input2, new CheckInReusedDiffInputs(_this, diffId));
         }
 
         internal static CachedScheduleInputs acquireEventInputs(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr, PartitionedDataset dataset, Unit unit)
         {
             ScheduleInputs<ProcessedCalendar> inputs = _this.checkOutInputs(dataset, ptr);
-            return new CachedScheduleInputs(inputs, new afx(_this, ptr));
+            return new CachedScheduleInputs(inputs, new CheckInEventInputs(_this, ptr));
         }
 
         internal static CachedScheduleInputsAndOutputs acquireEventInputsAndOutputs(ScheduleInputsOutputsCache _this, TimelineEventPtr ptr, PartitionedDataset dataset, SchedulingEngine.BackwardPassTarget backwardPassTarget, Unit unit)
@@ -345,7 +345,7 @@ namespace Da
                 SchedulingEngine.computeCriticalSet<ProcessedCalendar>(SchedulingEngine.CriticalSetCalculationMode.Normal, inputs,
                     outputs.buffers, outputs.forwardPass, outputs.backwardPass, outputs.criticalSet);
             }
-            return new CachedScheduleInputsAndOutputs(inputs, outputs, new afy(_this, ptr));
+            return new CachedScheduleInputsAndOutputs(inputs, outputs, new CheckInEventInputsAndOutputs(_this, ptr));
         }
 
 
@@ -367,7 +367,7 @@ namespace Da
 
         internal static FSharpFunc<double, Unit> createProgressCallback(FSharpFunc<int, Unit> reportPercent, Dictionary<int, double> fractionCompleteByPeriod, double invNumPeriods, int periodId)
         {
-            return new agb(reportPercent, fractionCompleteByPeriod, invNumPeriods, periodId);
+            return new PeriodProgressReporter(reportPercent, fractionCompleteByPeriod, invNumPeriods, periodId);
         }
 
         public static SimulatedDataset simulateDataset(
@@ -382,7 +382,7 @@ namespace Da
             Stopwatch stopwatch = Stopwatch.StartNew();
             reportPercent.Invoke(0);
             Dictionary<int, double> fractionCompleteByPeriod = new Dictionary<int, double>();
-            ArrayModule.IterateIndexed<CustomizedDiff>(new afz(fractionCompleteByPeriod), dataset.diffs.rawArrayUnsafe);
+            ArrayModule.IterateIndexed<CustomizedDiff>(new ResetPeriodProgress(fractionCompleteByPeriod), dataset.diffs.rawArrayUnsafe);
             double numPeriods = 1.0;
             TypedIndexArray<CustomizedDiff> typedIndexArray = dataset.diffs;
             double invNumPeriods = numPeriods / typedIndexArray.rawArrayUnsafe.Length;
@@ -390,7 +390,7 @@ namespace Da
             typedIndexArray = dataset.diffs;
             var ret =
                 PSeqModule.map(
-                        new aga(token, ctx, inputsCache, reportPercent, dataset, fractionCompleteByPeriod, invNumPeriods, simulationParameters),
+                        new DiffSimulator(token, ctx, inputsCache, reportPercent, dataset, fractionCompleteByPeriod, invNumPeriods, simulationParameters),
                         PSeqModule.withCancellation(token, PSeqModule.ordered(typedIndexArray.rawArrayUnsafe)))
                     .ToArray();
             reportPercent.Invoke(100);

@@ -1,5 +1,5 @@
 /*
- * The changes found between two consecutive snapshots (DelayCalculation.bvu) and the synthetic
+ * The changes found between two consecutive snapshots (DelayCalculation.diffSnapshots) and the synthetic
  * events the customization turns them into. Activity, relationship, calendar and WBS ids are the
  * unified (global) ids; times are minutes from the unified base date. The record fields keep the
  * names their readers use. Events compare by their fields, so SyntheticEvent and its slots can be

@@ -1,6 +1,6 @@
 /*
  * The structure of the unified network: the activities and relationships a span of snapshots
- * holds, in one topological order (akk), and the structure changes between two snapshots grouped
+ * holds, in one topological order (AnalyzedStructure), and the structure changes between two snapshots grouped
  * into batches of connected changes (StructureChangeBatch), each made of fragnets (groups of
  * activities added or deleted together, with their relationships) and single relationships.
  */
@@ -16,14 +16,14 @@ public static partial class ScheduleStructure
     /// topological order of its activities (cni) and each activity's rank in it (cnj).
     /// </summary>
     [Serializable]
-    public sealed class akk
+    public sealed class AnalyzedStructure
     {
         public int cnf { get; }
         public Trees.TreeifiedSchedule cng { get; }
         public int[] cni { get; }
         public TypedIndexArray<int> cnj { get; }
 
-        public akk(int firstSnapshot, Trees.TreeifiedSchedule tree, int[] topologicalOrder, TypedIndexArray<int> topologicalRank)
+        public AnalyzedStructure(int firstSnapshot, Trees.TreeifiedSchedule tree, int[] topologicalOrder, TypedIndexArray<int> topologicalRank)
         {
             cnf = firstSnapshot;
             cng = tree;

@@ -55,7 +55,7 @@ namespace Da
         }
     }
 
-    internal static void applyConstraintChanged(TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, 
+    internal static void applyConstraintChanged(TypedIndexArray<ScheduleStructure.AnalyzedStructure> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, 
     SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
         ConstraintChangedEvent item = ((SyntheticEvent.ConstraintChanged)@event).item;
         ref Types.ActivityParameters other = ref schedule.activities.rawArrayUnsafe[item.amv];
@@ -98,7 +98,7 @@ namespace Da
         schedule.remLags.rawArrayUnsafe[item.anz] = SchedulingEngine.computeRemainingLag(schedule, schedule.activities.rawArrayUnsafe[item.aob], other);
     }
 
-    internal static void applySyntheticEvent(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, SyntheticEvent @event) {
+    internal static void applySyntheticEvent(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.AnalyzedStructure> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, SyntheticEvent @event) {
         switch (@event.Tag) {
             default: {
                 StructureChangedEvent item = ((SyntheticEvent.StructureChanged)@event).item;
@@ -120,7 +120,7 @@ namespace Da
                     i++;
                 }
                 int structureId = item2.ami;
-                ScheduleStructure.akk finStruct = structures.rawArrayUnsafe[structureId];
+                ScheduleStructure.AnalyzedStructure finStruct = structures.rawArrayUnsafe[structureId];
                 schedule.structure = item2.ami;
                 schedule.topoSortedActivityIds = finStruct.cni;
                 ResizeArray.sortBy<int, int>(Microsoft.FSharp.Core.FSharpFunc<int, int>.FromConverter((int self) => finStruct.cnj.rawArrayUnsafe[self]), schedule.topoSortedAlapActivityIds);
@@ -241,7 +241,7 @@ namespace Da
         }
     }
 
-    internal static AnnotatedSyntheticEvent annotateConstraintChanged(TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
+    internal static AnnotatedSyntheticEvent annotateConstraintChanged(TypedIndexArray<ScheduleStructure.AnalyzedStructure> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
         ConstraintChangedEvent item = ((SyntheticEvent.ConstraintChanged)@event).item;
         int beforeFloat = floats.activityFloat(item.amv);
         ref Types.ActivityParameters other = ref schedule.activities.rawArrayUnsafe[item.amv];
@@ -267,7 +267,7 @@ namespace Da
             }
         }
         
-        return AnnotatedSyntheticEvent.NewAnnotatedConstraintChanged(new ajw<int,int,ConstraintChangedEvent>(floats.afterFloat(item.amv), beforeFloat, item));
+        return AnnotatedSyntheticEvent.NewAnnotatedConstraintChanged(new EventWithFloats<int,int,ConstraintChangedEvent>(floats.afterFloat(item.amv), beforeFloat, item));
     }
 
     internal static AnnotatedSyntheticEvent annotateActualStartChanged(TypedIndexArray<Types.ScheduleSnapshot> snapshots, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
@@ -291,7 +291,7 @@ namespace Da
             }
         }
         
-        return AnnotatedSyntheticEvent.NewAnnotatedActualStartImproperlyChanged(new ajw<int,int,ActualStartImproperlyChangedEvent>(floats.afterFloat(item.anb), beforeFloat, item));
+        return AnnotatedSyntheticEvent.NewAnnotatedActualStartImproperlyChanged(new EventWithFloats<int,int,ActualStartImproperlyChangedEvent>(floats.afterFloat(item.anb), beforeFloat, item));
     }
 
     internal static AnnotatedSyntheticEvent annotateActualFinishChanged(TypedIndexArray<Types.ScheduleSnapshot> snapshots, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
@@ -312,7 +312,7 @@ namespace Da
             }
         }
         
-        return AnnotatedSyntheticEvent.NewAnnotatedActualFinishImproperlyChanged(new ajw<int,int,ActualFinishImproperlyChangedEvent>(floats.afterFloat(item.ang), beforeFloat, item));
+        return AnnotatedSyntheticEvent.NewAnnotatedActualFinishImproperlyChanged(new EventWithFloats<int,int,ActualFinishImproperlyChangedEvent>(floats.afterFloat(item.ang), beforeFloat, item));
     }
 
     internal static AnnotatedSyntheticEvent annotateSuspendResumeChanged(Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
@@ -330,7 +330,7 @@ namespace Da
             other2.exists_hasSuspension = (byte)(actParams2.exists_hasSuspension | 64u);
         }
         
-        return AnnotatedSyntheticEvent.NewAnnotatedSuspendResumeChanged(new ajw<int,int,SuspendResumeChangedEvent>(floats.afterFloat(item.ano), beforeFloat, item));
+        return AnnotatedSyntheticEvent.NewAnnotatedSuspendResumeChanged(new EventWithFloats<int,int,SuspendResumeChangedEvent>(floats.afterFloat(item.ano), beforeFloat, item));
     }
 
     internal static AnnotatedSyntheticEvent annotateLagChanged(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent @event, Microsoft.FSharp.Core.Unit unitVar) {
@@ -344,7 +344,7 @@ namespace Da
         schedule.lags.rawArrayUnsafe[item.anz] = item.aod;
         schedule.remLags.rawArrayUnsafe[item.anz] = SchedulingEngine.computeRemainingLag(schedule, schedule.activities.rawArrayUnsafe[item.aob], other);
         
-        return AnnotatedSyntheticEvent.NewAnnotatedLagChanged(new ajw<int,int,LagChangedEvent>(floats.afterFloat(item.aob), beforeFloat, item));
+        return AnnotatedSyntheticEvent.NewAnnotatedLagChanged(new EventWithFloats<int,int,LagChangedEvent>(floats.afterFloat(item.aob), beforeFloat, item));
     }
   }
 }

@@ -13,7 +13,7 @@ namespace Da
         /// forward-pass mode in force at its event, the duration the executing activities consumed and
         /// the actual starts and finishes up to its data date, then the revisions recorded up to its event.
         /// </summary>
-        public static void playBackSimulation(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.akk> structures, SimulationPtr ptr, Types.ScheduleInputs<Calendars.ProcessedCalendar> scheduleInputs)
+        public static void playBackSimulation(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.AnalyzedStructure> structures, SimulationPtr ptr, Types.ScheduleInputs<Calendars.ProcessedCalendar> scheduleInputs)
         {
             DiffSimulation simulation = ptr.simulation;
             int sample = ptr.dataDate;

@@ -130,9 +130,9 @@ namespace Da
         /// <summary>A revision annotated with the floats before and after it: {| afterFloat; beforeFloat; event |}.</summary>
         [Serializable]
         [CompilationMapping(SourceConstructFlags.RecordType)]
-        public sealed class ajw<TAfterFloat, TBeforeFloat, TEvent> : AnonymousRecordBase
+        public sealed class EventWithFloats<TAfterFloat, TBeforeFloat, TEvent> : AnonymousRecordBase
         {
-            public ajw(TAfterFloat afterFloat, TBeforeFloat beforeFloat, TEvent @event)
+            public EventWithFloats(TAfterFloat afterFloat, TBeforeFloat beforeFloat, TEvent @event)
             {
                 this.afterFloat = afterFloat;
                 this.beforeFloat = beforeFloat;
@@ -148,9 +148,9 @@ namespace Da
         /// <summary>A calendar edit annotated with the number of activities on the calendar after it: {| event; numActivitiesAfter |}.</summary>
         [Serializable]
         [CompilationMapping(SourceConstructFlags.RecordType)]
-        public sealed class ajx<TEvent, TNumActivitiesAfter> : AnonymousRecordBase
+        public sealed class CalendarEditWithActivityCount<TEvent, TNumActivitiesAfter> : AnonymousRecordBase
         {
-            public ajx(TEvent @event, TNumActivitiesAfter numActivitiesAfter)
+            public CalendarEditWithActivityCount(TEvent @event, TNumActivitiesAfter numActivitiesAfter)
             {
                 this.@event = @event;
                 this.numActivitiesAfter = numActivitiesAfter;
@@ -164,9 +164,9 @@ namespace Da
         /// <summary>A duration or name revision annotated with the floats before and after it.</summary>
         [Serializable]
         [CompilationMapping(SourceConstructFlags.RecordType)]
-        public sealed class ajy<TAfterFloat, TBeforeFloat, TEvent> : AnonymousRecordBase
+        public sealed class EventWithRevisedFloats<TAfterFloat, TBeforeFloat, TEvent> : AnonymousRecordBase
         {
-            public ajy(TAfterFloat afterFloat, TBeforeFloat beforeFloat, TEvent @event)
+            public EventWithRevisedFloats(TAfterFloat afterFloat, TBeforeFloat beforeFloat, TEvent @event)
             {
                 this.afterFloat = afterFloat;
                 this.beforeFloat = beforeFloat;

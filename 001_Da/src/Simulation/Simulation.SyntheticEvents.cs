@@ -9,7 +9,7 @@ namespace Da
 {
     public static partial class Simulation
     {
-        internal static AnnotatedSyntheticEvent applyAndAnnotateSyntheticEvent(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.akk> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent event_)
+        internal static AnnotatedSyntheticEvent applyAndAnnotateSyntheticEvent(Types.UnifiedSchedule<Calendars.ProcessedCalendar> unifiedSchedule, TypedIndexArray<Types.ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.AnalyzedStructure> structures, Types.ScheduleInputs<Calendars.ProcessedCalendar> schedule, RevisionFloats floats, SyntheticEvent event_)
         {
             if (event_ is SyntheticEvent.StructureChanged structureChanged)
             {
@@ -21,7 +21,7 @@ namespace Da
 
                 int beforeFloat = ScheduleStructure.getBatchMinBeforeActivityFloat(unifiedSchedule.cwu, before.Item1, before.Item2, eventArgs.ame);
 
-                return AnnotatedSyntheticEvent.NewAnnotatedStructureChanged(new ajw<int, int, StructureChangedEvent>(ScheduleStructure.getBatchMinAfterActivityFloat(unifiedSchedule.cwu, after.Item1, after.Item2, eventArgs.ame), beforeFloat, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedStructureChanged(new EventWithFloats<int, int, StructureChangedEvent>(ScheduleStructure.getBatchMinAfterActivityFloat(unifiedSchedule.cwu, after.Item1, after.Item2, eventArgs.ame), beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.StructureInverted structureInverted)
             {
@@ -46,7 +46,7 @@ namespace Da
                     afterFloat = Math.Min(afterFloat, ScheduleStructure.getBatchMinAfterActivityFloat(unifiedSchedule.cwu, after.Item1, after.Item2, batch));
                 }
 
-                return AnnotatedSyntheticEvent.NewAnnotatedStructureInverted(new ajw<int, int, StructureInvertedEvent>(afterFloat, beforeFloat, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedStructureInverted(new EventWithFloats<int, int, StructureInvertedEvent>(afterFloat, beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.CalendarEdited calendarEdited)
             {
@@ -54,7 +54,7 @@ namespace Da
                 schedule.calendars.rawArrayUnsafe[eventArgs.amj] = unifiedSchedule.cwv.processedCalendars.rawArrayUnsafe[eventArgs.amn];
                 schedule.calendarVersions.rawArrayUnsafe[eventArgs.amj] = unifiedSchedule.cwv.versions.rawArrayUnsafe[eventArgs.amm];
                 floats.rescheduledFloats();
-                return AnnotatedSyntheticEvent.NewAnnotatedCalendarEdited(new ajx<CalendarEditedEvent, int>(eventArgs, 0));
+                return AnnotatedSyntheticEvent.NewAnnotatedCalendarEdited(new CalendarEditWithActivityCount<CalendarEditedEvent, int>(eventArgs, 0));
             }
             else if (event_ is SyntheticEvent.CalendarReassigned calendarReassigned)
             {
@@ -62,7 +62,7 @@ namespace Da
                 int beforeFloat = floats.activityFloat(eventArgs.amo);
                 schedule.activities.rawArrayUnsafe[eventArgs.amo].calendarId = eventArgs.amq;
 
-                return AnnotatedSyntheticEvent.NewAnnotatedCalendarReassigned(new ajw<int, int, ActivityCalendarReassignedEvent>(floats.afterFloat(eventArgs.amo), beforeFloat, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedCalendarReassigned(new EventWithFloats<int, int, ActivityCalendarReassignedEvent>(floats.afterFloat(eventArgs.amo), beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.ActivityTypeChanged activityTypeChanged)
             {
@@ -73,7 +73,7 @@ namespace Da
                 activityParameters.predsOffset_activityType = (activityParameters.predsOffset_activityType & ~7) + (int)actType;
                 activityParameters.remainingDuration = (activityParameters.actualFinish < int.MaxValue ? 0 : snapshots.rawArrayUnsafe[eventArgs.amr].activityRemainingDuration.rawArrayUnsafe[activityParameters.id]);
 
-                return AnnotatedSyntheticEvent.NewAnnotatedActivityTypeChanged(new ajw<int, int, ActivityTypeChangedEvent>(floats.afterFloat(eventArgs.ams), beforeFloat, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedActivityTypeChanged(new EventWithFloats<int, int, ActivityTypeChangedEvent>(floats.afterFloat(eventArgs.ams), beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.ConstraintChanged)
             {
@@ -94,7 +94,7 @@ namespace Da
                 var activityParameters = schedule.activities.rawArrayUnsafe[eventArgs.anj];
                 activityParameters.remainingDuration = (activityParameters.actualFinish == int.MaxValue ? eventArgs.ann : 0);
 
-                return AnnotatedSyntheticEvent.NewAnnotatedForecastDurationChanged(new ajy<int, int, ForecastDurationChangedEvent>(floats.afterFloat(eventArgs.anj), beforeFloat, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedForecastDurationChanged(new EventWithRevisedFloats<int, int, ForecastDurationChangedEvent>(floats.afterFloat(eventArgs.anj), beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.SuspendResumeChanged)
             {
@@ -106,7 +106,7 @@ namespace Da
                 int beforeFloat = floats.activityFloat(eventArgs.ant);
                 schedule.activityWbsNodes.rawArrayUnsafe[eventArgs.ant] = eventArgs.anv;
 
-                return AnnotatedSyntheticEvent.NewAnnotatedActivityWbsNodeChanged(new ajw<int, int, ActivityWbsNodeChangedEvent>(beforeFloat, beforeFloat, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedActivityWbsNodeChanged(new EventWithFloats<int, int, ActivityWbsNodeChangedEvent>(beforeFloat, beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.ActivityNameChanged activityNameChanged)
             {
@@ -114,7 +114,7 @@ namespace Da
                 int beforeFloat = floats.activityFloat(eventArgs.anw);
                 schedule.activityNames.rawArrayUnsafe[eventArgs.anw] = eventArgs.any;
 
-                return AnnotatedSyntheticEvent.NewAnnotatedActivityNameChanged(new ajy<int, int, ActivityNameChangedEvent>(beforeFloat, beforeFloat, eventArgs));
+                return AnnotatedSyntheticEvent.NewAnnotatedActivityNameChanged(new EventWithRevisedFloats<int, int, ActivityNameChangedEvent>(beforeFloat, beforeFloat, eventArgs));
             }
             else if (event_ is SyntheticEvent.LagChanged)
             {

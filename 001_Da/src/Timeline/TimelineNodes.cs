@@ -45,41 +45,41 @@ namespace Da
 
         public abstract class Floats<TEvent> : AnnotatedSyntheticEvent
         {
-            internal readonly ajw<int, int, TEvent> item;
-            internal Floats(int tag, ajw<int, int, TEvent> item) : base(tag) { this.item = item; }
-            public ajw<int, int, TEvent> Item => item;
+            internal readonly EventWithFloats<int, int, TEvent> item;
+            internal Floats(int tag, EventWithFloats<int, int, TEvent> item) : base(tag) { this.item = item; }
+            public EventWithFloats<int, int, TEvent> Item => item;
             internal override object[] Fields => new object[] { item.afterFloat, item.beforeFloat, item.@event };
         }
 
         public abstract class RevisedFloats<TEvent> : AnnotatedSyntheticEvent
         {
-            internal readonly ajy<int, int, TEvent> item;
-            internal RevisedFloats(int tag, ajy<int, int, TEvent> item) : base(tag) { this.item = item; }
-            public ajy<int, int, TEvent> Item => item;
+            internal readonly EventWithRevisedFloats<int, int, TEvent> item;
+            internal RevisedFloats(int tag, EventWithRevisedFloats<int, int, TEvent> item) : base(tag) { this.item = item; }
+            public EventWithRevisedFloats<int, int, TEvent> Item => item;
             internal override object[] Fields => new object[] { item.afterFloat, item.beforeFloat, item.@event };
         }
 
-        public sealed class AnnotatedStructureChanged : Floats<StructureChangedEvent> { internal AnnotatedStructureChanged(ajw<int, int, StructureChangedEvent> item) : base(Tags.AnnotatedStructureChanged, item) { } }
-        public sealed class AnnotatedStructureInverted : Floats<StructureInvertedEvent> { internal AnnotatedStructureInverted(ajw<int, int, StructureInvertedEvent> item) : base(Tags.AnnotatedStructureInverted, item) { } }
+        public sealed class AnnotatedStructureChanged : Floats<StructureChangedEvent> { internal AnnotatedStructureChanged(EventWithFloats<int, int, StructureChangedEvent> item) : base(Tags.AnnotatedStructureChanged, item) { } }
+        public sealed class AnnotatedStructureInverted : Floats<StructureInvertedEvent> { internal AnnotatedStructureInverted(EventWithFloats<int, int, StructureInvertedEvent> item) : base(Tags.AnnotatedStructureInverted, item) { } }
 
         public sealed class AnnotatedCalendarEdited : AnnotatedSyntheticEvent
         {
-            internal readonly ajx<CalendarEditedEvent, int> item;
-            internal AnnotatedCalendarEdited(ajx<CalendarEditedEvent, int> item) : base(Tags.AnnotatedCalendarEdited) { this.item = item; }
-            public ajx<CalendarEditedEvent, int> Item => item;
+            internal readonly CalendarEditWithActivityCount<CalendarEditedEvent, int> item;
+            internal AnnotatedCalendarEdited(CalendarEditWithActivityCount<CalendarEditedEvent, int> item) : base(Tags.AnnotatedCalendarEdited) { this.item = item; }
+            public CalendarEditWithActivityCount<CalendarEditedEvent, int> Item => item;
             internal override object[] Fields => new object[] { item.@event, item.numActivitiesAfter };
         }
 
-        public sealed class AnnotatedCalendarReassigned : Floats<ActivityCalendarReassignedEvent> { internal AnnotatedCalendarReassigned(ajw<int, int, ActivityCalendarReassignedEvent> item) : base(Tags.AnnotatedCalendarReassigned, item) { } }
-        public sealed class AnnotatedActivityTypeChanged : Floats<ActivityTypeChangedEvent> { internal AnnotatedActivityTypeChanged(ajw<int, int, ActivityTypeChangedEvent> item) : base(Tags.AnnotatedActivityTypeChanged, item) { } }
-        public sealed class AnnotatedConstraintChanged : Floats<ConstraintChangedEvent> { internal AnnotatedConstraintChanged(ajw<int, int, ConstraintChangedEvent> item) : base(Tags.AnnotatedConstraintChanged, item) { } }
-        public sealed class AnnotatedActualStartImproperlyChanged : Floats<ActualStartImproperlyChangedEvent> { internal AnnotatedActualStartImproperlyChanged(ajw<int, int, ActualStartImproperlyChangedEvent> item) : base(Tags.AnnotatedActualStartImproperlyChanged, item) { } }
-        public sealed class AnnotatedActualFinishImproperlyChanged : Floats<ActualFinishImproperlyChangedEvent> { internal AnnotatedActualFinishImproperlyChanged(ajw<int, int, ActualFinishImproperlyChangedEvent> item) : base(Tags.AnnotatedActualFinishImproperlyChanged, item) { } }
-        public sealed class AnnotatedForecastDurationChanged : RevisedFloats<ForecastDurationChangedEvent> { internal AnnotatedForecastDurationChanged(ajy<int, int, ForecastDurationChangedEvent> item) : base(Tags.AnnotatedForecastDurationChanged, item) { } }
-        public sealed class AnnotatedSuspendResumeChanged : Floats<SuspendResumeChangedEvent> { internal AnnotatedSuspendResumeChanged(ajw<int, int, SuspendResumeChangedEvent> item) : base(Tags.AnnotatedSuspendResumeChanged, item) { } }
-        public sealed class AnnotatedActivityWbsNodeChanged : Floats<ActivityWbsNodeChangedEvent> { internal AnnotatedActivityWbsNodeChanged(ajw<int, int, ActivityWbsNodeChangedEvent> item) : base(Tags.AnnotatedActivityWbsNodeChanged, item) { } }
-        public sealed class AnnotatedActivityNameChanged : RevisedFloats<ActivityNameChangedEvent> { internal AnnotatedActivityNameChanged(ajy<int, int, ActivityNameChangedEvent> item) : base(Tags.AnnotatedActivityNameChanged, item) { } }
-        public sealed class AnnotatedLagChanged : Floats<LagChangedEvent> { internal AnnotatedLagChanged(ajw<int, int, LagChangedEvent> item) : base(Tags.AnnotatedLagChanged, item) { } }
+        public sealed class AnnotatedCalendarReassigned : Floats<ActivityCalendarReassignedEvent> { internal AnnotatedCalendarReassigned(EventWithFloats<int, int, ActivityCalendarReassignedEvent> item) : base(Tags.AnnotatedCalendarReassigned, item) { } }
+        public sealed class AnnotatedActivityTypeChanged : Floats<ActivityTypeChangedEvent> { internal AnnotatedActivityTypeChanged(EventWithFloats<int, int, ActivityTypeChangedEvent> item) : base(Tags.AnnotatedActivityTypeChanged, item) { } }
+        public sealed class AnnotatedConstraintChanged : Floats<ConstraintChangedEvent> { internal AnnotatedConstraintChanged(EventWithFloats<int, int, ConstraintChangedEvent> item) : base(Tags.AnnotatedConstraintChanged, item) { } }
+        public sealed class AnnotatedActualStartImproperlyChanged : Floats<ActualStartImproperlyChangedEvent> { internal AnnotatedActualStartImproperlyChanged(EventWithFloats<int, int, ActualStartImproperlyChangedEvent> item) : base(Tags.AnnotatedActualStartImproperlyChanged, item) { } }
+        public sealed class AnnotatedActualFinishImproperlyChanged : Floats<ActualFinishImproperlyChangedEvent> { internal AnnotatedActualFinishImproperlyChanged(EventWithFloats<int, int, ActualFinishImproperlyChangedEvent> item) : base(Tags.AnnotatedActualFinishImproperlyChanged, item) { } }
+        public sealed class AnnotatedForecastDurationChanged : RevisedFloats<ForecastDurationChangedEvent> { internal AnnotatedForecastDurationChanged(EventWithRevisedFloats<int, int, ForecastDurationChangedEvent> item) : base(Tags.AnnotatedForecastDurationChanged, item) { } }
+        public sealed class AnnotatedSuspendResumeChanged : Floats<SuspendResumeChangedEvent> { internal AnnotatedSuspendResumeChanged(EventWithFloats<int, int, SuspendResumeChangedEvent> item) : base(Tags.AnnotatedSuspendResumeChanged, item) { } }
+        public sealed class AnnotatedActivityWbsNodeChanged : Floats<ActivityWbsNodeChangedEvent> { internal AnnotatedActivityWbsNodeChanged(EventWithFloats<int, int, ActivityWbsNodeChangedEvent> item) : base(Tags.AnnotatedActivityWbsNodeChanged, item) { } }
+        public sealed class AnnotatedActivityNameChanged : RevisedFloats<ActivityNameChangedEvent> { internal AnnotatedActivityNameChanged(EventWithRevisedFloats<int, int, ActivityNameChangedEvent> item) : base(Tags.AnnotatedActivityNameChanged, item) { } }
+        public sealed class AnnotatedLagChanged : Floats<LagChangedEvent> { internal AnnotatedLagChanged(EventWithFloats<int, int, LagChangedEvent> item) : base(Tags.AnnotatedLagChanged, item) { } }
 
         public sealed class AnnotatedWbsNodeNameChanged : AnnotatedSyntheticEvent
         {
@@ -89,19 +89,19 @@ namespace Da
             internal override object[] Fields => new object[] { item };
         }
 
-        public static AnnotatedSyntheticEvent NewAnnotatedStructureChanged(ajw<int, int, StructureChangedEvent> item) => new AnnotatedStructureChanged(item);
-        public static AnnotatedSyntheticEvent NewAnnotatedStructureInverted(ajw<int, int, StructureInvertedEvent> item) => new AnnotatedStructureInverted(item);
-        public static AnnotatedSyntheticEvent NewAnnotatedCalendarEdited(ajx<CalendarEditedEvent, int> item) => new AnnotatedCalendarEdited(item);
-        public static AnnotatedSyntheticEvent NewAnnotatedCalendarReassigned(ajw<int, int, ActivityCalendarReassignedEvent> item) => new AnnotatedCalendarReassigned(item);
-        public static AnnotatedSyntheticEvent NewAnnotatedActivityTypeChanged(ajw<int, int, ActivityTypeChangedEvent> item) => new AnnotatedActivityTypeChanged(item);
-        public static AnnotatedSyntheticEvent NewAnnotatedConstraintChanged(ajw<int, int, ConstraintChangedEvent> item) => new AnnotatedConstraintChanged(item);
-        public static AnnotatedSyntheticEvent NewAnnotatedActualStartImproperlyChanged(ajw<int, int, ActualStartImproperlyChangedEvent> item) => new AnnotatedActualStartImproperlyChanged(item);
-        public static AnnotatedSyntheticEvent NewAnnotatedActualFinishImproperlyChanged(ajw<int, int, ActualFinishImproperlyChangedEvent> item) => new AnnotatedActualFinishImproperlyChanged(item);
-        public static AnnotatedSyntheticEvent NewAnnotatedForecastDurationChanged(ajy<int, int, ForecastDurationChangedEvent> item) => new AnnotatedForecastDurationChanged(item);
-        public static AnnotatedSyntheticEvent NewAnnotatedSuspendResumeChanged(ajw<int, int, SuspendResumeChangedEvent> item) => new AnnotatedSuspendResumeChanged(item);
-        public static AnnotatedSyntheticEvent NewAnnotatedActivityWbsNodeChanged(ajw<int, int, ActivityWbsNodeChangedEvent> item) => new AnnotatedActivityWbsNodeChanged(item);
-        public static AnnotatedSyntheticEvent NewAnnotatedActivityNameChanged(ajy<int, int, ActivityNameChangedEvent> item) => new AnnotatedActivityNameChanged(item);
-        public static AnnotatedSyntheticEvent NewAnnotatedLagChanged(ajw<int, int, LagChangedEvent> item) => new AnnotatedLagChanged(item);
+        public static AnnotatedSyntheticEvent NewAnnotatedStructureChanged(EventWithFloats<int, int, StructureChangedEvent> item) => new AnnotatedStructureChanged(item);
+        public static AnnotatedSyntheticEvent NewAnnotatedStructureInverted(EventWithFloats<int, int, StructureInvertedEvent> item) => new AnnotatedStructureInverted(item);
+        public static AnnotatedSyntheticEvent NewAnnotatedCalendarEdited(CalendarEditWithActivityCount<CalendarEditedEvent, int> item) => new AnnotatedCalendarEdited(item);
+        public static AnnotatedSyntheticEvent NewAnnotatedCalendarReassigned(EventWithFloats<int, int, ActivityCalendarReassignedEvent> item) => new AnnotatedCalendarReassigned(item);
+        public static AnnotatedSyntheticEvent NewAnnotatedActivityTypeChanged(EventWithFloats<int, int, ActivityTypeChangedEvent> item) => new AnnotatedActivityTypeChanged(item);
+        public static AnnotatedSyntheticEvent NewAnnotatedConstraintChanged(EventWithFloats<int, int, ConstraintChangedEvent> item) => new AnnotatedConstraintChanged(item);
+        public static AnnotatedSyntheticEvent NewAnnotatedActualStartImproperlyChanged(EventWithFloats<int, int, ActualStartImproperlyChangedEvent> item) => new AnnotatedActualStartImproperlyChanged(item);
+        public static AnnotatedSyntheticEvent NewAnnotatedActualFinishImproperlyChanged(EventWithFloats<int, int, ActualFinishImproperlyChangedEvent> item) => new AnnotatedActualFinishImproperlyChanged(item);
+        public static AnnotatedSyntheticEvent NewAnnotatedForecastDurationChanged(EventWithRevisedFloats<int, int, ForecastDurationChangedEvent> item) => new AnnotatedForecastDurationChanged(item);
+        public static AnnotatedSyntheticEvent NewAnnotatedSuspendResumeChanged(EventWithFloats<int, int, SuspendResumeChangedEvent> item) => new AnnotatedSuspendResumeChanged(item);
+        public static AnnotatedSyntheticEvent NewAnnotatedActivityWbsNodeChanged(EventWithFloats<int, int, ActivityWbsNodeChangedEvent> item) => new AnnotatedActivityWbsNodeChanged(item);
+        public static AnnotatedSyntheticEvent NewAnnotatedActivityNameChanged(EventWithRevisedFloats<int, int, ActivityNameChangedEvent> item) => new AnnotatedActivityNameChanged(item);
+        public static AnnotatedSyntheticEvent NewAnnotatedLagChanged(EventWithFloats<int, int, LagChangedEvent> item) => new AnnotatedLagChanged(item);
         public static AnnotatedSyntheticEvent NewAnnotatedWbsNodeNameChanged(WbsNodeNameChangedEvent item) => new AnnotatedWbsNodeNameChanged(item);
 
         public int CompareTo(object obj, IComparer comp)

@@ -52,7 +52,7 @@ public static partial class Trees
     /// relationship the measure picks (an index into the activity's existing predecessor
     /// relationships, negative for none). Summary activities stay out of the tree.
     /// </summary>
-    public static TreeifiedSchedule cnp(FSharpFunc<IReadOnlyList<Types.UnifiedRel>, int> pickParent, int[] topologicalOrder, TypedIndexArray<bool> tasks, TypedIndexArray<bool> links, TypedIndexArray<Primavera.ActivityType> activityTypes, Types.UnifiedNetwork network)
+    public static TreeifiedSchedule treeifySchedule(FSharpFunc<IReadOnlyList<Types.UnifiedRel>, int> pickParent, int[] topologicalOrder, TypedIndexArray<bool> tasks, TypedIndexArray<bool> links, TypedIndexArray<Primavera.ActivityType> activityTypes, Types.UnifiedNetwork network)
     {
         var n = tasks.rawArrayUnsafe.Length;
         var parentRelIds = new int[n];
