@@ -314,7 +314,7 @@ namespace Da
 
       public override FSharpAsync<Types.Cancellable<DelayCalculation.PartitionedDataset>> Invoke(Unit x)
       {
-        return FSharpAsync.AwaitTask(asu(appCtx, model, dataset, newTarget, x));
+        return FSharpAsync.AwaitTask(startResimulationForTargetTask(appCtx, model, dataset, newTarget, x));
       }
     }
 

@@ -45,20 +45,20 @@ public static partial class Program
     /// array ForecastDuration2KeyIndex searches. For example, if it returned 1, this builds a message carrying
     /// forecastDurationChangedKeys[1].
     /// </summary>
-    internal sealed class kg<a, b> : OptimizedClosures.FSharpFunc<int, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
+    internal sealed class ForecastDuration2KeySelected<a, b> : OptimizedClosures.FSharpFunc<int, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
     {
-        internal kg() { }
+        internal ForecastDuration2KeySelected() { }
         /// <summary>
         /// An idx outside the array bounds throws IndexOutOfRangeException before any message is
         /// built, and the pair argument is never read.
         /// </summary>
         public override Msg Invoke(int idx, Tuple<Tuple<a, b>, RevisionSortKeys> _arg70) => Msg.NewChangeRevisionSortKey(SyntheticEventKind.ForecastDurationChangedKind, 2, Program.forecastDurationChangedKeys[idx]);
-        internal static readonly kg<a, b> Instance = new kg<a, b>();
+        internal static readonly ForecastDuration2KeySelected<a, b> Instance = new ForecastDuration2KeySelected<a, b>();
     }
 
-    internal sealed class kh<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, bool>
+    internal sealed class ForecastDuration2IsAscending<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, bool>
     {
-        internal kh() { }
+        internal ForecastDuration2IsAscending() { }
         /// <summary>
         /// Reports true only when the direction stored in activityBeforeChange equals Ascending, so
         /// every other direction value reads as false.
@@ -73,29 +73,29 @@ public static partial class Program
             // than by reference.
             return tmp == tmp2;
         }
-        internal static readonly kh<a, b> Instance = new kh<a, b>();
+        internal static readonly ForecastDuration2IsAscending<a, b> Instance = new ForecastDuration2IsAscending<a, b>();
     }
 
-    internal sealed class ki<a, b> : OptimizedClosures.FSharpFunc<bool, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
+    internal sealed class ForecastDuration2DirectionSelected<a, b> : OptimizedClosures.FSharpFunc<bool, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
     {
-        internal ki() { }
+        internal ForecastDuration2DirectionSelected() { }
         /// <summary>
         /// Maps the bool back for ForecastDurationChangedKind slot 2: true becomes Ascending and
-        /// false becomes Descending. A round trip through kh and this class therefore turns any
+        /// false becomes Descending. A round trip through ForecastDuration2IsAscending and this class therefore turns any
         /// non-Ascending direction into Descending.
         /// </summary>
         public override Msg Invoke(bool isAsc, Tuple<Tuple<a, b>, RevisionSortKeys> _arg72) => Msg.NewChangeRevisionSortKeyDirection(SyntheticEventKind.ForecastDurationChangedKind, 2, isAsc ? RevisionKeyDirection.Ascending : RevisionKeyDirection.Descending);
-        internal static readonly ki<a, b> Instance = new ki<a, b>();
+        internal static readonly ForecastDuration2DirectionSelected<a, b> Instance = new ForecastDuration2DirectionSelected<a, b>();
     }
 
     /// <summary>
-    /// Holds the RevisionSortKeys being searched. kk builds a new instance for every search, so
+    /// Holds the RevisionSortKeys being searched. ForecastDuration3KeyIndex builds a new instance for every search, so
     /// nothing carries over between calls.
     /// </summary>
-    internal sealed class kj : FSharpFunc<RevisionKey, bool>
+    internal sealed class ForecastDuration3KeyMatches : FSharpFunc<RevisionKey, bool>
     {
         public RevisionSortKeys r;
-        internal kj(RevisionSortKeys r) { this.r = r; }
+        internal ForecastDuration3KeyMatches(RevisionSortKeys r) { this.r = r; }
         /// <summary>
         /// Accepts a key when it structurally equals the first item of correspondingActivityChange;
         /// the second item, the direction, plays no part in the match.
@@ -103,9 +103,9 @@ public static partial class Program
         public override bool Invoke(RevisionKey key) => key.Equals(r.RemainingDurationRevised3.Item1, LanguagePrimitives.GenericEqualityComparer);
     }
 
-    internal sealed class kk<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
+    internal sealed class ForecastDuration3KeyIndex<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
     {
-        internal kk() { }
+        internal ForecastDuration3KeyIndex() { }
         /// <summary>
         /// Searches forecastDurationChangedKeys for the key stored in correspondingActivityChange.
         /// For example, a match at the array's first element returns 0, and no match throws
@@ -115,25 +115,25 @@ public static partial class Program
         {
             Tuple<a, b> _ = tupledArg.Item1;
             RevisionSortKeys k = tupledArg.Item2;
-            return ArrayModule.FindIndex(new kj(k), Program.forecastDurationChangedKeys);
+            return ArrayModule.FindIndex(new ForecastDuration3KeyMatches(k), Program.forecastDurationChangedKeys);
         }
-        internal static readonly kk<a, b> Instance = new kk<a, b>();
+        internal static readonly ForecastDuration3KeyIndex<a, b> Instance = new ForecastDuration3KeyIndex<a, b>();
     }
 
-    internal sealed class kl<a, b> : OptimizedClosures.FSharpFunc<int, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
+    internal sealed class ForecastDuration3KeySelected<a, b> : OptimizedClosures.FSharpFunc<int, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
     {
-        internal kl() { }
+        internal ForecastDuration3KeySelected() { }
         /// <summary>
         /// Builds a key-change message for ForecastDurationChangedKind slot 3, taking idx as a
-        /// position in forecastDurationChangedKeys, the array kk searches.
+        /// position in forecastDurationChangedKeys, the array ForecastDuration3KeyIndex searches.
         /// </summary>
         public override Msg Invoke(int idx, Tuple<Tuple<a, b>, RevisionSortKeys> _arg74) => Msg.NewChangeRevisionSortKey(SyntheticEventKind.ForecastDurationChangedKind, 3, Program.forecastDurationChangedKeys[idx]);
-        internal static readonly kl<a, b> Instance = new kl<a, b>();
+        internal static readonly ForecastDuration3KeySelected<a, b> Instance = new ForecastDuration3KeySelected<a, b>();
     }
 
-    internal sealed class km<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, bool>
+    internal sealed class ForecastDuration3IsAscending<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, bool>
     {
-        internal km() { }
+        internal ForecastDuration3IsAscending() { }
         /// <summary>
         /// Reads the direction half of correspondingActivityChange and yields true only for
         /// Ascending.
@@ -146,71 +146,71 @@ public static partial class Program
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
             return tmp == tmp2;
         }
-        internal static readonly km<a, b> Instance = new km<a, b>();
+        internal static readonly ForecastDuration3IsAscending<a, b> Instance = new ForecastDuration3IsAscending<a, b>();
     }
 
-    internal sealed class kn<a, b> : OptimizedClosures.FSharpFunc<bool, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
+    internal sealed class ForecastDuration3DirectionSelected<a, b> : OptimizedClosures.FSharpFunc<bool, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
     {
-        internal kn() { }
+        internal ForecastDuration3DirectionSelected() { }
         /// <summary>
         /// Sends the direction chosen for ForecastDurationChangedKind slot 3, matching the slot
-        /// number kl uses for the key.
+        /// number ForecastDuration3KeySelected uses for the key.
         /// </summary>
         public override Msg Invoke(bool isAsc, Tuple<Tuple<a, b>, RevisionSortKeys> _arg76) => Msg.NewChangeRevisionSortKeyDirection(SyntheticEventKind.ForecastDurationChangedKind, 3, isAsc ? RevisionKeyDirection.Ascending : RevisionKeyDirection.Descending);
-        internal static readonly kn<a, b> Instance = new kn<a, b>();
+        internal static readonly ForecastDuration3DirectionSelected<a, b> Instance = new ForecastDuration3DirectionSelected<a, b>();
     }
 
-    internal sealed class ko<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, string[]>
+    internal sealed class SuspendResumeKeyLabels<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, string[]>
     {
-        internal ko() { }
+        internal SuspendResumeKeyLabels() { }
         /// <summary>
         /// Ignores its argument and returns the static array itself. Every call hands out the same
         /// reference, so a change to its elements would be seen by all callers.
         /// </summary>
         public override string[] Invoke(Tuple<Tuple<a, b>, RevisionSortKeys> _arg77) => Program.activityBeforeAfterFloatLabels;
-        internal static readonly ko<a, b> Instance = new ko<a, b>();
+        internal static readonly SuspendResumeKeyLabels<a, b> Instance = new SuspendResumeKeyLabels<a, b>();
     }
 
-    internal sealed class kp : FSharpFunc<RevisionKey, bool>
+    internal sealed class SuspendResume1KeyMatches : FSharpFunc<RevisionKey, bool>
     {
         public RevisionSortKeys r;
-        internal kp(RevisionSortKeys r) { this.r = r; }
+        internal SuspendResume1KeyMatches(RevisionSortKeys r) { this.r = r; }
         /// <summary>
         /// Matches against the key half of activityFloatChange, using structural equality.
         /// </summary>
         public override bool Invoke(RevisionKey key) => key.Equals(r.SuspedResumeRevised1.Item1, LanguagePrimitives.GenericEqualityComparer);
     }
 
-    internal sealed class kq<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
+    internal sealed class SuspendResume1KeyIndex<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
     {
-        internal kq() { }
+        internal SuspendResume1KeyIndex() { }
         /// <summary>
         /// Looks up activityFloatChange's key in Program.activityBeforeAfterFloatKeys, throwing
-        /// KeyNotFoundException when it is absent. The position found is the one kr indexes with.
+        /// KeyNotFoundException when it is absent. The position found is the one SuspendResume1KeySelected indexes with.
         /// </summary>
         public override int Invoke(Tuple<Tuple<a, b>, RevisionSortKeys> tupledArg)
         {
             Tuple<a, b> _ = tupledArg.Item1;
             RevisionSortKeys k = tupledArg.Item2;
-            return ArrayModule.FindIndex(new kp(k), Program.activityBeforeAfterFloatKeys);
+            return ArrayModule.FindIndex(new SuspendResume1KeyMatches(k), Program.activityBeforeAfterFloatKeys);
         }
-        internal static readonly kq<a, b> Instance = new kq<a, b>();
+        internal static readonly SuspendResume1KeyIndex<a, b> Instance = new SuspendResume1KeyIndex<a, b>();
     }
 
-    internal sealed class kr<a, b> : OptimizedClosures.FSharpFunc<int, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
+    internal sealed class SuspendResume1KeySelected<a, b> : OptimizedClosures.FSharpFunc<int, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
     {
-        internal kr() { }
+        internal SuspendResume1KeySelected() { }
         /// <summary>
         /// Builds a key-change message for SuspendResumeChangedKind slot 1 from
         /// activityBeforeAfterFloatKeys[idx]; an out-of-range idx throws.
         /// </summary>
         public override Msg Invoke(int idx, Tuple<Tuple<a, b>, RevisionSortKeys> _arg79) => Msg.NewChangeRevisionSortKey(SyntheticEventKind.SuspendResumeChangedKind, 1, Program.activityBeforeAfterFloatKeys[idx]);
-        internal static readonly kr<a, b> Instance = new kr<a, b>();
+        internal static readonly SuspendResume1KeySelected<a, b> Instance = new SuspendResume1KeySelected<a, b>();
     }
 
-    internal sealed class ks<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, bool>
+    internal sealed class SuspendResume1IsAscending<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, bool>
     {
-        internal ks() { }
+        internal SuspendResume1IsAscending() { }
         public override bool Invoke(Tuple<Tuple<a, b>, RevisionSortKeys> tupledArg)
         {
             Tuple<a, b> _ = tupledArg.Item1;
@@ -221,58 +221,58 @@ public static partial class Program
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
             return tmp == tmp2;
         }
-        internal static readonly ks<a, b> Instance = new ks<a, b>();
+        internal static readonly SuspendResume1IsAscending<a, b> Instance = new SuspendResume1IsAscending<a, b>();
     }
 
-    internal sealed class kt<a, b> : OptimizedClosures.FSharpFunc<bool, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
+    internal sealed class SuspendResume1DirectionSelected<a, b> : OptimizedClosures.FSharpFunc<bool, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
     {
-        internal kt() { }
+        internal SuspendResume1DirectionSelected() { }
         /// <summary>
         /// Writes the slot 1 direction for SuspendResumeChangedKind, with true mapping to Ascending
         /// and false to Descending.
         /// </summary>
         public override Msg Invoke(bool isAsc, Tuple<Tuple<a, b>, RevisionSortKeys> _arg81) => Msg.NewChangeRevisionSortKeyDirection(SyntheticEventKind.SuspendResumeChangedKind, 1, isAsc ? RevisionKeyDirection.Ascending : RevisionKeyDirection.Descending);
-        internal static readonly kt<a, b> Instance = new kt<a, b>();
+        internal static readonly SuspendResume1DirectionSelected<a, b> Instance = new SuspendResume1DirectionSelected<a, b>();
     }
 
-    internal sealed class ku : FSharpFunc<RevisionKey, bool>
+    internal sealed class SuspendResume2KeyMatches : FSharpFunc<RevisionKey, bool>
     {
         public RevisionSortKeys r;
-        internal ku(RevisionSortKeys r) { this.r = r; }
+        internal SuspendResume2KeyMatches(RevisionSortKeys r) { this.r = r; }
         /// <summary>
         /// Compares candidate keys with the key half of activityTaskAssignTimeChange.
         /// </summary>
         public override bool Invoke(RevisionKey key) => key.Equals(r.SuspedResumeRevised2.Item1, LanguagePrimitives.GenericEqualityComparer);
     }
 
-    internal sealed class kv<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
+    internal sealed class SuspendResume2KeyIndex<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
     {
-        internal kv() { }
+        internal SuspendResume2KeyIndex() { }
         public override int Invoke(Tuple<Tuple<a, b>, RevisionSortKeys> tupledArg)
         {
             Tuple<a, b> _ = tupledArg.Item1;
             RevisionSortKeys k = tupledArg.Item2;
-            // Searches the same activityBeforeAfterFloatKeys array as kq, so both return positions
+            // Searches the same activityBeforeAfterFloatKeys array as SuspendResume1KeyIndex, so both return positions
             // in one shared list, and a missing key throws in the same way.
-            return ArrayModule.FindIndex(new ku(k), Program.activityBeforeAfterFloatKeys);
+            return ArrayModule.FindIndex(new SuspendResume2KeyMatches(k), Program.activityBeforeAfterFloatKeys);
         }
-        internal static readonly kv<a, b> Instance = new kv<a, b>();
+        internal static readonly SuspendResume2KeyIndex<a, b> Instance = new SuspendResume2KeyIndex<a, b>();
     }
 
-    internal sealed class kw<a, b> : OptimizedClosures.FSharpFunc<int, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
+    internal sealed class SuspendResume2KeySelected<a, b> : OptimizedClosures.FSharpFunc<int, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
     {
-        internal kw() { }
+        internal SuspendResume2KeySelected() { }
         /// <summary>
         /// Builds the key-change message for SuspendResumeChangedKind slot 2, reading the key from
         /// activityBeforeAfterFloatKeys[idx].
         /// </summary>
         public override Msg Invoke(int idx, Tuple<Tuple<a, b>, RevisionSortKeys> _arg83) => Msg.NewChangeRevisionSortKey(SyntheticEventKind.SuspendResumeChangedKind, 2, Program.activityBeforeAfterFloatKeys[idx]);
-        internal static readonly kw<a, b> Instance = new kw<a, b>();
+        internal static readonly SuspendResume2KeySelected<a, b> Instance = new SuspendResume2KeySelected<a, b>();
     }
 
-    internal sealed class kx<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, bool>
+    internal sealed class SuspendResume2IsAscending<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, bool>
     {
-        internal kx() { }
+        internal SuspendResume2IsAscending() { }
         public override bool Invoke(Tuple<Tuple<a, b>, RevisionSortKeys> tupledArg)
         {
             Tuple<a, b> _ = tupledArg.Item1;
@@ -283,67 +283,67 @@ public static partial class Program
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
             return tmp == tmp2;
         }
-        internal static readonly kx<a, b> Instance = new kx<a, b>();
+        internal static readonly SuspendResume2IsAscending<a, b> Instance = new SuspendResume2IsAscending<a, b>();
     }
 
-    internal sealed class ky<a, b> : OptimizedClosures.FSharpFunc<bool, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
+    internal sealed class SuspendResume2DirectionSelected<a, b> : OptimizedClosures.FSharpFunc<bool, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
     {
-        internal ky() { }
+        internal SuspendResume2DirectionSelected() { }
         /// <summary>
         /// Builds the direction message for SuspendResumeChangedKind slot 2 from the bool.
         /// </summary>
         public override Msg Invoke(bool isAsc, Tuple<Tuple<a, b>, RevisionSortKeys> _arg85) => Msg.NewChangeRevisionSortKeyDirection(SyntheticEventKind.SuspendResumeChangedKind, 2, isAsc ? RevisionKeyDirection.Ascending : RevisionKeyDirection.Descending);
-        internal static readonly ky<a, b> Instance = new ky<a, b>();
+        internal static readonly SuspendResume2DirectionSelected<a, b> Instance = new SuspendResume2DirectionSelected<a, b>();
     }
 
-    internal sealed class kz<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, string[]>
+    internal sealed class ActivityWbsNodeKeyLabels<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, string[]>
     {
-        internal kz() { }
+        internal ActivityWbsNodeKeyLabels() { }
         /// <summary>
-        /// Returns the same shared label array as ko, regardless of the input.
+        /// Returns the same shared label array as SuspendResumeKeyLabels, regardless of the input.
         /// </summary>
         public override string[] Invoke(Tuple<Tuple<a, b>, RevisionSortKeys> _arg86) => Program.activityBeforeAfterFloatLabels;
-        internal static readonly kz<a, b> Instance = new kz<a, b>();
+        internal static readonly ActivityWbsNodeKeyLabels<a, b> Instance = new ActivityWbsNodeKeyLabels<a, b>();
     }
 
-    internal sealed class la : FSharpFunc<RevisionKey, bool>
+    internal sealed class ActivityWbsNode1KeyMatches : FSharpFunc<RevisionKey, bool>
     {
         public RevisionSortKeys r;
-        internal la(RevisionSortKeys r) { this.r = r; }
+        internal ActivityWbsNode1KeyMatches(RevisionSortKeys r) { this.r = r; }
         /// <summary>
         /// Matches candidate keys against the key half of activityWbsNodeChange.
         /// </summary>
         public override bool Invoke(RevisionKey key) => key.Equals(r.WbsAssignmentRevised1.Item1, LanguagePrimitives.GenericEqualityComparer);
     }
 
-    internal sealed class lb<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
+    internal sealed class ActivityWbsNode1KeyIndex<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
     {
-        internal lb() { }
+        internal ActivityWbsNode1KeyIndex() { }
         public override int Invoke(Tuple<Tuple<a, b>, RevisionSortKeys> tupledArg)
         {
             Tuple<a, b> _ = tupledArg.Item1;
             RevisionSortKeys k = tupledArg.Item2;
             // Finds activityWbsNodeChange's key in activityBeforeAfterFloatKeys and throws
             // KeyNotFoundException when no entry matches.
-            return ArrayModule.FindIndex(new la(k), Program.activityBeforeAfterFloatKeys);
+            return ArrayModule.FindIndex(new ActivityWbsNode1KeyMatches(k), Program.activityBeforeAfterFloatKeys);
         }
-        internal static readonly lb<a, b> Instance = new lb<a, b>();
+        internal static readonly ActivityWbsNode1KeyIndex<a, b> Instance = new ActivityWbsNode1KeyIndex<a, b>();
     }
 
-    internal sealed class lc<a, b> : OptimizedClosures.FSharpFunc<int, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
+    internal sealed class ActivityWbsNode1KeySelected<a, b> : OptimizedClosures.FSharpFunc<int, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
     {
-        internal lc() { }
+        internal ActivityWbsNode1KeySelected() { }
         /// <summary>
         /// Builds the key-change message for ActivityWbsNodeChangedKind slot 1, using the index
-        /// into the array lb searches.
+        /// into the array ActivityWbsNode1KeyIndex searches.
         /// </summary>
         public override Msg Invoke(int idx, Tuple<Tuple<a, b>, RevisionSortKeys> _arg88) => Msg.NewChangeRevisionSortKey(SyntheticEventKind.ActivityWbsNodeChangedKind, 1, Program.activityBeforeAfterFloatKeys[idx]);
-        internal static readonly lc<a, b> Instance = new lc<a, b>();
+        internal static readonly ActivityWbsNode1KeySelected<a, b> Instance = new ActivityWbsNode1KeySelected<a, b>();
     }
 
-    internal sealed class ld<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, bool>
+    internal sealed class ActivityWbsNode1IsAscending<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, bool>
     {
-        internal ld() { }
+        internal ActivityWbsNode1IsAscending() { }
         public override bool Invoke(Tuple<Tuple<a, b>, RevisionSortKeys> tupledArg)
         {
             Tuple<a, b> _ = tupledArg.Item1;
@@ -353,57 +353,57 @@ public static partial class Program
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
             return tmp == tmp2;
         }
-        internal static readonly ld<a, b> Instance = new ld<a, b>();
+        internal static readonly ActivityWbsNode1IsAscending<a, b> Instance = new ActivityWbsNode1IsAscending<a, b>();
     }
 
-    internal sealed class le<a, b> : OptimizedClosures.FSharpFunc<bool, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
+    internal sealed class ActivityWbsNode1DirectionSelected<a, b> : OptimizedClosures.FSharpFunc<bool, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
     {
-        internal le() { }
+        internal ActivityWbsNode1DirectionSelected() { }
         /// <summary>
         /// Builds the direction message for ActivityWbsNodeChangedKind slot 1.
         /// </summary>
         public override Msg Invoke(bool isAsc, Tuple<Tuple<a, b>, RevisionSortKeys> _arg90) => Msg.NewChangeRevisionSortKeyDirection(SyntheticEventKind.ActivityWbsNodeChangedKind, 1, isAsc ? RevisionKeyDirection.Ascending : RevisionKeyDirection.Descending);
-        internal static readonly le<a, b> Instance = new le<a, b>();
+        internal static readonly ActivityWbsNode1DirectionSelected<a, b> Instance = new ActivityWbsNode1DirectionSelected<a, b>();
     }
 
-    internal sealed class lf : FSharpFunc<RevisionKey, bool>
+    internal sealed class ActivityWbsNode2KeyMatches : FSharpFunc<RevisionKey, bool>
     {
         public RevisionSortKeys r;
-        internal lf(RevisionSortKeys r) { this.r = r; }
+        internal ActivityWbsNode2KeyMatches(RevisionSortKeys r) { this.r = r; }
         /// <summary>
         /// Matches candidate keys against the key half of activityDefaultPriorityTypeChange.
         /// </summary>
         public override bool Invoke(RevisionKey key) => key.Equals(r.WbsAssignmentRevised2.Item1, LanguagePrimitives.GenericEqualityComparer);
     }
 
-    internal sealed class lg<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
+    internal sealed class ActivityWbsNode2KeyIndex<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
     {
-        internal lg() { }
+        internal ActivityWbsNode2KeyIndex() { }
         public override int Invoke(Tuple<Tuple<a, b>, RevisionSortKeys> tupledArg)
         {
             Tuple<a, b> _ = tupledArg.Item1;
             RevisionSortKeys k = tupledArg.Item2;
             // Returns the position of activityDefaultPriorityTypeChange's key within
             // activityBeforeAfterFloatKeys; a missing key throws rather than yielding -1.
-            return ArrayModule.FindIndex(new lf(k), Program.activityBeforeAfterFloatKeys);
+            return ArrayModule.FindIndex(new ActivityWbsNode2KeyMatches(k), Program.activityBeforeAfterFloatKeys);
         }
-        internal static readonly lg<a, b> Instance = new lg<a, b>();
+        internal static readonly ActivityWbsNode2KeyIndex<a, b> Instance = new ActivityWbsNode2KeyIndex<a, b>();
     }
 
-	internal sealed class lh<a, b> : OptimizedClosures.FSharpFunc<int, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
+	internal sealed class ActivityWbsNode2KeySelected<a, b> : OptimizedClosures.FSharpFunc<int, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
 	{
-		internal lh() { }
+		internal ActivityWbsNode2KeySelected() { }
 		/// <summary>
 		/// Builds the key-change message for ActivityWbsNodeChangedKind slot 2 from
 		/// activityBeforeAfterFloatKeys[idx].
 		/// </summary>
 		public override Msg Invoke(int idx, Tuple<Tuple<a, b>, RevisionSortKeys> _arg92) => Msg.NewChangeRevisionSortKey(SyntheticEventKind.ActivityWbsNodeChangedKind, 2, Program.activityBeforeAfterFloatKeys[idx]);
-		internal static readonly lh<a, b> Instance = new lh<a, b>();
+		internal static readonly ActivityWbsNode2KeySelected<a, b> Instance = new ActivityWbsNode2KeySelected<a, b>();
 	}
 
-    internal sealed class li<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, bool>
+    internal sealed class ActivityWbsNode2IsAscending<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, bool>
     {
-        internal li() { }
+        internal ActivityWbsNode2IsAscending() { }
         public override bool Invoke(Tuple<Tuple<a, b>, RevisionSortKeys> tupledArg)
         {
             Tuple<a, b> _ = tupledArg.Item1;
@@ -414,35 +414,35 @@ public static partial class Program
             RevisionKeyDirection tmp2 = RevisionKeyDirection.Ascending;
             return tmp == tmp2;
         }
-        internal static readonly li<a, b> Instance = new li<a, b>();
+        internal static readonly ActivityWbsNode2IsAscending<a, b> Instance = new ActivityWbsNode2IsAscending<a, b>();
     }
 
-	internal sealed class lj<a, b> : OptimizedClosures.FSharpFunc<bool, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
+	internal sealed class ActivityWbsNode2DirectionSelected<a, b> : OptimizedClosures.FSharpFunc<bool, Tuple<Tuple<a, b>, RevisionSortKeys>, Msg>
 	{
-		internal lj() { }
+		internal ActivityWbsNode2DirectionSelected() { }
 		/// <summary>
 		/// Builds the direction message for ActivityWbsNodeChangedKind slot 2, the same slot number
-		/// lh uses for the key.
+		/// ActivityWbsNode2KeySelected uses for the key.
 		/// </summary>
 		public override Msg Invoke(bool isAsc, Tuple<Tuple<a, b>, RevisionSortKeys> _arg94) => Msg.NewChangeRevisionSortKeyDirection(SyntheticEventKind.ActivityWbsNodeChangedKind, 2, isAsc ? RevisionKeyDirection.Ascending : RevisionKeyDirection.Descending);
-		internal static readonly lj<a, b> Instance = new lj<a, b>();
+		internal static readonly ActivityWbsNode2DirectionSelected<a, b> Instance = new ActivityWbsNode2DirectionSelected<a, b>();
 	}
 
-    internal sealed class lk<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, string[]>
+    internal sealed class ActivityNameKeyLabels<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, string[]>
     {
-        internal lk() { }
+        internal ActivityNameKeyLabels() { }
         /// <summary>
         /// Ignores its argument and returns the shared Program.activityBeforeAfterFloatLabels
-        /// array, the same reference ko and kz return.
+        /// array, the same reference SuspendResumeKeyLabels and ActivityWbsNodeKeyLabels return.
         /// </summary>
         public override string[] Invoke(Tuple<Tuple<a, b>, RevisionSortKeys> _arg95) => Program.activityBeforeAfterFloatLabels;
-        internal static readonly lk<a, b> Instance = new lk<a, b>();
+        internal static readonly ActivityNameKeyLabels<a, b> Instance = new ActivityNameKeyLabels<a, b>();
     }
 
-    internal sealed class ll : FSharpFunc<RevisionKey, bool>
+    internal sealed class ActivityName1KeyMatches : FSharpFunc<RevisionKey, bool>
     {
         public RevisionSortKeys r;
-        internal ll(RevisionSortKeys r) { this.r = r; }
+        internal ActivityName1KeyMatches(RevisionSortKeys r) { this.r = r; }
         /// <summary>
         /// Compares candidate keys with the key half of activityDurationPercentCompleteChange,
         /// ignoring its direction.
@@ -450,13 +450,13 @@ public static partial class Program
         public override bool Invoke(RevisionKey key) => key.Equals(r.ActivityRenamed1.Item1, LanguagePrimitives.GenericEqualityComparer);
     }
 
-    internal sealed partial class lm<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
+    internal sealed partial class ActivityName1KeyIndex<a, b> : FSharpFunc<Tuple<Tuple<a, b>, RevisionSortKeys>, int>
     {
         /// <summary>
-        /// Like the other index readers, lm maps the same pair type to an int and holds no state of
+        /// Like the other index readers, ActivityName1KeyIndex maps the same pair type to an int and holds no state of
         /// its own.
         /// </summary>
-        internal lm() { }
+        internal ActivityName1KeyIndex() { }
     }
 }
 }

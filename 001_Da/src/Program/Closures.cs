@@ -12,7 +12,7 @@ namespace Da
 
         /// <summary>The first analysis of a loaded project: unify, diff, analyse, simulate, partition.</summary>
         [Serializable]
-        internal sealed class fm
+        internal sealed class RunInitialPipeline
         {
             public Types.ApplicationContext appCtx;
             public Model model;
@@ -20,7 +20,7 @@ namespace Da
             public DelayCalculation.ScheduleInputsOutputsCache inputsOutputsCache;
             public Progress<DelayCalculation.CalculationProgress> progress;
 
-            internal fm(Types.ApplicationContext appCtx, Model model, DelayCalculation.LoadedDataset loadedDataset,
+            internal RunInitialPipeline(Types.ApplicationContext appCtx, Model model, DelayCalculation.LoadedDataset loadedDataset,
                 DelayCalculation.ScheduleInputsOutputsCache inputsOutputsCache, Progress<DelayCalculation.CalculationProgress> progress)
             {
                 this.appCtx = appCtx;
@@ -43,7 +43,7 @@ namespace Da
 
         /// <summary>A new analysis of the project for a new backward-pass target.</summary>
         [Serializable]
-        internal sealed class ga
+        internal sealed class ResimulateForTarget
         {
             public Types.ApplicationContext appCtx;
             public Model model;
@@ -51,7 +51,7 @@ namespace Da
             public SchedulingEngine.BackwardPassTarget newTarget;
             public Progress<DelayCalculation.CalculationProgress> progress;
 
-            internal ga(Types.ApplicationContext appCtx, Model model, Annotations.SimulationModel dataset,
+            internal ResimulateForTarget(Types.ApplicationContext appCtx, Model model, Annotations.SimulationModel dataset,
                 SchedulingEngine.BackwardPassTarget newTarget, Progress<DelayCalculation.CalculationProgress> progress)
             {
                 this.appCtx = appCtx;
@@ -75,7 +75,7 @@ namespace Da
 
         /// <summary>A new analysis of the project for a new near-critical maximum (minutes).</summary>
         [Serializable]
-        internal sealed class gc
+        internal sealed class ResimulateForNearCriticalMax
         {
             public Types.ApplicationContext appCtx;
             public Model model;
@@ -83,7 +83,7 @@ namespace Da
             public int nearCriticalMaxMinutes;
             public Progress<DelayCalculation.CalculationProgress> progress;
 
-            internal gc(Types.ApplicationContext appCtx, Model model, Annotations.SimulationModel dataset,
+            internal ResimulateForNearCriticalMax(Types.ApplicationContext appCtx, Model model, Annotations.SimulationModel dataset,
                 int nearCriticalMaxMinutes, Progress<DelayCalculation.CalculationProgress> progress)
             {
                 this.appCtx = appCtx;

@@ -95,12 +95,12 @@ namespace Da
 
         public static FSharpAsync<int> flushLogs(Types.ApplicationContext appCtx, Microsoft.FSharp.Core.Unit param)
         {
-            return FSharpAsync.AwaitTask(asz(appCtx, param));
+            return FSharpAsync.AwaitTask(startFlushLogsTask(appCtx, param));
         }
 
         public static Func<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> shutdownApp(Types.ApplicationContext appCtx)
         {
-            return x => FSharpAsync.AwaitTask(ata(appCtx, x));
+            return x => FSharpAsync.AwaitTask(startShutdownTask(appCtx, x));
         }
 
         public static Func<Microsoft.FSharp.Core.Unit, Msg> shutdownAppSuccess = x => Msg.ShutDown;
@@ -119,7 +119,7 @@ namespace Da
 
         public static Func<int, string, string> activityNameFormatter(UtilFs.Collections.TypedIndexArray<string> actCodes, UtilFs.Collections.TypedIndexArray<int> actNameIdToActId)
         {
-            return (i, t) => atb(actCodes, actNameIdToActId, i, t);
+            return (i, t) => formatActivityCodeAndName(actCodes, actNameIdToActId, i, t);
         }
 
         public static Func<Simulation.DiffSimulation, int> simulationRevisionIndex = s => s.diff.id;

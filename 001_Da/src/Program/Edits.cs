@@ -209,7 +209,7 @@ namespace Da
                     {
                         double newDays = step == NearCriticalEditStep.Clear ? 0.0 : Math.Max(0.0, s.nearCriticalMaxDays);
                         SimulationModel edited = withSimulationSettings(dataset, new Annotations.SimulationSettings(s.target, s.targetHandle, false, newDays));
-                        var command = Cmd.OfTask.either(FuncConvert.FromFunc((Unit x) => asv(appCtx, model, edited, (int)Math.Round(newDays * 1440.0), x)), null,
+                        var command = Cmd.OfTask.either(FuncConvert.FromFunc((Unit x) => startResimulationForNearCriticalMaxTask(appCtx, model, edited, (int)Math.Round(newDays * 1440.0), x)), null,
                             new NearCriticalResultToMsg(), ErrorToMsg.Instance);
                         return Tuple.Create(withDataset(model, ProcessingDisplay.CalculationProgress, edited), command);
                     }

@@ -5,7 +5,7 @@ namespace Da
 {
   public static partial class Program
   {
-    internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> asq(
+    internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> restoreBackwardPassTarget(
       Program.Model model,
       Program.RestorationStep restorationStep,
       Microsoft.FSharp.Core.Unit unitVar)
@@ -23,7 +23,7 @@ namespace Da
       return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, Program.ProcessingDisplay.NoProcessing, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset1), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
-    internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> asr(
+    internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> restoreNearCriticalMax(
       Program.Model model,
       Microsoft.FSharp.Core.Unit unitVar)
     {
@@ -40,7 +40,7 @@ namespace Da
       return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, Program.ProcessingDisplay.NoProcessing, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
-    internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>> asu(
+    internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>> startResimulationForTargetTask(
       Types.ApplicationContext appCtx,
       Program.Model model,
       Annotations.SimulationModel dataset,
@@ -48,10 +48,10 @@ namespace Da
       Microsoft.FSharp.Core.Unit unitVar0)
     {
       Progress<DelayCalculation.CalculationProgress> progress = new Progress<DelayCalculation.CalculationProgress>(new Action<DelayCalculation.CalculationProgress>(new Program.ReportProgress(model).Invoke));
-      return Task.Run<Types.Cancellable<DelayCalculation.PartitionedDataset>>(new Func<Types.Cancellable<DelayCalculation.PartitionedDataset>>(new Program.ga(appCtx, model, dataset, newTarget, progress).Invoke));
+      return Task.Run<Types.Cancellable<DelayCalculation.PartitionedDataset>>(new Func<Types.Cancellable<DelayCalculation.PartitionedDataset>>(new Program.ResimulateForTarget(appCtx, model, dataset, newTarget, progress).Invoke));
     }
 
-    internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>> asv(
+    internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>> startResimulationForNearCriticalMaxTask(
       Types.ApplicationContext appCtx,
       Program.Model model,
       Annotations.SimulationModel dataset,
@@ -59,10 +59,10 @@ namespace Da
       Microsoft.FSharp.Core.Unit unitVar0)
     {
       Progress<DelayCalculation.CalculationProgress> progress = new Progress<DelayCalculation.CalculationProgress>(new Action<DelayCalculation.CalculationProgress>(new Program.ReportProgress(model).Invoke));
-      return Task.Run<Types.Cancellable<DelayCalculation.PartitionedDataset>>(new Func<Types.Cancellable<DelayCalculation.PartitionedDataset>>(new Program.gc(appCtx, model, dataset, nearCriticalMaxMinutes, progress).Invoke));
+      return Task.Run<Types.Cancellable<DelayCalculation.PartitionedDataset>>(new Func<Types.Cancellable<DelayCalculation.PartitionedDataset>>(new Program.ResimulateForNearCriticalMax(appCtx, model, dataset, nearCriticalMaxMinutes, progress).Invoke));
     }
 
-    internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> asx(
+    internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> selectPrevAnnotationPage(
       Program.Model model,
       Annotations.SimulationModel dataset,
       Microsoft.FSharp.Core.FSharpValueOption<TimelineNodePtr> matchValue,
@@ -87,7 +87,7 @@ namespace Da
       return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, model.processingDisplay, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset1), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
-    internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> asy(
+    internal static Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>> selectNextAnnotationPage(
       Program.Model model,
       Annotations.SimulationModel dataset,
       Microsoft.FSharp.Core.FSharpValueOption<TimelineNodePtr> matchValue,
@@ -112,17 +112,17 @@ namespace Da
       return new Tuple<Program.Model, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>>(new Program.Model(model.title, model.processingDisplay, Microsoft.FSharp.Core.FSharpValueOption<Annotations.SimulationModel>.NewValueSome(dataset1), model.timelineListBox, model.reportTableOfContentsListBox, model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown, model.cancellationSessionManager, model.calculationProgressVM), Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<Program.Msg, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.Unit>>.Empty);
     }
 
-    internal static Task<int> asz(Types.ApplicationContext appCtx, Microsoft.FSharp.Core.Unit unitVar0)
+    internal static Task<int> startFlushLogsTask(Types.ApplicationContext appCtx, Microsoft.FSharp.Core.Unit unitVar0)
     {
       return Task.Run<int>(new Func<int>(() => flushLogsNow(appCtx)));
     }
 
-    internal static Task<Microsoft.FSharp.Core.Unit> ata(Types.ApplicationContext appCtx, Microsoft.FSharp.Core.Unit unitVar0)
+    internal static Task<Microsoft.FSharp.Core.Unit> startShutdownTask(Types.ApplicationContext appCtx, Microsoft.FSharp.Core.Unit unitVar0)
     {
       return FSharp.Control.Tasks.TaskBuilder.run<Microsoft.FSharp.Core.Unit>((Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, FSharp.Control.Tasks.TaskBuilder.Step<Microsoft.FSharp.Core.Unit>>) new Program.BinderWithCancellationTask(appCtx));
     }
 
-    internal static string atb(
+    internal static string formatActivityCodeAndName(
       UtilFs.Collections.TypedIndexArray<string> actCodes,
       UtilFs.Collections.TypedIndexArray<int> actNameIdToActId,
       int idx,

@@ -23,10 +23,10 @@ namespace Da
                 key.Equals(sortKeys.ConstraintRevised2.Item1, LanguagePrimitives.GenericEqualityComparer);
         }
 
-        internal sealed partial class lm<a, b>
+        internal sealed partial class ActivityName1KeyIndex<a, b>
         {
             public override int Invoke(Tuple<Tuple<a, b>, RevisionSortKeys> tupledArg) =>
-                ArrayModule.FindIndex(new ll(tupledArg.Item2), Program.activityBeforeAfterFloatKeys);
+                ArrayModule.FindIndex(new ActivityName1KeyMatches(tupledArg.Item2), Program.activityBeforeAfterFloatKeys);
         }
 
         /// <summary>
@@ -73,21 +73,21 @@ namespace Da
                 labels("RemainingDurationRevised", new ForecastDurationKeyLabels<T1, T2>()),
                 index("RemainingDurationRevised1", new ForecastDuration1KeyIndex<T1, T2>(), new ForecastDuration1KeySelected<T1, T2>()),
                 ascending("RemainingDurationRevised1", new ForecastDuration1IsAscending<T1, T2>(), new ForecastDuration1DirectionSelected<T1, T2>()),
-                index("RemainingDurationRevised2", new ForecastDuration2KeyIndex<T1, T2>(), new kg<T1, T2>()),
-                ascending("RemainingDurationRevised2", new kh<T1, T2>(), new ki<T1, T2>()),
-                index("RemainingDurationRevised3", new kk<T1, T2>(), new kl<T1, T2>()),
-                ascending("RemainingDurationRevised3", new km<T1, T2>(), new kn<T1, T2>()),
-                labels("SuspendResumeRevised", new ko<T1, T2>()),
-                index("SuspendResumeRevised1", new kq<T1, T2>(), new kr<T1, T2>()),
-                ascending("SuspendResumeRevised1", new ks<T1, T2>(), new kt<T1, T2>()),
-                index("SuspendResumeRevised2", new kv<T1, T2>(), new kw<T1, T2>()),
-                ascending("SuspendResumeRevised2", new kx<T1, T2>(), new ky<T1, T2>()),
-                labels("WbsAssignmentRevised", new kz<T1, T2>()),
-                index("WbsAssignmentRevised1", new lb<T1, T2>(), new lc<T1, T2>()),
-                ascending("WbsAssignmentRevised1", new ld<T1, T2>(), new le<T1, T2>()),
-                index("WbsAssignmentRevised2", new lg<T1, T2>(), new lh<T1, T2>()),
-                ascending("WbsAssignmentRevised2", new li<T1, T2>(), new lj<T1, T2>()),
-                labels("ActivityRenamed", new lk<T1, T2>()),
+                index("RemainingDurationRevised2", new ForecastDuration2KeyIndex<T1, T2>(), new ForecastDuration2KeySelected<T1, T2>()),
+                ascending("RemainingDurationRevised2", new ForecastDuration2IsAscending<T1, T2>(), new ForecastDuration2DirectionSelected<T1, T2>()),
+                index("RemainingDurationRevised3", new ForecastDuration3KeyIndex<T1, T2>(), new ForecastDuration3KeySelected<T1, T2>()),
+                ascending("RemainingDurationRevised3", new ForecastDuration3IsAscending<T1, T2>(), new ForecastDuration3DirectionSelected<T1, T2>()),
+                labels("SuspendResumeRevised", new SuspendResumeKeyLabels<T1, T2>()),
+                index("SuspendResumeRevised1", new SuspendResume1KeyIndex<T1, T2>(), new SuspendResume1KeySelected<T1, T2>()),
+                ascending("SuspendResumeRevised1", new SuspendResume1IsAscending<T1, T2>(), new SuspendResume1DirectionSelected<T1, T2>()),
+                index("SuspendResumeRevised2", new SuspendResume2KeyIndex<T1, T2>(), new SuspendResume2KeySelected<T1, T2>()),
+                ascending("SuspendResumeRevised2", new SuspendResume2IsAscending<T1, T2>(), new SuspendResume2DirectionSelected<T1, T2>()),
+                labels("WbsAssignmentRevised", new ActivityWbsNodeKeyLabels<T1, T2>()),
+                index("WbsAssignmentRevised1", new ActivityWbsNode1KeyIndex<T1, T2>(), new ActivityWbsNode1KeySelected<T1, T2>()),
+                ascending("WbsAssignmentRevised1", new ActivityWbsNode1IsAscending<T1, T2>(), new ActivityWbsNode1DirectionSelected<T1, T2>()),
+                index("WbsAssignmentRevised2", new ActivityWbsNode2KeyIndex<T1, T2>(), new ActivityWbsNode2KeySelected<T1, T2>()),
+                ascending("WbsAssignmentRevised2", new ActivityWbsNode2IsAscending<T1, T2>(), new ActivityWbsNode2DirectionSelected<T1, T2>()),
+                labels("ActivityRenamed", new ActivityNameKeyLabels<T1, T2>()),
                 index("ActivityRenamed1", f(RevisionSortWidgetIdxOf<T1, T2>), f2<int>(ChangeActivityBeforeAfterFloatKeyIdx<T1, T2>)),
                 ascending("ActivityRenamed1", f(ActivityBeforeAfterFloatKeyDirection<T1, T2>), f2<bool>(ChangeActivityBeforeAfterFloatDirection<T1, T2>)),
                 index("ActivityRenamed2", f(RevisionSortWidgetIdx2Of<T1, T2>), f2<int>(ChangeActivityBeforeAfterFloatKeyIdx2<T1, T2>)),

@@ -116,9 +116,9 @@ namespace Da
                         case RestorationStep.RestorePrevTitle restorePrevTitle:
                             return noCmd(withProcessing(model, restorePrevTitle.item, ProcessingDisplay.NoProcessing));
                         case RestorationStep _ when prev.IsRestoreNearCriticalMax:
-                            return asr(model, null);
+                            return restoreNearCriticalMax(model, null);
                         default:
-                            return asq(model, prev, null);
+                            return restoreBackwardPassTarget(model, prev, null);
                     }
                 }
 
@@ -193,11 +193,11 @@ namespace Da
 
                 case Msg _ when msg.IsPrevAnnotationPage:
                     return ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
-                        dataset.timelineState.selectedNode.IsNone ? noCmd(model) : asx(model, dataset, dataset.timelineState.selectedNode, null)), model);
+                        dataset.timelineState.selectedNode.IsNone ? noCmd(model) : selectPrevAnnotationPage(model, dataset, dataset.timelineState.selectedNode, null)), model);
 
                 case Msg _ when msg.IsNextAnnotationPage:
                     return ifDatasetExists(FuncConvert.FromFunc((Annotations.SimulationModel dataset) =>
-                        dataset.timelineState.selectedNode.IsNone ? noCmd(model) : asy(model, dataset, dataset.timelineState.selectedNode, null)), model);
+                        dataset.timelineState.selectedNode.IsNone ? noCmd(model) : selectNextAnnotationPage(model, dataset, dataset.timelineState.selectedNode, null)), model);
 
                 case Msg.GoToNetworkActivity goToNetworkActivity:
                     return ifDatasetExists(FuncConvert.FromFunc(openNetworkScreenForActivityId(model, goToNetworkActivity.item)), model);

@@ -471,7 +471,7 @@ namespace Da
 
     internal static Task<Cancellable<PartitionedDataset>> startPartitioningTask(ApplicationContext appCtx, Model model, LoadedDataset loadedDataset, ScheduleInputsOutputsCache inputsOutputsCache, System.Progress<CalculationProgress> progress, Unit unitVar0)
     {
-      return Task.Run<Cancellable<PartitionedDataset>>(new Func<Cancellable<PartitionedDataset>>(new fm(appCtx, model, loadedDataset, inputsOutputsCache, progress).Invoke));
+      return Task.Run<Cancellable<PartitionedDataset>>(new Func<Cancellable<PartitionedDataset>>(new RunInitialPipeline(appCtx, model, loadedDataset, inputsOutputsCache, progress).Invoke));
     }
   }
 }
