@@ -126,6 +126,23 @@ namespace Da.Tests
         }
 
         [Fact]
+        public void ASubfolderWhoseFilesAllCantBeReadIsRemovable_HoweverManyItHolds()
+        {
+            Xer("updates/u1.xer", ("JOB", "2024-01-01"));
+            foreach (string bad in new[] { "one/a.xer", "two/a.xer", "two/b.xer" })
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, "updates", bad)));
+                File.WriteAllText(Path.Combine(root, "updates", bad), "not an XER file");
+            }
+
+            var (model, _) = Run(emptyOpenProjectModel, Msg.NewDropFiles(new[] { Path.Combine(root, "updates") }));
+
+            var folders = Assert.IsType<OpenedFolder>(Assert.Single(model.rootNodes)).subNodes.OfType<OpenedFolder>().ToArray();
+            Assert.Equal(new[] { "one", "two" }, folders.Select(nodeLabel));
+            Assert.All(folders, folder => Assert.Contains(folder.id, model.nodeStats.removableNodes));
+        }
+
+        [Fact]
         public void NodeStatsFlagOnlySharedDataDates_TrimTheNameSuggestion_AndSurviveAnEmptyTree()
         {
             Xer("plant_a.xer", ("Plant_A", "2024-01-01"), ("Plant_B", "2024-02-01"));
@@ -161,6 +178,26 @@ namespace Da.Tests
             (_, externals) = Run(model, Msg.NewSetSnapshotIsActive(Snapshots(model)[0].id, false), Msg.LoadDataset);
 
             Assert.IsType<ExternalMsg.ErrorOccurred>(Assert.Single(externals));
+        }
+
+        [Fact]
+        public void AQuickLoadAskedForWhileFilesAreAddedRunsOnceTheyAre()
+        {
+            Xer("updates/u1.xer", ("JOB", "2024-01-01"));
+            Xer("updates/u2.xer", ("JOB", "2024-02-01"));
+            Run(Run(emptyOpenProjectModel, Msg.NewDropFiles(new[] { Path.Combine(root, "updates") })).model, Msg.LoadDataset);
+            var (reopened, _) = Run(emptyOpenProjectModel, Msg.LoadDialog);
+
+            var (adding, cmd) = update(appCtx, Msg.NewDropFiles(new[] { Xer("more/u3.xer", ("JOB", "2024-03-01")) }), reopened, null);
+            var (waiting, _) = update(appCtx, Msg.RequestQuickLoad, adding, null);
+            var completed = new BlockingCollection<Msg>();
+            foreach (var sub in cmd)
+                sub.Invoke(FuncConvert.FromAction<Msg>(completed.Add));
+            Assert.True(completed.TryTake(out Msg added, TimeSpan.FromSeconds(30)));
+
+            var (_, externals) = Run(waiting, added);
+
+            Assert.IsType<ExternalMsg.DatasetLoaded>(Assert.Single(externals));
         }
 
         [Fact]

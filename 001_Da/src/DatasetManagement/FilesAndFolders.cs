@@ -330,7 +330,7 @@ namespace Da
                     IOpenedDatasetNode[] oldValue = subNodes2;
                     return new OpenedFolder(id2, path2, displayPath2, insertIntoOrderedArray<IOpenedDatasetNode>(DatasetManagement.FolderNodeOrder.Instance, openedDatasetNode3, oldValue));
                 }
-                folderNodeId.contents = folder.id;
+                folderNodeId.contents = fSharpOption3.Value.id;
                 return folder;
             }
         }

@@ -294,12 +294,11 @@ namespace Da
                                   numActiveSnapshotsWithDataErrors, false, child))
                               .Count(x => x);
 
-                    // A non-root folder is removable when it is empty, or when it holds more than
-                    // one child and every child is removable. A folder with exactly one removable
-                    // child is kept.
+                    // A non-root folder is removable when it is empty, or when every child is
+                    // removable.
                     v = isRoot
                         || folder.subNodes.Length == 0
-                        || (folder.subNodes.Length > 1 && removableChildren == folder.subNodes.Length);
+                        || removableChildren == folder.subNodes.Length;
                 }
             }
             else if (node is OpenedXerFile xerFile)

@@ -173,9 +173,10 @@ namespace Da
                 {
                     var updated = ((Msg.OperationCompleted)msg).Item;
                     saveDatasetIfNeeded(updated);
-                    if (updated.processingMessage != null)
+                    if (updated.processingMessage != null || model.isQuickLoadRequested)
                     {
-                        return Tuple.Create(withStatus(updated, false, updated.isQuickLoadRequested, null), MsgCmd.Empty);
+                        var cmd = model.isQuickLoadRequested ? Elmish.Cmd.OfFunc.result<Msg>(Msg.LoadDataset) : MsgCmd.Empty;
+                        return Tuple.Create(withStatus(updated, false, false, null), cmd);
                     }
                     return Tuple.Create(updated, MsgCmd.Empty);
                 }
