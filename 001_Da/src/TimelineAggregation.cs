@@ -1191,7 +1191,7 @@ namespace Da
                                             output[start.activityId] = new Impacts(
                                                 impacts.delay + simulationEvent.targetFinishDelta,
                                                 impacts.recovery,
-                                                impacts.earliestCriticalOrNearCriticalImpact);
+                                                Math.Min(impacts.earliestCriticalOrNearCriticalImpact, simulationEvent.start));
                                         }
                                     }
                                 }
@@ -1243,7 +1243,7 @@ namespace Da
                                             output[finishJump.activityId] = new Impacts(
                                                 impacts.delay + simulationEvent.targetFinishDelta,
                                                 impacts.recovery,
-                                                impacts.earliestCriticalOrNearCriticalImpact);
+                                                Math.Min(impacts.earliestCriticalOrNearCriticalImpact, simulationEvent.start));
                                         }
                                     }
                                 }

@@ -54,11 +54,11 @@ namespace Da.Tests
                 Primavera.XerParser.ParseProjectInfos(System.IO.Path.Combine(AppContext.BaseDirectory, "Data", "Pipeline", name)).ResultValue.Single());
 
         /// <summary>init's model after DatasetInitialized with the analysed test snapshots (first node selected).</summary>
-        static Model Analysed()
+        static Model Analysed(string second = "update2.xer")
         {
             Model model = Program.init().Item1;
             var cache = new DelayCalculation.ScheduleInputsOutputsCache();
-            DelayCalculation.LoadedDataset loaded = DelayCalculation.loadDataset(CancellationToken.None, new[] { Snapshot("update1.xer", 1), Snapshot("update2.xer", 2) }).ResultValue;
+            DelayCalculation.LoadedDataset loaded = DelayCalculation.loadDataset(CancellationToken.None, new[] { Snapshot("update1.xer", 1), Snapshot(second, 2) }).ResultValue;
             var result = DelayCalculation.initialPipeline(CancellationToken.None, new Progress<DelayCalculation.CalculationProgress>(), null, cache,
                 SchedulingEngine.BackwardPassTarget.ProjectFinish, 0, model.timelineListBox, TimelinePartitionScheme.Compressed, loaded);
             var partitioned = ((Types.Cancellable<DelayCalculation.PartitionedDataset>.Complete)result).Item;
@@ -194,6 +194,20 @@ namespace Da.Tests
             NetworkRenderInputs atChange = Dataset(Update(Msg.NewSelectTimelineNode(Node(change.key)), model).Item1).networkView.renderInputs;
             Assert.All(atChange.EdgeVisibility, Assert.True);
             Assert.Equal(new[] { EdgeStyle.Added }, atChange.EdgeStyles.Where(style => style != EdgeStyle.Normal));
+        }
+
+        [Fact] // with an activity renamed, the activity vertices still carry their own codes and names
+        public void ActivityVerticesAreLabelledWithTheirOwnCodesAndNames()
+        {
+            string renamed = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xer");
+            System.IO.File.WriteAllText(renamed, System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Data", "Pipeline", "update2.xer"))
+                .Replace("\tDesign\t", "\tDetailed design\t"));
+            Model model = Update(Msg.NewSetLabelsMode(LabelsMode.ActCodeAndName), Analysed(renamed)).Item1;
+            System.IO.File.Delete(renamed);
+            model = Update(Msg.NewSelectTimelineNode(Node(model.timelineListBox.Items.Last(item => item.isSelectable).id)), model).Item1;
+
+            Assert.Equal(new[] { "A1000 Notice to proceed", "A1010 Detailed design", "A1020 Build", "A1030 Inspect", "A1040 Handover" },
+                Dataset(model).networkView.renderInputs.VertexData.Select(vertex => vertex.label).OrderBy(label => label));
         }
 
         [Fact]

@@ -237,8 +237,7 @@ namespace Da
             if (data0.IsActCodeOnly) {
               label = activities[i_];
             } else if (data0.IsActCodeAndName) {
-              var calIndex = activityCalendars[i_];
-              var calKey = memoCalendarNamesByI[calIndex];
+              var calKey = memoCalendarNamesByI[i_];
               label = calKey;
             } else {
               label = "";
